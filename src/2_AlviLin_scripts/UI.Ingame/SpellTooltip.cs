@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using TMPro;
+
+using LB_Utility.Unity;
+using LB_Utility.Singletons;
+
+using MM.Entities.PossessionSystem;
+
+using MM.Artifacts;
+using MM.GameConstants;
+using MM.Entities;
+using MM.EntityAbilities;
+
+namespace ELLEDEX.UI.Ingame.SmartTooltips
+{
+    public class SpellTooltip : MonoBehaviour
+    {
+        [SerializeField] private TextMeshProUGUI m_txtSpellName = default;
+        [SerializeField] private TextMeshProUGUI m_txtSpellTierType = default;
+        [SerializeField] private TextMeshProUGUI m_txtSpellDescription = default;
+
+        [SerializeField] private Image m_imgNameBackground = default;
+        [SerializeField] private Image m_imgTierTypeBackground = default;
+
+        internal void SetData(IAbilityGetter _ISpell)
+        {
+            m_txtSpellName.text = _ISpell.strGetName();
+
+            EntityDataEnums.Tier tier = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(0).eGetAbilityTier(_ISpell.strGuid, _ISpell);
+            m_txtSpellTierType.text = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.strTierName(tier) + " " + MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.strTypeName(_ISpell.eAbilityType);
+
+            m_txtSpellDescription.text = _ISpell.strGetDescription();
+
+            Color tooltipBgColor = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.GetAbilityTypeTooltipColor(_ISpell.eAbilityType);
+            m_imgNameBackground.color = m_imgTierTypeBackground.color = tooltipBgColor;
+        }
+    }
+}

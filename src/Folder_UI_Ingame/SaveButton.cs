@@ -1,0 +1,14 @@
+using LB_Utility.Singletons;
+using MM.SaveLoad;
+using UnityEngine;
+
+namespace ELLEDEX.UI.Ingame
+{
+    public class SaveButton : MonoBehaviour
+    {
+        public void SaveGameState()
+        {
+            SaveLoadManager.Instance.SaveProgressionToStorage();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using LB_Utility.Singletons;
+using UnityEngine;
+
+namespace ELLEDEX.UI.Ingame.SpellSelection
+{
+    public class SetSpellPresetModeOnAwake : MonoBehaviour
+    {
+    }
+}

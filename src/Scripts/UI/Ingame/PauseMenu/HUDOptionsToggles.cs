@@ -1,0 +1,88 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ELLEDEX.UI.Ingame.PauseMenu
+{
+	public class HUDOptionsToggles : MonoBehaviour
+	{
+		public static bool s_bShowDamageNumbers = true;
+		public static bool s_bShowApplicationMessages = false;
+		public static bool s_bShowConditionMessages = false;
+		public static bool s_bShowKeywordsMessages = false;
+		public static bool s_bShowCastbarMessages = false;
+		
+		public static Action<bool> s_OnShowKeywordToggleChanged = null;
+		public static Action<bool> s_OnShowCastbarToggleChanged = null;
+		
+		[SerializeField]
+		private Toggle m_damageNumbersToggle;
+		[SerializeField]
+		private Toggle m_healthBarsToggle;
+		[SerializeField]
+		private Toggle m_applicationMessagesToggle;
+		[SerializeField]
+		private Toggle m_conditionMessagesToggle;
+		[SerializeField]
+		private Toggle m_keywordToggle;
+		[SerializeField]
+		private Toggle m_castbarToggle;
+
+		void Awake()
+		{
+			m_damageNumbersToggle.isOn = s_bShowDamageNumbers;
+			m_damageNumbersToggle.onValueChanged.AddListener(OnDamageNumbersToggleChanged);
+
+			m_healthBarsToggle.isOn = UI.Ingame.EntityHealth.EntityHealthUI.bShowDebugHealthBars;
+			m_healthBarsToggle.onValueChanged.AddListener(OnHealthBarToggleChanged);
+
+			m_applicationMessagesToggle.isOn = s_bShowApplicationMessages;
+			m_applicationMessagesToggle.onValueChanged.AddListener(OnApplicationMessagesToggleChanged);
+
+			m_conditionMessagesToggle.isOn = s_bShowConditionMessages;
+			m_conditionMessagesToggle.onValueChanged.AddListener(OnConditionnMessagesToggleChanged);
+
+			m_keywordToggle.onValueChanged.AddListener(OnKeywordToggleChanged);
+			m_keywordToggle.isOn = s_bShowKeywordsMessages;
+			
+			m_castbarToggle.onValueChanged.AddListener(OnCastbarToggleChanged);
+			m_castbarToggle.isOn = s_bShowCastbarMessages;
+		}
+
+		private void Start()
+		{
+			s_OnShowKeywordToggleChanged?.Invoke(s_bShowKeywordsMessages);
+			s_OnShowCastbarToggleChanged?.Invoke(s_bShowCastbarMessages);
+		}
+
+		void OnDamageNumbersToggleChanged(bool _bValue)
+		{
+			s_bShowDamageNumbers = _bValue;
+		}
+
+		void OnHealthBarToggleChanged(bool _bValue)
+		{
+			UI.Ingame.EntityHealth.EntityHealthUI.bShowDebugHealthBars = _bValue;
+		}
+		
+		void OnApplicationMessagesToggleChanged(bool _bValue)
+		{
+			s_bShowApplicationMessages = _bValue;
+		}
+
+		void OnConditionnMessagesToggleChanged(bool _bValue)
+		{
+			s_bShowConditionMessages = _bValue;
+		}
+
+		void OnKeywordToggleChanged(bool _bValue)
+		{
+			s_OnShowKeywordToggleChanged?.Invoke(_bValue);
+		}
+		
+		void OnCastbarToggleChanged(bool _bValue)
+		{
+			s_OnShowCastbarToggleChanged?.Invoke(_bValue);
+		}
+	}
+}
