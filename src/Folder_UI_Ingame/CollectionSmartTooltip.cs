@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using System.Collections;
 using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.ScriptableObjectVariables;
-using MM.GameState;
+using ELLEDEX.GameState;
 using TMPro;
 using UnityEngine;
 using LB_Utility.Unity.Extensions;

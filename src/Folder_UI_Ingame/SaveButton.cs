@@ -1,5 +1,4 @@
-using LB_Utility.Singletons;
-using MM.SaveLoad;
+using ELLEDEX.SaveLoad;
 using UnityEngine;
 
 namespace ELLEDEX.UI.Ingame

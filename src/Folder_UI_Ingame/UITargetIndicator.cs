@@ -2,11 +2,11 @@ using System;
 using System.Collections;
 using LB_Utility.Unity.Extensions;
 using LB_Utility.Unity.ScriptableObjectVariables;
-using MM.AbilityArea;
-using MM.Dungeon;
-using MM.Entities;
-using MM.Entities.SubComponents;
-using MM.EntityAbilities;
+using ELLEDEX.AbilityArea;
+using ELLEDEX.Dungeon;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.SubComponents;
+using ELLEDEX.EntityAbilities;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -5,15 +5,15 @@ using UnityEngine;
 using LB_Utility.Unity;
 using LB_Utility.Maths;
 
-using MM.Artifacts;
-using MM.Consumables;
-using MM.Shop;
+using ELLEDEX.Artifacts;
+using ELLEDEX.Consumables;
+using ELLEDEX.Shop;
 using ELLEDEX.UI.Core;
-using MM.World;
-using MM.InputUtils;
-using MM.EntityAbilities;
-using MM.StatTrackingSystem.EventListener;
-using MM.GameConstants;
+using ELLEDEX.World;
+using ELLEDEX.InputUtils;
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.StatTrackingSystem.EventListener;
+using ELLEDEX.GameConstants;
 
 namespace ELLEDEX.UI.Ingame.SmartTooltips
 {

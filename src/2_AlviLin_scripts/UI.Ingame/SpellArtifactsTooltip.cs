@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Localization.Components;
 
-using MM.Artifacts;
+using ELLEDEX.Artifacts;
 
 using System.Collections.Generic;
 

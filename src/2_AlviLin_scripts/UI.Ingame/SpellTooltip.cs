@@ -6,12 +6,12 @@ using TMPro;
 using LB_Utility.Unity;
 using LB_Utility.Singletons;
 
-using MM.Entities.PossessionSystem;
+using ELLEDEX.Entities.PossessionSystem;
 
-using MM.Artifacts;
-using MM.GameConstants;
-using MM.Entities;
-using MM.EntityAbilities;
+using ELLEDEX.Artifacts;
+using ELLEDEX.GameConstants;
+using ELLEDEX.Entities;
+using ELLEDEX.EntityAbilities;
 
 namespace ELLEDEX.UI.Ingame.SmartTooltips
 {

@@ -1,8 +1,7 @@
 using LB_Utility.Maths;
-using MM.Achievements;
-using MM.PlayerProgression;
+using ELLEDEX.Achievements;
+using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Core;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
-using MM.Loca;
-using MM.PlayerProgression;
+using ELLEDEX.Loca;
+using ELLEDEX.PlayerProgression;
 using UnityEngine;
 
 namespace ELLEDEX.UI.Ingame.AchievementApp

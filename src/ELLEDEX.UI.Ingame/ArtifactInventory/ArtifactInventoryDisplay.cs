@@ -1,6 +1,6 @@
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
-using MM.Entities.PossessionSystem;
+using ELLEDEX.Entities.PossessionSystem;
 using UnityEngine;
 
 

@@ -1,4 +1,4 @@
-using MM.Artifacts;
+using ELLEDEX.Artifacts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

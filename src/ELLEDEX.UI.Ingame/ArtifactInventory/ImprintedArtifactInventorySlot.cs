@@ -1,7 +1,7 @@
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
-using MM.Artifacts;
-using MM.Entities.PossessionSystem;
+using ELLEDEX.Artifacts;
+using ELLEDEX.Entities.PossessionSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,10 @@
 using LB_ObjectPooling.Unity;
 using LB_Utility.Unity.EventManager;
-using MM.Entities;
-using MM.Entities.PossessionSystem;
-using MM.Entities.SubComponents;
-using MM.GameState;
-using MM.Interactables;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Entities.SubComponents;
+using ELLEDEX.GameState;
+using ELLEDEX.Interactables;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

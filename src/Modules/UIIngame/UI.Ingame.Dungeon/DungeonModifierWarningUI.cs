@@ -5,7 +5,6 @@ using ELLEDEX.InputUtils;
 using ELLEDEX.Loca;
 using ELLEDEX.UI.Core;
 using UnityEngine;
-using UnityEngine.UI;
 namespace ELLEDEX.UI.Ingame.Dungeon;
 
 public class DungeonModifierWarningUI : UIScreenBase

@@ -1,9 +1,9 @@
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
-using MM.Entities;
-using MM.Entities.PossessionSystem;
-using MM.Entities.Visuals;
-using MM.SceneManagement;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Entities.Visuals;
+using ELLEDEX.SceneManagement;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Audio;

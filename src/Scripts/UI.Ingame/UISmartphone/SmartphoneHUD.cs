@@ -1,4 +1,3 @@
-using LB_Utility;
 using ELLEDEX.UI.Core;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using MM.Audio;
+using ELLEDEX.Audio;
 using UnityEngine;
 
 

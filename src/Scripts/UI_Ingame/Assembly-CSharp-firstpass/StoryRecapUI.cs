@@ -11,7 +11,6 @@ using LB_Utility.Maths;
 using Rewired;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame.StoryRecap

@@ -4,11 +4,10 @@ using ELLEDEX.World.Story;
 using ELLEDEX.UI.Ingame.PlayerHealth;
 using System.Collections.Generic;
 using UnityEngine;
-using ELLEDEX.DungeonSystem;
-using WelroRix.Unity.EventManager;
-using WelroRix.Unity;
-using WelroRix.Singletons;
-using WelroRix.Extensions;
+using LB_Utility.Unity.EventManager;
+using LB_Utility.Unity;
+using LB_Utility.Singletons;
+using LB_Utility.Extensions;
 
 namespace ELLEDEX.UI.Ingame
 {

@@ -15,7 +15,6 @@ using ELLEDEX.UI.Ingame.Smartphone;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Linq;
 

@@ -1,36 +1,5 @@
 using System;
-using Camera.Ingame;
-using DA_Assets.Shared.Extensions;
-using DA_Assets.Tween;
-using DA_Assets.Tween.Enums.Base;
-using DataConditions.FlagConditions;
-using DialogueSystem;
-using DialogueSystem.Playback;
-using Entitysystem;
-using Entitysystem.DataComponents;
-using WelroRix.Unity;
-using WelroRix.Singletons;
-using ELLEDEX.Audio;
-using ELLEDEX.Audio.CoreAudio;
-using ELLEDEX.GameState;
-using ELLEDEX.Interactions;
-using ELLEDEX.Sequences;
-using ELLEDEX.UI.Core;
-using ELLEDEX.UI.Ingame.AchievementApp;
-using ELLEDEX.UI.Ingame.CollectionApp;
-using ELLEDEX.UI.Ingame.Dungeon;
-using ELLEDEX.UI.Ingame.Environment;
-using ELLEDEX.UI.Ingame.Highlight;
-using ELLEDEX.UI.Ingame.Smartphone;
-using ELLEDEX.UI.Ingame.SmartTooltips;
-using ELLEDEX.UI.Ingame.SpellSelection;
-using UDBHandling;
-using UDBHandling.Flags;
 using UnityEngine;
-using Quaternion = UnityEngine.Quaternion;
-using Random = UnityEngine.Random;
-using Vector2 = UnityEngine.Vector2;
-using Vector3 = UnityEngine.Vector3;
 
 namespace ELLEDEX.UI.Ingame
 {
@@ -50,6 +19,9 @@ namespace ELLEDEX.UI.Ingame
         EntityHealth = 1 << 9,
 
         PlayerHUDs = PlayerHUD1 | PlayerHUD2 | MiniMap,
+        Player1 = PlayerHUD1,
+        Player2 = PlayerHUD2,
+        StorySequenceResourceOverride = Resources,
 
         Dungeon = Challenges,
         StorySequence = PlayerHUDs | PlayerHealth | Resources,

@@ -1,5 +1,4 @@
 using LB_Utility.Unity.ScriptableObjectVariables;
-using ELLEDEX.Loca;
 using ELLEDEX.StatTrackingSystem;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using ELLEDEX.GameConstants;
-using ELLEDEX.GameData;
 using ELLEDEX.Shop;
 using TMPro;
 using UnityEngine;

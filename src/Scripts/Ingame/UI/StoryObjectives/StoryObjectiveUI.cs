@@ -9,7 +9,6 @@ using ELLEDEX.PlayerProgression;
 using ELLEDEX.World.Story;
 using UnityEngine;
 using UnityEngine.Pool;
-using UnityEngine.Serialization;
 
 namespace ELLEDEX.UI.Ingame.StoryObjectives
 {

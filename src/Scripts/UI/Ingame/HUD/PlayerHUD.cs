@@ -2,8 +2,8 @@ using System.Collections;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using LB_Utility.Unity.Extensions;
-using MM.Entities;
-using MM.GameState;
+using ELLEDEX.Entities;
+using ELLEDEX.GameState;
 using UnityEngine;
 using UnityEngine.UI;
 

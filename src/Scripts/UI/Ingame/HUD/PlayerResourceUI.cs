@@ -1,12 +1,12 @@
-using MM.GameState;
-using MM.PlayerProgression;
+using ELLEDEX.GameState;
+using ELLEDEX.PlayerProgression;
 using System.Collections;
 using UnityEngine;
 using TMPro;
 using LB_Utility.Unity.EventManager;
-using MM.Entities;
-using MM.Entities.PossessionSystem;
-using MM.Shop;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Shop;
 using LB_Utility.Unity.Extensions;
 
 namespace ELLEDEX.UI.Ingame

@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using ELLEDEX.Entities;
 using ELLEDEX.UI.Core.BuildInfoDisplay;
 using UnityEngine;

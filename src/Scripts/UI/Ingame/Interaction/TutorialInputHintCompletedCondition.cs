@@ -1,6 +1,6 @@
-using MM.DataConditions.GenericDataConditionComparers;
-using MM.PlayerProgression;
-using MM.PlayerProgression.Conditions;
+using ELLEDEX.DataConditions.GenericDataConditionComparers;
+using ELLEDEX.PlayerProgression;
+using ELLEDEX.PlayerProgression.Conditions;
 using ELLEDEX.UI.Ingame.Interaction;
 
 

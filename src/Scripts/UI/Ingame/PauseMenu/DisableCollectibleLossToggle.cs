@@ -1,4 +1,4 @@
-using MM.Entities.PossessionSystem;
+using ELLEDEX.Entities.PossessionSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -33,7 +33,7 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 			m_damageNumbersToggle.isOn = s_bShowDamageNumbers;
 			m_damageNumbersToggle.onValueChanged.AddListener(OnDamageNumbersToggleChanged);
 
-			m_healthBarsToggle.isOn = UI.Ingame.EntityHealth.EntityHealthUI.bShowDebugHealthBars;
+			m_healthBarsToggle.isOn = UI.Ingame.EntityHealthBars.EntityHealthUI.bShowDebugHealthBars;
 			m_healthBarsToggle.onValueChanged.AddListener(OnHealthBarToggleChanged);
 
 			m_applicationMessagesToggle.isOn = s_bShowApplicationMessages;
@@ -62,7 +62,7 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 
 		void OnHealthBarToggleChanged(bool _bValue)
 		{
-			UI.Ingame.EntityHealth.EntityHealthUI.bShowDebugHealthBars = _bValue;
+			UI.Ingame.EntityHealthBars.EntityHealthUI.bShowDebugHealthBars = _bValue;
 		}
 		
 		void OnApplicationMessagesToggleChanged(bool _bValue)

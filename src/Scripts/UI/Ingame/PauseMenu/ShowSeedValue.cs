@@ -1,5 +1,4 @@
 using UnityEngine;
-using ELLEDEX.DungeonSystem.DungeonGeneration;
 using TMPro;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;

@@ -1,9 +1,8 @@
-using MM.LostSchoolmates;
+using ELLEDEX.LostSchoolmates;
 using ELLEDEX.UI.Core.CustomControls;
 using ELLEDEX.UI.Ingame.Schoolmates;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 
 namespace ELLEDEX.UI.Ingame

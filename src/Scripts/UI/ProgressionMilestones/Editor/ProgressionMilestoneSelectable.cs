@@ -1,4 +1,3 @@
-using LB_Utility;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Core.CustomControls;
 using TMPro;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LB_Utility.Maths;
-using LB_Utility.Singletons;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;

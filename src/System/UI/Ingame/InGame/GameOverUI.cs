@@ -22,7 +22,6 @@ using UnityEngine.Audio;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.EntityAbilities;
 using TMPro;
-using UnityEngine.Events;
 using UnityEngine.Serialization;
 using System.Collections.Generic;
 using UnityEngine.Localization;
@@ -34,7 +33,6 @@ using ELLEDEX.Audio;
 using UnityEngine.UI;
 using System.Collections;
 using Rewired;
-using UnityEngine.Pool;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace ELLEDEX.UI.Ingame

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using WelroRix.Maths;
+using LB_Utility.Maths;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.CustomControls;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace ELLEDEX.UI.Ingame.CollectionApp {
     public class CollectionItemGrid : MonoBehaviour

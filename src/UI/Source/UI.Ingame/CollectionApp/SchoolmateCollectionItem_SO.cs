@@ -1,4 +1,4 @@
-using WelroRix.Unity.ScriptableObjectVariables;
+using LB_Utility.Unity.ScriptableObjectVariables;
 using ELLEDEX.Loca;
 using ELLEDEX.PlayerProgression;
 using UnityEngine;

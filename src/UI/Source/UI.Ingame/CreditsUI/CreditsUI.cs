@@ -1,5 +1,4 @@
 using DG.Tweening;
-using WelroRix.Singletons;
 using ELLEDEX.InputUtils;
 using ELLEDEX.UI.Core;
 using UnityEngine;

@@ -5,7 +5,7 @@ using ELLEDEX.SaveLoad;
 using ELLEDEX.UI.Core.BuildInfoDisplay;
 using ELLEDEX.UI.Core.GameSettings;
 using ELLEDEX.UI.Ingame.EntityCastBars;
-using ELLEDEX.UI.Ingame.EntityHealth;
+using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.UI.Ingame.ScrollingText;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using WelroRix.Extensions;
+using LB_Utility.Extensions;
 using ELLEDEX.StatTrackingSystem;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using UnityEngine;

@@ -1,5 +1,5 @@
-using WelroRix.Unity.Extensions;
-using WelroRix.Unity.ScriptableObjectVariables;
+using LB_Utility.Unity.Extensions;
+using LB_Utility.Unity.ScriptableObjectVariables;
 using ELLEDEX.StatTrackingSystem.EventListener;
 using System.Collections;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using ELLEDEX.Loca;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame
 {

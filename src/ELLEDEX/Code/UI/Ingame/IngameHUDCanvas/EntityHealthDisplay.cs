@@ -2,7 +2,7 @@ using ELLEDEX.Entities;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace ELLEDEX.UI.Ingame.EntityHealth
+namespace ELLEDEX.UI.Ingame.EntityHealthBars
 {
     public class EntityHealthDisplay : MonoBehaviour
     {

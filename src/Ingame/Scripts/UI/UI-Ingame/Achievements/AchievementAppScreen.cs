@@ -1,7 +1,7 @@
-using WelroRix.Maths;
-using WelroRix.Unity;
-using WelroRix.Unity.ScriptableObjectVariables;
-using WelroRix.Singletons;
+using LB_Utility.Maths;
+using LB_Utility.Unity;
+using LB_Utility.Unity.ScriptableObjectVariables;
+using LB_Utility.Singletons;
 using ELLEDEX.Achievements;
 using ELLEDEX.Audio;
 using ELLEDEX.Audio.CoreAudio;
@@ -14,7 +14,6 @@ using ELLEDEX.UI.Ingame.Smartphone;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame.AchievementApp
@@ -250,7 +249,7 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
         {
             Achievement_SO achievementSO = m_activeSubCategorySO.arAchievements[m_pointerOverAwardDisplay.iIndex];
 
-            WelroRix.Unity.DebugHelper.Log(
+            LB_Utility.Unity.DebugHelper.Log(
                 $"Collecting {achievementSO.RewardSO.name} of {achievementSO.name}.", LogPrefix.Collection);
 
             achievementSO.RewardSO.UnlockReward();

@@ -1,4 +1,3 @@
-using WelroRix.Unity.ScriptableObjectVariables;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

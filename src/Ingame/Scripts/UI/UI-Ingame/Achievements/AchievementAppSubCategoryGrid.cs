@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using WelroRix.Unity;
+using LB_Utility.Unity;
 using ELLEDEX.Achievements;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.CustomControls;

@@ -1,13 +1,4 @@
-using Coffee.UIEffects;
-using Cysharp.Threading.Tasks;
-using DG.Tweening;
-using Microsoft.Extensions.Logging.Abstractions;
-using ELLEDEX.PlayerSpellSystem;
-using ELLEDEX.UI.Core;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
-using UnityEngine.UI;
-using Vector3 = UnityEngine.Vector3;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection
 {

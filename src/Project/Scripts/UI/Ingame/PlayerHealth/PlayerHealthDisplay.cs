@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
-using MM.Entities;
-using MM.Entities.SubComponents;
-using MM.GameState;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.SubComponents;
+using ELLEDEX.GameState;
 using UnityEngine;
 
 namespace ELLEDEX.UI.Ingame.PlayerHealth

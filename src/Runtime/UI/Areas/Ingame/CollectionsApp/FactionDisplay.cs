@@ -7,7 +7,6 @@ using ELLEDEX.Loca;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame.SmartTooltips;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;

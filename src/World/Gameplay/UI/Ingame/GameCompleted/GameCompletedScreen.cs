@@ -5,7 +5,6 @@ using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Core;
 using NullSave;
-using Rewired;
 using UnityEngine;
 
 namespace ELLEDEX.UI.Ingame.GameCompleted

@@ -3,7 +3,6 @@ using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Core.CustomControls;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame.GenericUnlockUI
 {

@@ -1,5 +1,4 @@
 using ELLEDEX.Entities.PossessionSystem;
-using ELLEDEX.Factions;
 using ELLEDEX.GameState;
 using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using UnityEngine.Events;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 
@@ -257,7 +255,7 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
             if (m_iTotalGridPages <= 1)
                 return;
             int iNewPage = m_iActiveGridPage;
-            WelroRix.Maths.MathHelper.ModifyZeroBasedIndex(ref iNewPage, _iDirection, m_iTotalGridPages);
+            LB_Utility.Maths.MathHelper.ModifyZeroBasedIndex(ref iNewPage, _iDirection, m_iTotalGridPages);
             SetActiveGridPage(iNewPage);
         }
         private void SetActiveGridPage(int _iPage)

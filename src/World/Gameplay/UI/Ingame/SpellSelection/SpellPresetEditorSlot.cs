@@ -1,9 +1,7 @@
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.EntityAbilities.Spells;
-using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.DragDrop;
-using ELLEDEX.UI.Ingame.Smartphone;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
-using WelroRix.Singletons;
-using WelroRix.Unity;
-using WelroRix.Unity.EventManager;
+using LB_Utility.Singletons;
+using LB_Utility.Unity;
+using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GameState;
 using ELLEDEX.UI.Ingame.Smartphone;

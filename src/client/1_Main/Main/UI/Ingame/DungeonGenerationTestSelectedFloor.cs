@@ -1,4 +1,3 @@
-using ELLEDEX.DungeonSystem;
 using TMPro;
 using UnityEngine;
 

@@ -6,7 +6,7 @@ using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.SubComponents;
 using UnityEngine;
-namespace ELLEDEX.UI.Ingame.EntityHealth
+namespace ELLEDEX.UI.Ingame.EntityHealthBars
 {
 	public class EntityHealthUI : IngameHUDCanvas
 	{

@@ -1,12 +1,4 @@
-using Coffee.UIEffects;
-using WelroRix.Unity;
-using ELLEDEX.Achievements;
-using ELLEDEX.Collection;
-using ELLEDEX.PlayerProgression;
-using ELLEDEX.UI.Core.CustomControls;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame
 {

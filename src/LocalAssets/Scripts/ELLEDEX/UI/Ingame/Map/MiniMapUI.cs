@@ -1,11 +1,11 @@
-using WelroRix.Singletons;
-using WelroRix.Unity.EventManager;
-using MM.DungeonSystem;
-using MM.DungeonSystem.DungeonGeneration;
-using MM.Environment;
-using MM.GameState;
-using MM.Hub;
-using MM.World;
+using LB_Utility.Singletons;
+using LB_Utility.Unity.EventManager;
+using ELLEDEX.DungeonSystem;
+using ELLEDEX.DungeonSystem.DungeonGeneration;
+using ELLEDEX.Environment;
+using ELLEDEX.GameState;
+using ELLEDEX.Hub;
+using ELLEDEX.World;
 using TMPro;
 using UnityEngine;
 

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using WelroRix.Maths;
-using WelroRix.Singletons;
-using MM.Database;
-using MM.Entities.PossessionSystem;
-using MM.InputUtils;
-using MM.LostSchoolmates;
-using MM.PlayerProgression;
-using MM.SaveLoad;
+using LB_Utility.Maths;
+using LB_Utility.Singletons;
+using ELLEDEX.Database;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.InputUtils;
+using ELLEDEX.LostSchoolmates;
+using ELLEDEX.PlayerProgression;
+using ELLEDEX.SaveLoad;
 using ELLEDEX.UI.Core;
 using UnityEngine;
 

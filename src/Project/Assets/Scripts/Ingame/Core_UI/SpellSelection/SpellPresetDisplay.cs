@@ -2,12 +2,12 @@ using LB_Utility.Maths;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using LB_Utility.Unity.Extensions;
-using MM.Audio;
-using MM.EntityAbilities;
-using MM.EntityAbilities.Spells;
-using MM.Entities;
-using MM.Entities.PossessionSystem;
-using MM.Entities.SubComponents;
+using ELLEDEX.Audio;
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.EntityAbilities.Spells;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Entities.SubComponents;
 using Rewired;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,7 +136,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
         private void OnPlayerPossessedEntityChanged(Entity _possessedEntity)
         {
-            if (_possessedEntity == ((MM.Entities.EntitySubComponent)m_entityAbilityHandler)?.Entity)
+            if (_possessedEntity == ((ELLEDEX.Entities.EntitySubComponent)m_entityAbilityHandler)?.Entity)
             {
                 return;
             }
@@ -373,7 +373,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
         #endregion
 
         #region Cast Ability Recovery
-        private void OnAbilityStateMachineSpellRecoveryUpdate(System.Collections.Generic.List<MM.EntityAbilities.IAbilityGetter> _liSpellsInRecovery, System.Collections.Generic.List<(float, float)> _liSpellRecoveryEnterTimes)
+        private void OnAbilityStateMachineSpellRecoveryUpdate(System.Collections.Generic.List<ELLEDEX.EntityAbilities.IAbilityGetter> _liSpellsInRecovery, System.Collections.Generic.List<(float, float)> _liSpellRecoveryEnterTimes)
         {
             for (int i = 0; i < _liSpellsInRecovery.Count; i++)
             {

@@ -1,6 +1,6 @@
-using DialogueSystem;
-using EntitySystem;
-using GameState;
+using ELLEDEX.DialogueSystem;
+using ELLEDEX.Entities;
+using ELLEDEX.GameState;
 using LB_Utility.Singletons;
 using ELLEDEX.Audio;
 using ELLEDEX.GameConstants;

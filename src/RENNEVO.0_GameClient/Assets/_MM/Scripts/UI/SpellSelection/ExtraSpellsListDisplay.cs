@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ELLEDEX.Artifacts;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.EntityAbilities.Spells;
 using LB_Utility.Maths;

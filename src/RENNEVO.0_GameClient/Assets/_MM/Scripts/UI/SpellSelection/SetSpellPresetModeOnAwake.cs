@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using UnityEngine;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection

@@ -1,8 +1,8 @@
-using WelroRix.Singletons;
-using MM.Database;
-using MM.EntityAbilities;
-using MM.EntityAbilities.Spells;
-using MM.InputUtils;
+using LB_Utility.Singletons;
+using ELLEDEX.Database;
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.EntityAbilities.Spells;
+using ELLEDEX.InputUtils;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.DragDrop;
 using ELLEDEX.UI.Ingame.Smartphone;
@@ -11,12 +11,11 @@ using Rewired;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using MM.Artifacts;
-using MM.Audio;
-using MM.Consumables;
-using MM.Entities.PossessionSystem;
+using ELLEDEX.Artifacts;
+using ELLEDEX.Audio;
+using ELLEDEX.Consumables;
+using ELLEDEX.Entities.PossessionSystem;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection {
     public class SpellPresetEditor : SmartphoneAppScreen, IDragDropEnvironment {

@@ -1,11 +1,8 @@
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.CustomControls;
 using ELLEDEX.UI.Ingame.CollectionApp;
-using ELLEDEX.Loca;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame

@@ -1,7 +1,5 @@
 using LB_Utility.Unity;
 using LB_Utility.Unity.Extensions;
-using ELLEDEX.Audio;
-using ELLEDEX.GenericGameEvents;
 using System.Collections;
 using UnityEngine;
 

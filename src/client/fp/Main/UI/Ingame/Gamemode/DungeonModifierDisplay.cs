@@ -1,5 +1,4 @@
 using ELLEDEX.Loca;
-using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using MM.Interactables;
+using ELLEDEX.Interactables;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

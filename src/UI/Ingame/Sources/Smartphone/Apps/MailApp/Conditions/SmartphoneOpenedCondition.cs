@@ -1,7 +1,7 @@
-using MM.AbilityEffects;
-using MM.DataConditions.GenericDataConditionComparers;
-using MM.Entities;
-using MM.Entities.DataConditions;
+using ELLEDEX.AbilityEffects;
+using ELLEDEX.DataConditions.GenericDataConditionComparers;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.DataConditions;
 using ELLEDEX.UI.Ingame.Smartphone;
 
 

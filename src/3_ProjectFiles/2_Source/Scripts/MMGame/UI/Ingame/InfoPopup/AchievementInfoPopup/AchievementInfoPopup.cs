@@ -5,7 +5,6 @@ using ELLEDEX.Entities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 
 namespace ELLEDEX.UI.Ingame.InfoPopup {

@@ -11,12 +11,8 @@ using ELLEDEX.PlayerProgression;
 using ELLEDEX.World.Story;
 using NullSave;
 using Rewired;
-using TMPro;
 using UnityEngine;
-using UnityEngine.Localization;
 using UnityEngine.Localization.Components;
-using static ELLEDEX.Entities.EntityManager;
-using static ELLEDEX.InputUtils.RewiredControllerManager;
 
 namespace ELLEDEX.UI.Ingame.Interaction {
     /// <summary>

@@ -8,16 +8,14 @@ using SFB;
 
 using UnityEngine;
 using UnityEngine.AddressableAssets;
-using UnityEngine.Events;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 
 using TMPro;
 
-using Rewired;
 
-using WelroRix.Singletons;
-using WelroRix.Unity;
+using LB_Utility.Singletons;
+using LB_Utility.Unity;
 
 using ELLEDEX.UI.Core;
 using ELLEDEX.SceneManagement;
@@ -425,7 +423,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 		public void PrepareGenerationTest()
         {
 			m_bComparisonEqual = true;
-			strTestStartTime = System.DateTime.Now.ToString("yyyy:ELLEDEX:dd:H:m:ss").Replace(':', '-');
+			strTestStartTime = System.DateTime.Now.ToString("yyyy:MM:dd:H:m:ss").Replace(':', '-');
 			DebugWriter.ClearDebugLines();
 
 			liCachedAbilityGetter = PlayerEntityController.DebugSetUnlockedAbilities(m_hashSelectedAbilities.ToList());
