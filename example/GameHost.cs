@@ -1,0 +1,461 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using ELLEDEX.DialogueSystem;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Entities.SubComponents;
+using ELLEDEX.GameState;
+using ELLEDEX.UI.Core.BuildInfoDisplay;
+using ELLEDEX.UI.Ingame;
+using ELLEDEX.UI.Ingame.PauseMenu;
+using ELLEDEX.UI.Ingame.PlayerHealth;
+using ELLEDEX.World.Story;
+using LB_Utility.Unity.EventManager;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The in-game scene with Unity's part done in code: builds the scene, runs the game's initialisation and the
+    /// player loop, and carries out commands, one a line.
+    /// </summary>
+    public sealed partial class GameHost : IDisposable
+    {
+        public const float c_fFrameTime = 1f / 30f;
+
+        private readonly TextWriter m_writer;
+        private readonly Dictionary<string, Action<string[]>> m_dictCommands = new Dictionary<string, Action<string[]>>();
+        private readonly List<string> m_liLoggedErrors = new List<string>();
+        private SceneBuilder m_builder;
+        private Transform m_tWorld;
+
+        public GameHost(TextWriter _writer)
+        {
+            m_writer = _writer;
+            Application.logMessageReceived += OnLogMessageReceived;
+            RegisterCommands();
+            Engine.UnloadScene();
+            Engine.BeginLoad();
+            try
+            {
+                m_builder = new SceneBuilder();
+                BuildScene(m_builder);
+            }
+            finally
+            {
+                Engine.EndLoad();
+            }
+            Engine.Frame(c_fFrameTime);
+        }
+
+        /// <summary>
+        /// Errors and exceptions that the game logged.
+        /// </summary>
+        public IReadOnlyList<string> liLoggedErrors
+        {
+            get { return m_liLoggedErrors; }
+        }
+
+        public void Dispose()
+        {
+            Engine.UnloadScene();
+            Application.logMessageReceived -= OnLogMessageReceived;
+        }
+
+        private void OnLogMessageReceived(string _strCondition, string _strStackTrace, LogType _eType)
+        {
+            if (_eType == LogType.Error || _eType == LogType.Exception)
+            {
+                m_liLoggedErrors.Add(_strCondition);
+            }
+        }
+
+        #region Scene
+
+        private void BuildScene(SceneBuilder _builder)
+        {
+            GameObject goManagers = _builder.Create("[Managers]", null);
+            _builder.Add(goManagers, typeof(UnityEventManager<GeneralGameEvent>));
+            _builder.Add(goManagers, typeof(UnityEventManager<PlayerEntityEvent>));
+            _builder.Add(goManagers, typeof(StoryStateHandler));
+            _builder.Add(goManagers, typeof(EntityPossessionManager));
+
+            IngameHUD ingameHUD = BuildIngameHUD(_builder);
+
+            GameObject goHudOptions = _builder.Create("HUDOptions", null);
+            _builder.Create("ShowIngameUiToggle", goHudOptions.transform, typeof(ShowIngameUiToggle));
+
+            _builder.Create<BuildInfoDisplay>("BuildInfoDisplay", null);
+            m_tWorld = _builder.Create("World", null).transform;
+
+            _builder.SetCollectionSize(typeof(CoreSceneInitializer), "m_arInitializables", 0);
+            CoreSceneInitializer initializer = _builder.Create<CoreSceneInitializer>("[CoreSceneInitializer]", null);
+            SceneBuilder.Set(initializer, "m_arInitializables", new MonoBehaviour[] { ingameHUD });
+        }
+
+        /// <summary>
+        /// The HUD canvases by flag; a flag whose canvas is not in the build yet gets a plain IngameHUDCanvas.
+        /// </summary>
+        private static readonly (string, IngameHUDCanvasFlags, Type)[] s_arHudCanvases =
+        {
+            ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(IngameHUDCanvas)),
+            ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(IngameHUDCanvas)),
+            ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
+            ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
+            ("Combat", IngameHUDCanvasFlags.Combat, typeof(IngameHUDCanvas)),
+            ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
+            ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
+            ("Resources", IngameHUDCanvasFlags.Resources, typeof(IngameHUDCanvas)),
+            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
+            ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(IngameHUDCanvas)),
+        };
+
+        private IngameHUD BuildIngameHUD(SceneBuilder _builder)
+        {
+            _builder.SetCollectionSize(typeof(PlayerHealthFragmentContainer), "m_arFragments", 2);
+            GameObject goHud = _builder.Create("IngameHUD", null, typeof(Canvas));
+            foreach ((string strName, IngameHUDCanvasFlags eFlag, Type type) in s_arHudCanvases)
+            {
+                GameObject goCanvas = _builder.Create(strName, goHud.transform);
+                SceneBuilder.Set(_builder.Add(goCanvas, type), "m_eCanvasFlag", eFlag);
+            }
+            PlayerHealthUI playerHealthUI = goHud.GetComponentInChildren<PlayerHealthUI>(true);
+            SceneBuilder.Set(SceneBuilder.Get(playerHealthUI, "m_healthDisplayP2"), "m_iPlayerId", 1);
+
+            _builder.SetCollectionSize(typeof(IngameHUD), "m_arCanvases", 0);
+            IngameHUD ingameHUD = (IngameHUD)_builder.Add(goHud, typeof(IngameHUD));
+            typeof(IngameHUD).GetMethod("EditorCacheChildCanvases", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ingameHUD, null);
+            return ingameHUD;
+        }
+
+        #endregion
+
+        #region Commands
+
+        public void Run(TextReader _reader)
+        {
+            string strLine;
+            while ((strLine = _reader.ReadLine()) != null)
+            {
+                Execute(strLine);
+            }
+        }
+
+        /// <summary>
+        /// Carries out one command line; a bad command prints why and changes nothing else.
+        /// </summary>
+        public void Execute(string _strLine)
+        {
+            string strLine = _strLine.Trim();
+            if (strLine.Length == 0 || strLine.StartsWith("#"))
+            {
+                return;
+            }
+            m_writer.WriteLine("> " + strLine);
+            string[] arWords = strLine.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (!m_dictCommands.TryGetValue(arWords[0], out Action<string[]> command))
+            {
+                m_writer.WriteLine("error: unknown command '" + arWords[0] + "'");
+                return;
+            }
+            try
+            {
+                command(arWords);
+            }
+            catch (CommandException exception)
+            {
+                m_writer.WriteLine("error: " + exception.Message);
+            }
+        }
+
+        private sealed class CommandException : Exception
+        {
+            public CommandException(string _strMessage) : base(_strMessage)
+            {
+            }
+        }
+
+        private void RegisterCommands()
+        {
+            m_dictCommands["frames"] = _ar => RunFrames(iArg(_ar, 1));
+            m_dictCommands["wait"] = _ar => RunFrames((int)Math.Ceiling(fArg(_ar, 1) / c_fFrameTime));
+            m_dictCommands["show"] = _ar => m_writer.Write(Show(_ar.Length > 1 ? _ar[1] : null));
+            m_dictCommands["toggle"] = _ar => World(() => ClickToggle(Find(strArg(_ar, 1)).GetComponent<Toggle>()));
+            m_dictCommands["state"] = _ar => World(() => GameStateManager.SetGameState(eArg<GameStateManager.GameState>(_ar, 1)));
+            m_dictCommands["coop"] = _ar => World(() => GameStateManager.SetCoopMode(bOnOff(_ar, 1)));
+            m_dictCommands["dialogue"] = _ar => World(() => DialogueHandler.SetIsInDialogue(bOnOff(_ar, 1)));
+            m_dictCommands["tutorial"] = _ar => World(() => Tutorial(strArg(_ar, 1)));
+            m_dictCommands["hudblocker"] = _ar => World(() => UnityEventManager<GeneralGameEvent>.Instance.TriggerEvent(new IngameHudVisibilityBlockerEvent(strArg(_ar, 1) switch
+            {
+                "add" => true,
+                "remove" => false,
+                _ => throw new CommandException("hudblocker takes add or remove")
+            })));
+            m_dictCommands["story"] = _ar => World(() => Story(_ar));
+            m_dictCommands["spawn"] = _ar => World(() => Spawn(strArg(_ar, 1), fArg(_ar, 2), fArg(_ar, 3), _ar.Length > 4 ? fArg(_ar, 4) : 0f));
+            m_dictCommands["possess"] = _ar => World(() => EntityPossessionManager.Instance.GetPlayerController(iPlayerArg(_ar, 2)).PossessEntity(FindEntity(strArg(_ar, 1))));
+            m_dictCommands["damage"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().TakeDamage(fArg(_ar, 2)));
+            m_dictCommands["heal"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().Heal(fArg(_ar, 2)));
+            m_dictCommands["shield"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().AddShield(fArg(_ar, 2)));
+            m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
+        }
+
+        private static void RunFrames(int _iFrames)
+        {
+            for (int i = 0; i < _iFrames; i++)
+            {
+                Engine.Frame(c_fFrameTime);
+            }
+        }
+
+        /// <summary>
+        /// A command of the world happens during a frame, which then runs to its end.
+        /// </summary>
+        private static void World(Action _action)
+        {
+            _action();
+            Engine.Frame(c_fFrameTime);
+        }
+
+        private static void ClickToggle(Toggle _toggle)
+        {
+            if (_toggle == null || !_toggle.isActiveAndEnabled || !_toggle.IsInteractable())
+            {
+                throw new CommandException("no toggle there that can be clicked");
+            }
+            _toggle.isOn = !_toggle.isOn;
+        }
+
+        private static void Tutorial(string _strStep)
+        {
+            switch (_strStep)
+            {
+                case "on":
+                case "off":
+                    TutorialHandler.SetTutorialState(_strStep == "on");
+                    break;
+                case "firstspell":
+                    TutorialHandler.AcquireFirstSpell();
+                    break;
+                case "exitroom":
+                    TutorialHandler.EnterTutorialExitRoom();
+                    break;
+                default:
+                    throw new CommandException("tutorial takes on, off, firstspell or exitroom");
+            }
+        }
+
+        private static void Story(string[] _arWords)
+        {
+            if (strArg(_arWords, 1) == "off")
+            {
+                StoryStateHandler.SetActiveStorySequence(null);
+                return;
+            }
+            StorySequence_SO storySequenceSO = ScriptableObject.CreateInstance<StorySequence_SO>();
+            storySequenceSO.name = _arWords[1];
+            SceneBuilder.Set(storySequenceSO, "m_bShowPlayerResources", _arWords.Length > 2 && _arWords[2] == "resources");
+            StoryStateHandler.SetActiveStorySequence(storySequenceSO);
+        }
+
+        private void Spawn(string _strName, float _fHealth, float _fMaxHealth, float _fShield)
+        {
+            if (m_tWorld.Find(_strName) != null)
+            {
+                throw new CommandException("an entity named " + _strName + " is already there");
+            }
+            Engine.BeginLoad();
+            try
+            {
+                GameObject goEntity = m_builder.Create(_strName, m_tWorld, typeof(Entity));
+                EntityHealth entityHealth = (EntityHealth)m_builder.Add(goEntity, typeof(EntityHealth));
+                SceneBuilder.Set(entityHealth, "m_fMaxHealth", _fMaxHealth);
+                SceneBuilder.Set(entityHealth, "m_fStartHealth", _fHealth);
+                SceneBuilder.Set(entityHealth, "m_fStartShieldHealth", _fShield);
+                m_builder.Create("GroundMarker", goEntity.transform, typeof(PlayerGroundMarker));
+                m_builder.Create("TargetingTrigger", goEntity.transform, typeof(PlayerTargetingTrigger));
+            }
+            finally
+            {
+                Engine.EndLoad();
+            }
+        }
+
+        #endregion
+
+        #region Arguments and lookups
+
+        private static string strArg(string[] _arWords, int _iIndex)
+        {
+            if (_arWords.Length <= _iIndex)
+            {
+                throw new CommandException(_arWords[0] + " needs more arguments");
+            }
+            return _arWords[_iIndex];
+        }
+
+        private static float fArg(string[] _arWords, int _iIndex)
+        {
+            if (!float.TryParse(strArg(_arWords, _iIndex), NumberStyles.Float, CultureInfo.InvariantCulture, out float fValue))
+            {
+                throw new CommandException("'" + _arWords[_iIndex] + "' is not a number");
+            }
+            return fValue;
+        }
+
+        private static int iArg(string[] _arWords, int _iIndex)
+        {
+            if (!int.TryParse(strArg(_arWords, _iIndex), NumberStyles.Integer, CultureInfo.InvariantCulture, out int iValue) || iValue < 0)
+            {
+                throw new CommandException("'" + _arWords[_iIndex] + "' is not a count");
+            }
+            return iValue;
+        }
+
+        /// <summary>
+        /// Player 1 or 2 (default 1) as the game's zero-based player index.
+        /// </summary>
+        private static int iPlayerArg(string[] _arWords, int _iIndex)
+        {
+            int iPlayer = _arWords.Length > _iIndex ? iArg(_arWords, _iIndex) : 1;
+            if (iPlayer != 1 && iPlayer != 2)
+            {
+                throw new CommandException("player is 1 or 2");
+            }
+            return iPlayer - 1;
+        }
+
+        private static bool bOnOff(string[] _arWords, int _iIndex)
+        {
+            return strArg(_arWords, _iIndex) switch
+            {
+                "on" => true,
+                "off" => false,
+                _ => throw new CommandException(_arWords[0] + " takes on or off")
+            };
+        }
+
+        private static T eArg<T>(string[] _arWords, int _iIndex) where T : struct, Enum
+        {
+            if (!Enum.TryParse(strArg(_arWords, _iIndex), true, out T eValue))
+            {
+                throw new CommandException("'" + _arWords[_iIndex] + "' is not one of " + string.Join(", ", Enum.GetNames(typeof(T))));
+            }
+            return eValue;
+        }
+
+        private Entity FindEntity(string _strName)
+        {
+            Transform tEntity = m_tWorld.Find(_strName);
+            Entity entity = tEntity == null ? null : tEntity.GetComponent<Entity>();
+            if (entity == null)
+            {
+                throw new CommandException("no entity named " + _strName);
+            }
+            return entity;
+        }
+
+        /// <summary>
+        /// The object at a path of names from a root of the scene, e.g. IngameHUD/PlayerHealth.
+        /// </summary>
+        public static GameObject Find(string _strPath)
+        {
+            string[] arNames = _strPath.Split('/');
+            foreach (GameObject goRoot in Engine.GetRootGameObjects())
+            {
+                if (goRoot.name != arNames[0])
+                {
+                    continue;
+                }
+                Transform found = arNames.Length == 1 ? goRoot.transform : goRoot.transform.Find(string.Join("/", arNames, 1, arNames.Length - 1));
+                if (found != null)
+                {
+                    return found.gameObject;
+                }
+            }
+            throw new CommandException("nothing at " + _strPath);
+        }
+
+        #endregion
+
+        #region Show
+
+        /// <summary>
+        /// The active objects below a path (or the whole scene) as they would be seen: one line an object with its path
+        /// and what it shows. Below a disabled Canvas nothing is drawn, so nothing is listed.
+        /// </summary>
+        public string Show(string _strPath = null)
+        {
+            StringBuilder builder = new StringBuilder();
+            if (_strPath == null)
+            {
+                foreach (GameObject goRoot in Engine.GetRootGameObjects())
+                {
+                    ShowObject(goRoot, goRoot.name, builder);
+                }
+            }
+            else
+            {
+                ShowObject(Find(_strPath), _strPath, builder);
+            }
+            return builder.ToString();
+        }
+
+        private static void ShowObject(GameObject _go, string _strPath, StringBuilder _builder)
+        {
+            if (!_go.activeInHierarchy)
+            {
+                return;
+            }
+            List<string> liParts = new List<string>();
+            bool bDrawn = true;
+            foreach (Component component in _go.GetComponents<Component>())
+            {
+                switch (component)
+                {
+                    case Canvas canvas:
+                        liParts.Add(canvas.enabled ? "canvas on" : "canvas off");
+                        bDrawn = canvas.enabled;
+                        break;
+                    case CanvasGroup canvasGroup:
+                        liParts.Add("alpha " + canvasGroup.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+                        break;
+                    case TMP_Text text:
+                        liParts.Add("text \"" + text.text + "\"");
+                        break;
+                    case Image image:
+                        liParts.Add("image " + (image.sprite == null ? "no sprite" : image.sprite.name) + " " + image.color + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+                        break;
+                    case Toggle toggle:
+                        liParts.Add(toggle.isOn ? "toggle on" : "toggle off");
+                        break;
+                    case Animation animation when animation.isPlaying:
+                        liParts.Add("animation playing");
+                        break;
+                }
+            }
+            _builder.Append(_strPath);
+            if (liParts.Count > 0)
+            {
+                _builder.Append(" [").Append(string.Join("; ", liParts)).Append(']');
+            }
+            _builder.AppendLine();
+            if (!bDrawn)
+            {
+                return;
+            }
+            foreach (Transform child in _go.transform)
+            {
+                ShowObject(child.gameObject, _strPath + "/" + child.name, _builder);
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+
+namespace ELLEDEX.Entities
+{
+    /// <summary>
+    /// Finds the targets in front of a player's entity and shows where it aims; the aim is hidden while the ingame UI is switched off.
+    /// </summary>
+    public class PlayerTargetingTrigger : MonoBehaviour
+    {
+        public static Action<bool> OnIngameUIToggled;
+
+        [SerializeField]
+        private GameObject m_goTargetingVisuals = null;
+
+        private void Awake()
+        {
+            OnIngameUIToggled += SetVisualsActive;
+        }
+
+        private void OnDestroy()
+        {
+            OnIngameUIToggled -= SetVisualsActive;
+        }
+
+        private void SetVisualsActive(bool _bShow)
+        {
+            m_goTargetingVisuals.SetActive(_bShow);
+        }
+    }
+}

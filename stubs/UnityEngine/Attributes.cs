@@ -1,0 +1,39 @@
+// Stand-in for the attributes of UnityEngine that src uses (Unity is not available here).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public Type m_Type1;
+
+        public RequireComponent(Type _requiredComponent)
+        {
+            m_Type0 = _requiredComponent;
+        }
+
+        public RequireComponent(Type _requiredComponent, Type _requiredComponent2)
+        {
+            m_Type0 = _requiredComponent;
+            m_Type1 = _requiredComponent2;
+        }
+    }
+
+    /// <summary>
+    /// Adds a command to the component's context menu in Unity's editor; the start has no editor.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string _strItemName)
+        {
+        }
+    }
+}

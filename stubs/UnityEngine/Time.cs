@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Time (Unity is not available here): the clock that Engine.Frame advances.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+
+        internal static void Advance(float _fDeltaTime)
+        {
+            frameCount++;
+            unscaledDeltaTime = _fDeltaTime;
+            deltaTime = _fDeltaTime * timeScale;
+            unscaledTime += unscaledDeltaTime;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}

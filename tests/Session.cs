@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ELLEDEX.DialogueSystem;
+using ELLEDEX.GameState;
+using ELLEDEX.World.Story;
+using Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// A fresh start of the in-game scene, driven by the start's commands. The game's static state is set back to a
+    /// new game's first, through the game's own calls.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        private readonly StringWriter m_writer = new StringWriter();
+
+        public GameHost Host { get; }
+
+        public Session()
+        {
+            DialogueHandler.SetIsInDialogue(false);
+            TutorialHandler.SetTutorialState(false);
+            StoryStateHandler.SetActiveStorySequence(null);
+            GameStateManager.SetCoopMode(false);
+            GameStateManager.SetGameState(GameStateManager.GameState.MainMenu);
+            Host = new GameHost(m_writer);
+        }
+
+        /// <summary>
+        /// Runs the lines and returns what they printed.
+        /// </summary>
+        public string Run(params string[] _arLines)
+        {
+            m_writer.GetStringBuilder().Clear();
+            foreach (string strLine in _arLines)
+            {
+                Host.Execute(strLine);
+            }
+            return m_writer.ToString();
+        }
+
+        /// <summary>
+        /// The line that `show` prints for the object at the path, or null when it is not shown.
+        /// </summary>
+        public string Shown(string _strPath)
+        {
+            return Host.Show().Split('\n').Select(_str => _str.TrimEnd('\r')).FirstOrDefault(_str => _str == _strPath || _str.StartsWith(_strPath + " ["));
+        }
+
+        public bool bCanvasOn(string _strPath)
+        {
+            string strLine = Shown(_strPath);
+            return strLine != null && strLine.Contains("canvas on");
+        }
+
+        /// <summary>
+        /// How many lines of `show` below the path match the pattern.
+        /// </summary>
+        public int iCount(string _strPath, string _strPattern)
+        {
+            return Host.Show(_strPath).Split('\n').Count(_str => Regex.IsMatch(_str, _strPattern));
+        }
+
+        public void Dispose()
+        {
+            Assert.Empty(Host.liLoggedErrors);
+            Host.Dispose();
+        }
+    }
+}
