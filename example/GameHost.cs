@@ -5,14 +5,14 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using ELLEDEX.DialogueSystem;
+using ELLEDEX.DungeonSystem.DungeonGeneration;
+using ELLEDEX.Hub;
+using ELLEDEX.PlayerProgression;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.GameState;
-using ELLEDEX.UI.Core.BuildInfoDisplay;
 using ELLEDEX.UI.Ingame;
-using ELLEDEX.UI.Ingame.PauseMenu;
-using ELLEDEX.UI.Ingame.PlayerHealth;
 using ELLEDEX.World.Story;
 using LB_Utility.Unity.EventManager;
 using TMPro;
@@ -35,11 +35,23 @@ namespace Example
         private SceneBuilder m_builder;
         private Transform m_tWorld;
 
-        public GameHost(TextWriter _writer)
+        /// <summary>
+        /// Starts the in-game scene; the player's files are kept in _strSaveFolder (Application.persistentDataPath).
+        /// </summary>
+        public GameHost(TextWriter _writer, string _strSaveFolder)
         {
             m_writer = _writer;
             Application.logMessageReceived += OnLogMessageReceived;
+            Engine.SetPersistentDataPath(_strSaveFolder);
             RegisterCommands();
+            LoadScene();
+        }
+
+        /// <summary>
+        /// Loads the in-game scene anew, as when the game is started from the main menu.
+        /// </summary>
+        private void LoadScene()
+        {
             Engine.UnloadScene();
             Engine.BeginLoad();
             try
@@ -64,7 +76,7 @@ namespace Example
 
         public void Dispose()
         {
-            Engine.UnloadScene();
+            Engine.Quit();
             Application.logMessageReceived -= OnLogMessageReceived;
         }
 
@@ -75,66 +87,6 @@ namespace Example
                 m_liLoggedErrors.Add(_strCondition);
             }
         }
-
-        #region Scene
-
-        private void BuildScene(SceneBuilder _builder)
-        {
-            GameObject goManagers = _builder.Create("[Managers]", null);
-            _builder.Add(goManagers, typeof(UnityEventManager<GeneralGameEvent>));
-            _builder.Add(goManagers, typeof(UnityEventManager<PlayerEntityEvent>));
-            _builder.Add(goManagers, typeof(StoryStateHandler));
-            _builder.Add(goManagers, typeof(EntityPossessionManager));
-
-            IngameHUD ingameHUD = BuildIngameHUD(_builder);
-
-            GameObject goHudOptions = _builder.Create("HUDOptions", null);
-            _builder.Create("ShowIngameUiToggle", goHudOptions.transform, typeof(ShowIngameUiToggle));
-
-            _builder.Create<BuildInfoDisplay>("BuildInfoDisplay", null);
-            m_tWorld = _builder.Create("World", null).transform;
-
-            _builder.SetCollectionSize(typeof(CoreSceneInitializer), "m_arInitializables", 0);
-            CoreSceneInitializer initializer = _builder.Create<CoreSceneInitializer>("[CoreSceneInitializer]", null);
-            SceneBuilder.Set(initializer, "m_arInitializables", new MonoBehaviour[] { ingameHUD });
-        }
-
-        /// <summary>
-        /// The HUD canvases by flag; a flag whose canvas is not in the build yet gets a plain IngameHUDCanvas.
-        /// </summary>
-        private static readonly (string, IngameHUDCanvasFlags, Type)[] s_arHudCanvases =
-        {
-            ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(IngameHUDCanvas)),
-            ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(IngameHUDCanvas)),
-            ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
-            ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
-            ("Combat", IngameHUDCanvasFlags.Combat, typeof(IngameHUDCanvas)),
-            ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
-            ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
-            ("Resources", IngameHUDCanvasFlags.Resources, typeof(IngameHUDCanvas)),
-            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
-            ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(IngameHUDCanvas)),
-        };
-
-        private IngameHUD BuildIngameHUD(SceneBuilder _builder)
-        {
-            _builder.SetCollectionSize(typeof(PlayerHealthFragmentContainer), "m_arFragments", 2);
-            GameObject goHud = _builder.Create("IngameHUD", null, typeof(Canvas));
-            foreach ((string strName, IngameHUDCanvasFlags eFlag, Type type) in s_arHudCanvases)
-            {
-                GameObject goCanvas = _builder.Create(strName, goHud.transform);
-                SceneBuilder.Set(_builder.Add(goCanvas, type), "m_eCanvasFlag", eFlag);
-            }
-            PlayerHealthUI playerHealthUI = goHud.GetComponentInChildren<PlayerHealthUI>(true);
-            SceneBuilder.Set(SceneBuilder.Get(playerHealthUI, "m_healthDisplayP2"), "m_iPlayerId", 1);
-
-            _builder.SetCollectionSize(typeof(IngameHUD), "m_arCanvases", 0);
-            IngameHUD ingameHUD = (IngameHUD)_builder.Add(goHud, typeof(IngameHUD));
-            typeof(IngameHUD).GetMethod("EditorCacheChildCanvases", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ingameHUD, null);
-            return ingameHUD;
-        }
-
-        #endregion
 
         #region Commands
 
@@ -186,7 +138,11 @@ namespace Example
             m_dictCommands["frames"] = _ar => RunFrames(iArg(_ar, 1));
             m_dictCommands["wait"] = _ar => RunFrames((int)Math.Ceiling(fArg(_ar, 1) / c_fFrameTime));
             m_dictCommands["show"] = _ar => m_writer.Write(Show(_ar.Length > 1 ? _ar[1] : null));
-            m_dictCommands["toggle"] = _ar => World(() => ClickToggle(Find(strArg(_ar, 1)).GetComponent<Toggle>()));
+            m_dictCommands["click"] = _ar => World(() => Click(Find(strArg(_ar, 1))));
+            m_dictCommands["toggle"] = m_dictCommands["click"];
+            m_dictCommands["press"] = _ar => Press(iActionArg(_ar, 1), iPlayerArg(_ar, 2), 1);
+            m_dictCommands["hold"] = _ar => Press(iActionArg(_ar, 1), iPlayerArg(_ar, 3), (int)Math.Ceiling(fArg(_ar, 2) / c_fFrameTime));
+            m_dictCommands["newgame"] = _ar => NewGame(_ar.Length > 1 && _ar[1] == "story");
             m_dictCommands["state"] = _ar => World(() => GameStateManager.SetGameState(eArg<GameStateManager.GameState>(_ar, 1)));
             m_dictCommands["coop"] = _ar => World(() => GameStateManager.SetCoopMode(bOnOff(_ar, 1)));
             m_dictCommands["dialogue"] = _ar => World(() => DialogueHandler.SetIsInDialogue(bOnOff(_ar, 1)));
@@ -203,6 +159,24 @@ namespace Example
             m_dictCommands["damage"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().TakeDamage(fArg(_ar, 2)));
             m_dictCommands["heal"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().Heal(fArg(_ar, 2)));
             m_dictCommands["shield"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().AddShield(fArg(_ar, 2)));
+            m_dictCommands["arena"] = _ar => World(() =>
+            {
+                if (bOnOff(_ar, 1))
+                {
+                    ArenaManager.Instance.StartEncounter();
+                }
+                else
+                {
+                    ArenaManager.Instance.AbortEncounter();
+                }
+            });
+            m_dictCommands["seed"] = _ar => World(() => DungeonGenerationManager.GenerateDungeon(strArg(_ar, 1)));
+            m_dictCommands["milestone"] = _ar => World(() =>
+            {
+                ProgressionMilestoneBase_SO milestoneSO = ScriptableObject.CreateInstance<ProgressionMilestoneBase_SO>();
+                milestoneSO.name = strArg(_ar, 1);
+                ProgressionSaveData.bUnlockProgressionMilestone(milestoneSO);
+            });
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
@@ -223,13 +197,64 @@ namespace Example
             Engine.Frame(c_fFrameTime);
         }
 
-        private static void ClickToggle(Toggle _toggle)
+        /// <summary>
+        /// Holds the button of an action for some frames and lets it go for a frame.
+        /// </summary>
+        private static void Press(int _iActionId, int _iPlayer, int _iFrames)
         {
-            if (_toggle == null || !_toggle.isActiveAndEnabled || !_toggle.IsInteractable())
+            Rewired.Player player = Rewired.ReInput.players.GetPlayer(_iPlayer);
+            player.SetButton(_iActionId, true);
+            RunFrames(_iFrames);
+            player.SetButton(_iActionId, false);
+            RunFrames(1);
+        }
+
+        /// <summary>
+        /// Clicks a Button or Toggle as the pointer would: it must be seen, reached by a raycaster and interactable.
+        /// </summary>
+        private static void Click(GameObject _go)
+        {
+            Selectable selectable = _go.GetComponent<Selectable>();
+            if (selectable == null || !selectable.isActiveAndEnabled || !selectable.IsInteractable() || !bReachedByPointer(_go))
             {
-                throw new CommandException("no toggle there that can be clicked");
+                throw new CommandException("nothing at " + _go.name + " that can be clicked");
             }
-            _toggle.isOn = !_toggle.isOn;
+            if (selectable is Toggle toggle)
+            {
+                toggle.isOn = !toggle.isOn;
+            }
+            else if (selectable is Button button)
+            {
+                button.onClick.Invoke();
+            }
+        }
+
+        private static bool bReachedByPointer(GameObject _go)
+        {
+            bool bRaycaster = false;
+            for (Transform t = _go.transform; t != null; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                CanvasGroup canvasGroup = t.GetComponent<CanvasGroup>();
+                if ((canvas != null && !canvas.enabled) || (canvasGroup != null && (canvasGroup.alpha <= 0f || !canvasGroup.blocksRaycasts)))
+                {
+                    return false;
+                }
+                GraphicRaycaster raycaster = t.GetComponent<GraphicRaycaster>();
+                bRaycaster |= raycaster != null && raycaster.enabled;
+            }
+            return bRaycaster;
+        }
+
+        /// <summary>
+        /// The main menu starts the game anew (with the story or not): the in-game scene is loaded again.
+        /// </summary>
+        private void NewGame(bool _bStory)
+        {
+            GameStateManager.bGameStartedInMenu = true;
+            GameStateManager.bStoryEnabled = _bStory;
+            GameStateManager.SetGameState(GameStateManager.GameState.PlayingCampaign);
+            LoadScene();
         }
 
         private static void Tutorial(string _strStep)
@@ -319,6 +344,19 @@ namespace Example
         }
 
         /// <summary>
+        /// An action by its name in RewiredConsts.Actions.
+        /// </summary>
+        private static int iActionArg(string[] _arWords, int _iIndex)
+        {
+            FieldInfo field = typeof(RewiredConsts.Actions).GetField(strArg(_arWords, _iIndex), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+            if (field == null)
+            {
+                throw new CommandException("'" + _arWords[_iIndex] + "' is not an action");
+            }
+            return (int)field.GetValue(null);
+        }
+
+        /// <summary>
         /// Player 1 or 2 (default 1) as the game's zero-based player index.
         /// </summary>
         private static int iPlayerArg(string[] _arWords, int _iIndex)
@@ -403,6 +441,10 @@ namespace Example
             else
             {
                 ShowObject(Find(_strPath), _strPath, builder);
+                if (builder.Length == 0)
+                {
+                    builder.AppendLine(_strPath + " (not shown)");
+                }
             }
             return builder.ToString();
         }
@@ -425,6 +467,10 @@ namespace Example
                         break;
                     case CanvasGroup canvasGroup:
                         liParts.Add("alpha " + canvasGroup.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+                        bDrawn &= canvasGroup.alpha > 0f;
+                        break;
+                    case Button button:
+                        liParts.Add(button.IsInteractable() ? "button" : "button, not interactable");
                         break;
                     case TMP_Text text:
                         liParts.Add("text \"" + text.text + "\"");

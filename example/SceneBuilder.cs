@@ -3,14 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Example
 {
     /// <summary>
     /// Does what Unity's scene and prefab files do: creates objects and fills the serialized fields of the game's
-    /// components. A component field gets the object's own Transform, Canvas or CanvasGroup, or a [RequireComponent]
-    /// part, else a child object with that component; `p_` fields get a template that lives under the inactive
+    /// components. A component field gets the object's own part (see bBelongsToOwner), else a child object with that
+    /// component; `p_` fields get a template that lives under the inactive
     /// [Prefabs] root; arrays and lists get two elements; ScriptableObjects and other assets are created; values that a
     /// scene sets by hand are given with Set.
     /// </summary>
@@ -173,7 +174,7 @@ namespace Example
 
         private Component CreateComponent(Type _type, GameObject _goOwner, string _strName, bool _bPrefab)
         {
-            if (!_bPrefab && _goOwner != null && bBelongsToOwner(_type, _goOwner))
+            if (!_bPrefab && _goOwner != null && bBelongsToOwner(_type, _strName, _goOwner))
             {
                 return _goOwner.GetComponent(_type) ?? _goOwner.AddComponent(_type);
             }
@@ -185,9 +186,13 @@ namespace Example
             return Add(go, _type);
         }
 
-        private static bool bBelongsToOwner(Type _type, GameObject _goOwner)
+        /// <summary>
+        /// The object's own part: its transform, canvas and raycaster, what its components require, and its
+        /// m_canvasGroup.
+        /// </summary>
+        private static bool bBelongsToOwner(Type _type, string _strName, GameObject _goOwner)
         {
-            if (typeof(Transform).IsAssignableFrom(_type) || _type == typeof(Canvas) || _type == typeof(CanvasGroup))
+            if (typeof(Transform).IsAssignableFrom(_type) || _type == typeof(Canvas) || _type == typeof(GraphicRaycaster) || (_type == typeof(CanvasGroup) && _strName == nameof(CanvasGroup)))
             {
                 return true;
             }

@@ -45,14 +45,14 @@ namespace Tests
             session.Run("spawn Hero 4 4");
             Assert.NotNull(session.Shown("World/Hero/GroundMarker/Marker"));
 
-            session.Run("toggle HUDOptions/ShowIngameUiToggle");
-            Assert.Contains("toggle off", session.Shown("HUDOptions/ShowIngameUiToggle"));
+            session.Run("press TogglePause", "click PauseUI/Options/ShowIngameUiToggle", "press TogglePause");
+            Assert.Contains("toggle off", session.Host.Show("PauseUI/Options/ShowIngameUiToggle"));
             Assert.False(session.bCanvasOn("IngameHUD"));
             Assert.Null(session.Shown("BuildInfoDisplay"));
             Assert.Null(session.Shown("World/Hero/GroundMarker/Marker"));
             Assert.Null(session.Shown("World/Hero/TargetingTrigger/TargetingVisuals"));
 
-            session.Run("toggle HUDOptions/ShowIngameUiToggle");
+            session.Run("press TogglePause", "click PauseUI/Options/ShowIngameUiToggle", "press TogglePause");
             Assert.True(session.bCanvasOn("IngameHUD"));
             Assert.NotNull(session.Shown("BuildInfoDisplay"));
             Assert.NotNull(session.Shown("World/Hero/TargetingTrigger/TargetingVisuals"));

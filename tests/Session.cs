@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.GameState;
+using ELLEDEX.SaveLoad;
 using ELLEDEX.World.Story;
 using Example;
 using Xunit;
@@ -22,14 +23,24 @@ namespace Tests
 
         public GameHost Host { get; }
 
-        public Session()
+        public string strSaveFolder { get; }
+
+        public Session(string _strSaveFolder = null)
         {
+            strSaveFolder = _strSaveFolder ?? Path.Combine(Path.GetTempPath(), "elledex-tests", Guid.NewGuid().ToString("N"));
+            SaveLoadManager.RemoveProgressionFromCache();
+            GameStateManager.bGameStartedInMenu = false;
+            GameStateManager.bStoryEnabled = false;
             DialogueHandler.SetIsInDialogue(false);
             TutorialHandler.SetTutorialState(false);
             StoryStateHandler.SetActiveStorySequence(null);
             GameStateManager.SetCoopMode(false);
             GameStateManager.SetGameState(GameStateManager.GameState.MainMenu);
-            Host = new GameHost(m_writer);
+            if (GameStateManager.bGamePaused)
+            {
+                GameStateManager.ToggleGamePause();
+            }
+            Host = new GameHost(m_writer, strSaveFolder);
         }
 
         /// <summary>

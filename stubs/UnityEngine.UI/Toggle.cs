@@ -14,9 +14,31 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
+        /// <summary>
+        /// Interactable itself and in every CanvasGroup above it.
+        /// </summary>
         public virtual bool IsInteractable()
         {
+            foreach (CanvasGroup group in GetComponentsInParents<CanvasGroup>())
+            {
+                if (!group.interactable)
+                {
+                    return false;
+                }
+            }
             return m_Interactable;
+        }
+
+        private System.Collections.Generic.IEnumerable<T> GetComponentsInParents<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T found = t.GetComponent<T>();
+                if (found != null)
+                {
+                    yield return found;
+                }
+            }
         }
     }
 

@@ -27,6 +27,17 @@ namespace UnityEngine
     }
 
     /// <summary>
+    /// A hint on a field in Unity's inspector.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TooltipAttribute : Attribute
+    {
+        public TooltipAttribute(string _strTooltip)
+        {
+        }
+    }
+
+    /// <summary>
     /// Adds a command to the component's context menu in Unity's editor; the start has no editor.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]

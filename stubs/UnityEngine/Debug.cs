@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void Log(object _message) { Write(LogType.Log, _message?.ToString(), ""); }
         public static void LogWarning(object _message) { Write(LogType.Warning, _message?.ToString(), ""); }
         public static void LogError(object _message) { Write(LogType.Error, _message?.ToString(), Environment.StackTrace); }
-        public static void LogException(Exception _exception) { Write(LogType.Exception, _exception.GetType().Name + ": " + _exception.Message, _exception.StackTrace); }
+        public static void LogException(Exception _exception) { Write(LogType.Exception, _exception.GetType().Name + ": " + _exception.Message + "\n" + _exception.StackTrace, _exception.StackTrace); }
 
         private static void Write(LogType _eType, string _strMessage, string _strStackTrace)
         {
@@ -32,6 +32,11 @@ namespace UnityEngine
         public delegate void LogCallback(string _strCondition, string _strStackTrace, LogType _eType);
 
         public static event LogCallback logMessageReceived;
+
+        /// <summary>
+        /// The folder for the player's files; the start sets it (Engine.SetPersistentDataPath).
+        /// </summary>
+        public static string persistentDataPath { get; internal set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-persistent-data");
 
         internal static void RaiseLogMessage(string _strMessage, string _strStackTrace, LogType _eType)
         {

@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly List<GameObject> s_liPendingSync = new List<GameObject>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_dictMessages = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Dictionary<Type, FieldInfo[]> s_dictSerializedFields = new Dictionary<Type, FieldInfo[]>();
+        private static readonly List<Action> s_liNextFrameActions = new List<Action>();
         private static int s_iLoadDepth;
 
         #region Scene
@@ -61,11 +62,48 @@ namespace UnityEngine
             {
                 DestroyNow(go);
             }
+            s_liNextFrameActions.Clear();
             s_liDestroyQueue.Clear();
             s_liCoroutines.Clear();
             s_liPendingSync.Clear();
             s_iLoadDepth = 0;
             Time.Reset();
+        }
+
+        public static void SetPersistentDataPath(string _strPath)
+        {
+            Application.persistentDataPath = _strPath;
+        }
+
+        /// <summary>
+        /// The player quits: OnApplicationQuit for every behaviour, then the scene is unloaded.
+        /// </summary>
+        public static void Quit()
+        {
+            foreach (Behaviour behaviour in s_liBehaviours.ToArray())
+            {
+                SendMessage(behaviour, "OnApplicationQuit");
+            }
+            UnloadScene();
+        }
+
+        /// <summary>
+        /// Destroys the roots that are not kept by DontDestroyOnLoad, as loading another scene does.
+        /// </summary>
+        internal static void UnloadSceneObjects()
+        {
+            foreach (GameObject go in s_liRoots.ToArray())
+            {
+                if (!go.m_bDontDestroyOnLoad)
+                {
+                    DestroyNow(go);
+                }
+            }
+        }
+
+        internal static void RunNextFrame(Action _action)
+        {
+            s_liNextFrameActions.Add(_action);
         }
 
         internal static void RegisterGameObject(GameObject _go)
@@ -204,6 +242,12 @@ namespace UnityEngine
         public static void Frame(float _fDeltaTime)
         {
             Time.Advance(_fDeltaTime);
+            Rewired.ReInput.Tick();
+            foreach (Action action in s_liNextFrameActions.ToArray())
+            {
+                s_liNextFrameActions.Remove(action);
+                action();
+            }
             foreach (Behaviour behaviour in s_liBehaviours.ToArray())
             {
                 if (behaviour.m_bEnabledCalled && !behaviour.m_bStarted && !behaviour.m_bDestroyed)

@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_liComponents = new List<Component>();
         internal bool m_bActiveSelf = true;
+        internal bool m_bDontDestroyOnLoad;
         private string m_strName;
 
         public GameObject() : this("New Game Object")

@@ -147,6 +147,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Keeps the root object of _obj when a scene is loaded.
+        /// </summary>
+        public static void DontDestroyOnLoad(Object _obj)
+        {
+            GameObject go = _obj is Component component ? component.gameObject : (GameObject)_obj;
+            go.transform.root.gameObject.m_bDontDestroyOnLoad = true;
+        }
+
         public static void DestroyImmediate(Object _obj)
         {
             if (!bIsNull(_obj))

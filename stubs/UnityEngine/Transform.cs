@@ -138,5 +138,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
+        public Vector2 anchoredPosition { get; set; }
     }
 }

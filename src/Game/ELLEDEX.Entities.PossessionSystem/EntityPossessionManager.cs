@@ -1,3 +1,5 @@
+using ELLEDEX.GameState;
+using ELLEDEX.InputUtils;
 using LB_Utility.Singletons;
 
 namespace ELLEDEX.Entities.PossessionSystem
@@ -17,6 +19,25 @@ namespace ELLEDEX.Entities.PossessionSystem
         public PlayerEntityController GetPlayerController(int _iPlayerIndex)
         {
             return m_arPlayerControllers[_iPlayerIndex];
+        }
+
+        public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet)
+        {
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(_eRuleSet);
+        }
+
+        public void PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet)
+        {
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(_eRuleSet);
+        }
+
+        /// <summary>
+        /// Player 2 lets go of its entity and the game is played alone.
+        /// </summary>
+        public void LeaveCoopMode()
+        {
+            m_arPlayerControllers[1].PossessEntity(null);
+            GameStateManager.SetCoopMode(false);
         }
     }
 }

@@ -7,6 +7,11 @@ namespace ELLEDEX.Entities.PossessionSystem
     /// </summary>
     public class PlayerEntityController
     {
+        /// <summary>
+        /// Whether a defeated player drops the collectibles it carries.
+        /// </summary>
+        public static bool s_bDropCollectiblesUponDefeat { get; set; } = true;
+
         private readonly int m_iPlayerId;
 
         public Entity CurrentPossessedEntity

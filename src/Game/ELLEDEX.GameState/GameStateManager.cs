@@ -1,3 +1,6 @@
+using System;
+using UnityEngine;
+
 namespace ELLEDEX.GameState
 {
     /// <summary>
@@ -27,6 +30,29 @@ namespace ELLEDEX.GameState
         public static event GameStateChangedEvent OnGameStateChanged;
         public static event CoopModeChangedEvent OnCoopModeChanged;
 
+        /// <summary>
+        /// Called before the game goes back to the main menu, and when it is there.
+        /// </summary>
+        public static Action OnBeforeBackToMenu;
+        public static Action OnBackToMenu;
+
+        /// <summary>
+        /// Whether the story (campaign) is played, and whether the game was started from the main menu; both are set
+        /// when the game starts.
+        /// </summary>
+        public static bool bStoryEnabled { get; set; }
+        public static bool bGameStartedInMenu { get; set; }
+
+        public static bool bGamePaused
+        {
+            get; private set;
+        }
+
+        public static bool bInDungeon
+        {
+            get { return eGameState == GameState.Dungeon || eGameState == GameState.DungeonGeneration; }
+        }
+
         public static GameState eGameState
         {
             get; private set;
@@ -45,6 +71,16 @@ namespace ELLEDEX.GameState
             }
             eGameState = _eGameState;
             OnGameStateChanged?.Invoke(_eGameState);
+        }
+
+        /// <summary>
+        /// Pauses the game (time and audio stop) or goes on.
+        /// </summary>
+        public static void ToggleGamePause()
+        {
+            bGamePaused = !bGamePaused;
+            Time.timeScale = bGamePaused ? 0f : 1f;
+            AudioListener.pause = bGamePaused;
         }
 
         public static void SetCoopMode(bool _bCoopModeEnabled)

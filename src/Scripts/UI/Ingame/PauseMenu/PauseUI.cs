@@ -1,8 +1,7 @@
 using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
-using LB_Utility.Unity.Extensions;
-using ELLEDEX.Camera.Ingame;
+using ELLEDEX.CameraSystem.Ingame;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Environment;
@@ -15,7 +14,6 @@ using ELLEDEX.PlayerProgression;
 using ELLEDEX.SaveLoad;
 using ELLEDEX.SceneManagement;
 using ELLEDEX.StatTrackingSystem;
-using ELLEDEX.UI.Audio;
 using ELLEDEX.UI.Core;
 using ELLEDEX.World.Story;
 using Rewired;

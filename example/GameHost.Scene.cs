@@ -1,0 +1,143 @@
+using System;
+using System.Reflection;
+using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Environment;
+using ELLEDEX.GameState;
+using ELLEDEX.Hub;
+using ELLEDEX.InputUtils;
+using ELLEDEX.LoadingScreenSystem;
+using ELLEDEX.SaveLoad;
+using ELLEDEX.SceneManagement;
+using ELLEDEX.StatTrackingSystem;
+using ELLEDEX.UI.Core;
+using ELLEDEX.UI.Core.BuildInfoDisplay;
+using ELLEDEX.UI.Ingame;
+using ELLEDEX.UI.Ingame.PauseMenu;
+using ELLEDEX.UI.Ingame.PlayerHealth;
+using ELLEDEX.World.Story;
+using LB_Utility.Unity.EventManager;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The in-game scene, as the game's scene file holds it.
+    /// </summary>
+    public sealed partial class GameHost
+    {
+        private void BuildScene(SceneBuilder _builder)
+        {
+            GameObject goManagers = _builder.Create("[Managers]", null);
+            foreach (Type type in new[]
+            {
+                typeof(UnityEventManager<GeneralGameEvent>), typeof(UnityEventManager<PlayerEntityEvent>), typeof(UnityEventManager<PlayerEvent>),
+                typeof(StoryStateHandler), typeof(RewiredControllerManager), typeof(EntityPossessionManager), typeof(UIManager),
+                typeof(SaveLoadManager), typeof(StatTracker), typeof(ArenaManager), typeof(UnitySceneManager), typeof(ELLEDEX.GameConstants.GameConstants)
+            })
+            {
+                _builder.Add(goManagers, type);
+            }
+            _builder.Create<DaytimeManager>("Lighting", null);
+            _builder.Create("LoadingScreen", null, typeof(Canvas), typeof(LoadingScreen));
+
+            IngameHUD ingameHUD = BuildIngameHUD(_builder);
+            PauseUI pauseUI = BuildPauseUI(_builder);
+
+            _builder.Create<BuildInfoDisplay>("BuildInfoDisplay", null);
+            m_tWorld = _builder.Create("World", null).transform;
+
+            _builder.SetCollectionSize(typeof(CoreSceneInitializer), "m_arInitializables", 0);
+            CoreSceneInitializer initializer = _builder.Create<CoreSceneInitializer>("[CoreSceneInitializer]", null);
+            SceneBuilder.Set(initializer, "m_arInitializables", new MonoBehaviour[] { ingameHUD, pauseUI });
+        }
+
+        /// <summary>
+        /// The HUD canvases by flag; a flag whose canvas is not in the build yet gets a plain IngameHUDCanvas.
+        /// </summary>
+        private static readonly (string, IngameHUDCanvasFlags, Type)[] s_arHudCanvases =
+        {
+            ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(IngameHUDCanvas)),
+            ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(IngameHUDCanvas)),
+            ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
+            ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
+            ("Combat", IngameHUDCanvasFlags.Combat, typeof(IngameHUDCanvas)),
+            ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
+            ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
+            ("Resources", IngameHUDCanvasFlags.Resources, typeof(IngameHUDCanvas)),
+            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
+            ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(IngameHUDCanvas)),
+        };
+
+        private IngameHUD BuildIngameHUD(SceneBuilder _builder)
+        {
+            _builder.SetCollectionSize(typeof(PlayerHealthFragmentContainer), "m_arFragments", 2);
+            GameObject goHud = _builder.Create("IngameHUD", null, typeof(Canvas));
+            foreach ((string strName, IngameHUDCanvasFlags eFlag, Type type) in s_arHudCanvases)
+            {
+                GameObject goCanvas = _builder.Create(strName, goHud.transform);
+                SceneBuilder.Set(_builder.Add(goCanvas, type), "m_eCanvasFlag", eFlag);
+            }
+            PlayerHealthUI playerHealthUI = goHud.GetComponentInChildren<PlayerHealthUI>(true);
+            SceneBuilder.Set(SceneBuilder.Get(playerHealthUI, "m_healthDisplayP2"), "m_iPlayerId", 1);
+
+            DungeonSeedDisplay seedDisplay = _builder.Create<DungeonSeedDisplay>("DungeonSeedDisplay", goHud.transform);
+            SceneBuilder.Set(seedDisplay, "m_bPrependSeedText", true);
+
+            _builder.SetCollectionSize(typeof(IngameHUD), "m_arCanvases", 0);
+            IngameHUD ingameHUD = (IngameHUD)_builder.Add(goHud, typeof(IngameHUD));
+            typeof(IngameHUD).GetMethod("EditorCacheChildCanvases", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ingameHUD, null);
+            return ingameHUD;
+        }
+
+        private PauseUI BuildPauseUI(SceneBuilder _builder)
+        {
+            _builder.SetCollectionSize(typeof(PauseUI), "m_arCursorCounterMovements", 1);
+            PauseUI pauseUI = _builder.Create<PauseUI>("PauseUI", null);
+            SceneBuilder.Set(pauseUI, "m_iTogglePauseAction", RewiredConsts.Actions.TogglePause);
+
+            Transform tButtons = ((CanvasGroup)SceneBuilder.Get(pauseUI, "m_canvasGroupPauseButtons")).transform;
+            tButtons.gameObject.name = "PauseButtons";
+            AddButton(_builder, tButtons, "ContinueButton", "Continue", pauseUI.OnContinue);
+            HowToPlayScreen howToPlayScreen = (HowToPlayScreen)SceneBuilder.Get(pauseUI, "m_howToPlayScreen");
+            _builder.Create<TextMeshProUGUI>("Text", howToPlayScreen.transform).text = "Move, cast spells, possess your foes.";
+            AddButton(_builder, tButtons, "HowToPlayButton", "How to play", () => pauseUI.ShowSubMenu(howToPlayScreen));
+            SaveButton saveButton = _builder.Create<SaveButton>("SaveButton", tButtons);
+            AddButton(_builder, saveButton.gameObject, "Save", saveButton.SaveGameState);
+            AddButton(_builder, (GameObject)SceneBuilder.Get(pauseUI, "m_goAbandonRunButton"), "Abandon run", pauseUI.AbandonRun, tButtons);
+            AddButton(_builder, (GameObject)SceneBuilder.Get(pauseUI, "m_goAbortDuelButton"), "Abort duel", pauseUI.AbortArenaDuel, tButtons);
+            AddButton(_builder, (GameObject)SceneBuilder.Get(pauseUI, "m_goLeaveCoopModeButton"), "Leave coop", pauseUI.LeaveCoopMode, tButtons);
+            ((GameObject)SceneBuilder.Get(pauseUI, "m_goButtonSpacingLeft")).transform.SetParent(tButtons, false);
+            AddButton(_builder, tButtons, "BackToMainMenuButton", "Back to main menu", pauseUI.OnBackToMainMenu);
+
+            Transform tOptions = _builder.Create("Options", pauseUI.transform).transform;
+            _builder.Create<ShowIngameUiToggle>("ShowIngameUiToggle", tOptions);
+            MuteMusicToggle muteMusicToggle = _builder.Create<MuteMusicToggle>("MuteMusicToggle", tOptions);
+            SceneBuilder.Set(SceneBuilder.Get(muteMusicToggle, "m_audioMixer"), "m_arExposedParameters", new[] { "BGM_Volume" });
+            _builder.Create<DisableCollectibleLossToggle>("DisableCollectibleLossToggle", tOptions);
+            _builder.Create<ShowSeedValue>("SeedValue", pauseUI.transform);
+            return pauseUI;
+        }
+
+        /// <summary>
+        /// A button with a label whose onClick calls _onClick, as wired in the scene.
+        /// </summary>
+        private static void AddButton(SceneBuilder _builder, Transform _tParent, string _strName, string _strLabel, UnityAction _onClick)
+        {
+            AddButton(_builder, _builder.Create(_strName, _tParent), _strLabel, _onClick);
+        }
+
+        private static void AddButton(SceneBuilder _builder, GameObject _goButton, string _strLabel, UnityAction _onClick, Transform _tParent = null)
+        {
+            if (_tParent != null)
+            {
+                _goButton.transform.SetParent(_tParent, false);
+            }
+            ((Button)_builder.Add(_goButton, typeof(Button))).onClick.AddListener(_onClick);
+            _builder.Create<TextMeshProUGUI>("Label", _goButton.transform).text = _strLabel;
+        }
+    }
+}

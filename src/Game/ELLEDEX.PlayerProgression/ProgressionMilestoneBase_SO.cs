@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ELLEDEX.PlayerProgression
+{
+    /// <summary>
+    /// A step of the player's progression that is unlocked once; it is known by its asset name.
+    /// </summary>
+    public class ProgressionMilestoneBase_SO : ScriptableObject
+    {
+    }
+}
