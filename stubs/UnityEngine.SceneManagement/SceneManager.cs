@@ -44,11 +44,8 @@ namespace UnityEngine
     {
         public event Action<AsyncOperation> completed;
 
-        public bool isDone { get; private set; }
-
         internal void Finish()
         {
-            isDone = true;
             completed?.Invoke(this);
         }
     }

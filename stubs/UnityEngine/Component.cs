@@ -82,10 +82,5 @@ namespace UnityEngine
         {
             Engine.StopCoroutine(this, null, _routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutine(this, null, null);
-        }
     }
 }

@@ -224,11 +224,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(_target, null);
-                if (result is IEnumerator routine && _target is MonoBehaviour behaviour)
-                {
-                    behaviour.StartCoroutine(routine);
-                }
+                method.Invoke(_target, null);
             }
             catch (TargetInvocationException exception)
             {
@@ -237,7 +233,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame of the player loop: Start for what is new, Update, coroutines, LateUpdate, then the destroys.
+        /// One frame of the player loop: input, Start for what is new, Update, coroutines, LateUpdate, then the destroys.
         /// </summary>
         public static void Frame(float _fDeltaTime)
         {
@@ -257,9 +253,8 @@ namespace UnityEngine
                 }
             }
             SendToStarted("Update");
-            StepCoroutines(false);
+            StepCoroutines();
             SendToStarted("LateUpdate");
-            StepCoroutines(true);
             while (s_liDestroyQueue.Count > 0)
             {
                 Object obj = s_liDestroyQueue[0];
@@ -369,7 +364,7 @@ namespace UnityEngine
             foreach (Coroutine coroutine in s_liCoroutines.ToArray())
             {
                 if (ReferenceEquals(coroutine.m_owner, _owner) && (_coroutine == null || coroutine == _coroutine)
-                    && (_routine == null || coroutine.m_stackRoutines.Contains(_routine)))
+                    && (_routine == null || coroutine.m_routine == _routine))
                 {
                     coroutine.m_bDone = true;
                     s_liCoroutines.Remove(coroutine);
@@ -393,11 +388,11 @@ namespace UnityEngine
             }
         }
 
-        private static void StepCoroutines(bool _bEndOfFrame)
+        private static void StepCoroutines()
         {
             foreach (Coroutine coroutine in s_liCoroutines.ToArray())
             {
-                if (!coroutine.m_bDone && coroutine.bReady(_bEndOfFrame))
+                if (!coroutine.m_bDone && coroutine.bReady)
                 {
                     Step(coroutine);
                 }
@@ -406,42 +401,22 @@ namespace UnityEngine
 
         private static void Step(Coroutine _coroutine)
         {
-            while (!_coroutine.m_bDone)
+            bool bMoved;
+            try
             {
-                if (_coroutine.m_stackRoutines.Count == 0)
-                {
-                    Finish(_coroutine);
-                    return;
-                }
-                IEnumerator routine = _coroutine.m_stackRoutines.Peek();
-                bool bMoved;
-                try
-                {
-                    bMoved = routine.MoveNext();
-                }
-                catch (Exception exception)
-                {
-                    Debug.LogException(exception);
-                    Finish(_coroutine);
-                    return;
-                }
-                if (_coroutine.m_bDone)
-                {
-                    return;
-                }
-                if (!bMoved)
-                {
-                    _coroutine.m_stackRoutines.Pop();
-                    continue;
-                }
-                if (routine.Current is IEnumerator nested)
-                {
-                    _coroutine.m_stackRoutines.Push(nested);
-                    continue;
-                }
-                _coroutine.Wait(routine.Current);
+                bMoved = _coroutine.m_routine.MoveNext();
+            }
+            catch (Exception exception)
+            {
+                Debug.LogException(exception);
+                bMoved = false;
+            }
+            if (!bMoved)
+            {
+                Finish(_coroutine);
                 return;
             }
+            _coroutine.Wait();
         }
 
         private static void Finish(Coroutine _coroutine)

@@ -156,14 +156,6 @@ namespace UnityEngine
             go.transform.root.gameObject.m_bDontDestroyOnLoad = true;
         }
 
-        public static void DestroyImmediate(Object _obj)
-        {
-            if (!bIsNull(_obj))
-            {
-                Engine.DestroyNow(_obj);
-            }
-        }
-
         #endregion
     }
 }

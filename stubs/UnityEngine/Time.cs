@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -15,13 +13,11 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = _fDeltaTime;
             deltaTime = _fDeltaTime * timeScale;
-            unscaledTime += unscaledDeltaTime;
-            time += deltaTime;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

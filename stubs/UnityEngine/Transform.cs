@@ -16,19 +16,9 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public int childCount
-        {
-            get { return m_liChildren.Count; }
-        }
-
         public Transform root
         {
             get { return m_parent == null ? this : m_parent.root; }
-        }
-
-        public Transform GetChild(int _iIndex)
-        {
-            return m_liChildren[_iIndex];
         }
 
         public IEnumerator GetEnumerator()
@@ -98,11 +88,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public Transform Find(string _strName)

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Vector2 and Vector3 (Unity is not available here).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -16,17 +15,9 @@ namespace UnityEngine
             y = _y;
         }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-
-        public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
         public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
         public static Vector2 operator *(Vector2 _a, float _f) { return new Vector2(_a.x * _f, _a.y * _f); }
         public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 
     [Serializable]
