@@ -74,7 +74,6 @@ namespace Example
 
         private IngameHUD BuildIngameHUD(SceneBuilder _builder)
         {
-            _builder.SetCollectionSize(typeof(PlayerHealthFragmentContainer), "m_arFragments", 2);
             GameObject goHud = _builder.Create("IngameHUD", null, typeof(Canvas));
             foreach ((string strName, IngameHUDCanvasFlags eFlag, Type type) in s_arHudCanvases)
             {
