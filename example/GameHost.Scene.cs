@@ -1,8 +1,11 @@
 using System;
 using System.Reflection;
+using ELLEDEX.Audio;
+using ELLEDEX.DungeonSystem;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Environment;
+using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
 using ELLEDEX.Hub;
 using ELLEDEX.InputUtils;
@@ -10,11 +13,13 @@ using ELLEDEX.LoadingScreenSystem;
 using ELLEDEX.SaveLoad;
 using ELLEDEX.SceneManagement;
 using ELLEDEX.StatTrackingSystem;
+using ELLEDEX.StatTrackingSystem.EventListener;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.BuildInfoDisplay;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.PauseMenu;
 using ELLEDEX.UI.Ingame.PlayerHealth;
+using ELLEDEX.World;
 using ELLEDEX.World.Story;
 using LB_Utility.Unity.EventManager;
 using TMPro;
@@ -31,12 +36,16 @@ namespace Example
     {
         private void BuildScene(SceneBuilder _builder)
         {
+            _builder.SetCollectionSize(typeof(AbilityConstants), "m_arTiers", 0);
+            _builder.SetCollectionSize(typeof(AbilityConstants), "m_arAbilityTypes", 0);
             GameObject goManagers = _builder.Create("[Managers]", null);
             foreach (Type type in new[]
             {
                 typeof(UnityEventManager<GeneralGameEvent>), typeof(UnityEventManager<PlayerEntityEvent>), typeof(UnityEventManager<PlayerEvent>),
                 typeof(StoryStateHandler), typeof(RewiredControllerManager), typeof(EntityPossessionManager), typeof(UIManager),
-                typeof(SaveLoadManager), typeof(StatTracker), typeof(ArenaManager), typeof(UnitySceneManager), typeof(ELLEDEX.GameConstants.GameConstants)
+                typeof(SaveLoadManager), typeof(StatTracker), typeof(ArenaManager), typeof(UnitySceneManager), typeof(ELLEDEX.GameConstants.GameConstants),
+                typeof(UnityEventManager<DungeonEvent>), typeof(UnityEventManager<WorldEvent>), typeof(PlayerMousePointer), typeof(StatTrackingEventListener),
+                typeof(GameplaySFXHelper), typeof(AudioManager), typeof(EntityManager), typeof(PlayerEntitySpawner)
             })
             {
                 _builder.Add(goManagers, type);
@@ -46,6 +55,10 @@ namespace Example
 
             IngameHUD ingameHUD = BuildIngameHUD(_builder);
             PauseUI pauseUI = BuildPauseUI(_builder);
+            BuildSmartphoneUI(_builder);
+            BuildSmartphoneHUD(_builder, ingameHUD);
+            BuildSmartTooltipUI(_builder);
+            BuildInfoPopups(_builder);
 
             _builder.Create<BuildInfoDisplay>("BuildInfoDisplay", null);
             m_tWorld = _builder.Create("World", null).transform;

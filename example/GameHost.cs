@@ -177,6 +177,7 @@ namespace Example
                 milestoneSO.name = strArg(_ar, 1);
                 ProgressionSaveData.bUnlockProgressionMilestone(milestoneSO);
             });
+            RegisterSmartphoneCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
@@ -480,6 +481,9 @@ namespace Example
                         break;
                     case Toggle toggle:
                         liParts.Add(toggle.isOn ? "toggle on" : "toggle off");
+                        break;
+                    case RectTransform rectTransform when rectTransform.anchoredPosition.x != 0f || rectTransform.anchoredPosition.y != 0f:
+                        liParts.Add("at " + rectTransform.anchoredPosition.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + rectTransform.anchoredPosition.y.ToString("0.#", CultureInfo.InvariantCulture));
                         break;
                     case Animation animation when animation.isPlaying:
                         liParts.Add("animation playing");

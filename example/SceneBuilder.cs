@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -112,6 +113,10 @@ namespace Example
                 {
                     field.SetValue(_target, CreateValue(type, _goOwner, strName, bPrefab));
                 }
+                else if (!(value is Object) && type.IsClass && type != typeof(string) && (type.Attributes & TypeAttributes.Serializable) != 0)
+                {
+                    Wire(value, _goOwner);
+                }
             }
         }
 
@@ -150,6 +155,10 @@ namespace Example
             {
                 return _goOwner == null ? null : Create(_strName, _bPrefab ? m_tPrefabs : _goOwner.transform);
             }
+            if (typeof(AssetReference).IsAssignableFrom(_type))
+            {
+                return CreateAssetReference(_type, _goOwner, _strName);
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(_type))
             {
                 ScriptableObject asset = ScriptableObject.CreateInstance(_type);
@@ -159,17 +168,36 @@ namespace Example
             }
             if (typeof(Object).IsAssignableFrom(_type))
             {
-                Object asset = (Object)Activator.CreateInstance(_type, true);
+                Object asset = (Object)Engine.CreateObject(_type);
                 asset.name = _strName;
                 return asset;
             }
             if (_type.IsClass && _type != typeof(string) && (_type.Attributes & TypeAttributes.Serializable) != 0)
             {
-                object value = Activator.CreateInstance(_type, true);
+                object value = Engine.CreateObject(_type);
                 Wire(value, _goOwner);
                 return value;
             }
             return null;
+        }
+
+        /// <summary>
+        /// An addressable reference that holds its asset: for AssetReferenceT&lt;T&gt; a T made as a T field would be.
+        /// </summary>
+        private object CreateAssetReference(Type _type, GameObject _goOwner, string _strName)
+        {
+            object reference = Engine.CreateObject(_type);
+            Type assetType = typeof(Object);
+            for (Type type = _type; type != typeof(AssetReference); type = type.BaseType)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(AssetReferenceT<>))
+                {
+                    assetType = type.GetGenericArguments()[0];
+                }
+            }
+            Set(reference, "m_AssetGUID", _strName);
+            Set(reference, "m_Asset", CreateValue(assetType, _goOwner, _strName, true));
+            return reference;
         }
 
         private Component CreateComponent(Type _type, GameObject _goOwner, string _strName, bool _bPrefab)

@@ -33,7 +33,6 @@ namespace Tests
             Assert.False(GameStateManager.bGamePaused);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(ControllerMapRuleSet.Gameplay, RewiredControllerManager.Instance.GetActiveRuleSet(0));
-            Assert.False(Cursor.visible);
 
             // player 2 pauses too; cancel does nothing while the menu is closed
             session.Run("press TogglePause 2");

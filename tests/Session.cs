@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.GameState;
@@ -28,6 +29,7 @@ namespace Tests
         public Session(string _strSaveFolder = null)
         {
             strSaveFolder = _strSaveFolder ?? Path.Combine(Path.GetTempPath(), "elledex-tests", Guid.NewGuid().ToString("N"));
+            ClearStaticEvents();
             SaveLoadManager.RemoveProgressionFromCache();
             GameStateManager.bGameStartedInMenu = false;
             GameStateManager.bStoryEnabled = false;
@@ -41,6 +43,24 @@ namespace Tests
                 GameStateManager.ToggleGamePause();
             }
             Host = new GameHost(m_writer, strSaveFolder);
+        }
+
+        /// <summary>
+        /// A new start of the program has no listeners on the game's static events yet (a screen left open when the
+        /// last session ended still listens).
+        /// </summary>
+        private static void ClearStaticEvents()
+        {
+            foreach (Type type in typeof(GameStateManager).Assembly.GetTypes())
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.ContainsGenericParameters)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for Rewired (the input package is not available here): the players and their buttons. The start's
 // `press` and `hold` commands hold a player's buttons (SetButton), as a controller would; each frame the held buttons
-// become the state that GetButtonDown, GetButton and GetButtonUp read.
+// become the state that GetButtonDown, GetButton, GetButtonUp, GetButtonShortPressUp, GetAnyButtonDown and GetAxis read.
 using System;
 using System.Collections.Generic;
 
@@ -36,9 +36,16 @@ namespace Rewired
 
     public sealed class Player
     {
+        /// <summary>
+        /// Longest hold, in seconds, that still counts as a short press (the game's input behaviour: a tap).
+        /// </summary>
+        private const float c_fShortPressMaxTime = 0.5f;
+
         private readonly HashSet<int> m_hashHeld = new HashSet<int>();
         private HashSet<int> m_hashCurrent = new HashSet<int>();
         private HashSet<int> m_hashPrevious = new HashSet<int>();
+        private Dictionary<int, float> m_dictHeldTime = new Dictionary<int, float>();
+        private Dictionary<int, float> m_dictPreviousHeldTime = new Dictionary<int, float>();
 
         internal Player(int _iId)
         {
@@ -50,6 +57,34 @@ namespace Rewired
         public bool GetButtonDown(int _iActionId) { return m_hashCurrent.Contains(_iActionId) && !m_hashPrevious.Contains(_iActionId); }
         public bool GetButton(int _iActionId) { return m_hashCurrent.Contains(_iActionId); }
         public bool GetButtonUp(int _iActionId) { return !m_hashCurrent.Contains(_iActionId) && m_hashPrevious.Contains(_iActionId); }
+
+        /// <summary>
+        /// Released this frame after a hold no longer than a short press.
+        /// </summary>
+        public bool GetButtonShortPressUp(int _iActionId)
+        {
+            return GetButtonUp(_iActionId) && m_dictPreviousHeldTime[_iActionId] <= c_fShortPressMaxTime;
+        }
+
+        public bool GetAnyButtonDown()
+        {
+            foreach (int iActionId in m_hashCurrent)
+            {
+                if (!m_hashPrevious.Contains(iActionId))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A held action reads as full deflection; the start has no analogue input.
+        /// </summary>
+        public float GetAxis(int _iActionId)
+        {
+            return m_hashCurrent.Contains(_iActionId) ? 1f : 0f;
+        }
 
         /// <summary>
         /// Holds or releases a button, from the next frame on (the start's input).
@@ -70,6 +105,13 @@ namespace Rewired
         {
             m_hashPrevious = m_hashCurrent;
             m_hashCurrent = new HashSet<int>(m_hashHeld);
+            m_dictPreviousHeldTime = m_dictHeldTime;
+            m_dictHeldTime = new Dictionary<int, float>();
+            foreach (int iActionId in m_hashCurrent)
+            {
+                m_dictPreviousHeldTime.TryGetValue(iActionId, out float fHeldTime);
+                m_dictHeldTime[iActionId] = fHeldTime + UnityEngine.Time.unscaledDeltaTime;
+            }
         }
     }
 

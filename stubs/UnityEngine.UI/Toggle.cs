@@ -1,47 +1,10 @@
-// Stand-ins for UnityEngine.UI's Selectable and Toggle (Unity is not available here): isOn with onValueChanged.
+// Stand-in for UnityEngine.UI's Toggle (Unity is not available here): isOn with onValueChanged, and membership in a
+// ToggleGroup as Unity keeps it (registered while enabled, turning on turns the others of the group off).
 using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : MonoBehaviour
-    {
-        [SerializeField] private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        /// <summary>
-        /// Interactable itself and in every CanvasGroup above it.
-        /// </summary>
-        public virtual bool IsInteractable()
-        {
-            foreach (CanvasGroup group in GetComponentsInParents<CanvasGroup>())
-            {
-                if (!group.interactable)
-                {
-                    return false;
-                }
-            }
-            return m_Interactable;
-        }
-
-        private System.Collections.Generic.IEnumerable<T> GetComponentsInParents<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.GetComponent<T>();
-                if (found != null)
-                {
-                    yield return found;
-                }
-            }
-        }
-    }
-
     public class Toggle : Selectable
     {
         [Serializable]
@@ -51,6 +14,7 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
+        [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
         public bool isOn
@@ -59,9 +23,50 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { SetToggleGroup(value, true); }
+        }
+
         public void SetIsOnWithoutNotify(bool _bValue)
         {
             Set(_bValue, false);
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetToggleGroup(m_Group, false);
+        }
+
+        protected override void OnDisable()
+        {
+            SetToggleGroup(null, false);
+            base.OnDisable();
+        }
+
+        /// <summary>
+        /// Leaves the old group; joins the new one while active, turning its other toggles off when on.
+        /// </summary>
+        private void SetToggleGroup(ToggleGroup _newGroup, bool _bSetMemberValue)
+        {
+            if (m_Group != null)
+            {
+                m_Group.UnregisterToggle(this);
+            }
+            if (_bSetMemberValue)
+            {
+                m_Group = _newGroup;
+            }
+            if (_newGroup != null && IsActive())
+            {
+                _newGroup.RegisterToggle(this);
+                if (m_IsOn)
+                {
+                    _newGroup.NotifyToggleOn(this);
+                }
+            }
         }
 
         private void Set(bool _bValue, bool _bSendCallback)
@@ -71,6 +76,15 @@ namespace UnityEngine.UI
                 return;
             }
             m_IsOn = _bValue;
+            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
+            {
+                // A group that may not be switched off keeps its last toggle on.
+                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                {
+                    m_IsOn = true;
+                    m_Group.NotifyToggleOn(this, _bSendCallback);
+                }
+            }
             if (_bSendCallback)
             {
                 onValueChanged.Invoke(m_IsOn);

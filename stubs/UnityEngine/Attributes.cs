@@ -47,4 +47,47 @@ namespace UnityEngine
         {
         }
     }
+
+    /// <summary>
+    /// A heading above a field in Unity's inspector.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string _strHeader)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The range a float or int field's slider in Unity's inspector allows.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public RangeAttribute(float _fMin, float _fMax)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The least value Unity's inspector lets a float or int field take.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class MinAttribute : Attribute
+    {
+        public MinAttribute(float _fMin)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Puts a ScriptableObject type in Unity's Assets/Create menu.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string fileName { get; set; }
+        public string menuName { get; set; }
+    }
 }

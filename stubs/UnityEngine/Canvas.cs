@@ -45,6 +45,17 @@ namespace UnityEngine
             m_fPlayedTime = -1f;
         }
 
+        /// <summary>
+        /// Back to the clip's start; a playing clip plays on from there.
+        /// </summary>
+        public void Rewind()
+        {
+            if (isPlaying)
+            {
+                m_fPlayedTime = 0f;
+            }
+        }
+
         private void Update()
         {
             if (isPlaying && (m_fPlayedTime += Time.deltaTime) >= m_fClipLength)

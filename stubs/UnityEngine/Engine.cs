@@ -54,13 +54,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object of the scene and starts time again at zero.
+        /// Destroys every object of the scene, the roots loaded last first (so the managers loaded first outlive what
+        /// uses them), and starts time again at zero.
         /// </summary>
         public static void UnloadScene()
         {
-            foreach (GameObject go in s_liRoots.ToArray())
+            GameObject[] arRoots = s_liRoots.ToArray();
+            for (int i = arRoots.Length - 1; i >= 0; i--)
             {
-                DestroyNow(go);
+                DestroyNow(arRoots[i]);
             }
             s_liNextFrameActions.Clear();
             s_liDestroyQueue.Clear();
@@ -88,15 +90,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys the roots that are not kept by DontDestroyOnLoad, as loading another scene does.
+        /// Destroys the roots that are not kept by DontDestroyOnLoad, as loading another scene does (last loaded first).
         /// </summary>
         internal static void UnloadSceneObjects()
         {
-            foreach (GameObject go in s_liRoots.ToArray())
+            GameObject[] arRoots = s_liRoots.ToArray();
+            for (int i = arRoots.Length - 1; i >= 0; i--)
             {
-                if (!go.m_bDontDestroyOnLoad)
+                if (!arRoots[i].m_bDontDestroyOnLoad)
                 {
-                    DestroyNow(go);
+                    DestroyNow(arRoots[i]);
                 }
             }
         }
@@ -153,9 +156,16 @@ namespace UnityEngine
             return s_liRoots.ConvertAll(_go => _go.transform);
         }
 
-        internal static object CreateObject(Type _type)
+        /// <summary>
+        /// A serialized object as Unity loads one: by its parameterless constructor, else without a constructor.
+        /// </summary>
+        public static object CreateObject(Type _type)
         {
-            return Activator.CreateInstance(_type, true);
+            if (_type.IsValueType || _type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(_type, true);
+            }
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(_type);
         }
 
         #endregion

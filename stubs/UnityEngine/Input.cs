@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        public static Vector3 mousePosition { get; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        public static Vector3 mousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
     }
 
     public static class Screen

@@ -97,7 +97,7 @@ namespace UnityEngine
                 GameObject goCopy = CloneHierarchy(goOriginal, dictMap);
                 foreach (KeyValuePair<Object, Object> pair in dictMap)
                 {
-                    if (pair.Key is Component component && !(component is Transform))
+                    if (pair.Key is Component component)
                     {
                         Engine.CopySerializedFields(component, pair.Value, dictMap);
                     }

@@ -1,14 +1,68 @@
 // Stand-in for UnityEngine.Transform and RectTransform (Unity is not available here): the hierarchy with parent,
-// children and sibling index; positions are not modelled, there is no rendering.
+// children and sibling index, and the pose (position and rotation, local and in the world; no scale) that src
+// moves; there is no rendering.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// The space a rotation is given in.
+    /// </summary>
+    public enum Space
+    {
+        World,
+        Self
+    }
+
     public class Transform : Component, IEnumerable
     {
         private Transform m_parent;
         private readonly List<Transform> m_liChildren = new List<Transform>();
+        [SerializeField] private Vector3 m_LocalPosition;
+        [SerializeField] private Quaternion m_LocalRotation = Quaternion.identity;
+
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { m_LocalRotation = value; }
+        }
+
+        public Vector3 position
+        {
+            get { return m_parent == null ? m_LocalPosition : m_parent.position + m_parent.rotation * m_LocalPosition; }
+            set { m_LocalPosition = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * (value - m_parent.position); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_parent == null ? m_LocalRotation : m_parent.rotation * m_LocalRotation; }
+            set { m_LocalRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+        }
+
+        /// <summary>
+        /// The object's y axis in the world.
+        /// </summary>
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        /// <summary>
+        /// Rotates by _vEulers degrees (z, then x, then y) around the object's own axes or the world's.
+        /// </summary>
+        public void Rotate(Vector3 _vEulers, Space _eRelativeTo = Space.Self)
+        {
+            Quaternion qRotation = Quaternion.Euler(_vEulers);
+            if (_eRelativeTo == Space.Self)
+            {
+                m_LocalRotation = m_LocalRotation * qRotation;
+            }
+            else
+            {
+                rotation = qRotation * rotation;
+            }
+        }
 
         public Transform parent
         {
@@ -37,8 +91,15 @@ namespace UnityEngine
             {
                 return;
             }
+            Vector3 vPosition = position;
+            Quaternion qRotation = rotation;
             Detach();
             m_parent = _parent;
+            if (_bWorldPositionStays)
+            {
+                position = vPosition;
+                rotation = qRotation;
+            }
             if (_parent != null)
             {
                 _parent.m_liChildren.Add(this);
@@ -108,6 +169,8 @@ namespace UnityEngine
         {
             _replacement.m_gameObject = gameObject;
             _replacement.m_parent = m_parent;
+            _replacement.m_LocalPosition = m_LocalPosition;
+            _replacement.m_LocalRotation = m_LocalRotation;
             _replacement.m_liChildren.AddRange(m_liChildren);
             foreach (Transform child in m_liChildren)
             {
@@ -123,6 +186,32 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
+        [SerializeField] private Vector2 m_AnchoredPosition;
+        [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 anchoredPosition
+        {
+            get { return m_AnchoredPosition; }
+            set { m_AnchoredPosition = value; }
+        }
+
+        /// <summary>
+        /// Where the upper right corner is anchored in the parent, as fractions of its size.
+        /// </summary>
+        public Vector2 anchorMax
+        {
+            get { return m_AnchorMax; }
+            set { m_AnchorMax = value; }
+        }
+
+        /// <summary>
+        /// The size minus the distance between the anchors.
+        /// </summary>
+        public Vector2 sizeDelta
+        {
+            get { return m_SizeDelta; }
+            set { m_SizeDelta = value; }
+        }
     }
 }

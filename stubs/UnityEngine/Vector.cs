@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Vector2 and Vector3 (Unity is not available here).
+// Stand-in for UnityEngine.Vector2, Vector2Int and Vector3 (Unity is not available here).
 using System;
 
 namespace UnityEngine
@@ -21,6 +21,21 @@ namespace UnityEngine
     }
 
     [Serializable]
+    public struct Vector2Int
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int _x, int _y)
+        {
+            x = _x;
+            y = _y;
+        }
+
+        public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
+    }
+
+    [Serializable]
     public struct Vector3
     {
         public float x;
@@ -32,6 +47,47 @@ namespace UnityEngine
             x = _x;
             y = _y;
             z = _z;
+        }
+
+        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(Dot(this, this)); }
+        }
+
+        /// <summary>
+        /// This vector with a length of 1, or zero when it is too short to have a direction.
+        /// </summary>
+        public Vector3 normalized
+        {
+            get
+            {
+                float fLength = magnitude;
+                return fLength > 1E-05f ? this / fLength : zero;
+            }
+        }
+
+        public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
+
+        public static Vector3 Cross(Vector3 _a, Vector3 _b)
+        {
+            return new Vector3(_a.y * _b.z - _a.z * _b.y, _a.z * _b.x - _a.x * _b.z, _a.x * _b.y - _a.y * _b.x);
+        }
+
+        public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
+        public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
+        public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
+        public static Vector3 operator *(Vector3 _a, float _f) { return new Vector3(_a.x * _f, _a.y * _f, _a.z * _f); }
+        public static Vector3 operator *(float _f, Vector3 _a) { return _a * _f; }
+        public static Vector3 operator /(Vector3 _a, float _f) { return new Vector3(_a.x / _f, _a.y / _f, _a.z / _f); }
+
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
         }
     }
 }

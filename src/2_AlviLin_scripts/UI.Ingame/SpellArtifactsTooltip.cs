@@ -26,6 +26,11 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
 
         internal int iMaxArtifactsDisplayed => m_iMaxArtifactsDisplayed;
 
+        internal void SetData(List<IAbilityArtifact> _liArtifacts)
+        {
+            SetPageAndUpdateList(0, _liArtifacts);
+        }
+
         internal void SetPageAndUpdateList(int _iPage, List<IAbilityArtifact> _liArtifacts)
         {
             m_iCurrentArtifactPage = _iPage;

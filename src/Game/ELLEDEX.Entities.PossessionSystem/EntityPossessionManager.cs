@@ -1,6 +1,8 @@
+using System;
 using ELLEDEX.GameState;
 using ELLEDEX.InputUtils;
 using LB_Utility.Singletons;
+using UnityEngine;
 
 namespace ELLEDEX.Entities.PossessionSystem
 {
@@ -9,11 +11,40 @@ namespace ELLEDEX.Entities.PossessionSystem
     /// </summary>
     public class EntityPossessionManager : MonoBehaviourSingleton<EntityPossessionManager>
     {
-        private readonly PlayerEntityController[] m_arPlayerControllers = { new PlayerEntityController(0), new PlayerEntityController(1) };
+        public event Action<PlayerEntityController> OnPlayerEntityControllerCreated;
+
+        [SerializeField]
+        private GameObject p_goTeleportArrivalFx = null;
+
+        [SerializeField]
+        private GameObject p_goSpecialTeleportArrivalFx = null;
+
+        private readonly PlayerEntityController[] m_arPlayerControllers = new PlayerEntityController[2];
+
+        private int m_iOpenInteractiveUIs = 0;
+
+        /// <summary>
+        /// Whether an interactive UI (a shop, ...) is open, during which the players' entities are not controlled.
+        /// </summary>
+        public bool bInteractiveUIOpen
+        {
+            get { return m_iOpenInteractiveUIs > 0; }
+        }
 
         private void Awake()
         {
             CreateInstance();
+            for (int i = 0; i < m_arPlayerControllers.Length; i++)
+            {
+                m_arPlayerControllers[i] = new PlayerEntityController(i);
+                OnPlayerEntityControllerCreated?.Invoke(m_arPlayerControllers[i]);
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            PlayerEntityController.ClearStatics();
         }
 
         public PlayerEntityController GetPlayerController(int _iPlayerIndex)
@@ -21,7 +52,7 @@ namespace ELLEDEX.Entities.PossessionSystem
             return m_arPlayerControllers[_iPlayerIndex];
         }
 
-        public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet)
+        public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet, bool _bBlockFunctionalityCategory = false, bool toggleAllPlayers = false)
         {
             RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(_eRuleSet);
         }
@@ -29,6 +60,31 @@ namespace ELLEDEX.Entities.PossessionSystem
         public void PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet)
         {
             RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(_eRuleSet);
+        }
+
+        public void OnInteractiveUIOpened()
+        {
+            m_iOpenInteractiveUIs++;
+        }
+
+        public void OnInteractiveUIClosed()
+        {
+            m_iOpenInteractiveUIs = Mathf.Max(0, m_iOpenInteractiveUIs - 1);
+        }
+
+        /// <summary>
+        /// Shows the arrival effect at each possessed entity: the usual one, or the special one (!_bDefaultFx).
+        /// </summary>
+        public void PlayPlayerTeleportArrivalFx(bool _bDefaultFx)
+        {
+            GameObject goFx = _bDefaultFx ? p_goTeleportArrivalFx : p_goSpecialTeleportArrivalFx;
+            foreach (PlayerEntityController controller in m_arPlayerControllers)
+            {
+                if (controller.CurrentPossessedEntity != null)
+                {
+                    Instantiate(goFx, controller.CurrentPossessedEntity.transform).SetActive(true);
+                }
+            }
         }
 
         /// <summary>

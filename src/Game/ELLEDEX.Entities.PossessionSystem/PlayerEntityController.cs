@@ -1,9 +1,21 @@
+using System;
+using System.Collections.Generic;
+using ELLEDEX.Artifacts;
+using ELLEDEX.Consumables;
+using ELLEDEX.Database;
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.EntityAbilities.Spells;
+using ELLEDEX.EntityStatSystem;
+using ELLEDEX.PlayerProgression;
 using LB_Utility.Unity.EventManager;
+using Rewired;
+using UnityEngine;
 
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
-    /// One player's control over the entity it possesses.
+    /// One player's control over the entity it possesses, and what the player holds: artifacts, spells and consumable,
+    /// resources, companion and unlocked stat upgrades. Abilities are unlocked for all players.
     /// </summary>
     public class PlayerEntityController
     {
@@ -12,9 +24,42 @@ namespace ELLEDEX.Entities.PossessionSystem
         /// </summary>
         public static bool s_bDropCollectiblesUponDefeat { get; set; } = true;
 
+        public static event Action<IAbilityGetter, bool> AbilityUnlockedEvent;
+        public static event Action<int, EntityDataSheet> OnPlayerCompanionChanged;
+
+        private static readonly List<IAbilityGetter> s_liUnlockedAbilities = new List<IAbilityGetter>();
+
+        public event Action<Entity> OnPossessedEntityChanged;
+
         private readonly int m_iPlayerId;
+        private readonly List<EntityStatMod_SO> m_liUnlockedStatMods = new List<EntityStatMod_SO>();
 
         public Entity CurrentPossessedEntity
+        {
+            get; private set;
+        }
+
+        public Player rePlayer
+        {
+            get { return ReInput.players.GetPlayer(m_iPlayerId); }
+        }
+
+        public PlayerArtifactData PlayerArtifactData
+        {
+            get;
+        }
+
+        public PlayerSpellData PlayerSpellData
+        {
+            get;
+        } = new PlayerSpellData();
+
+        public PlayerResources PlayerResources
+        {
+            get;
+        } = new PlayerResources();
+
+        public EntityDataSheet CompanionDataSheet
         {
             get; private set;
         }
@@ -22,16 +67,150 @@ namespace ELLEDEX.Entities.PossessionSystem
         public PlayerEntityController(int _iPlayerId)
         {
             m_iPlayerId = _iPlayerId;
+            PlayerArtifactData = new PlayerArtifactData(_iPlayerId);
         }
 
         public void PossessEntity(Entity _entity)
         {
+            if (CurrentPossessedEntity != null)
+            {
+                CurrentPossessedEntity.iPlayerId = -1;
+            }
             CurrentPossessedEntity = _entity;
+            if (_entity != null)
+            {
+                _entity.iPlayerId = m_iPlayerId;
+            }
+            OnPossessedEntityChanged?.Invoke(_entity);
             UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerPossessionEvent
             {
                 m_entitySender = _entity,
-                m_iRePlayer = m_iPlayerId
+                m_iRePlayer = m_iPlayerId,
+                m_entityController = this
             });
+            TriggerHeldConsumableChanged(true);
+        }
+
+        #region Abilities
+
+        /// <summary>
+        /// Unlocks _ability for all players; _bShowInfoPopup tells the UI to announce it.
+        /// </summary>
+        public static void UnlockAbility(IAbilityGetter _ability, bool _bShowInfoPopup)
+        {
+            if (s_liUnlockedAbilities.Contains(_ability))
+            {
+                return;
+            }
+            s_liUnlockedAbilities.Add(_ability);
+            AbilityUnlockedEvent?.Invoke(_ability, _bShowInfoPopup);
+        }
+
+        public static bool bIsAbilityUnlocked(ScriptableObjectDatabaseEntryReference<SpellAbility> _abilityRef)
+        {
+            return s_liUnlockedAbilities.Exists(_ability => _ability.strGuid == _abilityRef.strGuid);
+        }
+
+        /// <summary>
+        /// The tier of an ability rises with the artifacts this player holds for it.
+        /// </summary>
+        public EntityDataEnums.Tier eGetAbilityTier(string _strGuid, IAbilityGetter _ability)
+        {
+            int iArtifacts = PlayerArtifactData.iGetArtifactAmountForAbility(_ability, true);
+            return (EntityDataEnums.Tier)Mathf.Min(iArtifacts, (int)EntityDataEnums.Tier.Legendary);
+        }
+
+        #endregion
+
+        #region Artifacts and consumable
+
+        public void DropArtifacts(List<IAbilityArtifact> _liArtifacts)
+        {
+            PlayerArtifactData.RemoveArtifacts(_liArtifacts, ArtifactChangeSource.Dropped);
+        }
+
+        public void DropAllArtifacts()
+        {
+            DropArtifacts(new List<IAbilityArtifact>(PlayerArtifactData.m_liActiveArtifacts));
+        }
+
+        public void SetConsumable(Consumable _consumable)
+        {
+            PlayerSpellData.m_consumableData.m_consumableInstance = _consumable;
+            TriggerHeldConsumableChanged(false);
+        }
+
+        public void DropConsumable()
+        {
+            SetConsumable(null);
+        }
+
+        private void TriggerHeldConsumableChanged(bool _bOnPossession)
+        {
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerHeldConsumableChangedEvent
+            {
+                m_entitySender = CurrentPossessedEntity,
+                m_iRePlayer = m_iPlayerId,
+                m_consumable = PlayerSpellData.m_consumableData.m_consumableInstance,
+                m_bOnPossession = _bOnPossession
+            });
+        }
+
+        #endregion
+
+        #region Resources
+
+        /// <summary>
+        /// Changes a resource of every player by _iAmount.
+        /// </summary>
+        public static void ModifyResource(PlayerResources.ResourceType _eResourceType, int _iAmount)
+        {
+            for (int i = 0; i < ReInput.players.playerCount; i++)
+            {
+                EntityPossessionManager.Instance.GetPlayerController(i).PlayerResources.ModifyResource(_eResourceType, _iAmount);
+            }
+        }
+
+        public void ResetNonPersistentResources()
+        {
+            PlayerResources.ResetNonPersistentResources();
+        }
+
+        #endregion
+
+        #region Companion and stat upgrades
+
+        public void SetCompanion(EntityDataSheet _companionDataSheet)
+        {
+            CompanionDataSheet = _companionDataSheet;
+            OnPlayerCompanionChanged?.Invoke(m_iPlayerId, _companionDataSheet);
+        }
+
+        public void ReleaseEntityCompanion()
+        {
+            SetCompanion(null);
+        }
+
+        public void UnlockStatMod(EntityStatMod_SO _statMod)
+        {
+            m_liUnlockedStatMods.Add(_statMod);
+            UnityEventManager<PlayerEvent>.Instance.TriggerEvent(new PlayerUnlockedStatModEvent
+            {
+                m_iPlayerId = m_iPlayerId,
+                m_statMod = _statMod
+            });
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Forgets the unlocked abilities and the static listeners when the game's scene goes.
+        /// </summary>
+        internal static void ClearStatics()
+        {
+            s_liUnlockedAbilities.Clear();
+            AbilityUnlockedEvent = null;
+            OnPlayerCompanionChanged = null;
         }
     }
 }

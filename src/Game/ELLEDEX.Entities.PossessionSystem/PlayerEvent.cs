@@ -1,3 +1,5 @@
+using ELLEDEX.EntityStatSystem;
+
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
@@ -26,5 +28,27 @@ namespace ELLEDEX.Entities.PossessionSystem
     /// </summary>
     public class BackToMainMenuEvent : PlayerEvent
     {
+    }
+
+    /// <summary>
+    /// The entity of player m_iPlayerId lost all its health.
+    /// </summary>
+    public class PlayerDefeatedEvent : PlayerEvent
+    {
+        public int m_iPlayerId;
+
+        public PlayerDefeatedEvent(int _iPlayerId)
+        {
+            m_iPlayerId = _iPlayerId;
+        }
+    }
+
+    /// <summary>
+    /// Player m_iPlayerId unlocked the stat upgrade m_statMod.
+    /// </summary>
+    public class PlayerUnlockedStatModEvent : PlayerEvent
+    {
+        public int m_iPlayerId;
+        public EntityStatMod_SO m_statMod;
     }
 }

@@ -1,16 +1,33 @@
+using ELLEDEX.Entities.PossessionSystem;
+using LB_Utility.Unity.EventManager;
 using UnityEngine;
 
 namespace ELLEDEX.Entities.SubComponents
 {
     /// <summary>
     /// Health and shield of an entity. Damage takes the shield first, then health; the entity's DataSheetInstance
-    /// always holds the current health and maximum health.
+    /// always holds the current health and maximum health. A player's entity whose health falls to zero sends PlayerDefeatedEvent.
     /// </summary>
     public class EntityHealth : EntitySubComponent
     {
+        /// <summary>
+        /// Which part of the health a reset restores.
+        /// </summary>
+        public enum HealthType
+        {
+            Health,
+            Shield,
+            All
+        }
+
         public delegate void HealthChangedEvent(float _fNewValue, float _fRelativeHealth);
         public delegate void ShieldChangedEvent(float _fNewShieldValue);
+        public delegate void TakeDamageEvent(EntityTakeDamageEvent _event);
 
+        /// <summary>
+        /// Raised before damage is taken.
+        /// </summary>
+        public event TakeDamageEvent OnBeforeTakeDamage;
         public event HealthChangedEvent OnHealthChanged;
         public event HealthChangedEvent OnMaxHealthChanged;
         public event ShieldChangedEvent OnShieldChanged;
@@ -27,6 +44,11 @@ namespace ELLEDEX.Entities.SubComponents
         public float fCurrentShieldHealth
         {
             get; private set;
+        }
+
+        public bool bDefeated
+        {
+            get { return DataSheetInstance.fHealth <= 0f; }
         }
 
         private EntityDataSheetInstance DataSheetInstance
@@ -48,6 +70,11 @@ namespace ELLEDEX.Entities.SubComponents
 
         public void TakeDamage(float _fDamage)
         {
+            OnBeforeTakeDamage?.Invoke(new EntityTakeDamageEvent
+            {
+                m_entitySender = Entity,
+                m_fDamage = _fDamage
+            });
             float fShieldDamage = Mathf.Min(fCurrentShieldHealth, _fDamage);
             if (fShieldDamage > 0f)
             {
@@ -68,6 +95,19 @@ namespace ELLEDEX.Entities.SubComponents
             OnShieldChanged?.Invoke(fCurrentShieldHealth);
         }
 
+        public void ResetHealth(HealthType _eHealthType)
+        {
+            if (_eHealthType != HealthType.Shield)
+            {
+                SetHealth(DataSheetInstance.fMaxHealth);
+            }
+            if (_eHealthType != HealthType.Health)
+            {
+                fCurrentShieldHealth = m_fStartShieldHealth;
+                OnShieldChanged?.Invoke(fCurrentShieldHealth);
+            }
+        }
+
         public void SetMaxHealth(float _fMaxHealth)
         {
             DataSheetInstance.fMaxHealth = Mathf.Max(0f, _fMaxHealth);
@@ -84,6 +124,10 @@ namespace ELLEDEX.Entities.SubComponents
             }
             DataSheetInstance.fHealth = fHealth;
             OnHealthChanged?.Invoke(fHealth, fRelativeHealth);
+            if (bDefeated && Entity.iPlayerId >= 0)
+            {
+                UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerDefeatedEvent(Entity.iPlayerId));
+            }
         }
     }
 }

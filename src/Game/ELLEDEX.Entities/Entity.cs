@@ -1,3 +1,4 @@
+using ELLEDEX.Entities.SubComponents;
 using UnityEngine;
 
 namespace ELLEDEX.Entities
@@ -7,6 +8,9 @@ namespace ELLEDEX.Entities
     /// </summary>
     public class Entity : MonoBehaviour
     {
+        [SerializeField]
+        private Transform m_tVisualCenterAnchor = null;
+
         private EntityDataSheetInstance m_dataSheetInstance = null;
 
         public EntityDataSheetInstance DataSheetInstance
@@ -14,9 +18,39 @@ namespace ELLEDEX.Entities
             get { return m_dataSheetInstance ??= new EntityDataSheetInstance(); }
         }
 
+        /// <summary>
+        /// The id of the player possessing this entity, -1 while no player does.
+        /// </summary>
+        public int iPlayerId
+        {
+            get; internal set;
+        } = -1;
+
+        /// <summary>
+        /// The point the camera looks at when it focuses on this entity.
+        /// </summary>
+        public Transform tVisualCenterAnchor
+        {
+            get { return m_tVisualCenterAnchor; }
+        }
+
+        public bool bDefeated
+        {
+            get
+            {
+                EntityHealth health = SubComponent<EntityHealth>();
+                return health != null && health.bDefeated;
+            }
+        }
+
         public T SubComponent<T>() where T : EntitySubComponent
         {
             return GetComponentInChildren<T>(true);
+        }
+
+        public void ResetEntityHealth(EntityHealth.HealthType _eHealthType)
+        {
+            SubComponent<EntityHealth>().ResetHealth(_eHealthType);
         }
     }
 }

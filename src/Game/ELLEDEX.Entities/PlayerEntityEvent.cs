@@ -1,3 +1,6 @@
+using ELLEDEX.Consumables;
+using ELLEDEX.Entities.PossessionSystem;
+
 namespace ELLEDEX.Entities
 {
     /// <summary>
@@ -10,9 +13,19 @@ namespace ELLEDEX.Entities
     }
 
     /// <summary>
-    /// A player took control of m_entitySender.
+    /// The player of m_entityController took control of m_entitySender.
     /// </summary>
     public class PlayerPossessionEvent : PlayerEntityEvent
     {
+        public PlayerEntityController m_entityController;
+    }
+
+    /// <summary>
+    /// The consumable the player holds changed to m_consumable (null: none); m_bOnPossession when it comes with a possession.
+    /// </summary>
+    public class PlayerHeldConsumableChangedEvent : PlayerEntityEvent
+    {
+        public Consumable m_consumable;
+        public bool m_bOnPossession;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using LB_Utility.Singletons;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -5,14 +6,25 @@ using UnityEngine.SceneManagement;
 namespace ELLEDEX.Environment
 {
     /// <summary>
-    /// The lighting of the current time of day, which stays loaded while scenes change until it is let go.
+    /// The lighting of the current time of day, one of the daytimes in their order; it stays loaded while scenes
+    /// change until it is let go.
     /// </summary>
     public class DaytimeManager : MonoBehaviourSingleton<DaytimeManager>
     {
+        [SerializeField]
+        private string[] m_arDaytimes = new string[] { "Morning", "Noon", "Evening", "Night" };
+
+        private int m_iActiveDaytime = 0;
+
         private void Awake()
         {
             CreateInstance();
             DontDestroyOnLoad(gameObject);
+        }
+
+        public string strGetActiveDaytimeName()
+        {
+            return m_arDaytimes[m_iActiveDaytime];
         }
 
         public static void RemoveCurrentLightingSceneFromPersistentScenes()
@@ -21,6 +33,27 @@ namespace ELLEDEX.Environment
             {
                 SceneManager.MoveGameObjectToScene(Instance.gameObject, SceneManager.GetActiveScene());
             }
+        }
+
+        /// <summary>
+        /// Moves _iDaytimeSteps daytimes on and loads that lighting, kept across scene changes if _bPersistent;
+        /// _onLoaded is called when it is loaded.
+        /// </summary>
+        public static void LoadNextDaytime(int _iDaytimeSteps, Action _onLoaded, bool _bPersistent)
+        {
+            if (Instance != null && Instance.m_arDaytimes.Length > 0)
+            {
+                Instance.m_iActiveDaytime = (Instance.m_iActiveDaytime + _iDaytimeSteps) % Instance.m_arDaytimes.Length;
+                if (_bPersistent)
+                {
+                    DontDestroyOnLoad(Instance.gameObject);
+                }
+                else
+                {
+                    RemoveCurrentLightingSceneFromPersistentScenes();
+                }
+            }
+            _onLoaded?.Invoke();
         }
     }
 }

@@ -11,9 +11,33 @@ namespace ELLEDEX.GameConstants
         [SerializeField]
         private DungeonGenerationConstants m_dungeonGenerationConstants = null;
 
+        [SerializeField]
+        private AbilityConstants m_abilityConstants = null;
+
+        [SerializeField]
+        private EntityConstants m_entityConstants = null;
+
+        [SerializeField]
+        private MapMarkerConstants m_mapMarkerConstants = null;
+
         public DungeonGenerationConstants DungeonGenerationConstants
         {
             get { return m_dungeonGenerationConstants; }
+        }
+
+        public AbilityConstants AbilityConstants
+        {
+            get { return m_abilityConstants; }
+        }
+
+        public EntityConstants EntityConstants
+        {
+            get { return m_entityConstants; }
+        }
+
+        public MapMarkerConstants MapMarkerConstants
+        {
+            get { return m_mapMarkerConstants; }
         }
 
         private void Awake()

@@ -26,9 +26,16 @@ namespace ELLEDEX.GameState
 
         public delegate void GameStateChangedEvent(GameState _eGameState);
         public delegate void CoopModeChangedEvent(bool _bCoopModeEnabled);
+        public delegate void TutorialStateChangedEvent(bool _bInTutorial);
 
         public static event GameStateChangedEvent OnGameStateChanged;
         public static event CoopModeChangedEvent OnCoopModeChanged;
+        public static event TutorialStateChangedEvent OnTutorialStateChanged;
+
+        /// <summary>
+        /// Whether the developer cheats (e.g. everything shown as collected) are on.
+        /// </summary>
+        public static bool s_bCheatsEnabled = false;
 
         /// <summary>
         /// Called before the game goes back to the main menu, and when it is there.
@@ -51,6 +58,16 @@ namespace ELLEDEX.GameState
         public static bool bInDungeon
         {
             get { return eGameState == GameState.Dungeon || eGameState == GameState.DungeonGeneration; }
+        }
+
+        public static bool bInHub
+        {
+            get { return eGameState == GameState.Hub; }
+        }
+
+        public static bool bInTutorial
+        {
+            get; private set;
         }
 
         public static GameState eGameState
@@ -81,6 +98,16 @@ namespace ELLEDEX.GameState
             bGamePaused = !bGamePaused;
             Time.timeScale = bGamePaused ? 0f : 1f;
             AudioListener.pause = bGamePaused;
+        }
+
+        public static void SetInTutorial(bool _bInTutorial)
+        {
+            if (bInTutorial == _bInTutorial)
+            {
+                return;
+            }
+            bInTutorial = _bInTutorial;
+            OnTutorialStateChanged?.Invoke(_bInTutorial);
         }
 
         public static void SetCoopMode(bool _bCoopModeEnabled)

@@ -23,6 +23,7 @@ namespace ELLEDEX.GameState
         public static void SetTutorialState(bool _bInTutorial)
         {
             s_stateData.m_bInTutorial = _bInTutorial;
+            GameStateManager.SetInTutorial(_bInTutorial);
             OnTutorialStateChangedEvent?.Invoke(s_stateData);
         }
 

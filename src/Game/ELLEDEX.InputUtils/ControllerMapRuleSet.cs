@@ -7,6 +7,16 @@ namespace ELLEDEX.InputUtils
     {
         Gameplay,
         Menu,
-        Empty
+        Empty,
+        UI,
+        Menu_InGame,
+        MenuShortcuts,
+        Ingame_UI_Element,
+        INTERACTABLE_MENU,
+        EntityAbilitySelection,
+        Weapon_InGame,
+        DialogueOnly,
+        FullPlayerControlExcludeCameraRotation,
+        FlowInput
     }
 }

@@ -22,7 +22,11 @@ namespace ELLEDEX.InputUtils
             }
         }
 
-        public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet)
+        /// <summary>
+        /// Pushes _eRuleSet for every player. The rule sets here have no functionality categories, so
+        /// bBlockFunctionalityCategory (named so for its callers) changes nothing.
+        /// </summary>
+        public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet, bool bBlockFunctionalityCategory = false)
         {
             foreach (List<ControllerMapRuleSet> liStack in m_arRuleSetStacks)
             {

@@ -1,38 +1,91 @@
+using System;
 using System.Collections.Generic;
+using ELLEDEX.CharacterCreation.Items;
 using ELLEDEX.SaveLoad;
 
 namespace ELLEDEX.PlayerProgression
 {
     /// <summary>
-    /// The progression milestones the player has unlocked, kept in the progression data of SaveLoadManager.
+    /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts, seen story
+    /// recaps), kept by name or guid in the progression data of SaveLoadManager.
     /// </summary>
     public static class ProgressionSaveData
     {
         public const string c_strUnlockedMilestonesKey = "UnlockedProgressionMilestones";
+        public const string c_strUnlockedCustomizationPiecesKey = "UnlockedCustomizationPieces";
+        public const string c_strCollectedArtifactsKey = "CollectedArtifacts";
+        public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
 
-        private static List<string> liUnlockedMilestones
-        {
-            get { return SaveLoadManager.Instance.LoadProgressionDataWithKey(c_strUnlockedMilestonesKey, new List<string>()); }
-        }
+        public static event Action<ProgressionMilestoneBase_SO> OnProgressionMilestoneUnlocked;
+        public static event Action<CharacterCustomizationItemVariant_SO> OnNonDefaultCustomizationPieceUnlocked;
 
-        public static bool bIsProgressionMilestoneUnlocked(ProgressionMilestoneBase_SO _milestoneSO)
+        private static List<string> liGetSavedList(string _strKey)
         {
-            return liUnlockedMilestones.Contains(_milestoneSO.name);
+            return SaveLoadManager.Instance.LoadProgressionDataWithKey(_strKey, new List<string>());
         }
 
         /// <summary>
-        /// Unlocks the milestone; false when it was unlocked already.
+        /// Adds _strEntry to the saved list under _strKey; false when it was there already.
         /// </summary>
-        public static bool bUnlockProgressionMilestone(ProgressionMilestoneBase_SO _milestoneSO)
+        private static bool bAddToSavedList(string _strKey, string _strEntry)
         {
-            List<string> liUnlocked = liUnlockedMilestones;
-            if (liUnlocked.Contains(_milestoneSO.name))
+            List<string> liSaved = liGetSavedList(_strKey);
+            if (liSaved.Contains(_strEntry))
             {
                 return false;
             }
-            liUnlocked.Add(_milestoneSO.name);
-            SaveLoadManager.Instance.SaveProgressionData(c_strUnlockedMilestonesKey, liUnlocked);
+            liSaved.Add(_strEntry);
+            SaveLoadManager.Instance.SaveProgressionData(_strKey, liSaved);
             return true;
+        }
+
+        /// <summary>
+        /// Whether the milestone was unlocked; a conditional milestone also while its conditions are met.
+        /// </summary>
+        public static bool bIsProgressionMilestoneUnlocked(ProgressionMilestoneBase_SO _milestoneSO)
+        {
+            if (liGetSavedList(c_strUnlockedMilestonesKey).Contains(_milestoneSO.name))
+            {
+                return true;
+            }
+            return _milestoneSO is ProgressionMilestoneConditional_SO conditionalSO && conditionalSO.bUnlockConditionsMet();
+        }
+
+        /// <summary>
+        /// Unlocks the milestone and tells the OnProgressionMilestoneUnlocked listeners; false when it was unlocked already.
+        /// </summary>
+        public static bool bUnlockProgressionMilestone(ProgressionMilestoneBase_SO _milestoneSO)
+        {
+            if (!bAddToSavedList(c_strUnlockedMilestonesKey, _milestoneSO.name))
+            {
+                return false;
+            }
+            OnProgressionMilestoneUnlocked?.Invoke(_milestoneSO);
+            return true;
+        }
+
+        /// <summary>
+        /// Unlocks a customization piece that the player does not have from the start and tells the
+        /// OnNonDefaultCustomizationPieceUnlocked listeners; false when it was unlocked already.
+        /// </summary>
+        public static bool bUnlockCustomizationPiece(CharacterCustomizationItemVariant_SO _itemVariantSO)
+        {
+            if (!bAddToSavedList(c_strUnlockedCustomizationPiecesKey, _itemVariantSO.name))
+            {
+                return false;
+            }
+            OnNonDefaultCustomizationPieceUnlocked?.Invoke(_itemVariantSO);
+            return true;
+        }
+
+        public static void SaveCollectedArtifact(string _strArtifactGuid)
+        {
+            bAddToSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        public static void AddSeenStoryActRecap(string _strStoryActGuid)
+        {
+            bAddToSavedList(c_strSeenStoryActRecapsKey, _strStoryActGuid);
         }
     }
 }

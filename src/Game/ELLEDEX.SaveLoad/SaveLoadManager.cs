@@ -16,6 +16,7 @@ namespace ELLEDEX.SaveLoad
     public class SaveLoadManager : MonoBehaviourSingleton<SaveLoadManager>
     {
         public const string c_strProgressionFileName = "Progression.json";
+        public const string c_strPlayerCharacterNameKey = "PlayerCharacterName";
 
         private static readonly JsonSerializerOptions s_jsonOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
         private static Dictionary<string, object> s_dictProgressionCache = null;
@@ -69,6 +70,10 @@ namespace ELLEDEX.SaveLoad
             {
                 value = element.Deserialize<T>(s_jsonOptions);
                 dictProgression[_strKey] = value;
+                if (value is ICustomSerializationCallbackReceiver receiver)
+                {
+                    receiver.OnAfterCustomDeserialize();
+                }
             }
             return (T)value;
         }
@@ -80,6 +85,13 @@ namespace ELLEDEX.SaveLoad
 
         public void SaveProgressionToStorage()
         {
+            foreach (object value in dictProgression.Values)
+            {
+                if (value is ICustomSerializationCallbackReceiver receiver)
+                {
+                    receiver.OnBeforeCustomSerialize();
+                }
+            }
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(strProgressionFilePath, JsonSerializer.Serialize(dictProgression, s_jsonOptions));
         }
@@ -102,6 +114,15 @@ namespace ELLEDEX.SaveLoad
         {
             yield return null;
             SaveProgressionToStorage(_onFinished, false);
+        }
+
+        /// <summary>
+        /// The name the player gave its character, kept under "PlayerCharacterName" and the player's id; "Player" and
+        /// the player's number when none is saved.
+        /// </summary>
+        public static string strGetPlayerCharacterName(int _iPlayerId)
+        {
+            return Instance.LoadProgressionDataWithKey(c_strPlayerCharacterNameKey + _iPlayerId, "Player " + (_iPlayerId + 1));
         }
 
         public void DisableOnApplicationQuitAutoSave()

@@ -1,17 +1,33 @@
-// Stand-in for the game's stat tracking, which records a run's statistics (kills, damage, ...) from gameplay that
-// is not here: it keeps whether a run is tracked and the runs that were finished.
+using ELLEDEX.GameState;
+using ELLEDEX.StatTrackingSystem.EventListener;
 using LB_Utility.Singletons;
+using UnityEngine;
 
 namespace ELLEDEX.StatTrackingSystem
 {
+    /// <summary>
+    /// Counts the statistics of a run while it is tracked and awards the medals whose stat reaches their value;
+    /// a finished run adds its statistics and medals to the lifetime statistics.
+    /// </summary>
     public class StatTracker : MonoBehaviourSingleton<StatTracker>
     {
-        public bool bTracking
+        [SerializeField]
+        private MedalTierData[] m_arMedalTiers = new MedalTierData[0];
+
+        private bool m_bTracking = false;
+
+        /// <summary>
+        /// The statistics of all finished runs.
+        /// </summary>
+        public StatTrackingData LifeTimeStats
         {
             get; private set;
-        }
+        } = new StatTrackingData();
 
-        public int iFinishedRuns
+        /// <summary>
+        /// The statistics of the run being tracked; null when no run is.
+        /// </summary>
+        public StatTrackingData RuntimeStats
         {
             get; private set;
         }
@@ -23,22 +39,61 @@ namespace ELLEDEX.StatTrackingSystem
 
         public void StartTracking()
         {
-            bTracking = true;
+            RuntimeStats = new StatTrackingData();
+            StatTrackingEventListener.liProgressedPursuits.Clear();
+            m_bTracking = true;
         }
 
         public void StopTracking()
         {
-            bTracking = false;
+            m_bTracking = false;
         }
 
+        /// <summary>
+        /// Adds _iAmount to the stat of the tracked run; medals of that stat whose value is reached are earned.
+        /// </summary>
+        public void ModifyStat(GameplayStat_SO _statSO, int _iAmount)
+        {
+            if (!m_bTracking || RuntimeStats == null)
+            {
+                return;
+            }
+            RuntimeStats.ModifyStat(_statSO, _iAmount);
+
+            foreach (MedalTierData medalTier in m_arMedalTiers)
+            {
+                if (medalTier.StatSO == _statSO && !RuntimeStats.liEarnedMedalTiers.Contains(medalTier)
+                    && RuntimeStats.iGetStatValue(_statSO) >= medalTier.iRequiredValue)
+                {
+                    RuntimeStats.liEarnedMedalTiers.Add(medalTier);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Ends the tracked run: its statistics go to the lifetime statistics, and its medals too unless it was aborted.
+        /// </summary>
         public void FinishTrackingProcess(bool _bRunAborted)
         {
-            iFinishedRuns++;
+            m_bTracking = false;
+            if (RuntimeStats == null)
+            {
+                return;
+            }
+            LifeTimeStats.AddStats(RuntimeStats);
+            if (!_bRunAborted)
+            {
+                foreach (MedalTierData medalTier in RuntimeStats.liEarnedMedalTiers)
+                {
+                    LifeTimeStats.ModifyStat(medalTier.TierEarnedAmountStatSO, 1);
+                }
+            }
+            RuntimeStats = null;
         }
 
         public void DisposeLifetimeStats()
         {
-            iFinishedRuns = 0;
+            LifeTimeStats = new StatTrackingData();
         }
     }
 }

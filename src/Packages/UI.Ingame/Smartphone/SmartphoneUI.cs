@@ -1,7 +1,6 @@
 using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
-using LB_Utility.Unity.MonoBehaviourExtensions;
 using LB_Utility.Unity.ScriptableObjectVariables;
 using ELLEDEX.Audio;
 using ELLEDEX.DataConditions;
@@ -27,6 +26,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame.Smartphone
 {

@@ -1,5 +1,6 @@
 using LB_Utility.Unity.ScriptableObjectVariables;
 using ELLEDEX.StatTrackingSystem;
+using ELLEDEX.StatTrackingSystem.EventListener;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Components;
@@ -26,6 +27,30 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
         
         [SerializeField] private ColorVariable_SO m_neutralUnlockColor = null;
         [SerializeField] private ColorVariable_SO m_positiveUnlockColor = null;
+
+        internal void SetData(RuntimePursuitData _pursuitData)
+        {
+            GameplayPursuit_SO pursuitSO = _pursuitData.PursuitSO;
+            m_txtName.text = pursuitSO.strGetName();
+            m_txtDescription.text = pursuitSO.strGetDescription();
+            m_imgNameBackground.color = pursuitSO.TooltipColor;
+            m_imgLevelBackground.color = pursuitSO.TooltipColor;
+            m_imgUnlocksBackground.color = pursuitSO.TooltipColor;
+
+            m_txtUnlocks.text = string.Format("{0}/{1}", _pursuitData.iUnlockedAssociatedCustomizationPieces, _pursuitData.iTotalAssociatedCustomizationPieces);
+            m_txtUnlocks.color = (_pursuitData.iUnlockedAssociatedCustomizationPieces > 0 ? m_positiveUnlockColor : m_neutralUnlockColor).RuntimeValue;
+
+            TooltipMedalDisplay[] arMedalDisplays = { m_medalDisplayTier1, m_medalDisplayTier2, m_medalDisplayTier3, m_medalDisplayTier4 };
+            for (int i = 0; i < arMedalDisplays.Length; i++)
+            {
+                bool bHasTier = i < pursuitSO.arMedalTiers.Length;
+                if (bHasTier)
+                {
+                    SetMedalDisplayData(arMedalDisplays[i], pursuitSO.arMedalTiers[i]);
+                }
+                arMedalDisplays[i].gameObject.SetActive(bHasTier);
+            }
+        }
 
         private void SetMedalDisplayData(TooltipMedalDisplay _medalDisplay, MedalTierData _medalTier)
         {

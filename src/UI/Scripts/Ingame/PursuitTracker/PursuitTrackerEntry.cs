@@ -6,6 +6,7 @@ namespace ELLEDEX.UI.Ingame.PursuitTracker
     using TMPro;
     using UnityEngine;
     using UnityEngine.UI;
+    using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
     public class PursuitTrackerEntry : MonoBehaviour
     {

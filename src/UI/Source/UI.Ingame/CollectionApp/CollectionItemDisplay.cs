@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame.CollectionApp {
     public class CollectionItemDisplay : MonoBehaviour

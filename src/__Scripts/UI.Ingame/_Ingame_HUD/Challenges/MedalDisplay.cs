@@ -4,6 +4,7 @@ using ELLEDEX.UI.Ingame.SmartTooltips;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame
 {

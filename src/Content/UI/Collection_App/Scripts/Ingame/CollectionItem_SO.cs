@@ -1,4 +1,3 @@
-using LB_Utility.SaveData;
 using ELLEDEX.Loca;
 using ELLEDEX.PlayerProgression;
 using UnityEngine;

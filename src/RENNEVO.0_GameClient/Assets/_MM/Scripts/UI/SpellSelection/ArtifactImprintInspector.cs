@@ -10,6 +10,7 @@ using Rewired;
 using LB_Utility.Singletons;
 using UnityEngine;
 using UnityEngine.UI;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection
 {

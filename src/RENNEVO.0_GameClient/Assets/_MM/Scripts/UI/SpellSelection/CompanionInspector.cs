@@ -11,6 +11,7 @@ using UnityEngine.UI;
 using Rewired;
 using LB_Utility.Unity;
 using LB_Utility.Unity.Extensions;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection
 {

@@ -16,6 +16,7 @@ using ELLEDEX.Artifacts;
 using ELLEDEX.Audio;
 using ELLEDEX.Consumables;
 using ELLEDEX.Entities.PossessionSystem;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame.SpellSelection {
     public class SpellPresetEditor : SmartphoneAppScreen, IDragDropEnvironment {

@@ -1,8 +1,6 @@
 using LB_Utility.Unity;
 using ELLEDEX.Audio;
-using ELLEDEX.Cameras;
 using ELLEDEX.DialogueSystem;
-using ELLEDEX.DialogueSystem.Analytics;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GenericGameEvents;
@@ -12,7 +10,6 @@ using ELLEDEX.StatTrackingSystem;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.GameSettings;
 using ELLEDEX.UI.Ingame.Smartphone;
-using ELLEDEX.WorldNS;
 using Rewired;
 using System.Collections.Generic;
 using TMPro;

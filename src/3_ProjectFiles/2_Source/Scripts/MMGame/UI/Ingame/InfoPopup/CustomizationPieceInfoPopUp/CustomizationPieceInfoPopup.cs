@@ -64,6 +64,11 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             }
         }
 
+        private void OnNonDefaultCustomizationPieceUnlocked(CharacterCustomizationItemVariant_SO _itemVariantSO) {
+            m_queueUnlocks.Enqueue(_itemVariantSO);
+            OnPopUpQueueChanged?.Invoke(this);
+        }
+
         private void SetPopUpData(string _strName, Sprite _icon) {
             m_txtPieceName.text = _strName;
             m_imgIcon.sprite = _icon;

@@ -1,0 +1,47 @@
+using LB_Utility.Unity;
+using UnityEngine;
+
+namespace ELLEDEX.Artifacts
+{
+    /// <summary>
+    /// An artifact's data: guid, name, description, icon, and the display data the tooltips show.
+    /// </summary>
+    public class ArtifactData : ScriptableObject, IAbilityArtifact
+    {
+        [SerializeField]
+        private string m_strGuid = "";
+        [SerializeField]
+        private string m_strName = "";
+        [SerializeField]
+        private string m_strDescription = "";
+        [SerializeField]
+        private Sprite m_icon = null;
+        [SerializeField]
+        private UIDisplayDataContainer_SO m_uiDisplayDataSO = null;
+
+        public string strGuid
+        {
+            get { return m_strGuid; }
+        }
+
+        public Sprite Icon
+        {
+            get { return m_icon; }
+        }
+
+        public UIDisplayDataContainer_SO UIDisplayDataSO
+        {
+            get { return m_uiDisplayDataSO; }
+        }
+
+        public string strGetName()
+        {
+            return m_strName;
+        }
+
+        public string strGetDescription()
+        {
+            return m_strDescription;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+namespace ELLEDEX.StatTrackingSystem.EventListener
+{
+    /// <summary>
+    /// The points a pursuit has earned, and the level and unlocked pieces they make.
+    /// </summary>
+    public class RuntimePursuitData
+    {
+        private int m_iPursuitPoints = 0;
+
+        public GameplayPursuit_SO PursuitSO
+        {
+            get; private set;
+        }
+
+        public int iPursuitLevel
+        {
+            get { return m_iPursuitPoints / PursuitSO.iPointsPerLevel; }
+        }
+
+        public int iTotalAssociatedCustomizationPieces
+        {
+            get { return PursuitSO.iAssociatedCustomizationPieces; }
+        }
+
+        public int iUnlockedAssociatedCustomizationPieces
+        {
+            get { return Mathf.Min(iPursuitLevel, iTotalAssociatedCustomizationPieces); }
+        }
+
+        public RuntimePursuitData(GameplayPursuit_SO _pursuitSO)
+        {
+            PursuitSO = _pursuitSO;
+        }
+
+        /// <summary>
+        /// How far the pursuit is into its current level, 0 to 1.
+        /// </summary>
+        public float fGetLevelProgress()
+        {
+            return (m_iPursuitPoints % PursuitSO.iPointsPerLevel) / (float)PursuitSO.iPointsPerLevel;
+        }
+
+        public void AddPoints(int _iPoints)
+        {
+            m_iPursuitPoints += _iPoints;
+        }
+    }
+}
