@@ -12,6 +12,7 @@ using ELLEDEX.InputUtils;
 using ELLEDEX.Loca;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.PlayerProgression.Conditions;
+using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.InfoPopup;
 using ELLEDEX.UI.Ingame.Smartphone;
@@ -114,6 +115,10 @@ namespace Example
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_dropConsumableInputSO"), "Hold to drop", RewiredConsts.Actions.DropConsumable);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_ignoreExtraSpellInputSO"), "Ignore", RewiredConsts.Actions.IgnoreExtraSpell);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_unignoreExtraSpellInputSO"), "Use again", RewiredConsts.Actions.UnignoreExtraSpell);
+            InputHint(SceneBuilder.Get(SceneBuilder.Get(spellPresetEditor, "m_artifactImprintInspector"), "m_clearImprintInputSO"), "Hold to clear", RewiredConsts.Actions.ClearImprint);
+            UIScreenInfoButton infoButton = _builder.Create<UIScreenInfoButton>("InfoButton", spellPresetEditor.transform);
+            SceneBuilder.Set(infoButton, "m_strInfoTitle", "Spells");
+            SceneBuilder.Set(infoButton, "m_strInfoDescription", "Drag a spell onto an action slot to cast it with that button.");
 
             // The collection app's toggles are grouped by their parent.
             CollectionAppScreen collectionApp = tApps.GetComponentInChildren<CollectionAppScreen>(true);
@@ -183,6 +188,7 @@ namespace Example
                 PlayerEntityController.UnlockAbility(spell, true);
             });
             m_dictCommands["artifact"] = _ar => World(() => Player(_ar, 3).PlayerArtifactData.AddArtifact(Item<SpellAbility>(strArg(_ar, 2)), Item<ArtifactData>(strArg(_ar, 1)), ArtifactChangeSource.PickedUp));
+            m_dictCommands["imprint"] = _ar => World(() => Player(_ar, 2).PlayerArtifactData.ImprintArtifact(Item<ArtifactData>(strArg(_ar, 1))));
             m_dictCommands["consumable"] = _ar => World(() => Player(_ar, 2).SetConsumable(Item<Consumable>(strArg(_ar, 1))));
             m_dictCommands["statmod"] = _ar => World(() => Player(_ar, 2).UnlockStatMod(Item<EntityStatMod_SO>(strArg(_ar, 1))));
             m_dictCommands["piece"] = _ar => World(() => ProgressionSaveData.bUnlockCustomizationPiece(Item<CharacterCustomizationItemVariant_SO>(strArg(_ar, 1))));

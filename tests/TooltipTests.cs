@@ -53,6 +53,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheInfoButtonAndTheImprintedArtifactShowTheirTooltips()
+        {
+            using Session session = new Session();
+            session.Run("imprint Ember", "press ToggleSmartphone", "press AppShortcut1", "hover SmartphoneApps/SpellsApp/InfoButton/Selectable");
+            Assert.Contains("text \"Spells\"", session.Shown("SmartTooltipUI/InfoButtonTooltip/Title"));
+
+            session.Run("hover SmartphoneApps/SpellsApp/ArtifactImprintInspector/Selectable");
+            Assert.Null(session.Shown("SmartTooltipUI/InfoButtonTooltip"));
+            Assert.Contains("text \"Ember\"", session.Shown("SmartTooltipUI/ImprintArtifactTooltip/Title"));
+            Assert.Contains("text \"Hold to clear\"", session.Shown("SmartTooltipUI/InputHintTooltip/InputHints[0]/Action"));
+        }
+
+        [Fact]
         public void TheHeldConsumableShowsItsOwnTooltip()
         {
             using Session session = new Session();
