@@ -40,11 +40,6 @@ namespace UnityEngine.AddressableAssets
             m_AssetGUID = _strGuid;
         }
 
-        public virtual string AssetGUID
-        {
-            get { return m_AssetGUID; }
-        }
-
         internal Object Asset
         {
             get { return m_Asset; }

@@ -7,12 +7,6 @@ namespace UnityEngine.UI.Extensions
         [SerializeField] private float m_arc = 1f;
         [SerializeField] private Color m_ProgressColor = Color.white;
 
-        public Color ProgressColor
-        {
-            get { return m_ProgressColor; }
-            set { m_ProgressColor = value; }
-        }
-
         public void SetArc(float _fArc)
         {
             m_arc = Mathf.Clamp(_fArc, 0f, 1f);

@@ -22,11 +22,6 @@ namespace ELLEDEX.Environment
             DontDestroyOnLoad(gameObject);
         }
 
-        public string strGetActiveDaytimeName()
-        {
-            return m_arDaytimes[m_iActiveDaytime];
-        }
-
         public static void RemoveCurrentLightingSceneFromPersistentScenes()
         {
             if (Instance != null)
