@@ -45,10 +45,15 @@ namespace Example
                 typeof(StoryStateHandler), typeof(RewiredControllerManager), typeof(EntityPossessionManager), typeof(UIManager),
                 typeof(SaveLoadManager), typeof(StatTracker), typeof(ArenaManager), typeof(UnitySceneManager), typeof(ELLEDEX.GameConstants.GameConstants),
                 typeof(UnityEventManager<DungeonEvent>), typeof(UnityEventManager<WorldEvent>), typeof(PlayerMousePointer), typeof(StatTrackingEventListener),
-                typeof(GameplaySFXHelper), typeof(AudioManager), typeof(EntityManager), typeof(PlayerEntitySpawner)
+                typeof(GameplaySFXHelper), typeof(AudioManager), typeof(EntityManager), typeof(PlayerEntitySpawner),
+                typeof(UnityEventManager<EntityEvent>)
             })
             {
                 _builder.Add(goManagers, type);
+            }
+            if (Coroutiner.Instance == null)
+            {
+                _builder.Create<Coroutiner>("[Coroutiner]", null);
             }
             _builder.Create<DaytimeManager>("Lighting", null);
             _builder.Create("LoadingScreen", null, typeof(Canvas), typeof(LoadingScreen));
@@ -73,26 +78,34 @@ namespace Example
         /// </summary>
         private static readonly (string, IngameHUDCanvasFlags, Type)[] s_arHudCanvases =
         {
-            ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(IngameHUDCanvas)),
-            ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(IngameHUDCanvas)),
+            ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(PlayerHUD)),
+            ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(PlayerHUD)),
             ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
             ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
             ("Combat", IngameHUDCanvasFlags.Combat, typeof(IngameHUDCanvas)),
             ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
-            ("Resources", IngameHUDCanvasFlags.Resources, typeof(IngameHUDCanvas)),
+            ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),
             ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
             ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(IngameHUDCanvas)),
         };
 
         private IngameHUD BuildIngameHUD(SceneBuilder _builder)
         {
+            SetPlayerHudSizes(_builder);
             GameObject goHud = _builder.Create("IngameHUD", null, typeof(Canvas));
             foreach ((string strName, IngameHUDCanvasFlags eFlag, Type type) in s_arHudCanvases)
             {
                 GameObject goCanvas = _builder.Create(strName, goHud.transform);
                 SceneBuilder.Set(_builder.Add(goCanvas, type), "m_eCanvasFlag", eFlag);
             }
+            PlayerHUD[] arPlayerHUDs = goHud.GetComponentsInChildren<PlayerHUD>(true);
+            for (int i = 0; i < arPlayerHUDs.Length; i++)
+            {
+                BuildPlayerHUD(_builder, arPlayerHUDs[i], i);
+            }
+            BuildPlayerResourceUI(goHud.GetComponentInChildren<PlayerResourceUI>(true));
+            BuildPlayerManaUI(_builder, goHud.transform);
             PlayerHealthUI playerHealthUI = goHud.GetComponentInChildren<PlayerHealthUI>(true);
             SceneBuilder.Set(SceneBuilder.Get(playerHealthUI, "m_healthDisplayP2"), "m_iPlayerId", 1);
 

@@ -91,10 +91,8 @@ namespace Example
                 SetText(SceneBuilder.Get(screenDataSO, "m_localizedDescription"), "The " + strName + " app.");
                 if (strMilestone != null)
                 {
-                    ProgressionMilestoneBase_SO milestoneSO = ScriptableObject.CreateInstance<ProgressionMilestoneBase_SO>();
-                    milestoneSO.name = strMilestone;
                     ProgressionMilestoneUnlockedCondition condition = new ProgressionMilestoneUnlockedCondition();
-                    SceneBuilder.Set(condition, "m_milestoneSO", milestoneSO);
+                    SceneBuilder.Set(condition, "m_milestoneSO", Item<ProgressionMilestoneBase_SO>(strMilestone));
                     SceneBuilder.Set(SceneBuilder.Get(screenDataSO, "m_unlockConditionList"), "m_liConditions", new List<ProgressionMilestoneUnlockedCondition> { condition });
                 }
                 liAppScreens.Add(appScreen);
@@ -116,6 +114,15 @@ namespace Example
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_ignoreExtraSpellInputSO"), "Ignore", RewiredConsts.Actions.IgnoreExtraSpell);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_unignoreExtraSpellInputSO"), "Use again", RewiredConsts.Actions.UnignoreExtraSpell);
             InputHint(SceneBuilder.Get(SceneBuilder.Get(spellPresetEditor, "m_artifactImprintInspector"), "m_clearImprintInputSO"), "Hold to clear", RewiredConsts.Actions.ClearImprint);
+            AddButton(_builder, (GameObject)SceneBuilder.Get(spellPresetEditor, "m_goDropAllArtifactsButton"), "Drop all artifacts", spellPresetEditor.OnClickDropAllArtifactsButton);
+            ExtraSpellsListDisplay extraSpellsListDisplay = (ExtraSpellsListDisplay)SceneBuilder.Get(spellPresetEditor, "m_extraSpellListDisplay");
+            AddButton(_builder, extraSpellsListDisplay.transform, "NextPageButton", "Next page", () => extraSpellsListDisplay.ChangeGridPage(1));
+            SpellPresetEditorSlot[] arGridSlots = (SpellPresetEditorSlot[])SceneBuilder.Get(extraSpellsListDisplay, "m_arGridSlots");
+            for (int i = 0; i < arGridSlots.Length; i++)
+            {
+                SceneBuilder.Set(arGridSlots[i], "m_eSlotType", PresetEditorSlotType.ExtraSpell);
+                SceneBuilder.Set(arGridSlots[i], "m_iSlotIndex", i + 1);
+            }
             UIScreenInfoButton infoButton = _builder.Create<UIScreenInfoButton>("InfoButton", spellPresetEditor.transform);
             SceneBuilder.Set(infoButton, "m_strInfoTitle", "Spells");
             SceneBuilder.Set(infoButton, "m_strInfoDescription", "Drag a spell onto an action slot to cast it with that button.");

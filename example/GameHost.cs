@@ -11,6 +11,7 @@ using ELLEDEX.PlayerProgression;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Entities.SubComponents;
+using ELLEDEX.EntityAbilities;
 using ELLEDEX.GameState;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.World.Story;
@@ -171,13 +172,9 @@ namespace Example
                 }
             });
             m_dictCommands["seed"] = _ar => World(() => DungeonGenerationManager.GenerateDungeon(strArg(_ar, 1)));
-            m_dictCommands["milestone"] = _ar => World(() =>
-            {
-                ProgressionMilestoneBase_SO milestoneSO = ScriptableObject.CreateInstance<ProgressionMilestoneBase_SO>();
-                milestoneSO.name = strArg(_ar, 1);
-                ProgressionSaveData.bUnlockProgressionMilestone(milestoneSO);
-            });
+            m_dictCommands["milestone"] = _ar => World(() => ProgressionSaveData.bUnlockProgressionMilestone(Item<ProgressionMilestoneBase_SO>(strArg(_ar, 1))));
             RegisterSmartphoneCommands();
+            RegisterPlayerHudCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
@@ -301,6 +298,8 @@ namespace Example
             {
                 GameObject goEntity = m_builder.Create(_strName, m_tWorld, typeof(Entity));
                 EntityHealth entityHealth = (EntityHealth)m_builder.Add(goEntity, typeof(EntityHealth));
+                m_builder.Add(goEntity, typeof(EntityAbilityResource));
+                m_builder.Add(goEntity, typeof(EntityAbilityHandler));
                 SceneBuilder.Set(entityHealth, "m_fMaxHealth", _fMaxHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartHealth", _fHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartShieldHealth", _fShield);
@@ -477,7 +476,8 @@ namespace Example
                         liParts.Add("text \"" + text.text + "\"");
                         break;
                     case Image image:
-                        liParts.Add("image " + (image.sprite == null ? "no sprite" : image.sprite.name) + " " + image.color + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+                        liParts.Add("image " + (image.sprite == null ? "no sprite" : image.sprite.name) + " " + image.color + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)
+                            + (image.canvasRenderer.GetAlpha() == 1f ? "" : " alpha " + image.canvasRenderer.GetAlpha().ToString("0.##", CultureInfo.InvariantCulture)));
                         break;
                     case Toggle toggle:
                         liParts.Add(toggle.isOn ? "toggle on" : "toggle off");

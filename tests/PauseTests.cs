@@ -113,7 +113,7 @@ namespace Tests
             session.Run("milestone Hub1", "press TogglePause", "click " + c_strButtons + "BackToMainMenuButton");
             Assert.DoesNotContain("alpha 1", session.Shown("LoadingScreen"));
             session.Run("wait 1");
-            Assert.Equal("LoadingScreen [canvas on; alpha 1]", session.Host.Show().Trim());
+            Assert.Equal("[Coroutiner]\nLoadingScreen [canvas on; alpha 1]", session.Host.Show().Trim().Replace("\r", ""));
             Assert.Equal(GameStateManager.GameState.MainMenu, GameStateManager.eGameState);
             Assert.Contains("Hub1", File.ReadAllText(Path.Combine(session.strSaveFolder, "Progression.json")));
         }

@@ -1,4 +1,5 @@
 using ELLEDEX.Entities;
+using ELLEDEX.Entities.PossessionSystem;
 using Example;
 using LB_Utility.Unity.EventManager;
 using Xunit;
@@ -90,7 +91,7 @@ namespace Tests
             Assert.Null(session.Shown(c_strP1));
             Assert.True(session.bCanvasOn("IngameHUD"));
 
-            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerPossessionEvent { m_entitySender = hero });
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerPossessionEvent { m_entitySender = hero, m_entityController = EntityPossessionManager.Instance.GetPlayerController(0) });
             Assert.Equal(3, session.iCount(c_strP1, c_strHealthFragment));
         }
 

@@ -37,6 +37,21 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// A straight line from _fValueStart at _fTimeStart to _fValueEnd at _fTimeEnd.
+        /// </summary>
+        public static AnimationCurve Linear(float _fTimeStart, float _fValueStart, float _fTimeEnd, float _fValueEnd)
+        {
+            AnimationCurve curve = EaseInOut(_fTimeStart, _fValueStart, _fTimeEnd, _fValueEnd);
+            float fTangent = (_fValueEnd - _fValueStart) / (_fTimeEnd - _fTimeStart);
+            for (int i = 0; i < curve.m_arKeys.Length; i++)
+            {
+                curve.m_arKeys[i].m_fInTangent = fTangent;
+                curve.m_arKeys[i].m_fOutTangent = fTangent;
+            }
+            return curve;
+        }
+
+        /// <summary>
         /// The curve's value at _fTime; 0 for a curve without keys.
         /// </summary>
         public float Evaluate(float _fTime)

@@ -16,6 +16,7 @@ namespace UnityEngine
         public static float Min(float _a, float _b) { return Math.Min(_a, _b); }
         public static int Clamp(int _value, int _min, int _max) { return Math.Max(_min, Math.Min(_max, _value)); }
         public static float Clamp(float _value, float _min, float _max) { return Math.Max(_min, Math.Min(_max, _value)); }
+        public static float Clamp01(float _value) { return Clamp(_value, 0f, 1f); }
 
         /// <summary>
         /// From _a to _b by _t, with _t clamped to 0..1.

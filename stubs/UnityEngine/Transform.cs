@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Transform and RectTransform (Unity is not available here): the hierarchy with parent,
 // children and sibling index, and the pose (position and rotation, local and in the world; no scale) that src
-// moves; there is no rendering.
+// moves, and the rectangles of UI objects; there is no rendering.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -182,6 +182,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         [SerializeField] private Vector2 m_AnchoredPosition;
+        [SerializeField] private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
@@ -189,6 +190,15 @@ namespace UnityEngine
         {
             get { return m_AnchoredPosition; }
             set { m_AnchoredPosition = value; }
+        }
+
+        /// <summary>
+        /// Where the lower left corner is anchored in the parent, as fractions of its size.
+        /// </summary>
+        public Vector2 anchorMin
+        {
+            get { return m_AnchorMin; }
+            set { m_AnchorMin = value; }
         }
 
         /// <summary>
@@ -207,6 +217,39 @@ namespace UnityEngine
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
+        }
+
+        /// <summary>
+        /// The rectangle in the object's own space, around its pivot in the middle: a root canvas fills the screen, any
+        /// other object is its size delta plus the stretch between its anchors in the parent's rectangle.
+        /// </summary>
+        public Rect rect
+        {
+            get
+            {
+                Vector2 v2Size = new Vector2(Screen.width, Screen.height);
+                if (parent != null || GetComponent<Canvas>() == null)
+                {
+                    Vector2 v2ParentSize = parent is RectTransform rtParent ? rtParent.rect.size : new Vector2(0f, 0f);
+                    v2Size = m_SizeDelta + (m_AnchorMax - m_AnchorMin) * v2ParentSize;
+                }
+                return new Rect(v2Size * -0.5f, v2Size);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A rectangle by its lower left corner and its size.
+    /// </summary>
+    public struct Rect
+    {
+        public Vector2 position;
+        public Vector2 size;
+
+        public Rect(Vector2 _v2Position, Vector2 _v2Size)
+        {
+            position = _v2Position;
+            size = _v2Size;
         }
     }
 }

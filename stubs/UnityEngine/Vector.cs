@@ -15,8 +15,18 @@ namespace UnityEngine
             y = _y;
         }
 
+        public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
         public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
         public static Vector2 operator *(Vector2 _a, float _f) { return new Vector2(_a.x * _f, _a.y * _f); }
+        public static Vector2 operator *(Vector2 _a, Vector2 _b) { return new Vector2(_a.x * _b.x, _a.y * _b.y); }
+
+        /// <summary>
+        /// The point at _fT (clamped to 0..1) of the way from _a to _b.
+        /// </summary>
+        public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _fT)
+        {
+            return _a + (_b - _a) * Mathf.Clamp01(_fT);
+        }
         public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
     }
 

@@ -49,6 +49,11 @@ namespace ELLEDEX.Consumables
             get { return m_bUsable; }
         }
 
+        public bool bIsAbilityUsable
+        {
+            get { return m_bUsable; }
+        }
+
         public Sprite UnusableConsumableIcon
         {
             get { return m_unusableConsumableIcon; }
@@ -75,6 +80,14 @@ namespace ELLEDEX.Consumables
         public Sprite GetIcon()
         {
             return m_icon;
+        }
+
+        /// <summary>
+        /// The ability that using the consumable casts: a consumable is one ability, itself.
+        /// </summary>
+        public IAbilityGetter GetAbilityBase(int _iIndex)
+        {
+            return this;
         }
 
         #region IShopItem

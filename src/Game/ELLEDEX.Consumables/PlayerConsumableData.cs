@@ -6,5 +6,18 @@ namespace ELLEDEX.Consumables
     public class PlayerConsumableData
     {
         public Consumable m_consumableInstance;
+
+        /// <summary>
+        /// The held consumable's asset (the held consumable is its asset).
+        /// </summary>
+        public Consumable m_consumableSO
+        {
+            get { return m_consumableInstance; }
+        }
+
+        public bool bConsumableUsable
+        {
+            get { return m_consumableInstance != null && m_consumableInstance.bUsable; }
+        }
     }
 }

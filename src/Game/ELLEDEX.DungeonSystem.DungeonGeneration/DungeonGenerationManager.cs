@@ -1,11 +1,14 @@
 // Stand-in for the game's dungeon generation, which builds a dungeon's floors from a seed and loads their scenes: it
-// starts a run with the seed it is given (telling the seed to its listeners), enters the floors it is handed (with the
-// run's clock going), finishes or abandons the run, and is destroyed with the dungeon.
+// starts a run with the seed it is given (telling the seed to its listeners; the players start it with the artifacts
+// they keep), enters the floors it is handed (with the run's clock going), finishes or abandons the run (the players'
+// artifacts are lost), and is destroyed with the dungeon.
 using System;
+using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GameState;
 using ELLEDEX.StatTrackingSystem;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
+using Rewired;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.DungeonGeneration
@@ -72,6 +75,10 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
 
             GameStateManager.SetGameState(GameStateManager.GameState.DungeonGeneration);
             StatTracker.Instance?.StartTracking();
+            for (int i = 0; i < ReInput.players.playerCount; i++)
+            {
+                EntityPossessionManager.Instance.GetPlayerController(i).PlayerArtifactData.LoadRunArtifacts();
+            }
             UnityEventManager<GeneralGameEvent>.Instance.TriggerEvent(new OnDungeonGenerationSeedChanged(_strVisualSeed));
         }
 
@@ -99,6 +106,10 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         {
             s_bRunAbandoned = true;
             DungeonClock.Stop();
+            for (int i = 0; i < ReInput.players.playerCount; i++)
+            {
+                EntityPossessionManager.Instance.GetPlayerController(i).PlayerArtifactData.ClearArtifacts();
+            }
             GameStateManager.SetGameState(GameStateManager.GameState.LeavingDungeon);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using ELLEDEX.GameState;
 using ELLEDEX.InputUtils;
+using ELLEDEX.PlayerProgression;
 using LB_Utility.Singletons;
 using UnityEngine;
 
@@ -34,9 +35,10 @@ namespace ELLEDEX.Entities.PossessionSystem
         private void Awake()
         {
             CreateInstance();
+            PlayerResources playerResources = new PlayerResources();
             for (int i = 0; i < m_arPlayerControllers.Length; i++)
             {
-                m_arPlayerControllers[i] = new PlayerEntityController(i);
+                m_arPlayerControllers[i] = new PlayerEntityController(i, playerResources);
                 OnPlayerEntityControllerCreated?.Invoke(m_arPlayerControllers[i]);
             }
         }

@@ -6,8 +6,10 @@ using LB_Utility.Unity.EventManager;
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
-    /// The artifacts a player holds, each for one of its abilities, and the one artifact imprinted to be kept.
-    /// Sends PlayerArtifactsChangedEvent when artifacts are added or dropped.
+    /// The artifacts a player holds, each for one of its abilities, and the one artifact imprinted to be kept: it comes
+    /// back when the next run starts. Sends PlayerArtifactsChangedEvent when artifacts are added or dropped,
+    /// PlayerImprintedArtifactChangedEvent when the imprint changes, PlayerArtifactsLoadedEvent when a run starts with
+    /// its artifacts and PlayerArtifactsClearedEvent when they are lost.
     /// </summary>
     public class PlayerArtifactData
     {
@@ -15,6 +17,7 @@ namespace ELLEDEX.Entities.PossessionSystem
         public readonly Dictionary<IAbilityGetter, List<IAbilityArtifact>> m_dictAbilityArtifactLookup = new Dictionary<IAbilityGetter, List<IAbilityArtifact>>();
 
         private readonly int m_iPlayerId;
+        private IAbilityGetter m_imprintedArtifactAbility = null;
 
         public IAbilityArtifact ImprintedArtifact
         {
@@ -55,7 +58,7 @@ namespace ELLEDEX.Entities.PossessionSystem
                 }
                 if (ImprintedArtifact == artifact)
                 {
-                    ImprintedArtifact = null;
+                    ClearImprintedArtifact(m_iPlayerId);
                 }
                 TriggerArtifactsChanged(artifact, -1, _eSource);
             }
@@ -80,16 +83,68 @@ namespace ELLEDEX.Entities.PossessionSystem
         }
 
         /// <summary>
-        /// Marks one of the held artifacts to be kept.
+        /// Marks one of the held artifacts to be kept, for the ability it is held for.
         /// </summary>
         public void ImprintArtifact(IAbilityArtifact _artifact)
         {
-            ImprintedArtifact = _artifact;
+            m_imprintedArtifactAbility = null;
+            foreach (KeyValuePair<IAbilityGetter, List<IAbilityArtifact>> abilityArtifacts in m_dictAbilityArtifactLookup)
+            {
+                if (abilityArtifacts.Value.Contains(_artifact))
+                {
+                    m_imprintedArtifactAbility = abilityArtifacts.Key;
+                }
+            }
+            SetImprintedArtifact(_artifact);
         }
 
         public void ClearImprintedArtifact(int _iPlayerId)
         {
-            ImprintedArtifact = null;
+            m_imprintedArtifactAbility = null;
+            SetImprintedArtifact(null);
+        }
+
+        /// <summary>
+        /// A run starts: the artifacts of the last one are gone, and the imprinted artifact comes back for its ability.
+        /// </summary>
+        public void LoadRunArtifacts()
+        {
+            RemoveAllArtifacts();
+            if (ImprintedArtifact != null && m_imprintedArtifactAbility != null)
+            {
+                m_liActiveArtifacts.Add(ImprintedArtifact);
+                m_dictAbilityArtifactLookup[m_imprintedArtifactAbility] = new List<IAbilityArtifact> { ImprintedArtifact };
+            }
+            UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerArtifactsLoadedEvent
+            {
+                m_iPlayerId = m_iPlayerId,
+                m_playerArtifactData = this
+            });
+        }
+
+        /// <summary>
+        /// The run's artifacts are lost; the imprinted one stays imprinted.
+        /// </summary>
+        public void ClearArtifacts()
+        {
+            RemoveAllArtifacts();
+            UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerArtifactsClearedEvent { m_iPlayerId = m_iPlayerId });
+        }
+
+        private void RemoveAllArtifacts()
+        {
+            m_liActiveArtifacts.Clear();
+            m_dictAbilityArtifactLookup.Clear();
+        }
+
+        private void SetImprintedArtifact(IAbilityArtifact _artifact)
+        {
+            ImprintedArtifact = _artifact;
+            UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerImprintedArtifactChangedEvent
+            {
+                m_iPlayerId = m_iPlayerId,
+                m_iImprintedArtifact = _artifact
+            });
         }
 
         private void TriggerArtifactsChanged(IAbilityArtifact _artifact, int _iAmount, ArtifactChangeSource _eSource)
@@ -115,5 +170,31 @@ namespace ELLEDEX.Entities.PossessionSystem
         public IAbilityArtifact m_IArtifactChanged;
         public int m_iAmount;
         public ArtifactChangeSource m_eSource;
+    }
+
+    /// <summary>
+    /// A run started with the artifacts of m_playerArtifactData for player m_iPlayerId.
+    /// </summary>
+    public class PlayerArtifactsLoadedEvent : PlayerEvent
+    {
+        public int m_iPlayerId;
+        public PlayerArtifactData m_playerArtifactData;
+    }
+
+    /// <summary>
+    /// Player m_iPlayerId lost all artifacts of the run.
+    /// </summary>
+    public class PlayerArtifactsClearedEvent : PlayerEvent
+    {
+        public int m_iPlayerId;
+    }
+
+    /// <summary>
+    /// Player m_iPlayerId imprinted m_iImprintedArtifact (null: the imprint was cleared).
+    /// </summary>
+    public class PlayerImprintedArtifactChangedEvent : PlayerEvent
+    {
+        public int m_iPlayerId;
+        public IAbilityArtifact m_iImprintedArtifact;
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ELLEDEX.Artifacts;
 using ELLEDEX.Consumables;
 using ELLEDEX.Database;
+using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.EntityAbilities.Spells;
 using ELLEDEX.EntityStatSystem;
@@ -14,8 +15,9 @@ using UnityEngine;
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
-    /// One player's control over the entity it possesses, and what the player holds: artifacts, spells and consumable,
-    /// resources, companion and unlocked stat upgrades. Abilities are unlocked for all players.
+    /// One player's control over the entity it possesses (its cursor, wand and spells), and what the player holds:
+    /// artifacts, spells and consumable, resources, companion and unlocked stat upgrades. Abilities are unlocked for all
+    /// players.
     /// </summary>
     public class PlayerEntityController
     {
@@ -52,22 +54,46 @@ namespace ELLEDEX.Entities.PossessionSystem
         public PlayerSpellData PlayerSpellData
         {
             get;
-        } = new PlayerSpellData();
+        }
 
+        /// <summary>
+        /// What handles the player's spells: its spell data, with the presets and the transformation.
+        /// </summary>
+        public PlayerSpellData SpellHandler
+        {
+            get { return PlayerSpellData; }
+        }
+
+        public PlayerCursorController CursorController
+        {
+            get;
+        }
+
+        public bool bWandActive
+        {
+            get; private set;
+        }
+
+        /// <summary>
+        /// The resources, which the players share.
+        /// </summary>
         public PlayerResources PlayerResources
         {
             get;
-        } = new PlayerResources();
+        }
 
         public EntityDataSheet CompanionDataSheet
         {
             get; private set;
         }
 
-        public PlayerEntityController(int _iPlayerId)
+        public PlayerEntityController(int _iPlayerId, PlayerResources _playerResources)
         {
             m_iPlayerId = _iPlayerId;
+            PlayerResources = _playerResources;
             PlayerArtifactData = new PlayerArtifactData(_iPlayerId);
+            PlayerSpellData = new PlayerSpellData(_iPlayerId);
+            CursorController = new PlayerCursorController(this);
         }
 
         public void PossessEntity(Entity _entity)
@@ -89,9 +115,50 @@ namespace ELLEDEX.Entities.PossessionSystem
                 m_entityController = this
             });
             TriggerHeldConsumableChanged(true);
+            if (_entity != null && _entity.bTryGetSubComponent(out EntityAbilityResource resource))
+            {
+                resource.OnPossessed();
+            }
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new ActiveSpellPresetChangedEvent
+            {
+                m_entitySender = _entity,
+                m_iRePlayer = m_iPlayerId,
+                m_playerSpellData = PlayerSpellData,
+                m_bUseOverrideSpellPreset = PlayerSpellData.bTransformed
+            });
+        }
+
+        /// <summary>
+        /// The player draws (_bActive) or puts away its wand.
+        /// </summary>
+        public void SetWandActive(bool _bActive)
+        {
+            if (bWandActive == _bActive)
+            {
+                return;
+            }
+            bWandActive = _bActive;
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerToggleWandEvent
+            {
+                m_entitySender = CurrentPossessedEntity,
+                m_iRePlayer = m_iPlayerId,
+                m_bWandActive = _bActive
+            });
         }
 
         #region Abilities
+
+        /// <summary>
+        /// The possessed entity casts the spell in the slot of the preset in use; false when there is no entity or
+        /// spell, or the entity cannot cast it now.
+        /// </summary>
+        public bool bTryCastSpell(SpellSelectionPreset.SpellSlot _eSlot)
+        {
+            SpellSelectionPreset preset = PlayerSpellData.m_overrideSpellPreset ?? PlayerSpellData.m_playerSpellPreset;
+            IAbilityGetter spell = preset.GetSpell(_eSlot);
+            return spell != null && CurrentPossessedEntity != null && CurrentPossessedEntity.bTryGetSubComponent(out EntityAbilityHandler abilityHandler)
+                && abilityHandler.bTryUseAbility(new AbilityUsageData(_eSlot, spell));
+        }
 
         /// <summary>
         /// Unlocks _ability for all players; _bShowInfoPopup tells the UI to announce it.
@@ -136,7 +203,7 @@ namespace ELLEDEX.Entities.PossessionSystem
 
         public void SetConsumable(Consumable _consumable)
         {
-            PlayerSpellData.m_consumableData.m_consumableInstance = _consumable;
+            PlayerSpellData.SetConsumable(_consumable);
             TriggerHeldConsumableChanged(false);
         }
 
@@ -152,7 +219,8 @@ namespace ELLEDEX.Entities.PossessionSystem
                 m_entitySender = CurrentPossessedEntity,
                 m_iRePlayer = m_iPlayerId,
                 m_consumable = PlayerSpellData.m_consumableData.m_consumableInstance,
-                m_bOnPossession = _bOnPossession
+                m_bOnPossession = _bOnPossession,
+                m_bIsInActiveSpellPreset = !PlayerSpellData.bTransformed
             });
         }
 
@@ -161,14 +229,11 @@ namespace ELLEDEX.Entities.PossessionSystem
         #region Resources
 
         /// <summary>
-        /// Changes a resource of every player by _iAmount.
+        /// Changes a resource of the players by _iAmount.
         /// </summary>
         public static void ModifyResource(PlayerResources.ResourceType _eResourceType, int _iAmount)
         {
-            for (int i = 0; i < ReInput.players.playerCount; i++)
-            {
-                EntityPossessionManager.Instance.GetPlayerController(i).PlayerResources.ModifyResource(_eResourceType, _iAmount);
-            }
+            EntityPossessionManager.Instance.GetPlayerController(0).PlayerResources.ModifyResource(_eResourceType, _iAmount);
         }
 
         public void ResetNonPersistentResources()

@@ -1,3 +1,4 @@
+using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Entities.SubComponents;
 using UnityEngine;
 
@@ -27,6 +28,14 @@ namespace ELLEDEX.Entities
         } = -1;
 
         /// <summary>
+        /// The controller of the player possessing this entity, null while no player does.
+        /// </summary>
+        public PlayerEntityController PlayerEntityController
+        {
+            get { return iPlayerId < 0 ? null : EntityPossessionManager.Instance.GetPlayerController(iPlayerId); }
+        }
+
+        /// <summary>
         /// The point the camera looks at when it focuses on this entity.
         /// </summary>
         public Transform tVisualCenterAnchor
@@ -46,6 +55,12 @@ namespace ELLEDEX.Entities
         public T SubComponent<T>() where T : EntitySubComponent
         {
             return GetComponentInChildren<T>(true);
+        }
+
+        public bool bTryGetSubComponent<T>(out T _subComponent) where T : EntitySubComponent
+        {
+            _subComponent = SubComponent<T>();
+            return _subComponent != null;
         }
 
         public void ResetEntityHealth(EntityHealth.HealthType _eHealthType)

@@ -15,4 +15,14 @@ namespace ELLEDEX.Entities
     {
         public float m_fDamage;
     }
+
+    /// <summary>
+    /// The mana of m_entitySender changed from m_iManaBeforeChange to m_iManaValue (of m_iMaxMana).
+    /// </summary>
+    public class EntityManaChangedEvent : EntityEvent
+    {
+        public int m_iManaValue;
+        public int m_iManaBeforeChange;
+        public int m_iMaxMana;
+    }
 }

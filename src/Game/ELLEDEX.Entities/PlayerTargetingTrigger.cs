@@ -4,7 +4,8 @@ using UnityEngine;
 namespace ELLEDEX.Entities
 {
     /// <summary>
-    /// Finds the targets in front of a player's entity and shows where it aims; the aim is hidden while the ingame UI is switched off.
+    /// Finds the targets in front of a player's entity and shows where it aims; the aim is hidden while the ingame UI is
+    /// switched off. The player's mana is shown over its mana bar anchor.
     /// </summary>
     public class PlayerTargetingTrigger : MonoBehaviour
     {
@@ -12,6 +13,14 @@ namespace ELLEDEX.Entities
 
         [SerializeField]
         private GameObject m_goTargetingVisuals = null;
+
+        [SerializeField]
+        private Transform m_tManaBarAnchor = null;
+
+        public Transform tManaBarAnchor
+        {
+            get { return m_tManaBarAnchor; }
+        }
 
         private void Awake()
         {

@@ -1,16 +1,28 @@
 using System.Collections.Generic;
 using ELLEDEX.Consumables;
+using ELLEDEX.Entities;
 using ELLEDEX.EntityAbilities;
+using LB_Utility.Maths;
+using LB_Utility.Unity.EventManager;
+using UnityEngine;
 
 namespace ELLEDEX.EntityAbilities.Spells
 {
     /// <summary>
-    /// The spells of one player: the presets of action spells, the list of extra spells and the held consumable.
+    /// The spells of one player: the presets of action spells, the list of extra spells with the active one, and the
+    /// held consumable, which the presets' slots hold too. A learned spell is sent as PlayerUnlockedSpellEvent, a
+    /// switch of the active extra spell as PlayerActiveWildcardSpellChangedEvent.
     /// </summary>
     public class PlayerSpellData
     {
         public SpellSelectionPreset[] m_arPresets = { new SpellSelectionPreset(), new SpellSelectionPreset() };
         public int m_iActiveSpellPreset = 0;
+
+        /// <summary>
+        /// The preset of a transformation, which replaces the player's own while it lasts; null while the player is
+        /// not transformed.
+        /// </summary>
+        public SpellSelectionPreset m_overrideSpellPreset = null;
 
         public List<ExtraSpellData> m_extraSpellList = new List<ExtraSpellData>();
 
@@ -19,24 +31,59 @@ namespace ELLEDEX.EntityAbilities.Spells
         /// </summary>
         public List<ExtraSpellData> m_unignoredExtraSpellList = new List<ExtraSpellData>();
 
+        /// <summary>
+        /// The index in m_unignoredExtraSpellList of the extra spell in the presets' extra spell slot.
+        /// </summary>
+        public int m_iActiveExtraSpell = 0;
+
         public PlayerConsumableData m_consumableData = new PlayerConsumableData();
+
+        private readonly int m_iPlayerId;
+
+        public PlayerSpellData(int _iPlayerId)
+        {
+            m_iPlayerId = _iPlayerId;
+        }
+
+        /// <summary>
+        /// The player's own preset in use.
+        /// </summary>
+        public SpellSelectionPreset m_playerSpellPreset
+        {
+            get { return m_arPresets[m_iActiveSpellPreset]; }
+        }
+
+        public bool bTransformed
+        {
+            get { return m_overrideSpellPreset != null; }
+        }
 
         /// <summary>
         /// A learned spell goes into the first empty action slot of the active preset, otherwise to the end of the extra spells.
         /// </summary>
         public void AddSpell(IAbilityGetter _spell)
         {
-            SpellSelectionPreset activePreset = m_arPresets[m_iActiveSpellPreset];
-            int iEmptySlot = activePreset.iGetFirstEmptySlot();
+            int iEmptySlot = m_playerSpellPreset.iGetFirstEmptySlot();
             if (iEmptySlot >= 0)
             {
-                activePreset.SetSpell(iEmptySlot, _spell);
-                return;
+                m_playerSpellPreset.SetSpell(iEmptySlot, _spell);
             }
-            m_extraSpellList.Add(new ExtraSpellData(_spell));
-            UpdateUnignoredExtraSpellListAfterChange();
+            else
+            {
+                m_extraSpellList.Add(new ExtraSpellData(_spell));
+                UpdateUnignoredExtraSpellListAfterChange();
+            }
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerUnlockedSpellEvent
+            {
+                m_iRePlayer = m_iPlayerId,
+                m_arSpellPresets = m_arPresets,
+                m_spellData = this
+            });
         }
 
+        /// <summary>
+        /// Lists the extra spells that are not ignored anew; the presets' extra spell slot holds the active one.
+        /// </summary>
         public void UpdateUnignoredExtraSpellListAfterChange()
         {
             m_unignoredExtraSpellList.Clear();
@@ -47,6 +94,44 @@ namespace ELLEDEX.EntityAbilities.Spells
                     m_unignoredExtraSpellList.Add(extraSpell);
                 }
             }
+            m_iActiveExtraSpell = Mathf.Clamp(m_iActiveExtraSpell, 0, Mathf.Max(0, m_unignoredExtraSpellList.Count - 1));
+            IAbilityGetter activeExtraSpell = m_unignoredExtraSpellList.Count > 0 ? m_unignoredExtraSpellList[m_iActiveExtraSpell].m_spell : null;
+            foreach (SpellSelectionPreset preset in m_arPresets)
+            {
+                preset.SetSpell((int)SpellSelectionPreset.SpellSlot.ExtraSpell, activeExtraSpell);
+            }
+        }
+
+        /// <summary>
+        /// The next (_iDirection 1) or previous (-1) extra spell that is not ignored becomes the active one, going
+        /// round at the ends; with fewer than two there is nothing to switch.
+        /// </summary>
+        public void SwitchActiveExtraSpell(int _iDirection)
+        {
+            if (m_unignoredExtraSpellList.Count < 2)
+            {
+                return;
+            }
+            m_iActiveExtraSpell.ModifyZeroBasedIndex(_iDirection, m_unignoredExtraSpellList.Count);
+            UpdateUnignoredExtraSpellListAfterChange();
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerActiveWildcardSpellChangedEvent
+            {
+                m_iRePlayer = m_iPlayerId,
+                m_spellData = this,
+                m_iScrollDirection = _iDirection
+            });
+        }
+
+        /// <summary>
+        /// The player holds _consumable (null: none); every preset's consumable slot holds it.
+        /// </summary>
+        public void SetConsumable(Consumable _consumable)
+        {
+            m_consumableData.m_consumableInstance = _consumable;
+            foreach (SpellSelectionPreset preset in m_arPresets)
+            {
+                preset.SetSpell((int)SpellSelectionPreset.SpellSlot.Consumable, _consumable);
+            }
         }
 
         /// <summary>
@@ -54,7 +139,7 @@ namespace ELLEDEX.EntityAbilities.Spells
         /// </summary>
         public void SwapActionAndExtraSpell(int _iActionSlot, int _iExtraSpellIndex)
         {
-            SpellSelectionPreset activePreset = m_arPresets[m_iActiveSpellPreset];
+            SpellSelectionPreset activePreset = m_playerSpellPreset;
             ExtraSpellData extraSpell = m_extraSpellList[_iExtraSpellIndex];
             IAbilityGetter actionSpell = activePreset.GetSpell(_iActionSlot);
             activePreset.SetSpell(_iActionSlot, extraSpell.m_spell);

@@ -21,6 +21,11 @@ namespace ELLEDEX.EntityAbilities
 
         AbilityType eAbilityType { get; }
 
+        /// <summary>
+        /// Whether the ability can be used now.
+        /// </summary>
+        bool bIsAbilityUsable { get; }
+
         string strGetName();
 
         string strGetDescription();

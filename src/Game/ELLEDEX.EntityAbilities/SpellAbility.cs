@@ -17,6 +17,12 @@ namespace ELLEDEX.EntityAbilities
         private string m_strDescription = "";
         [SerializeField]
         private Sprite m_icon = null;
+        [SerializeField]
+        private int m_iManaCost = 100;
+        [SerializeField]
+        private float m_fCastTime = 0.5f;
+        [SerializeField]
+        private float m_fRecoveryTime = 1f;
 
         public string strGuid
         {
@@ -26,6 +32,29 @@ namespace ELLEDEX.EntityAbilities
         public AbilityType eAbilityType
         {
             get { return m_eAbilityType; }
+        }
+
+        /// <summary>
+        /// A learned spell can always be cast; only a consumable depends on where the player is.
+        /// </summary>
+        public bool bIsAbilityUsable
+        {
+            get { return true; }
+        }
+
+        public int iManaCost
+        {
+            get { return m_iManaCost; }
+        }
+
+        public float fCastTime
+        {
+            get { return m_fCastTime; }
+        }
+
+        public float fRecoveryTime
+        {
+            get { return m_fRecoveryTime; }
         }
 
         public string strGetName()

@@ -112,14 +112,14 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
             const int iP2Id = 1;
             EntityPossessionManager possessionManager = MonoBehaviourSingleton<EntityPossessionManager>.Instance;
 
-            PlayerController p1 = possessionManager.GetPlayerController(iP1Id);
+            PlayerEntityController p1 = possessionManager.GetPlayerController(iP1Id);
             if (p1.PlayerArtifactData.m_liActiveArtifacts.Count > 0)
                 return true;
 
             if (!GameStateManager.bPlayingCoop)
                 return false;
 
-            PlayerController p2 = possessionManager.GetPlayerController(iP2Id);
+            PlayerEntityController p2 = possessionManager.GetPlayerController(iP2Id);
             return p2.PlayerArtifactData.m_liActiveArtifacts.Count > 0;
         }
         #endregion

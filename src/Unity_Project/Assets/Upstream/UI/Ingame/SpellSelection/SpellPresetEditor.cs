@@ -441,6 +441,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
                 m_arActionSpellSlots[iSlot].SetArtifactAmount(0);
             }
 
+            m_firstExtraSpellSlot.SetArtifactAmount(0);
             m_extraSpellListDisplay.ResetArtifactAmounts();
         }
 
