@@ -87,10 +87,7 @@ namespace Example
         /// </summary>
         private static void BuildPlayerManaUI(SceneBuilder _builder, Transform _tHud)
         {
-            RectTransform rtPlayerMana = (RectTransform)_builder.Create<PlayerManaUI>("PlayerMana", _tHud).transform;
-            rtPlayerMana.anchorMin = new Vector2(0f, 0f);
-            rtPlayerMana.anchorMax = new Vector2(1f, 1f);
-            rtPlayerMana.sizeDelta = new Vector2(0f, 0f);
+            FillScreen((RectTransform)_builder.Create<PlayerManaUI>("PlayerMana", _tHud).transform);
             Camera camera = _builder.Create<Camera>("Main Camera", null);
             camera.transform.position = new Vector3(0f, 10f, -10f);
             camera.transform.rotation = Quaternion.Euler(45f, 0f, 0f);

@@ -8,7 +8,9 @@ using ELLEDEX.Environment;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
 using ELLEDEX.Hub;
+using ELLEDEX.Entities.Effects.EffectGroup;
 using ELLEDEX.InputUtils;
+using ELLEDEX.LineOfSight;
 using ELLEDEX.LoadingScreenSystem;
 using ELLEDEX.SaveLoad;
 using ELLEDEX.SceneManagement;
@@ -17,6 +19,10 @@ using ELLEDEX.StatTrackingSystem.EventListener;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Core.BuildInfoDisplay;
 using ELLEDEX.UI.Ingame;
+using ELLEDEX.UI.Ingame.EntityCastBars;
+using ELLEDEX.UI.Ingame.EntityHealthBars;
+using ELLEDEX.UI.Ingame.EntityKeywords;
+using ELLEDEX.UI.Ingame.OffscreenIndicator;
 using ELLEDEX.UI.Ingame.PauseMenu;
 using ELLEDEX.UI.Ingame.PlayerHealth;
 using ELLEDEX.World;
@@ -46,7 +52,7 @@ namespace Example
                 typeof(SaveLoadManager), typeof(StatTracker), typeof(ArenaManager), typeof(UnitySceneManager), typeof(ELLEDEX.GameConstants.GameConstants),
                 typeof(UnityEventManager<DungeonEvent>), typeof(UnityEventManager<WorldEvent>), typeof(PlayerMousePointer), typeof(StatTrackingEventListener),
                 typeof(GameplaySFXHelper), typeof(AudioManager), typeof(EntityManager), typeof(PlayerEntitySpawner),
-                typeof(UnityEventManager<EntityEvent>)
+                typeof(UnityEventManager<EntityEvent>), typeof(UnityEventManager<EntityEffectGroupEvent>), typeof(LineOfSightManager)
             })
             {
                 _builder.Add(goManagers, type);
@@ -87,7 +93,10 @@ namespace Example
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
             ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),
             ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
-            ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(IngameHUDCanvas)),
+            ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(EntityHealthUI)),
+            ("CastBars", IngameHUDCanvasFlags.Combat, typeof(EntityCastBarUI)),
+            ("Keywords", IngameHUDCanvasFlags.Combat, typeof(EntityKeywordUI)),
+            ("OffscreenIndicators", IngameHUDCanvasFlags.None, typeof(OffscreenIndicatorUI)),
         };
 
         private IngameHUD BuildIngameHUD(SceneBuilder _builder)
@@ -106,6 +115,7 @@ namespace Example
             }
             BuildPlayerResourceUI(goHud.GetComponentInChildren<PlayerResourceUI>(true));
             BuildPlayerManaUI(_builder, goHud.transform);
+            BuildEntityCanvases(_builder, goHud.transform);
             PlayerHealthUI playerHealthUI = goHud.GetComponentInChildren<PlayerHealthUI>(true);
             SceneBuilder.Set(SceneBuilder.Get(playerHealthUI, "m_healthDisplayP2"), "m_iPlayerId", 1);
 
@@ -143,6 +153,7 @@ namespace Example
             MuteMusicToggle muteMusicToggle = _builder.Create<MuteMusicToggle>("MuteMusicToggle", tOptions);
             SceneBuilder.Set(SceneBuilder.Get(muteMusicToggle, "m_audioMixer"), "m_arExposedParameters", new[] { "BGM_Volume" });
             _builder.Create<DisableCollectibleLossToggle>("DisableCollectibleLossToggle", tOptions);
+            _builder.Create<HUDOptionsToggles>("HUDOptionsToggles", tOptions);
             _builder.Create<ShowSeedValue>("SeedValue", pauseUI.transform);
             return pauseUI;
         }

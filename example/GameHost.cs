@@ -10,6 +10,7 @@ using ELLEDEX.Hub;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.Entities.Effects.EffectGroup;
 using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.GameState;
@@ -175,6 +176,7 @@ namespace Example
             m_dictCommands["milestone"] = _ar => World(() => ProgressionSaveData.bUnlockProgressionMilestone(Item<ProgressionMilestoneBase_SO>(strArg(_ar, 1))));
             RegisterSmartphoneCommands();
             RegisterPlayerHudCommands();
+            RegisterEntityCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
@@ -287,7 +289,11 @@ namespace Example
             StoryStateHandler.SetActiveStorySequence(storySequenceSO);
         }
 
-        private void Spawn(string _strName, float _fHealth, float _fMaxHealth, float _fShield)
+        /// <summary>
+        /// An entity comes into the world at its origin, as a prefab would be instantiated; _configure sets what its
+        /// kind of prefab holds before it wakes.
+        /// </summary>
+        private Entity Spawn(string _strName, float _fHealth, float _fMaxHealth, float _fShield, Action<GameObject> _configure = null)
         {
             if (m_tWorld.Find(_strName) != null)
             {
@@ -300,11 +306,14 @@ namespace Example
                 EntityHealth entityHealth = (EntityHealth)m_builder.Add(goEntity, typeof(EntityHealth));
                 m_builder.Add(goEntity, typeof(EntityAbilityResource));
                 m_builder.Add(goEntity, typeof(EntityAbilityHandler));
+                m_builder.Add(goEntity, typeof(EntityEffectGroupHandler));
                 SceneBuilder.Set(entityHealth, "m_fMaxHealth", _fMaxHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartHealth", _fHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartShieldHealth", _fShield);
                 m_builder.Create("GroundMarker", goEntity.transform, typeof(PlayerGroundMarker));
                 m_builder.Create("TargetingTrigger", goEntity.transform, typeof(PlayerTargetingTrigger));
+                _configure?.Invoke(goEntity);
+                return goEntity.GetComponent<Entity>();
             }
             finally
             {
@@ -479,11 +488,23 @@ namespace Example
                         liParts.Add("image " + (image.sprite == null ? "no sprite" : image.sprite.name) + " " + image.color + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)
                             + (image.canvasRenderer.GetAlpha() == 1f ? "" : " alpha " + image.canvasRenderer.GetAlpha().ToString("0.##", CultureInfo.InvariantCulture)));
                         break;
+                    case UnityEngine.UI.Extensions.UICircle circle:
+                        liParts.Add("circle arc " + ((float)SceneBuilder.Get(circle, "m_arc")).ToString("0.##", CultureInfo.InvariantCulture) + " progress "
+                            + ((float)SceneBuilder.Get(circle, "m_progress")).ToString("0.##", CultureInfo.InvariantCulture) + " " + circle.ProgressColor);
+                        break;
                     case Toggle toggle:
                         liParts.Add(toggle.isOn ? "toggle on" : "toggle off");
                         break;
-                    case RectTransform rectTransform when rectTransform.anchoredPosition.x != 0f || rectTransform.anchoredPosition.y != 0f:
-                        liParts.Add("at " + rectTransform.anchoredPosition.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + rectTransform.anchoredPosition.y.ToString("0.#", CultureInfo.InvariantCulture));
+                    case RectTransform rectTransform:
+                        if (rectTransform.anchoredPosition.x != 0f || rectTransform.anchoredPosition.y != 0f)
+                        {
+                            liParts.Add("at " + rectTransform.anchoredPosition.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + rectTransform.anchoredPosition.y.ToString("0.#", CultureInfo.InvariantCulture));
+                        }
+                        if (rectTransform.anchorMin.x == rectTransform.anchorMax.x && rectTransform.anchorMin.y == rectTransform.anchorMax.y
+                            && (rectTransform.sizeDelta.x != 100f || rectTransform.sizeDelta.y != 100f))
+                        {
+                            liParts.Add("size " + rectTransform.sizeDelta.x.ToString("0.#", CultureInfo.InvariantCulture) + " x " + rectTransform.sizeDelta.y.ToString("0.#", CultureInfo.InvariantCulture));
+                        }
                         break;
                     case Animation animation when animation.isPlaying:
                         liParts.Add("animation playing");

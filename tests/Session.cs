@@ -6,6 +6,9 @@ using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.GameState;
 using ELLEDEX.SaveLoad;
+using ELLEDEX.UI.Ingame.EntityCastBars;
+using ELLEDEX.UI.Ingame.EntityHealthBars;
+using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.World.Story;
 using Example;
 using Xunit;
@@ -38,6 +41,9 @@ namespace Tests
             StoryStateHandler.SetActiveStorySequence(null);
             GameStateManager.SetCoopMode(false);
             GameStateManager.SetGameState(GameStateManager.GameState.MainMenu);
+            EntityHealthUI.bShowDebugHealthBars = false;
+            EntityCastBarUI.ShowCastBars(false);
+            EntityKeywordUI.EnableKeywordUI(false);
             if (GameStateManager.bGamePaused)
             {
                 GameStateManager.ToggleGamePause();

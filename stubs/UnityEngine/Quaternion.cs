@@ -31,6 +31,14 @@ namespace UnityEngine
                 * AngleAxisRadians(_fZ * Mathf.Deg2Rad, Vector3.forward);
         }
 
+        /// <summary>
+        /// A rotation of _fDegrees around _vAxis.
+        /// </summary>
+        public static Quaternion AngleAxis(float _fDegrees, Vector3 _vAxis)
+        {
+            return AngleAxisRadians(_fDegrees * Mathf.Deg2Rad, _vAxis);
+        }
+
         public static Quaternion Euler(Vector3 _vEuler)
         {
             return Euler(_vEuler.x, _vEuler.y, _vEuler.z);

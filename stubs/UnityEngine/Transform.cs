@@ -146,6 +146,11 @@ namespace UnityEngine
             liSiblingList.Insert(Mathf.Clamp(_iIndex, 0, liSiblingList.Count), this);
         }
 
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
         public Transform Find(string _strName)
         {
             Transform current = this;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Vector2, Vector2Int and Vector3 (Unity is not available here).
+// Stand-in for UnityEngine.Vector2, Vector2Int, Vector3 and Vector4 (Unity is not available here).
 using System;
 
 namespace UnityEngine
@@ -13,6 +13,34 @@ namespace UnityEngine
         {
             x = _x;
             y = _y;
+        }
+
+        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+        public static Vector2 up { get { return new Vector2(0f, 1f); } }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(x * x + y * y); }
+        }
+
+        /// <summary>
+        /// This vector with a length of 1, or zero when it is too short to have a direction.
+        /// </summary>
+        public Vector2 normalized
+        {
+            get
+            {
+                float fLength = magnitude;
+                return fLength > 1E-05f ? this * (1f / fLength) : zero;
+            }
+        }
+
+        /// <summary>
+        /// The angle in degrees from _from to _to, positive counterclockwise.
+        /// </summary>
+        public static float SignedAngle(Vector2 _from, Vector2 _to)
+        {
+            return (float)(Math.Atan2(_from.x * _to.y - _from.y * _to.x, _from.x * _to.x + _from.y * _to.y) * 180.0 / Math.PI);
         }
 
         public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
@@ -98,6 +126,23 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+        }
+    }
+
+    [Serializable]
+    public struct Vector4
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float _x, float _y, float _z, float _w)
+        {
+            x = _x;
+            y = _y;
+            z = _z;
+            w = _w;
         }
     }
 }

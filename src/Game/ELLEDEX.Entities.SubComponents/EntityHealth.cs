@@ -6,7 +6,9 @@ namespace ELLEDEX.Entities.SubComponents
 {
     /// <summary>
     /// Health and shield of an entity. Damage takes the shield first, then health; the entity's DataSheetInstance
-    /// always holds the current health and maximum health. A player's entity whose health falls to zero sends PlayerDefeatedEvent.
+    /// always holds the current health and maximum health. An entity whose health falls to zero is defeated
+    /// (EntityDefeatedEvent, and PlayerDefeatedEvent for a player's entity) and dies unless a player controls it; health
+    /// given back restores it (EntityRestoredEvent).
     /// </summary>
     public class EntityHealth : EntitySubComponent
     {
@@ -41,6 +43,17 @@ namespace ELLEDEX.Entities.SubComponents
         [SerializeField]
         private float m_fStartShieldHealth = 0f;
 
+        [SerializeField]
+        private Transform m_tHealthDisplayAnchor = null;
+
+        /// <summary>
+        /// Where the entity's health bar is shown.
+        /// </summary>
+        public Transform tHealthDisplayAnchor
+        {
+            get { return m_tHealthDisplayAnchor; }
+        }
+
         public float fCurrentShieldHealth
         {
             get; private set;
@@ -58,7 +71,7 @@ namespace ELLEDEX.Entities.SubComponents
 
         private float fRelativeHealth
         {
-            get { return DataSheetInstance.fMaxHealth > 0f ? DataSheetInstance.fHealth / DataSheetInstance.fMaxHealth : 0f; }
+            get { return Entity.fGetRelativeHealth(); }
         }
 
         private void Awake()
@@ -122,11 +135,25 @@ namespace ELLEDEX.Entities.SubComponents
             {
                 return;
             }
+            bool bWasDefeated = bDefeated;
             DataSheetInstance.fHealth = fHealth;
             OnHealthChanged?.Invoke(fHealth, fRelativeHealth);
-            if (bDefeated && Entity.iPlayerId >= 0)
+            if (bWasDefeated && !bDefeated)
+            {
+                UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityRestoredEvent { m_entitySender = Entity });
+            }
+            if (bWasDefeated || !bDefeated)
+            {
+                return;
+            }
+            UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityDefeatedEvent { m_entitySender = Entity });
+            if (Entity.iPlayerId >= 0)
             {
                 UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerDefeatedEvent(Entity.iPlayerId));
+            }
+            else if (!Entity.bIsPlayerEntity)
+            {
+                Destroy(Entity.gameObject);
             }
         }
     }

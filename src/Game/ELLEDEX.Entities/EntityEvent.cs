@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace ELLEDEX.Entities
 {
     /// <summary>
@@ -24,5 +26,77 @@ namespace ELLEDEX.Entities
         public int m_iManaValue;
         public int m_iManaBeforeChange;
         public int m_iMaxMana;
+    }
+
+    /// <summary>
+    /// m_entitySender came into the world; m_iRewiredPlayer is the player whose character it is, -1 for none.
+    /// </summary>
+    public class EntitySpawnedEvent : EntityEvent
+    {
+        public int m_iRewiredPlayer = -1;
+    }
+
+    /// <summary>
+    /// Sent just before EntitySpawnedEvent, for what must be ready before the entity's spawn is handled.
+    /// </summary>
+    public class BeforeEntitySpawnedEvent : EntitySpawnedEvent
+    {
+    }
+
+    /// <summary>
+    /// m_entitySender lost all its health.
+    /// </summary>
+    public class EntityDefeatedEvent : EntityEvent
+    {
+    }
+
+    /// <summary>
+    /// m_entitySender, defeated, has health again.
+    /// </summary>
+    public class EntityRestoredEvent : EntityEvent
+    {
+    }
+
+    /// <summary>
+    /// m_entitySender is gone from the world.
+    /// </summary>
+    public class EntityDestroyedEvent : EntityEvent
+    {
+    }
+
+    /// <summary>
+    /// m_entitySender now fights at a player's side.
+    /// </summary>
+    public class EntityBecameCompanionEvent : EntityEvent
+    {
+    }
+
+    /// <summary>
+    /// m_entitySender started casting the ability with m_abilityIcon (m_bRecovery: started recovering from it);
+    /// m_bShowChargeBar when the ability shows a cast bar.
+    /// </summary>
+    public class EntityStartCastingEvent : EntityEvent
+    {
+        public Sprite m_abilityIcon;
+        public bool m_bRecovery;
+        public bool m_bShowChargeBar;
+    }
+
+    /// <summary>
+    /// The cast (or recovery, m_bRecovery) of m_entitySender is m_fProgress (0 to 1) done.
+    /// </summary>
+    public class EntityUpdateCastEvent : EntityEvent
+    {
+        public float m_fProgress;
+        public bool m_bRecovery;
+        public bool m_bShowChargeBar;
+    }
+
+    /// <summary>
+    /// m_entitySender finished casting and recovering.
+    /// </summary>
+    public class EntityStopCastingEvent : EntityEvent
+    {
+        public bool m_bShowChargeBar;
     }
 }

@@ -23,6 +23,8 @@ namespace ELLEDEX.EntityAbilities
         private float m_fCastTime = 0.5f;
         [SerializeField]
         private float m_fRecoveryTime = 1f;
+        [SerializeField]
+        private bool m_bShowCastBar = true;
 
         public string strGuid
         {
@@ -55,6 +57,11 @@ namespace ELLEDEX.EntityAbilities
         public float fRecoveryTime
         {
             get { return m_fRecoveryTime; }
+        }
+
+        public bool bShowCastBar
+        {
+            get { return m_bShowCastBar; }
         }
 
         public string strGetName()

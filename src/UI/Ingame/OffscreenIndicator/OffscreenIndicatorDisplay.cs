@@ -21,6 +21,7 @@ namespace ELLEDEX.UI.Ingame.OffscreenIndicator
         public void SetIndicatorState(bool _bEnable)
         {
             bUseOffscreenIndicator = _bEnable;
+            m_rtOffscreenIndicator.gameObject.SetActive(false);
         }
 
         internal void UpdatePosition(Vector3 _v3WorldPosition, Vector2 _v2ScreenSize, Vector4 _v4OnScreenBounds)

@@ -34,6 +34,7 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
             MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.AddListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
 
             OnShowKeywordIconsChanged += OnShowKeywordUiChanged;
+            PauseMenu.HUDOptionsToggles.s_OnShowKeywordToggleChanged += EnableKeywordUI;
             OnShowKeywordUiChanged();
         }
 
@@ -176,6 +177,7 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
         private void OnDestroy()
         {
             OnShowKeywordIconsChanged -= OnShowKeywordUiChanged;
+            PauseMenu.HUDOptionsToggles.s_OnShowKeywordToggleChanged -= EnableKeywordUI;
 
             m_listObjectPool.Dispose();
             m_listObjectPool = null;

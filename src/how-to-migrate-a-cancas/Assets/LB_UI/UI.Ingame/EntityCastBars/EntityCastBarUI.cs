@@ -23,6 +23,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityUpdateCastEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityUpdateCastEvent>(this.OnEntityUpdateCast));
 			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStopCastingEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityStopCastingEvent>(this.OnEntityStopCasting));
 			EntityCastBarUI.OnShowCastBarsChanged += this.OnShowCastbarUiChanged;
+			PauseMenu.HUDOptionsToggles.s_OnShowCastbarToggleChanged += EntityCastBarUI.ShowCastBars;
 			this.OnShowCastbarUiChanged();
 		}
 
@@ -36,6 +37,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 		private void OnDestroy()
 		{
 			EntityCastBarUI.OnShowCastBarsChanged -= this.OnShowCastbarUiChanged;
+			PauseMenu.HUDOptionsToggles.s_OnShowCastbarToggleChanged -= EntityCastBarUI.ShowCastBars;
 			this.m_objectPool.Dispose();
 			this.m_objectPool = null;
 		}
