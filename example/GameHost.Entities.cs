@@ -9,6 +9,8 @@ using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.UI.Ingame.OffscreenIndicator;
+using ELLEDEX.UI.Ingame.ScrollingText;
+using ELLEDEX.Keywords;
 using LB_Utility.Unity;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -32,7 +34,8 @@ namespace Example
             foreach (IngameHUDCanvas canvas in new IngameHUDCanvas[]
             {
                 _tHud.GetComponentInChildren<EntityHealthUI>(true), _tHud.GetComponentInChildren<EntityCastBarUI>(true),
-                _tHud.GetComponentInChildren<EntityKeywordUI>(true), _tHud.GetComponentInChildren<OffscreenIndicatorUI>(true)
+                _tHud.GetComponentInChildren<EntityKeywordUI>(true), _tHud.GetComponentInChildren<OffscreenIndicatorUI>(true),
+                _tHud.GetComponentInChildren<ScrollingTextUI>(true)
             })
             {
                 FillScreen(canvas.RectTransform);
@@ -91,12 +94,12 @@ namespace Example
             m_dictCommands["effect"] = _ar => World(() =>
             {
                 Entity entity = FindEntity(strArg(_ar, 1));
-                Sprite icon = new Sprite();
-                icon.name = strArg(_ar, 2) + "Icon";
                 bool bConstant = strArg(_ar, 3) == "constant";
-                entity.SubComponent<EntityEffectGroupHandler>().ApplyEffectGroup(new EntityEffectGroup(entity, icon,
+                entity.SubComponent<EntityEffectGroupHandler>().ApplyEffectGroup(new EntityEffectGroup(entity, Item<Keyword>(strArg(_ar, 2)),
                     bConstant ? EntityEffectDataEnums.DurationType.Constant : EntityEffectDataEnums.DurationType.Duration, bConstant ? 0f : fArg(_ar, 3), false));
             });
+            m_dictCommands["immune"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityEffectGroupHandler>().AddImmunity(Item<Keyword>(strArg(_ar, 2))));
+            m_dictCommands["damagemultiplier"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetDamageMultiplier(fArg(_ar, 2)));
             m_dictCommands["hero"] = _ar => World(() =>
             {
                 int iPlayer = iPlayerArg(_ar, 4);

@@ -25,6 +25,7 @@ using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.UI.Ingame.OffscreenIndicator;
 using ELLEDEX.UI.Ingame.PauseMenu;
 using ELLEDEX.UI.Ingame.PlayerHealth;
+using ELLEDEX.UI.Ingame.ScrollingText;
 using ELLEDEX.World;
 using ELLEDEX.World.Story;
 using LB_Utility.Unity.EventManager;
@@ -57,6 +58,9 @@ namespace Example
             {
                 _builder.Add(goManagers, type);
             }
+            DamageConstants damageConstants = goManagers.GetComponent<ELLEDEX.GameConstants.GameConstants>().DamageConstants;
+            SceneBuilder.Set(damageConstants, "m_arDamageTypeIcons", Array.ConvertAll(Enum.GetNames(typeof(EntityDataEnums.DamageType)), _strType => new Sprite { name = _strType + "Icon" }));
+            ((Sprite)SceneBuilder.Get(damageConstants, "m_healthSprite")).name = "HealthIcon";
             if (Coroutiner.Instance == null)
             {
                 _builder.Create<Coroutiner>("[Coroutiner]", null);
@@ -88,7 +92,7 @@ namespace Example
             ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(PlayerHUD)),
             ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
             ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
-            ("Combat", IngameHUDCanvasFlags.Combat, typeof(IngameHUDCanvas)),
+            ("Combat", IngameHUDCanvasFlags.Combat, typeof(ScrollingTextUI)),
             ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
             ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),

@@ -158,7 +158,8 @@ namespace Example
             m_dictCommands["story"] = _ar => World(() => Story(_ar));
             m_dictCommands["spawn"] = _ar => World(() => Spawn(strArg(_ar, 1), fArg(_ar, 2), fArg(_ar, 3), _ar.Length > 4 ? fArg(_ar, 4) : 0f));
             m_dictCommands["possess"] = _ar => World(() => EntityPossessionManager.Instance.GetPlayerController(iPlayerArg(_ar, 2)).PossessEntity(FindEntity(strArg(_ar, 1))));
-            m_dictCommands["damage"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().TakeDamage(fArg(_ar, 2)));
+            m_dictCommands["damage"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().TakeDamage(fArg(_ar, 2),
+                _ar.Length > 3 ? eArg<EntityDataEnums.DamageType>(_ar, 3) : EntityDataEnums.DamageType.Physical));
             m_dictCommands["heal"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().Heal(fArg(_ar, 2)));
             m_dictCommands["shield"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().AddShield(fArg(_ar, 2)));
             m_dictCommands["arena"] = _ar => World(() =>
@@ -499,6 +500,10 @@ namespace Example
                         if (rectTransform.anchoredPosition.x != 0f || rectTransform.anchoredPosition.y != 0f)
                         {
                             liParts.Add("at " + rectTransform.anchoredPosition.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + rectTransform.anchoredPosition.y.ToString("0.#", CultureInfo.InvariantCulture));
+                        }
+                        if (rectTransform.localScale.x != 1f)
+                        {
+                            liParts.Add("scale " + rectTransform.localScale.x.ToString("0.##", CultureInfo.InvariantCulture));
                         }
                         if (rectTransform.anchorMin.x == rectTransform.anchorMax.x && rectTransform.anchorMin.y == rectTransform.anchorMax.y
                             && (rectTransform.sizeDelta.x != 100f || rectTransform.sizeDelta.y != 100f))

@@ -90,18 +90,18 @@ namespace Tests
             Assert.True(session.bCanvasOn("IngameHUD/MiniMap"));
 
             // a canvas shows only while something depends on it, and a blocker wins over dependencies
-            Assert.False(session.bCanvasOn("IngameHUD/Combat"));
-            hud.AddCanvasVisibilityDependency(IngameHUDCanvasFlags.Combat | IngameHUDCanvasFlags.Interaction, blockerA);
-            Assert.True(session.bCanvasOn("IngameHUD/Combat"));
-            Assert.True(session.bCanvasOn("IngameHUD/Interaction"));
+            Assert.False(session.bCanvasOn("IngameHUD/Challenges"));
+            hud.AddCanvasVisibilityDependency(IngameHUDCanvasFlags.Challenges | IngameHUDCanvasFlags.StoryObjectives, blockerA);
+            Assert.True(session.bCanvasOn("IngameHUD/Challenges"));
+            Assert.True(session.bCanvasOn("IngameHUD/StoryObjectives"));
             hud.AddPlayerCanvasVisibilityBlocker(0, blockerB);
             hud.AddCanvasVisibilityDependency(IngameHUDCanvasFlags.PlayerHUDs, blockerA);
             Assert.False(session.bCanvasOn("IngameHUD/PlayerHUD1"));
             Assert.True(session.bCanvasOn("IngameHUD/PlayerHUD2"));
-            hud.RemoveCanvasVisibilityDependency(IngameHUDCanvasFlags.Combat, blockerB);
-            Assert.True(session.bCanvasOn("IngameHUD/Combat"));
-            hud.RemoveCanvasVisibilityDependency(IngameHUDCanvasFlags.Combat, blockerA);
-            Assert.False(session.bCanvasOn("IngameHUD/Combat"));
+            hud.RemoveCanvasVisibilityDependency(IngameHUDCanvasFlags.Challenges, blockerB);
+            Assert.True(session.bCanvasOn("IngameHUD/Challenges"));
+            hud.RemoveCanvasVisibilityDependency(IngameHUDCanvasFlags.Challenges, blockerA);
+            Assert.False(session.bCanvasOn("IngameHUD/Challenges"));
         }
 
         [Fact]

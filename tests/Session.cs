@@ -9,6 +9,7 @@ using ELLEDEX.SaveLoad;
 using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
+using ELLEDEX.UI.Ingame.ScrollingText;
 using ELLEDEX.World.Story;
 using Example;
 using Xunit;
@@ -44,6 +45,9 @@ namespace Tests
             EntityHealthUI.bShowDebugHealthBars = false;
             EntityCastBarUI.ShowCastBars(false);
             EntityKeywordUI.EnableKeywordUI(false);
+            ScrollingTextUI.s_bShowDamageNumbers = true;
+            ScrollingTextUI.s_bShowKeywordMessages = false;
+            ScrollingTextUI.s_bShowConditionMessages = false;
             if (GameStateManager.bGamePaused)
             {
                 GameStateManager.ToggleGamePause();

@@ -4,6 +4,13 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
+        /// <summary>
+        /// The canvas covers the screen (screen space), in pixels.
+        /// </summary>
+        public Rect pixelRect
+        {
+            get { return new Rect(new Vector2(0f, 0f), new Vector2(Screen.width, Screen.height)); }
+        }
     }
 
     public sealed class CanvasGroup : Behaviour

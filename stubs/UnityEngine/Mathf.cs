@@ -8,6 +8,7 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(Math.PI / 180.0);
 
         public static int CeilToInt(float _f) { return (int)Math.Ceiling(_f); }
+        public static float Ceil(float _f) { return (float)Math.Ceiling(_f); }
         public static int Abs(int _i) { return Math.Abs(_i); }
         public static float Abs(float _f) { return Math.Abs(_f); }
         public static int Max(int _a, int _b) { return Math.Max(_a, _b); }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Transform and RectTransform (Unity is not available here): the hierarchy with parent,
-// children and sibling index, and the pose (position and rotation, local and in the world; no scale) that src
-// moves, and the rectangles of UI objects; there is no rendering.
+// children and sibling index, and the pose (position and rotation, local and in the world; the local scale is only
+// kept) that src moves, and the rectangles of UI objects; there is no rendering.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -21,6 +21,13 @@ namespace UnityEngine
         private readonly List<Transform> m_liChildren = new List<Transform>();
         [SerializeField] private Vector3 m_LocalPosition;
         [SerializeField] private Quaternion m_LocalRotation = Quaternion.identity;
+        [SerializeField] private Vector3 m_LocalScale = Vector3.one;
+
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { m_LocalScale = value; }
+        }
 
         public Quaternion localRotation
         {
@@ -171,6 +178,7 @@ namespace UnityEngine
             _replacement.m_parent = m_parent;
             _replacement.m_LocalPosition = m_LocalPosition;
             _replacement.m_LocalRotation = m_LocalRotation;
+            _replacement.m_LocalScale = m_LocalScale;
             _replacement.m_liChildren.AddRange(m_liChildren);
             foreach (Transform child in m_liChildren)
             {

@@ -5,5 +5,6 @@ namespace ELLEDEX.AbilityEffects
     /// </summary>
     public class EffectBlockMessageData
     {
+        public string m_strText;
     }
 }

@@ -1,17 +1,18 @@
+using ELLEDEX.Keywords;
 using UnityEngine;
 
 namespace ELLEDEX.Entities.Effects.EffectGroup
 {
     /// <summary>
-    /// A group of effects applied to an entity (a keyword such as burning), shown by its icon; one with a duration
-    /// ends when its time is up.
+    /// A group of effects applied to an entity under a keyword (such as burning), shown by the keyword's icon; one with
+    /// a duration ends when its time is up.
     /// </summary>
     public class EntityEffectGroup
     {
-        public EntityEffectGroup(Entity _entityTarget, Sprite _icon, EntityEffectDataEnums.DurationType _eDurationType, float _fDuration, bool _bHideInUi)
+        public EntityEffectGroup(Entity _entityTarget, Keyword _keyword, EntityEffectDataEnums.DurationType _eDurationType, float _fDuration, bool _bHideInUi)
         {
             EntityTarget = _entityTarget;
-            Icon = _icon;
+            Keyword = _keyword;
             eDurationType = _eDurationType;
             fCalculatedDuration = _fDuration;
             bHideInUi = _bHideInUi;
@@ -22,9 +23,14 @@ namespace ELLEDEX.Entities.Effects.EffectGroup
             get;
         }
 
-        public Sprite Icon
+        public Keyword Keyword
         {
             get;
+        }
+
+        public Sprite Icon
+        {
+            get { return Keyword.Icon; }
         }
 
         public EntityEffectDataEnums.DurationType eDurationType

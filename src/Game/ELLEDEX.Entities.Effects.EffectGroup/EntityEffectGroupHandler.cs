@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using ELLEDEX.AbilityEffects;
+using ELLEDEX.Keywords;
 using LB_Utility.Unity.EventManager;
 using UnityEngine;
 
@@ -6,15 +8,37 @@ namespace ELLEDEX.Entities.Effects.EffectGroup
 {
     /// <summary>
     /// The effect groups applied to an entity: those with a duration count their time and are removed when it is up.
+    /// A group whose keyword the entity is immune to is blocked.
     /// </summary>
     public class EntityEffectGroupHandler : EntitySubComponent
     {
         private readonly List<EntityEffectGroup> m_liActiveEffectGroups = new List<EntityEffectGroup>();
+        private readonly List<Keyword> m_liImmuneKeywords = new List<Keyword>();
+
+        public void AddImmunity(Keyword _keyword)
+        {
+            m_liImmuneKeywords.Add(_keyword);
+        }
 
         public void ApplyEffectGroup(EntityEffectGroup _effectGroup)
         {
+            if (m_liImmuneKeywords.Contains(_effectGroup.Keyword))
+            {
+                UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityEffectsBlockedEvent
+                {
+                    m_entitySender = Entity,
+                    messageData = new EffectBlockMessageData { m_strText = "Immune to " + _effectGroup.Keyword.strName }
+                });
+                return;
+            }
             m_liActiveEffectGroups.Add(_effectGroup);
             UnityEventManager<EntityEffectGroupEvent>.Instance.TriggerEvent(new EntityEffectGroupAppliedEvent { m_effectGroupInstance = _effectGroup });
+            UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityKeywordsChangedEvent
+            {
+                m_entitySender = Entity,
+                m_applicationData = new KeywordApplicationData { m_keyword = _effectGroup.Keyword },
+                m_bApplied = true
+            });
         }
 
         private void Update()
@@ -32,6 +56,11 @@ namespace ELLEDEX.Entities.Effects.EffectGroup
                 {
                     m_liActiveEffectGroups.RemoveAt(i);
                     UnityEventManager<EntityEffectGroupEvent>.Instance.TriggerEvent(new EntityEffectGroupRemovedEvent { m_effectGroupInstance = effectGroup });
+                    UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityKeywordsChangedEvent
+                    {
+                        m_entitySender = Entity,
+                        m_applicationData = new KeywordApplicationData { m_keyword = effectGroup.Keyword }
+                    });
                 }
             }
         }

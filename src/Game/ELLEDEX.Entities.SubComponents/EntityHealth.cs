@@ -46,6 +46,9 @@ namespace ELLEDEX.Entities.SubComponents
         [SerializeField]
         private Transform m_tHealthDisplayAnchor = null;
 
+        [SerializeField]
+        private float m_fDamageMultiplier = 1f;
+
         /// <summary>
         /// Where the entity's health bar is shown.
         /// </summary>
@@ -81,13 +84,22 @@ namespace ELLEDEX.Entities.SubComponents
             fCurrentShieldHealth = m_fStartShieldHealth;
         }
 
-        public void TakeDamage(float _fDamage)
+        /// <summary>
+        /// A hit of _fDamage: the entity takes it times its damage multiplier, the shield first.
+        /// </summary>
+        public void TakeDamage(float _fDamage, EntityDataEnums.DamageType _eDamageType = EntityDataEnums.DamageType.Physical)
         {
-            OnBeforeTakeDamage?.Invoke(new EntityTakeDamageEvent
+            _fDamage *= m_fDamageMultiplier;
+            EntityTakeDamageEvent takeDamageEvent = new EntityTakeDamageEvent
             {
                 m_entitySender = Entity,
-                m_fDamage = _fDamage
-            });
+                m_fDamage = _fDamage,
+                m_eDamageType = _eDamageType,
+                m_fDamageMultiplier = m_fDamageMultiplier,
+                m_bEntityIsVulnerable = m_fDamageMultiplier > 1f
+            };
+            OnBeforeTakeDamage?.Invoke(takeDamageEvent);
+            UnityEventManager<EntityEvent>.Instance.TriggerEvent(takeDamageEvent);
             float fShieldDamage = Mathf.Min(fCurrentShieldHealth, _fDamage);
             if (fShieldDamage > 0f)
             {
@@ -99,7 +111,21 @@ namespace ELLEDEX.Entities.SubComponents
 
         public void Heal(float _fAmount)
         {
+            float fHealthBefore = DataSheetInstance.fHealth;
             SetHealth(DataSheetInstance.fHealth + _fAmount);
+            UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityHitpointModifiedEvent
+            {
+                m_entitySender = Entity,
+                m_fActualModifyAmount = DataSheetInstance.fHealth - fHealthBefore
+            });
+        }
+
+        /// <summary>
+        /// The entity takes damage times _fMultiplier from now on: a resistance below 1, a vulnerability above.
+        /// </summary>
+        public void SetDamageMultiplier(float _fMultiplier)
+        {
+            m_fDamageMultiplier = _fMultiplier;
         }
 
         public void AddShield(float _fAmount)

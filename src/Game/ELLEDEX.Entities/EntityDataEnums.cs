@@ -15,5 +15,15 @@ namespace ELLEDEX.Entities
             Rare,
             Legendary
         }
+
+        /// <summary>
+        /// The kind of damage a hit deals.
+        /// </summary>
+        public enum DamageType
+        {
+            Physical,
+            Fire,
+            Frost
+        }
     }
 }

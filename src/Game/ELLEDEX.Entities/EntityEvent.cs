@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using ELLEDEX.AbilityEffects;
 using UnityEngine;
 
 namespace ELLEDEX.Entities
@@ -11,11 +13,44 @@ namespace ELLEDEX.Entities
     }
 
     /// <summary>
-    /// m_entitySender is about to take m_fDamage.
+    /// m_entitySender is about to take m_fDamage of m_eDamageType: the hit's damage times the entity's damage
+    /// multiplier (m_bEntityIsVulnerable when it is above 1).
     /// </summary>
     public class EntityTakeDamageEvent : EntityEvent
     {
         public float m_fDamage;
+        public EntityDataEnums.DamageType m_eDamageType;
+        public float m_fDamageMultiplier = 1f;
+        public bool m_bEntityIsVulnerable;
+        public bool m_bHideHitpointChanges;
+
+        /// <summary>
+        /// The damage to shield and health together.
+        /// </summary>
+        public float fGetTotalDamageToAllHealthTypes()
+        {
+            return m_fDamage;
+        }
+    }
+
+    /// <summary>
+    /// The health of m_entitySender changed by m_fActualModifyAmount other than by a hit (e.g. a heal);
+    /// m_bCausedByDamageEffect when an effect dealt it as damage.
+    /// </summary>
+    public class EntityHitpointModifiedEvent : EntityEvent
+    {
+        public float m_fActualModifyAmount;
+        public bool m_bCausedByDamageEffect;
+        public bool m_bHideHitpointChange;
+    }
+
+    /// <summary>
+    /// Effects on m_entitySender were blocked, each with the message why (m_liMessageDatas, or the one messageData).
+    /// </summary>
+    public class EntityEffectsBlockedEvent : EntityEvent
+    {
+        public List<EffectBlockMessageData> m_liMessageDatas;
+        public EffectBlockMessageData messageData;
     }
 
     /// <summary>

@@ -20,6 +20,9 @@ namespace ELLEDEX.GameConstants
         [SerializeField]
         private MapMarkerConstants m_mapMarkerConstants = null;
 
+        [SerializeField]
+        private DamageConstants m_damageConstants = null;
+
         public DungeonGenerationConstants DungeonGenerationConstants
         {
             get { return m_dungeonGenerationConstants; }
@@ -38,6 +41,11 @@ namespace ELLEDEX.GameConstants
         public MapMarkerConstants MapMarkerConstants
         {
             get { return m_mapMarkerConstants; }
+        }
+
+        public DamageConstants DamageConstants
+        {
+            get { return m_damageConstants; }
         }
 
         private void Awake()

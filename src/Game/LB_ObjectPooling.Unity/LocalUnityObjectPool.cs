@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 namespace LB_ObjectPooling.Unity
 {
     /// <summary>
-    /// Copies of a prefab for one owner: a recycled copy waits inactive under the pool's parent and is spawned again
-    /// before a new copy is made. Disposing destroys the copies that wait.
+    /// Copies of a prefab for one owner: a recycled copy waits inactive (under the pool's parent, if it has one) and is
+    /// spawned again before a new copy is made. Disposing destroys the copies that wait.
     /// </summary>
     public class LocalUnityObjectPool<T> : IDisposable where T : Component
     {
@@ -34,7 +34,10 @@ namespace LB_ObjectPooling.Unity
         public void Recycle(T _instance)
         {
             _instance.gameObject.SetActive(false);
-            _instance.transform.SetParent(m_tPoolParent, false);
+            if (m_tPoolParent != null)
+            {
+                _instance.transform.SetParent(m_tPoolParent, false);
+            }
             m_stackRecycled.Push(_instance);
         }
 

@@ -30,16 +30,16 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 
 		void Awake()
 		{
-			m_damageNumbersToggle.isOn = s_bShowDamageNumbers;
+			m_damageNumbersToggle.isOn = UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowDamageNumbers;
 			m_damageNumbersToggle.onValueChanged.AddListener(OnDamageNumbersToggleChanged);
 
 			m_healthBarsToggle.isOn = UI.Ingame.EntityHealthBars.EntityHealthUI.bShowDebugHealthBars;
 			m_healthBarsToggle.onValueChanged.AddListener(OnHealthBarToggleChanged);
 
-			m_applicationMessagesToggle.isOn = s_bShowApplicationMessages;
+			m_applicationMessagesToggle.isOn = UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowKeywordMessages;
 			m_applicationMessagesToggle.onValueChanged.AddListener(OnApplicationMessagesToggleChanged);
 
-			m_conditionMessagesToggle.isOn = s_bShowConditionMessages;
+			m_conditionMessagesToggle.isOn = UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowConditionMessages;
 			m_conditionMessagesToggle.onValueChanged.AddListener(OnConditionnMessagesToggleChanged);
 
 			m_keywordToggle.onValueChanged.AddListener(OnKeywordToggleChanged);
@@ -57,7 +57,7 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 
 		void OnDamageNumbersToggleChanged(bool _bValue)
 		{
-			s_bShowDamageNumbers = _bValue;
+			UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowDamageNumbers = _bValue;
 		}
 
 		void OnHealthBarToggleChanged(bool _bValue)
@@ -67,12 +67,12 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 		
 		void OnApplicationMessagesToggleChanged(bool _bValue)
 		{
-			s_bShowApplicationMessages = _bValue;
+			UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowKeywordMessages = _bValue;
 		}
 
 		void OnConditionnMessagesToggleChanged(bool _bValue)
 		{
-			s_bShowConditionMessages = _bValue;
+			UI.Ingame.ScrollingText.ScrollingTextUI.s_bShowConditionMessages = _bValue;
 		}
 
 		void OnKeywordToggleChanged(bool _bValue)
