@@ -8,6 +8,7 @@ using ELLEDEX.Environment;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
 using ELLEDEX.Hub;
+using ELLEDEX.Entities.DataConditions;
 using ELLEDEX.Entities.Effects.EffectGroup;
 using ELLEDEX.InputUtils;
 using ELLEDEX.LineOfSight;
@@ -22,6 +23,7 @@ using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
+using ELLEDEX.UI.Ingame.Interaction;
 using ELLEDEX.UI.Ingame.OffscreenIndicator;
 using ELLEDEX.UI.Ingame.PauseMenu;
 using ELLEDEX.UI.Ingame.PlayerHealth;
@@ -68,7 +70,11 @@ namespace Example
             _builder.Create<DaytimeManager>("Lighting", null);
             _builder.Create("LoadingScreen", null, typeof(Canvas), typeof(LoadingScreen));
 
+            _builder.SetCollectionSize(typeof(EntityAndProgressionConditionList), "m_liEntityConditions", 0);
+            _builder.SetCollectionSize(typeof(EntityAndProgressionConditionList), "m_liProgressionConditions", 0);
+            _builder.SetCollectionSize(typeof(EntityDataSheet), "m_liEntityTags", 0);
             IngameHUD ingameHUD = BuildIngameHUD(_builder);
+            BuildInteractionUI(_builder, ingameHUD.transform, goManagers.GetComponent<EntityPossessionManager>());
             PauseUI pauseUI = BuildPauseUI(_builder);
             BuildSmartphoneUI(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
@@ -93,7 +99,7 @@ namespace Example
             ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
             ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
             ("Combat", IngameHUDCanvasFlags.Combat, typeof(ScrollingTextUI)),
-            ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(IngameHUDCanvas)),
+            ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(InteractionUI)),
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
             ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),
             ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
@@ -158,6 +164,7 @@ namespace Example
             SceneBuilder.Set(SceneBuilder.Get(muteMusicToggle, "m_audioMixer"), "m_arExposedParameters", new[] { "BGM_Volume" });
             _builder.Create<DisableCollectibleLossToggle>("DisableCollectibleLossToggle", tOptions);
             _builder.Create<HUDOptionsToggles>("HUDOptionsToggles", tOptions);
+            _builder.Create<TargetingIndicatorToggle>("TargetingIndicatorToggle", tOptions);
             _builder.Create<ShowSeedValue>("SeedValue", pauseUI.transform);
             return pauseUI;
         }

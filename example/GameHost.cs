@@ -13,6 +13,7 @@ using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Entities.Effects.EffectGroup;
 using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.EntityAbilities;
+using ELLEDEX.Interactables;
 using ELLEDEX.GameState;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.World.Story;
@@ -144,6 +145,8 @@ namespace Example
             m_dictCommands["toggle"] = m_dictCommands["click"];
             m_dictCommands["press"] = _ar => Press(iActionArg(_ar, 1), iPlayerArg(_ar, 2), 1);
             m_dictCommands["hold"] = _ar => Press(iActionArg(_ar, 1), iPlayerArg(_ar, 3), (int)Math.Ceiling(fArg(_ar, 2) / c_fFrameTime));
+            m_dictCommands["keydown"] = _ar => World(() => Rewired.ReInput.players.GetPlayer(iPlayerArg(_ar, 2)).SetButton(iActionArg(_ar, 1), true));
+            m_dictCommands["keyup"] = _ar => World(() => Rewired.ReInput.players.GetPlayer(iPlayerArg(_ar, 2)).SetButton(iActionArg(_ar, 1), false));
             m_dictCommands["newgame"] = _ar => NewGame(_ar.Length > 1 && _ar[1] == "story");
             m_dictCommands["state"] = _ar => World(() => GameStateManager.SetGameState(eArg<GameStateManager.GameState>(_ar, 1)));
             m_dictCommands["coop"] = _ar => World(() => GameStateManager.SetCoopMode(bOnOff(_ar, 1)));
@@ -178,6 +181,7 @@ namespace Example
             RegisterSmartphoneCommands();
             RegisterPlayerHudCommands();
             RegisterEntityCommands();
+            RegisterInteractionCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
@@ -308,6 +312,7 @@ namespace Example
                 m_builder.Add(goEntity, typeof(EntityAbilityResource));
                 m_builder.Add(goEntity, typeof(EntityAbilityHandler));
                 m_builder.Add(goEntity, typeof(EntityEffectGroupHandler));
+                m_builder.Add(goEntity, typeof(EntityInteractionComponent));
                 SceneBuilder.Set(entityHealth, "m_fMaxHealth", _fMaxHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartHealth", _fHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartShieldHealth", _fShield);

@@ -48,6 +48,10 @@ namespace Tests
             ScrollingTextUI.s_bShowDamageNumbers = true;
             ScrollingTextUI.s_bShowKeywordMessages = false;
             ScrollingTextUI.s_bShowConditionMessages = false;
+            for (int i = 0; i < Rewired.ReInput.players.playerCount; i++)
+            {
+                Rewired.ReInput.players.GetPlayer(i).SetLastActiveController(Rewired.ControllerType.Keyboard);
+            }
             if (GameStateManager.bGamePaused)
             {
                 GameStateManager.ToggleGamePause();

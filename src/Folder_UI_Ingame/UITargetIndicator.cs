@@ -3,7 +3,6 @@ using System.Collections;
 using LB_Utility.Unity.Extensions;
 using LB_Utility.Unity.ScriptableObjectVariables;
 using ELLEDEX.AbilityArea;
-using ELLEDEX.Dungeon;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.EntityAbilities;
@@ -85,11 +84,19 @@ namespace ELLEDEX.UI.Ingame
 		{
 			SetAnimateIndicator(false);
 			HideIndicator();
+			s_OnIndicatorToggle += OnHideIndicatorToggleChanged;
 		}
 		private bool m_bHideIndicator = false;
 
 		internal void OnUpdate(Camera _uiCam)
 		{
+			if (m_bHideIndicator || m_tFollowTarget == null || m_bLerping)
+				return;
+
+			if (m_canvasGroup.alpha == 0)
+				ShowIndicator();
+
+			SnapToFollowTarget();
 		}
 
 		#endregion
@@ -104,6 +111,19 @@ namespace ELLEDEX.UI.Ingame
 
 		public void SetOwnerEntity(Entity _ownerEntity)
 		{
+			if (m_ownerEntityAbilityHandler != null)
+			{
+				m_ownerEntityAbilityHandler.OnStartedCastSequence -= OnOwnerStartedAbility;
+				m_ownerEntityAbilityHandler.OnBeforeCastSequenceFinished -= OnOwnerCastSequenceFinished;
+			}
+
+			m_ownerEntityAbilityHandler = null;
+
+			if (_ownerEntity != null && _ownerEntity.bTryGetSubComponent(out m_ownerEntityAbilityHandler))
+			{
+				m_ownerEntityAbilityHandler.OnStartedCastSequence += OnOwnerStartedAbility;
+				m_ownerEntityAbilityHandler.OnBeforeCastSequenceFinished += OnOwnerCastSequenceFinished;
+			}
 		}
 		
 		private void OnOwnerStartedAbility(AbilityUsageData _abilityUsageData)
@@ -139,10 +159,30 @@ namespace ELLEDEX.UI.Ingame
 
 		private void UpdateHardLockGlowEnabledState()
 		{
+			m_imgHardLockGlow.gameObject.SetActive(m_bHardLock);
 		}
 
 		internal void SetFollowTarget(Transform _tFollowTarget, bool _bHardLock, bool _bManualLock)
 		{
+			bool bHadFollowTarget = m_tFollowTarget != null;
+
+			m_tFollowTarget = _tFollowTarget;
+			m_bHardLock = _bHardLock;
+			m_bManualLock = _bManualLock;
+			UpdateHardLockGlowEnabledState();
+
+			if (m_tFollowTarget == null || m_bHideIndicator)
+			{
+				HideIndicator();
+				return;
+			}
+
+			ShowIndicator();
+
+			if (bHadFollowTarget)
+				this.StartCoroutine(ref m_coroLerpToTarget, coroLerpToTargetPosition(m_tFollowTarget), true);
+			else
+				SnapToFollowTarget();
 		}
 
 		private void ShowIndicator()

@@ -1,6 +1,8 @@
-// Stand-in for Rewired (the input package is not available here): the players and their buttons. The start's
-// `press` and `hold` commands hold a player's buttons (SetButton), as a controller would; each frame the held buttons
-// become the state that GetButtonDown, GetButton, GetButtonUp, GetButtonShortPressUp, GetAnyButtonDown and GetAxis read.
+// Stand-in for Rewired (the input package is not available here): the players, their buttons and the kind of
+// controller each used last. The start's `press` and `hold` commands hold a player's buttons (SetButton), as a
+// controller would, and `controller` tells which controller was used last (SetLastActiveController); each frame the
+// held buttons become the state that GetButtonDown, GetButton, GetButtonUp, GetButtonShortPressUp, GetAnyButtonDown
+// and GetAxis read.
 using System;
 using System.Collections.Generic;
 
@@ -53,6 +55,26 @@ namespace Rewired
         }
 
         public int id { get; }
+
+        public ControllerHelper controllers { get; } = new ControllerHelper();
+
+        /// <summary>
+        /// The player used a controller of that kind (the start's input).
+        /// </summary>
+        public void SetLastActiveController(ControllerType _eType)
+        {
+            controllers.m_lastActiveController = new Controller(_eType);
+        }
+
+        public sealed class ControllerHelper
+        {
+            internal Controller m_lastActiveController = new Controller(ControllerType.Keyboard);
+
+            public Controller GetLastActiveController()
+            {
+                return m_lastActiveController;
+            }
+        }
 
         public bool GetButtonDown(int _iActionId) { return m_hashCurrent.Contains(_iActionId) && !m_hashPrevious.Contains(_iActionId); }
         public bool GetButton(int _iActionId) { return m_hashCurrent.Contains(_iActionId); }
@@ -124,5 +146,22 @@ namespace Rewired
         public ActionIdPropertyAttribute(Type _actionsType)
         {
         }
+    }
+
+    public enum ControllerType
+    {
+        Keyboard,
+        Mouse,
+        Joystick
+    }
+
+    public sealed class Controller
+    {
+        internal Controller(ControllerType _eType)
+        {
+            type = _eType;
+        }
+
+        public ControllerType type { get; }
     }
 }

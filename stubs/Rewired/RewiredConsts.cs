@@ -23,5 +23,6 @@ namespace RewiredConsts
         public const int UISwitchRightPrimary = 25;
         public const int UISwitchLeftSecondary = 26;
         public const int UISwitchRightSecondary = 27;
+        public const int Interact = 28;
     }
 }

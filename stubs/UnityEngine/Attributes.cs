@@ -8,6 +8,14 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// The field holds a reference to an object of any class, kept with the object's own class.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeReference : Attribute
+    {
+    }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

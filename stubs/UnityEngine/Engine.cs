@@ -441,7 +441,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The fields Unity serialises for a type: public or [SerializeField], not static, readonly or [NonSerialized],
-        /// of a type Unity can serialise; base classes first.
+        /// of a type Unity can serialise, and [SerializeReference] fields; base classes first.
         /// </summary>
         public static FieldInfo[] GetSerializedFields(Type _type)
         {
@@ -455,11 +455,12 @@ namespace UnityEngine
                 List<FieldInfo> liDeclared = new List<FieldInfo>();
                 foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null))
+                    bool bReference = field.GetCustomAttribute<SerializeReference>() != null;
+                    if (field.IsInitOnly || field.IsNotSerialized || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null && !bReference))
                     {
                         continue;
                     }
-                    if (bIsSerializableType(field.FieldType))
+                    if (bReference || bIsSerializableType(field.FieldType))
                     {
                         liDeclared.Add(field);
                     }

@@ -64,14 +64,14 @@ namespace UnityEngine
             }
         }
 
-        public void SetActive(bool _bValue)
+        public void SetActive(bool value)
         {
-            if (m_bActiveSelf == _bValue)
+            if (m_bActiveSelf == value)
             {
                 return;
             }
-            m_bActiveSelf = _bValue;
-            if (!_bValue)
+            m_bActiveSelf = value;
+            if (!value)
             {
                 Engine.StopCoroutinesBelow(this);
             }

@@ -259,6 +259,16 @@ namespace UnityEngine
         public Vector2 position;
         public Vector2 size;
 
+        public float width
+        {
+            get { return size.x; }
+        }
+
+        public float height
+        {
+            get { return size.y; }
+        }
+
         public Rect(Vector2 _v2Position, Vector2 _v2Size)
         {
             position = _v2Position;

@@ -36,6 +36,15 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The vector shortened to _fMaxLength when it is longer.
+        /// </summary>
+        public static Vector2 ClampMagnitude(Vector2 _vector, float _fMaxLength)
+        {
+            float fLength = _vector.magnitude;
+            return fLength > _fMaxLength ? _vector * (_fMaxLength / fLength) : _vector;
+        }
+
+        /// <summary>
         /// The angle in degrees from _from to _to, positive counterclockwise.
         /// </summary>
         public static float SignedAngle(Vector2 _from, Vector2 _to)

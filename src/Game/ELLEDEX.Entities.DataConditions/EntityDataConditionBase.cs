@@ -8,7 +8,7 @@ namespace ELLEDEX.Entities.DataConditions
     /// A condition checked on an entity (the check target), optionally against another (the check source). An event
     /// based condition listens for what may change its state and raises OnConditionMetStateChanged when the state changes.
     /// </summary>
-    public abstract class EntityDataConditionBase<TComparer, TValueComparer>
+    public abstract class EntityDataConditionBase<TComparer, TValueComparer> : IEntityDataCondition
     {
         /// <summary>
         /// Raised by an event based condition with its new state.

@@ -2,13 +2,15 @@ using System;
 using ELLEDEX.GameState;
 using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;
+using ELLEDEX.UI.Ingame;
 using LB_Utility.Singletons;
 using UnityEngine;
 
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
-    /// Holds the controllers of the two players, through which they take control of entities.
+    /// Holds the controllers of the two players, through which they take control of entities, and hands each player's
+    /// cursor its target indicator, which follows the entity the player possesses.
     /// </summary>
     public class EntityPossessionManager : MonoBehaviourSingleton<EntityPossessionManager>
     {
@@ -19,6 +21,9 @@ namespace ELLEDEX.Entities.PossessionSystem
 
         [SerializeField]
         private GameObject p_goSpecialTeleportArrivalFx = null;
+
+        [SerializeField]
+        private UITargetIndicator[] m_arTargetIndicators = new UITargetIndicator[0];
 
         private readonly PlayerEntityController[] m_arPlayerControllers = new PlayerEntityController[2];
 
@@ -39,6 +44,12 @@ namespace ELLEDEX.Entities.PossessionSystem
             for (int i = 0; i < m_arPlayerControllers.Length; i++)
             {
                 m_arPlayerControllers[i] = new PlayerEntityController(i, playerResources);
+                if (i < m_arTargetIndicators.Length)
+                {
+                    UITargetIndicator targetIndicator = m_arTargetIndicators[i];
+                    m_arPlayerControllers[i].CursorController.TargetIndicator = targetIndicator;
+                    m_arPlayerControllers[i].OnPossessedEntityChanged += targetIndicator.SetOwnerEntity;
+                }
                 OnPlayerEntityControllerCreated?.Invoke(m_arPlayerControllers[i]);
             }
         }
@@ -47,6 +58,14 @@ namespace ELLEDEX.Entities.PossessionSystem
         {
             base.OnDestroy();
             PlayerEntityController.ClearStatics();
+        }
+
+        private void LateUpdate()
+        {
+            foreach (UITargetIndicator targetIndicator in m_arTargetIndicators)
+            {
+                targetIndicator.OnUpdate(Camera.main);
+            }
         }
 
         public PlayerEntityController GetPlayerController(int _iPlayerIndex)

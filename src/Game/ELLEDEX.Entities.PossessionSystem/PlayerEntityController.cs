@@ -41,6 +41,14 @@ namespace ELLEDEX.Entities.PossessionSystem
             get; private set;
         }
 
+        /// <summary>
+        /// The entity the player controls now: the one it possesses.
+        /// </summary>
+        public Entity CurrentControlledEntity
+        {
+            get { return CurrentPossessedEntity; }
+        }
+
         public Player rePlayer
         {
             get { return ReInput.players.GetPlayer(m_iPlayerId); }

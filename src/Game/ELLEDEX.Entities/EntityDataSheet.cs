@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using LB_Utility.Unity;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -5,8 +6,8 @@ using UnityEngine.AddressableAssets;
 namespace ELLEDEX.Entities
 {
     /// <summary>
-    /// The data an entity is made from: whether it shows its health on the boss bar; the UI shows it through its
-    /// display data.
+    /// The data an entity is made from: its tags, whether it shows its health on the boss bar; the UI shows it through
+    /// its display data.
     /// </summary>
     public class EntityDataSheet : ScriptableObject
     {
@@ -15,6 +16,14 @@ namespace ELLEDEX.Entities
 
         [SerializeField]
         private bool m_bBossHealth = false;
+
+        [SerializeField]
+        private List<EntityTag> m_liEntityTags = new List<EntityTag>();
+
+        public List<EntityTag> liEntityTags
+        {
+            get { return m_liEntityTags; }
+        }
 
         public AssetReferenceT<UIDisplayDataContainer_SO> UIDisplayDataRef
         {

@@ -1,3 +1,4 @@
+using ELLEDEX.AbilityArea;
 using UnityEngine;
 
 namespace ELLEDEX.EntityAbilities
@@ -25,6 +26,10 @@ namespace ELLEDEX.EntityAbilities
         private float m_fRecoveryTime = 1f;
         [SerializeField]
         private bool m_bShowCastBar = true;
+        [SerializeField]
+        private AbilityAreaData m_areaData = new AbilityAreaData();
+        [SerializeField]
+        private AbilityTargetingData m_targetingData = new AbilityTargetingData();
 
         public string strGuid
         {
@@ -57,6 +62,16 @@ namespace ELLEDEX.EntityAbilities
         public float fRecoveryTime
         {
             get { return m_fRecoveryTime; }
+        }
+
+        public AbilityAreaData AreaData
+        {
+            get { return m_areaData; }
+        }
+
+        public AbilityTargetingData TargetingData
+        {
+            get { return m_targetingData; }
         }
 
         public bool bShowCastBar

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using LB_Utility.Singletons;
 using Rewired;
@@ -7,11 +8,18 @@ namespace ELLEDEX.InputUtils
 {
     /// <summary>
     /// Keeps a stack of controller map rule sets for each player: the set pushed last is active, Gameplay when the
-    /// stack is empty; a pop takes the last push of that set away, wherever it stands.
+    /// stack is empty; a pop takes the last push of that set away, wherever it stands. Tells when a player goes from
+    /// keyboard and mouse to a joystick or back, and which keyboard layout each player uses.
     /// </summary>
     public class RewiredControllerManager : MonoBehaviourSingleton<RewiredControllerManager>
     {
+        public static event Action<int, LayoutRuleSet> OnActiveLayoutRuleSetChanged;
+
+        public event Action<ControllerType, int> OnJoystickInputActiveChanged;
+
         private readonly List<ControllerMapRuleSet>[] m_arRuleSetStacks = new List<ControllerMapRuleSet>[ReInput.players.playerCount];
+        private readonly bool[] m_arJoystickInput = new bool[ReInput.players.playerCount];
+        private readonly LayoutRuleSet[] m_arActiveLayouts = new LayoutRuleSet[ReInput.players.playerCount];
 
         private void Awake()
         {
@@ -46,6 +54,38 @@ namespace ELLEDEX.InputUtils
                 }
                 liStack.RemoveAt(iIndex);
             }
+        }
+
+        private void Update()
+        {
+            for (int i = 0; i < m_arJoystickInput.Length; i++)
+            {
+                ControllerType eLastActiveType = ReInput.players.GetPlayer(i).controllers.GetLastActiveController().type;
+                if ((eLastActiveType == ControllerType.Joystick) != m_arJoystickInput[i])
+                {
+                    m_arJoystickInput[i] = eLastActiveType == ControllerType.Joystick;
+                    OnJoystickInputActiveChanged?.Invoke(eLastActiveType, i);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the player used a joystick last, rather than keyboard and mouse.
+        /// </summary>
+        public bool bJoystickInput(int _iPlayer)
+        {
+            return m_arJoystickInput[_iPlayer];
+        }
+
+        public LayoutRuleSet eGetActiveLayout(int _iPlayer)
+        {
+            return m_arActiveLayouts[_iPlayer];
+        }
+
+        public void SetActiveLayout(int _iPlayer, LayoutRuleSet _eLayoutRuleSet)
+        {
+            m_arActiveLayouts[_iPlayer] = _eLayoutRuleSet;
+            OnActiveLayoutRuleSetChanged?.Invoke(_iPlayer, _eLayoutRuleSet);
         }
 
         public ControllerMapRuleSet GetActiveRuleSet(int _iPlayer)

@@ -15,9 +15,19 @@ namespace ELLEDEX.PlayerProgression
         public const string c_strUnlockedCustomizationPiecesKey = "UnlockedCustomizationPieces";
         public const string c_strCollectedArtifactsKey = "CollectedArtifacts";
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
+        public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
 
         public static event Action<ProgressionMilestoneBase_SO> OnProgressionMilestoneUnlocked;
         public static event Action<CharacterCustomizationItemVariant_SO> OnNonDefaultCustomizationPieceUnlocked;
+        public static event Action<string> OnTutorialInputHintCompleted;
+
+        /// <summary>
+        /// The guids of the tutorial input hints the player has completed.
+        /// </summary>
+        public static HashSet<string> s_hashCompletedTutorialInputHints
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCompletedTutorialInputHintsKey)); }
+        }
 
         private static List<string> liGetSavedList(string _strKey)
         {
@@ -86,6 +96,17 @@ namespace ELLEDEX.PlayerProgression
         public static void AddSeenStoryActRecap(string _strStoryActGuid)
         {
             bAddToSavedList(c_strSeenStoryActRecapsKey, _strStoryActGuid);
+        }
+
+        /// <summary>
+        /// Keeps the tutorial input hint as completed and tells the OnTutorialInputHintCompleted listeners.
+        /// </summary>
+        public static void CompleteTutorialInputHint(string _strGuid)
+        {
+            if (bAddToSavedList(c_strCompletedTutorialInputHintsKey, _strGuid))
+            {
+                OnTutorialInputHintCompleted?.Invoke(_strGuid);
+            }
         }
     }
 }

@@ -1,13 +1,29 @@
+using ELLEDEX.GameState;
 using LB_Utility.Singletons;
 using UnityEngine;
 
 namespace ELLEDEX.World.Story
 {
     /// <summary>
-    /// Keeps the acts of the story and the story sequence that is running, and tells its listeners when that changes.
+    /// Keeps the acts of the story and the story sequence that is running, and tells its listeners when that changes;
+    /// the story's state is its tutorial until the players leave it.
     /// </summary>
     public class StoryStateHandler : MonoBehaviourSingleton<StoryStateHandler>
     {
+        /// <summary>
+        /// The parts of the story, in their order.
+        /// </summary>
+        public enum StoryState
+        {
+            Tutorial,
+            Campaign
+        }
+
+        public class StoryStateData
+        {
+            public StoryState eStoryState;
+        }
+
         public delegate void ActiveStorySequenceChangedEvent(StorySequence_SO _activeStorySequenceSO);
 
         public static event ActiveStorySequenceChangedEvent OnActiveStorySequenceChanged;
@@ -26,6 +42,11 @@ namespace ELLEDEX.World.Story
         public static StorySequence_SO ActiveStorySequence
         {
             get; private set;
+        }
+
+        public static StoryStateData ActiveStoryState
+        {
+            get { return new StoryStateData { eStoryState = GameStateManager.bInTutorial ? StoryState.Tutorial : StoryState.Campaign }; }
         }
 
         private void Awake()

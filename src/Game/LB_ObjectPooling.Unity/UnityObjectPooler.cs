@@ -19,5 +19,19 @@ namespace LB_ObjectPooling.Unity
             }
             return pool;
         }
+
+        /// <summary>
+        /// A copy of _prefab under _tParent, at _v3Position in the world (_bWorldPosition) or in the parent.
+        /// </summary>
+        public static T Spawn<T>(T _prefab, Vector3 _v3Position, Quaternion _qRotation, Transform _tParent, bool _bWorldPosition) where T : Component
+        {
+            T instance = GetPool(_prefab).Spawn<T>(_bWorldPosition || _tParent == null ? _v3Position : _tParent.position + _tParent.rotation * _v3Position, _qRotation, _tParent);
+            return instance;
+        }
+
+        public static void Recycle<T>(T _prefab, T _instance) where T : Component
+        {
+            GetPool(_prefab).Recycle(_instance);
+        }
     }
 }
