@@ -98,6 +98,15 @@ namespace Example
         private void RegisterInteractionCommands()
         {
             m_dictCommands["interactable"] = _ar => World(() => PlaceInteractable(_ar));
+            m_dictCommands["active"] = _ar => World(() =>
+            {
+                Transform tObject = m_tWorld.Find(strArg(_ar, 1));
+                if (tObject == null)
+                {
+                    throw new CommandException("nothing named " + _ar[1] + " in the world");
+                }
+                tObject.gameObject.SetActive(bOnOff(_ar, 2));
+            });
             m_dictCommands["target"] = _ar => World(() =>
             {
                 bool bHard = _ar.Length > 2 && _ar[2] == "hard";

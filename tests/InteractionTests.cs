@@ -37,6 +37,9 @@ namespace Tests
             Assert.Null(session.Shown(c_strUI + "InputHintBothPlayers"));
             Assert.NotNull(session.Shown(c_strUI + "InteractableIndicator(Clone)_0/PingAnimation"));
             Assert.Contains("error: something named Lever is already there", session.Run("interactable Lever 0 0 0 0 0 Again"));
+            session.Run("active Lever off");
+            Assert.Equal(0, session.iCount("IngameHUD/Interaction", "InteractableIndicator"));
+            Assert.Contains("error: nothing named Crate in the world", session.Run("active Crate off"));
         }
 
         [Fact]
