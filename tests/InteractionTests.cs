@@ -82,7 +82,8 @@ namespace Tests
             session.Run("newgame story", "spawn Hero 5 6", "possess Hero 1", "frames 2");
             Assert.Null(session.Shown(c_strUI + "TutorialInputHint"));
 
-            session.Run("tutorial on", "newgame story", "spawn Hero 5 6", "possess Hero 1", "frames 2");
+            // the phone left open when the scene goes is closed in the new one
+            session.Run("tutorial on", "press ToggleSmartphone", "newgame story", "spawn Hero 5 6", "possess Hero 1", "frames 2");
             Assert.Contains("text \"Open your phone\"", session.Shown(c_strUI + "TutorialInputHint/Text"));
             Assert.Contains("image ToggleSmartphone RGBA", session.Shown(c_strUI + "TutorialInputHint/GlyphFrame[0]/InputGlyphs[0]"));
             Assert.Null(session.Shown(c_strUI + "TutorialInputHint/GlyphFrame[1]"));

@@ -123,6 +123,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             s_smartphoneSaveDataP2 = null;
             s_bReloadAppsP1        = false;
             s_bReloadAppsP2        = false;
+            iOpenSmartphonePlayerId = -1;
             OnSmartphoneAppUnlocked = null;
             GetSmartphoneScreenDataDelegate = null;
             OnSmartphoneUIInitialized       = null;
