@@ -89,6 +89,7 @@ namespace Example
         {
             FillScreen((RectTransform)_builder.Create<PlayerManaUI>("PlayerMana", _tHud).transform);
             Camera camera = _builder.Create<Camera>("Main Camera", null);
+            camera.gameObject.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 10f, -10f);
             camera.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
         }

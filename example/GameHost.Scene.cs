@@ -24,6 +24,7 @@ using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.UI.Ingame.Interaction;
+using ELLEDEX.UI.Ingame.Map;
 using ELLEDEX.UI.Ingame.OffscreenIndicator;
 using ELLEDEX.UI.Ingame.PauseMenu;
 using ELLEDEX.UI.Ingame.PlayerHealth;
@@ -77,6 +78,7 @@ namespace Example
             BuildInteractionUI(_builder, ingameHUD.transform, goManagers.GetComponent<EntityPossessionManager>());
             PauseUI pauseUI = BuildPauseUI(_builder);
             BuildSmartphoneUI(_builder);
+            BuildMap(_builder, goManagers.GetComponent<ELLEDEX.GameConstants.GameConstants>());
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);
@@ -96,7 +98,7 @@ namespace Example
         {
             ("PlayerHUD1", IngameHUDCanvasFlags.PlayerHUD1, typeof(PlayerHUD)),
             ("PlayerHUD2", IngameHUDCanvasFlags.PlayerHUD2, typeof(PlayerHUD)),
-            ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(IngameHUDCanvas)),
+            ("MiniMap", IngameHUDCanvasFlags.MiniMap, typeof(MiniMapUI)),
             ("Challenges", IngameHUDCanvasFlags.Challenges, typeof(IngameHUDCanvas)),
             ("Combat", IngameHUDCanvasFlags.Combat, typeof(ScrollingTextUI)),
             ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(InteractionUI)),

@@ -4,7 +4,6 @@ using System.Reflection;
 using ELLEDEX.Artifacts;
 using ELLEDEX.CharacterCreation.Items;
 using ELLEDEX.Consumables;
-using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.EntityStatSystem;
@@ -15,6 +14,7 @@ using ELLEDEX.PlayerProgression.Conditions;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.InfoPopup;
+using ELLEDEX.UI.Ingame.Map;
 using ELLEDEX.UI.Ingame.Smartphone;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using ELLEDEX.UI.Ingame.SpellSelection;
@@ -40,7 +40,7 @@ namespace Example
         private static readonly (SmartphoneApp, Type, string, string)[] s_arApps =
         {
             (SmartphoneApp.SpellOrganizer, typeof(SpellPresetEditor), "Spells", null),
-            (SmartphoneApp.Map, typeof(SmartphoneAppScreen), "Map", null),
+            (SmartphoneApp.Map, typeof(FloorMapUI), "Map", null),
             (SmartphoneApp.Collection, typeof(CollectionAppScreen), "Collection", null),
             (SmartphoneApp.PursuitTracker, typeof(SmartphoneAppScreen), "Pursuits", null),
             (SmartphoneApp.Faction, typeof(SmartphoneAppScreen), "Factions", "FactionsMilestone"),
@@ -199,14 +199,6 @@ namespace Example
             m_dictCommands["consumable"] = _ar => World(() => Player(_ar, 2).SetConsumable(Item<Consumable>(strArg(_ar, 1))));
             m_dictCommands["statmod"] = _ar => World(() => Player(_ar, 2).UnlockStatMod(Item<EntityStatMod_SO>(strArg(_ar, 1))));
             m_dictCommands["piece"] = _ar => World(() => ProgressionSaveData.bUnlockCustomizationPiece(Item<CharacterCustomizationItemVariant_SO>(strArg(_ar, 1))));
-            m_dictCommands["floor"] = _ar => World(() =>
-            {
-                if (DungeonGenerationManager.Instance == null)
-                {
-                    throw new CommandException("no dungeon: start a run with seed first");
-                }
-                DungeonGenerationManager.Instance.EnterFloor(Item<DungeonFloorData>(strArg(_ar, 1)), true);
-            });
         }
 
         private static PlayerEntityController Player(string[] _arWords, int _iIndex)

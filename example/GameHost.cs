@@ -182,6 +182,7 @@ namespace Example
             RegisterPlayerHudCommands();
             RegisterEntityCommands();
             RegisterInteractionCommands();
+            RegisterMapCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -33,11 +33,13 @@ namespace Tests
             Assert.False(session.bCanvasOn("IngameHUD/PlayerHealth"));
             Assert.False(session.bCanvasOn("IngameHUD/PlayerHUD1"));
             session.Run("tutorial firstspell");
-            Assert.True(session.bCanvasOn("IngameHUD/MiniMap"));
             Assert.True(session.bCanvasOn("IngameHUD/PlayerHUD1"));
             Assert.False(session.bCanvasOn("IngameHUD/PlayerHealth"));
             session.Run("tutorial exitroom");
             Assert.True(session.bCanvasOn("IngameHUD/PlayerHealth"));
+            Assert.False(session.bCanvasOn("IngameHUD/MiniMap"));
+            session.Run("tutorial off");
+            Assert.True(session.bCanvasOn("IngameHUD/MiniMap"));
         }
 
         [Fact]

@@ -24,5 +24,8 @@ namespace RewiredConsts
         public const int UISwitchLeftSecondary = 26;
         public const int UISwitchRightSecondary = 27;
         public const int Interact = 28;
+        public const int MoveCameraHorizontal = 29;
+        public const int MoveCameraVertical = 30;
+        public const int CameraDragMovement = 31;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Camera (Unity is not available here): the main camera and where a point of the world lies
-// in its viewport, as Unity computes it for a perspective camera. Nothing is rendered; there are no tags, so the main
-// camera is the first enabled camera of the scene.
+// in its viewport, as Unity computes it for a perspective camera, and the view size of an orthographic one. Nothing is
+// rendered; the main camera is the first enabled camera tagged MainCamera.
 using System;
 
 namespace UnityEngine
@@ -8,6 +8,24 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float m_fieldOfView = 60f;
+        [SerializeField] private float m_orthographicSize = 5f;
+
+        /// <summary>
+        /// Half the height an orthographic camera sees, in world units.
+        /// </summary>
+        public float orthographicSize
+        {
+            get { return m_orthographicSize; }
+            set { m_orthographicSize = value; }
+        }
+
+        /// <summary>
+        /// The view's width over its height: the screen's.
+        /// </summary>
+        public float aspect
+        {
+            get { return Screen.width / (float)Screen.height; }
+        }
 
         /// <summary>
         /// The vertical field of view in degrees.
@@ -26,7 +44,7 @@ namespace UnityEngine
                 {
                     foreach (Camera camera in goRoot.GetComponentsInChildren<Camera>())
                     {
-                        if (camera.isActiveAndEnabled)
+                        if (camera.isActiveAndEnabled && camera.gameObject.tag == "MainCamera")
                         {
                             return camera;
                         }
@@ -44,7 +62,7 @@ namespace UnityEngine
         {
             Vector3 v3Local = Quaternion.Inverse(transform.rotation) * (_v3Position - transform.position);
             float fTanHalfFov = (float)Math.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float fAspect = Screen.width / (float)Screen.height;
+            float fAspect = aspect;
             float fX = v3Local.x / (v3Local.z * fTanHalfFov * fAspect);
             float fY = v3Local.y / (v3Local.z * fTanHalfFov);
             return new Vector3(fX * 0.5f + 0.5f, fY * 0.5f + 0.5f, v3Local.z);

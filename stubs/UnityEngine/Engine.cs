@@ -78,7 +78,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The player quits: OnApplicationQuit for every behaviour, then the scene is unloaded.
+        /// The player quits: OnApplicationQuit for every behaviour, then the scene is unloaded and the ScriptableObjects disabled.
         /// </summary>
         public static void Quit()
         {
@@ -87,6 +87,11 @@ namespace UnityEngine
                 SendMessage(behaviour, "OnApplicationQuit");
             }
             UnloadScene();
+            foreach (ScriptableObject instance in ScriptableObject.s_liInstances)
+            {
+                SendMessage(instance, "OnDisable");
+            }
+            ScriptableObject.s_liInstances.Clear();
         }
 
         /// <summary>

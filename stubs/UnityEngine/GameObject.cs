@@ -64,6 +64,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The layer the object is on (0 to 31), which physics queries filter by.
+        /// </summary>
+        public int layer { get; set; }
+
+        public string tag { get; set; } = "Untagged";
+
         public void SetActive(bool value)
         {
             if (m_bActiveSelf == value)

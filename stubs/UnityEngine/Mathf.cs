@@ -6,6 +6,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180.0);
+        public const float Infinity = float.PositiveInfinity;
 
         public static int CeilToInt(float _f) { return (int)Math.Ceiling(_f); }
         public static float Ceil(float _f) { return (float)Math.Ceiling(_f); }

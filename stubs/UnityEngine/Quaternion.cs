@@ -44,6 +44,11 @@ namespace UnityEngine
             return Euler(_vEuler.x, _vEuler.y, _vEuler.z);
         }
 
+        public static Quaternion LookRotation(Vector3 _vForward)
+        {
+            return LookRotation(_vForward, Vector3.up);
+        }
+
         /// <summary>
         /// The rotation whose z axis looks along _vForward and whose y axis is as close to _vUpwards as it can be.
         /// </summary>

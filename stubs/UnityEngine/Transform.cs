@@ -48,6 +48,22 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The object's z axis in the world.
+        /// </summary>
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+        }
+
+        /// <summary>
+        /// A direction (with its length) from the object's space into the world's; there is no scale.
+        /// </summary>
+        public Vector3 TransformVector(float _fX, float _fY, float _fZ)
+        {
+            return rotation * new Vector3(_fX, _fY, _fZ);
+        }
+
+        /// <summary>
         /// The object's y axis in the world.
         /// </summary>
         public Vector3 up
@@ -241,13 +257,49 @@ namespace UnityEngine
             get
             {
                 Vector2 v2Size = new Vector2(Screen.width, Screen.height);
-                if (parent != null || GetComponent<Canvas>() == null)
+                if (!bIsRootCanvas)
                 {
                     Vector2 v2ParentSize = parent is RectTransform rtParent ? rtParent.rect.size : new Vector2(0f, 0f);
                     v2Size = m_SizeDelta + (m_AnchorMax - m_AnchorMin) * v2ParentSize;
                 }
                 return new Rect(v2Size * -0.5f, v2Size);
             }
+        }
+
+        /// <summary>
+        /// A canvas under no other canvas fills the screen.
+        /// </summary>
+        private bool bIsRootCanvas
+        {
+            get { return GetComponent<Canvas>() != null && (parent == null || parent.GetComponentInParent<Canvas>() == null); }
+        }
+
+        /// <summary>
+        /// Where the middle of the rectangle (its pivot) is on the screen, in pixels.
+        /// </summary>
+        internal Vector2 v2ScreenCenter
+        {
+            get
+            {
+                if (bIsRootCanvas || !(parent is RectTransform rtParent))
+                {
+                    return bIsRootCanvas ? new Vector2(Screen.width / 2f, Screen.height / 2f) : m_AnchoredPosition;
+                }
+                Vector2 v2AnchorCenter = (m_AnchorMin + m_AnchorMax) * 0.5f - new Vector2(0.5f, 0.5f);
+                return rtParent.v2ScreenCenter + v2AnchorCenter * rtParent.rect.size + m_AnchoredPosition;
+            }
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>
+        /// The screen point in the rectangle's own space, around its pivot; on a screen-space canvas _camera is null.
+        /// </summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform _rect, Vector2 _v2ScreenPoint, Camera _camera, out Vector2 _v2LocalPoint)
+        {
+            _v2LocalPoint = _v2ScreenPoint - _rect.v2ScreenCenter;
+            return true;
         }
     }
 

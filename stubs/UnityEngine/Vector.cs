@@ -118,7 +118,28 @@ namespace UnityEngine
             }
         }
 
+        public float sqrMagnitude
+        {
+            get { return Dot(this, this); }
+        }
+
+        public void Normalize()
+        {
+            this = normalized;
+        }
+
         public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
+
+        public static float Distance(Vector3 _a, Vector3 _b) { return (_a - _b).magnitude; }
+
+        /// <summary>
+        /// The vector without its part along the plane's normal.
+        /// </summary>
+        public static Vector3 ProjectOnPlane(Vector3 _vVector, Vector3 _vPlaneNormal)
+        {
+            Vector3 vNormal = _vPlaneNormal.normalized;
+            return _vVector - vNormal * Dot(_vVector, vNormal);
+        }
 
         public static Vector3 Cross(Vector3 _a, Vector3 _b)
         {

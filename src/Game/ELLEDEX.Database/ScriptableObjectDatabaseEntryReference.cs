@@ -28,5 +28,18 @@ namespace ELLEDEX.Database
                 return asset;
             }
         }
+
+        /// <summary>
+        /// A reference equals the asset it references.
+        /// </summary>
+        public override bool Equals(object _other)
+        {
+            return _other is T asset ? Value == asset : base.Equals(_other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_strGuid.GetHashCode();
+        }
     }
 }

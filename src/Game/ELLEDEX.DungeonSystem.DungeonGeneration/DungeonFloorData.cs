@@ -17,5 +17,13 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         {
             get { return m_strFloorName; }
         }
+
+        internal static DungeonFloorData CreateFloor(string _strFloorName)
+        {
+            DungeonFloorData floorData = CreateInstance<DungeonFloorData>();
+            floorData.name = _strFloorName;
+            floorData.m_strFloorName = _strFloorName;
+            return floorData;
+        }
     }
 }

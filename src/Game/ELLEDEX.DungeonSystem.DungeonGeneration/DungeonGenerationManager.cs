@@ -1,20 +1,33 @@
 // Stand-in for the game's dungeon generation, which builds a dungeon's floors from a seed and loads their scenes: it
-// starts a run with the seed it is given (telling the seed to its listeners; the players start it with the artifacts
-// they keep), enters the floors it is handed (with the run's clock going), finishes or abandons the run (the players'
-// artifacts are lost), and is destroyed with the dungeon.
+// starts a run of three floors with the seed it is given (telling the seed to its listeners; the players start it
+// with the artifacts they keep), enters the floors it is handed (with the run's clock going) and lays out a few rooms
+// for each, the same rooms for the same seed, with the players in the first; it finishes or abandons the run (the
+// players' artifacts are lost), and is destroyed with the dungeon.
 using System;
+using System.Collections.Generic;
+using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
 using ELLEDEX.StatTrackingSystem;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using Rewired;
+using ELLEDEX.World;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.DungeonGeneration
 {
     public class DungeonGenerationManager : MonoBehaviourSingleton<DungeonGenerationManager>
     {
+        /// <summary>
+        /// The layer of the rooms' slots on the map.
+        /// </summary>
+        public const int c_iRoomSlotLayer = 8;
+        private const float c_fRoomDistance = 12f;
+        private static readonly string[] s_arFloorNames = { "Crypt", "Catacombs", "Sanctum" };
+        private static readonly MapMarkerType[] s_arRoomContents = { MapMarkerType.Encounter, MapMarkerType.Challenge, MapMarkerType.Event, MapMarkerType.Shop };
+
         public static bool s_bEnableBossRush = false;
 
         /// <summary>
@@ -40,6 +53,25 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         {
             get; private set;
         } = new DungeonClock();
+
+        private string m_strSeed = "";
+        private GameObject m_goFloorRooms = null;
+
+        /// <summary>
+        /// The floors of the run, in their order.
+        /// </summary>
+        public DungeonFloorData[] arFloors
+        {
+            get; private set;
+        }
+
+        /// <summary>
+        /// The rooms of the floor the players are on, the first where they came in.
+        /// </summary>
+        public List<WorldRoom> liFloorRooms
+        {
+            get;
+        } = new List<WorldRoom>();
 
         /// <summary>
         /// The floor the players are on.
@@ -68,6 +100,8 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             {
                 new GameObject("Dungeon").AddComponent<DungeonGenerationManager>();
             }
+            Instance.m_strSeed = _strVisualSeed;
+            Instance.arFloors = Array.ConvertAll(s_arFloorNames, DungeonFloorData.CreateFloor);
             s_bRunAbandoned = false;
             s_bAllModifiersActive = DungeonDifficultyHandler.Instance != null && DungeonDifficultyHandler.Instance.bAllModifiersActive;
             DungeonClock = new DungeonClock();
@@ -88,9 +122,77 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         public void EnterFloor(DungeonFloorData _floorData, bool _bShowFloorEnteredPopup)
         {
             FloorData = _floorData;
+            LayOutRooms(_floorData);
             DungeonClock.Start();
             GameStateManager.SetGameState(GameStateManager.GameState.Dungeon);
             UnityEventManager<DungeonEvent>.Instance.TriggerEvent(new DungeonFloorEnteredEvent(_floorData.strFloorName, _bShowFloorEnteredPopup));
+        }
+
+        /// <summary>
+        /// Three to five rooms in a row north of the hub, winding east or west as the seed and the floor say; the
+        /// first is empty, the last holds the floor's goal, each other one the next kind of content after the room
+        /// before it and maybe one more thing. The players stand in the first.
+        /// </summary>
+        private void LayOutRooms(DungeonFloorData _floorData)
+        {
+            if (m_goFloorRooms != null)
+            {
+                Destroy(m_goFloorRooms);
+            }
+            liFloorRooms.Clear();
+            m_goFloorRooms = new GameObject(_floorData.strFloorName);
+            m_goFloorRooms.transform.SetParent(transform, false);
+            System.Random random = new System.Random(iStableHash(m_strSeed + "/" + _floorData.strFloorName));
+            int iRooms = random.Next(3, 6);
+            int iFirstContent = random.Next(s_arRoomContents.Length);
+            Vector3 v3Position = new Vector3(0f, 0f, 100f);
+            for (int i = 0; i < iRooms; i++)
+            {
+                List<MapMarkerType> liContent = new List<MapMarkerType>();
+                if (i == iRooms - 1)
+                {
+                    liContent.Add(MapMarkerType.Goal);
+                }
+                else if (i > 0)
+                {
+                    liContent.Add(s_arRoomContents[(iFirstContent + i) % s_arRoomContents.Length]);
+                    if (random.Next(2) == 1)
+                    {
+                        liContent.Add(s_arRoomContents[random.Next(s_arRoomContents.Length)]);
+                    }
+                }
+                WorldRoom room = new GameObject(_floorData.strFloorName + " " + (i + 1)).AddComponent<WorldRoom>();
+                room.transform.SetParent(m_goFloorRooms.transform, false);
+                room.transform.position = v3Position;
+                room.Initialize(room.name, true, liContent);
+                GameObject goSlot = new GameObject("RoomSlot", typeof(BoxCollider), typeof(WorldRoomSlot));
+                goSlot.layer = c_iRoomSlotLayer;
+                goSlot.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+                goSlot.transform.SetParent(room.transform, false);
+                liFloorRooms.Add(room);
+                v3Position += new Vector3(random.Next(-1, 2) * c_fRoomDistance, 0f, c_fRoomDistance);
+            }
+            for (int i = 0; i < ReInput.players.playerCount; i++)
+            {
+                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i).CurrentPossessedEntity;
+                if (entity != null)
+                {
+                    entity.transform.position = liFloorRooms[0].transform.position;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A hash of the text that is the same in every run of the program.
+        /// </summary>
+        private static int iStableHash(string _strText)
+        {
+            int iHash = 17;
+            foreach (char c in _strText)
+            {
+                iHash = unchecked(iHash * 31 + c);
+            }
+            return iHash;
         }
 
         /// <summary>

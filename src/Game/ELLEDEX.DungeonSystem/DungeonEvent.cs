@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace ELLEDEX.DungeonSystem
 {
     /// <summary>
@@ -20,6 +22,14 @@ namespace ELLEDEX.DungeonSystem
             m_strEnteredFloor = _strEnteredFloor;
             m_bShowFloorEnteredPopup = _bShowFloorEnteredPopup;
         }
+    }
+
+    /// <summary>
+    /// The players entered the dungeon room m_goInvoker.
+    /// </summary>
+    public class DungeonRoomChangedEvent : DungeonEvent
+    {
+        public GameObject m_goInvoker;
     }
 
     /// <summary>

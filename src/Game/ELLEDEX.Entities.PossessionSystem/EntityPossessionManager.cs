@@ -1,5 +1,6 @@
 using System;
 using ELLEDEX.GameState;
+using ELLEDEX.Hub;
 using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Ingame;
@@ -28,6 +29,15 @@ namespace ELLEDEX.Entities.PossessionSystem
         private readonly PlayerEntityController[] m_arPlayerControllers = new PlayerEntityController[2];
 
         private int m_iOpenInteractiveUIs = 0;
+        private bool m_bArenaCombatActive = false;
+
+        /// <summary>
+        /// Whether the players cannot teleport now: not during a duel.
+        /// </summary>
+        public bool bHasTeleportBlocker
+        {
+            get { return m_bArenaCombatActive; }
+        }
 
         /// <summary>
         /// Whether an interactive UI (a shop, ...) is open, during which the players' entities are not controlled.
@@ -40,6 +50,7 @@ namespace ELLEDEX.Entities.PossessionSystem
         private void Awake()
         {
             CreateInstance();
+            ArenaManager.s_arenaCombatActiveEvent += OnArenaCombatActiveChanged;
             PlayerResources playerResources = new PlayerResources();
             for (int i = 0; i < m_arPlayerControllers.Length; i++)
             {
@@ -57,6 +68,7 @@ namespace ELLEDEX.Entities.PossessionSystem
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            ArenaManager.s_arenaCombatActiveEvent -= OnArenaCombatActiveChanged;
             PlayerEntityController.ClearStatics();
         }
 
@@ -66,6 +78,11 @@ namespace ELLEDEX.Entities.PossessionSystem
             {
                 targetIndicator.OnUpdate(Camera.main);
             }
+        }
+
+        private void OnArenaCombatActiveChanged(bool _bActive)
+        {
+            m_bArenaCombatActive = _bActive;
         }
 
         public PlayerEntityController GetPlayerController(int _iPlayerIndex)

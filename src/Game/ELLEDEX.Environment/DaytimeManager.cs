@@ -11,6 +11,8 @@ namespace ELLEDEX.Environment
     /// </summary>
     public class DaytimeManager : MonoBehaviourSingleton<DaytimeManager>
     {
+        public static event Action s_onDaytimeChangedEvent;
+
         [SerializeField]
         private string[] m_arDaytimes = new string[] { "Morning", "Noon", "Evening", "Night" };
 
@@ -20,6 +22,11 @@ namespace ELLEDEX.Environment
         {
             CreateInstance();
             DontDestroyOnLoad(gameObject);
+        }
+
+        public string strGetActiveDaytimeName()
+        {
+            return m_arDaytimes[m_iActiveDaytime];
         }
 
         public static void RemoveCurrentLightingSceneFromPersistentScenes()
@@ -47,6 +54,7 @@ namespace ELLEDEX.Environment
                 {
                     RemoveCurrentLightingSceneFromPersistentScenes();
                 }
+                s_onDaytimeChangedEvent?.Invoke();
             }
             _onLoaded?.Invoke();
         }

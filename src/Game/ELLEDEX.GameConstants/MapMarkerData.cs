@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ELLEDEX.GameConstants
 {
     /// <summary>
-    /// How a kind of map marker is shown: icon and name.
+    /// How a kind of map marker is shown: icon, name, and which marker is listed first (the lowest priority).
     /// </summary>
     [Serializable]
     public class MapMarkerData
@@ -17,6 +17,9 @@ namespace ELLEDEX.GameConstants
 
         [SerializeField]
         private string m_strDisplayName = string.Empty;
+
+        [SerializeField]
+        private int m_iRenderPriority = 0;
 
         public MapMarkerType eMarkerType
         {
@@ -31,6 +34,11 @@ namespace ELLEDEX.GameConstants
         public string strDisplayName
         {
             get { return m_strDisplayName; }
+        }
+
+        public int iRenderPriority
+        {
+            get { return m_iRenderPriority; }
         }
     }
 }

@@ -17,6 +17,7 @@ namespace ELLEDEX.InputUtils
         Weapon_InGame,
         DialogueOnly,
         FullPlayerControlExcludeCameraRotation,
-        FlowInput
+        FlowInput,
+        KeyboardMouse
     }
 }

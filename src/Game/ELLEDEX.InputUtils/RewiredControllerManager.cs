@@ -9,7 +9,8 @@ namespace ELLEDEX.InputUtils
     /// <summary>
     /// Keeps a stack of controller map rule sets for each player: the set pushed last is active, Gameplay when the
     /// stack is empty; a pop takes the last push of that set away, wherever it stands. Tells when a player goes from
-    /// keyboard and mouse to a joystick or back, and which keyboard layout each player uses.
+    /// keyboard and mouse to a joystick or back, and which keyboard layout each player uses. Keeps the players' mouse
+    /// and hides the cursor while anything blocks it.
     /// </summary>
     public class RewiredControllerManager : MonoBehaviourSingleton<RewiredControllerManager>
     {
@@ -20,6 +21,12 @@ namespace ELLEDEX.InputUtils
         private readonly List<ControllerMapRuleSet>[] m_arRuleSetStacks = new List<ControllerMapRuleSet>[ReInput.players.playerCount];
         private readonly bool[] m_arJoystickInput = new bool[ReInput.players.playerCount];
         private readonly LayoutRuleSet[] m_arActiveLayouts = new LayoutRuleSet[ReInput.players.playerCount];
+        private int m_iCursorVisibilityBlockers = 0;
+
+        public PlayerMouse PlayerMouse
+        {
+            get;
+        } = new PlayerMouse();
 
         private void Awake()
         {
@@ -58,6 +65,7 @@ namespace ELLEDEX.InputUtils
 
         private void Update()
         {
+            PlayerMouse.Update(Input.mousePosition);
             for (int i = 0; i < m_arJoystickInput.Length; i++)
             {
                 ControllerType eLastActiveType = ReInput.players.GetPlayer(i).controllers.GetLastActiveController().type;
@@ -77,6 +85,18 @@ namespace ELLEDEX.InputUtils
             return m_arJoystickInput[_iPlayer];
         }
 
+        public void AddCursorVisibilityBlocker()
+        {
+            m_iCursorVisibilityBlockers++;
+            Cursor.visible = false;
+        }
+
+        public void RemoveCursorVisibilityBlocker()
+        {
+            m_iCursorVisibilityBlockers = Mathf.Max(0, m_iCursorVisibilityBlockers - 1);
+            Cursor.visible = m_iCursorVisibilityBlockers == 0;
+        }
+
         public LayoutRuleSet eGetActiveLayout(int _iPlayer)
         {
             return m_arActiveLayouts[_iPlayer];
@@ -92,6 +112,28 @@ namespace ELLEDEX.InputUtils
         {
             List<ControllerMapRuleSet> liStack = m_arRuleSetStacks[_iPlayer];
             return liStack.Count > 0 ? liStack[liStack.Count - 1] : ControllerMapRuleSet.Gameplay;
+        }
+    }
+
+    /// <summary>
+    /// The players' mouse on the screen and how far it moved in the last frame.
+    /// </summary>
+    public class PlayerMouse
+    {
+        public Vector2 screenPosition
+        {
+            get; private set;
+        } = Input.mousePosition;
+
+        public Vector2 screenPositionDelta
+        {
+            get; private set;
+        }
+
+        internal void Update(Vector2 _v2ScreenPosition)
+        {
+            screenPositionDelta = _v2ScreenPosition - screenPosition;
+            screenPosition = _v2ScreenPosition;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ELLEDEX.CharacterCreation.Items;
+using ELLEDEX.Database;
 using ELLEDEX.SaveLoad;
 
 namespace ELLEDEX.PlayerProgression
@@ -59,6 +60,14 @@ namespace ELLEDEX.PlayerProgression
                 return true;
             }
             return _milestoneSO is ProgressionMilestoneConditional_SO conditionalSO && conditionalSO.bUnlockConditionsMet();
+        }
+
+        /// <summary>
+        /// Whether the referenced milestone was unlocked; false when no loaded database holds it.
+        /// </summary>
+        public static bool bIsProgressionMilestoneUnlocked(ScriptableObjectDatabaseEntryReference<ProgressionMilestoneBase_SO> _milestoneRef)
+        {
+            return _milestoneRef.Value != null && bIsProgressionMilestoneUnlocked(_milestoneRef.Value);
         }
 
         /// <summary>

@@ -11,8 +11,9 @@ namespace ELLEDEX.UI.Core
 {
     /// <summary>
     /// Hands the UI player's input to the active input receivers each frame, the one added last first, until one uses
-    /// it, then to the smartphones that are not shown (they open on their own input); runs the hold inputs that the UI starts; shows the mouse pointer while anything depends on it; plays the
-    /// UI's common sounds and places the smart tooltip.
+    /// it, then to the smartphones that are not shown (they open on their own input, and hand it to their open app,
+    /// which gets its input only through its phone); runs the hold inputs that the UI starts; shows the mouse pointer
+    /// while anything depends on it; plays the UI's common sounds and places the smart tooltip.
     /// </summary>
     public class UIManager : MonoBehaviourSingleton<UIManager>
     {
@@ -61,7 +62,7 @@ namespace ELLEDEX.UI.Core
             List<IUiInputReceiver> liReceivers = new List<IUiInputReceiver>(m_liActiveInputReceivers);
             for (int i = liReceivers.Count - 1; i >= 0; i--)
             {
-                if (m_liActiveInputReceivers.Contains(liReceivers[i]) && liReceivers[i].bHandleUiInput(m_reUiPlayer))
+                if (m_liActiveInputReceivers.Contains(liReceivers[i]) && !(liReceivers[i] is SmartphoneAppScreen) && liReceivers[i].bHandleUiInput(m_reUiPlayer))
                 {
                     return;
                 }

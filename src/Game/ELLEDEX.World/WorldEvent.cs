@@ -6,4 +6,12 @@ namespace ELLEDEX.World
     public class WorldEvent
     {
     }
+
+    /// <summary>
+    /// The players entered m_worldRoom, a room outside the dungeon.
+    /// </summary>
+    public class WorldRoomChangedEvent : WorldEvent
+    {
+        public WorldRoom m_worldRoom;
+    }
 }
