@@ -43,7 +43,7 @@ namespace Example
             (SmartphoneApp.Map, typeof(FloorMapUI), "Map", null),
             (SmartphoneApp.Collection, typeof(CollectionAppScreen), "Collection", null),
             (SmartphoneApp.PursuitTracker, typeof(SmartphoneAppScreen), "Pursuits", null),
-            (SmartphoneApp.Faction, typeof(SmartphoneAppScreen), "Factions", "FactionsMilestone"),
+            (SmartphoneApp.Faction, typeof(ELLEDEX.UI.Ingame.FactionApp.FactionTrackerApp), "Factions", "FactionsMilestone"),
             (SmartphoneApp.Achievements, typeof(SmartphoneAppScreen), "Awards", "AwardsMilestone"),
         };
 
@@ -126,18 +126,6 @@ namespace Example
             UIScreenInfoButton infoButton = _builder.Create<UIScreenInfoButton>("InfoButton", spellPresetEditor.transform);
             SceneBuilder.Set(infoButton, "m_strInfoTitle", "Spells");
             SceneBuilder.Set(infoButton, "m_strInfoDescription", "Drag a spell onto an action slot to cast it with that button.");
-
-            // The collection app's toggles are grouped by their parent.
-            CollectionAppScreen collectionApp = tApps.GetComponentInChildren<CollectionAppScreen>(true);
-            foreach (object spawner in new[]
-            {
-                SceneBuilder.Get(collectionApp, "m_categoryToggleSpawner"),
-                SceneBuilder.Get(SceneBuilder.Get(collectionApp, "m_subCategoryGrid"), "m_subCategoryDisplaySpawner"),
-                SceneBuilder.Get(SceneBuilder.Get(collectionApp, "m_itemGrid"), "m_pageToggleSpawner")
-            })
-            {
-                ((RectTransform)SceneBuilder.Get(spawner, "m_rtParent")).gameObject.AddComponent<ToggleGroup>();
-            }
             return smartphoneUI;
         }
 

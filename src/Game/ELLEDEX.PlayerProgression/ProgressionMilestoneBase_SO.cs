@@ -7,5 +7,12 @@ namespace ELLEDEX.PlayerProgression
     /// </summary>
     public class ProgressionMilestoneBase_SO : ScriptableObject
     {
+        /// <summary>
+        /// Whether the player has unlocked this milestone (ProgressionSaveData).
+        /// </summary>
+        public bool bIsMilestoneUnlocked()
+        {
+            return ProgressionSaveData.bIsProgressionMilestoneUnlocked(this);
+        }
     }
 }

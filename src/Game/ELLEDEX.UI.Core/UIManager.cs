@@ -247,5 +247,15 @@ namespace ELLEDEX.UI.Core
             _rtFirstLevel.anchoredPosition = v2First;
             _rtSecondLevel.anchoredPosition = new Vector2(bOpenLeft ? v2First.x - v2SecondSize.x : v2First.x + v2FirstSize.x, bOpenDown ? -v2SecondSize.y : 0f);
         }
+
+        /// <summary>
+        /// The colours in which the UI tells a state: neutral, good or bad.
+        /// </summary>
+        public static class UIConstants
+        {
+            public static readonly Color NeutralInfoColor = new Color(0.5f, 0.5f, 0.5f);
+            public static readonly Color PositiveInfoBackgroundColor = new Color(0.2f, 0.6f, 0.2f);
+            public static readonly Color NegativeInfoBackgroundColor = new Color(0.6f, 0.2f, 0.2f);
+        }
     }
 }
