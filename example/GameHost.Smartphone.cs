@@ -42,7 +42,7 @@ namespace Example
             (SmartphoneApp.SpellOrganizer, typeof(SpellPresetEditor), "Spells", null),
             (SmartphoneApp.Map, typeof(FloorMapUI), "Map", null),
             (SmartphoneApp.Collection, typeof(CollectionAppScreen), "Collection", null),
-            (SmartphoneApp.PursuitTracker, typeof(SmartphoneAppScreen), "Pursuits", null),
+            (SmartphoneApp.PursuitTracker, typeof(ELLEDEX.UI.Ingame.PursuitTracker.PursuitTrackerUI), "Pursuits", null),
             (SmartphoneApp.Faction, typeof(SmartphoneAppScreen), "Factions", "FactionsMilestone"),
             (SmartphoneApp.Achievements, typeof(SmartphoneAppScreen), "Awards", "AwardsMilestone"),
         };

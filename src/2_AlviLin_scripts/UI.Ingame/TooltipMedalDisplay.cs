@@ -10,8 +10,8 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
         [SerializeField] private Image m_imgIcon = default;
         [SerializeField] private TextMeshProUGUI m_txtAmount = default;
 
-        [SerializeField] private Color m_zeroAmountIconColor = new Color(170f, 170f, 170f, 85f);
-        [SerializeField] private Color m_zeroAmountTextColor = new Color(170f, 170f, 170f, 85f);
+        [SerializeField] private Color m_zeroAmountIconColor = new Color(170f / 255f, 170f / 255f, 170f / 255f, 85f / 255f);
+        [SerializeField] private Color m_zeroAmountTextColor = new Color(170f / 255f, 170f / 255f, 170f / 255f, 85f / 255f);
 
         internal void SetIconAndAmount(Sprite _icon, int _iAmount)
         {

@@ -9,6 +9,7 @@ namespace ELLEDEX.InputUtils
         Menu,
         Empty,
         UI,
+        UIMenu,
         Menu_InGame,
         MenuShortcuts,
         Ingame_UI_Element,

@@ -1,10 +1,12 @@
+using ELLEDEX.GameState;
 using ELLEDEX.StatTrackingSystem;
 using UnityEngine;
 
 namespace ELLEDEX.StatTrackingSystem.EventListener
 {
     /// <summary>
-    /// A pursuit: points earned in runs raise its level, and each level unlocks one of its customization pieces.
+    /// A pursuit: points earned in runs (what its stat counts) raise its level, and each level unlocks one of its
+    /// customization pieces.
     /// </summary>
     public class GameplayPursuit_SO : ScriptableObject
     {
@@ -25,6 +27,9 @@ namespace ELLEDEX.StatTrackingSystem.EventListener
 
         [SerializeField]
         private Color m_uiProgressBarColor = Color.white;
+
+        [SerializeField, Tooltip("The stat whose every count is a point of the pursuit.")]
+        private GameplayStat_SO m_trackedStatSO = null;
 
         [SerializeField, Min(1)]
         private int m_iPointsPerLevel = 100;
@@ -58,6 +63,11 @@ namespace ELLEDEX.StatTrackingSystem.EventListener
         public Color UiProgressBarColor
         {
             get { return m_uiProgressBarColor; }
+        }
+
+        public GameplayStat_SO TrackedStatSO
+        {
+            get { return m_trackedStatSO; }
         }
 
         public int iPointsPerLevel

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using ELLEDEX.GameState;
 using LB_Utility.Singletons;
 using UnityEngine;
 
 namespace ELLEDEX.StatTrackingSystem.EventListener
 {
     /// <summary>
-    /// Keeps the pursuits' progress and which pursuits progressed in the current run.
+    /// Keeps the pursuits' progress, earned from the stats they track, and which pursuits progressed in the current run.
     /// </summary>
     public class StatTrackingEventListener : MonoBehaviourSingleton<StatTrackingEventListener>
     {
@@ -36,26 +37,32 @@ namespace ELLEDEX.StatTrackingSystem.EventListener
         }
 
         /// <summary>
-        /// The pursuit earns points in the current run.
+        /// The pursuits that track the stat earn its amount as points in the current run.
         /// </summary>
-        public void AddPursuitPoints(GameplayPursuit_SO _pursuitSO, int _iPoints)
+        public void AddPursuitPoints(GameplayStat_SO _statSO, int _iPoints)
         {
-            RuntimePursuitData runtimePursuitData = System.Array.Find(arRuntimePursuitData, _data => _data.PursuitSO == _pursuitSO);
-            PursuitProgressionData progressionData = liProgressedPursuits.Find(_data => _data.m_runtimePursuitData == runtimePursuitData);
-            if (progressionData == null)
+            foreach (RuntimePursuitData runtimePursuitData in arRuntimePursuitData)
             {
-                progressionData = new PursuitProgressionData
+                if (runtimePursuitData.PursuitSO.TrackedStatSO != _statSO)
                 {
-                    m_runtimePursuitData = runtimePursuitData,
-                    m_iLevelBefore = runtimePursuitData.iPursuitLevel,
-                    m_fLevelProgressBefore = runtimePursuitData.fGetLevelProgress()
-                };
-                liProgressedPursuits.Add(progressionData);
-            }
+                    continue;
+                }
+                PursuitProgressionData progressionData = liProgressedPursuits.Find(_data => _data.m_runtimePursuitData == runtimePursuitData);
+                if (progressionData == null)
+                {
+                    progressionData = new PursuitProgressionData
+                    {
+                        m_runtimePursuitData = runtimePursuitData,
+                        m_iLevelBefore = runtimePursuitData.iPursuitLevel,
+                        m_fLevelProgressBefore = runtimePursuitData.fGetLevelProgress()
+                    };
+                    liProgressedPursuits.Add(progressionData);
+                }
 
-            runtimePursuitData.AddPoints(_iPoints);
-            progressionData.m_iLevelAfter = runtimePursuitData.iPursuitLevel;
-            progressionData.m_fLevelProgressAfter = runtimePursuitData.fGetLevelProgress();
+                runtimePursuitData.AddPoints(_iPoints);
+                progressionData.m_iLevelAfter = runtimePursuitData.iPursuitLevel;
+                progressionData.m_fLevelProgressAfter = runtimePursuitData.fGetLevelProgress();
+            }
         }
     }
 }

@@ -50,7 +50,8 @@ namespace ELLEDEX.StatTrackingSystem
         }
 
         /// <summary>
-        /// Adds _iAmount to the stat of the tracked run; medals of that stat whose value is reached are earned.
+        /// Adds _iAmount to the stat of the tracked run and to the pursuits that track it; medals of that stat whose
+        /// value is reached are earned.
         /// </summary>
         public void ModifyStat(GameplayStat_SO _statSO, int _iAmount)
         {
@@ -59,6 +60,7 @@ namespace ELLEDEX.StatTrackingSystem
                 return;
             }
             RuntimeStats.ModifyStat(_statSO, _iAmount);
+            StatTrackingEventListener.Instance.AddPursuitPoints(_statSO, _iAmount);
 
             foreach (MedalTierData medalTier in m_arMedalTiers)
             {

@@ -206,6 +206,7 @@ namespace ELLEDEX.UI.Ingame
             base.OnDestroy();
 
             s_bVictoryPhase3 = false;
+            s_bUIActive = false;
 
             GameStateManager.OnTutorialStateChanged -= OnTutorialStateChanged;
             FinishTutorialDungeonGameEvent.OnFinishTutorialDungeon -= OnFinishTutorialDungeon;

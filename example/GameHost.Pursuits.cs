@@ -1,0 +1,85 @@
+using System;
+using ELLEDEX.GameState;
+using ELLEDEX.StatTrackingSystem;
+using ELLEDEX.StatTrackingSystem.EventListener;
+using ELLEDEX.UI.Ingame;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The game's pursuits and medals as the scene holds them, the end of a run's screen that shows the run's medals and
+    /// pursuits, and the command that counts a stat of the run the way gameplay does.
+    /// </summary>
+    public sealed partial class GameHost
+    {
+        /// <summary>
+        /// The pursuits (one entry each in the pursuits app): name, description, the stat that earns their points,
+        /// points a level, customization pieces, colour, and their medals (name, description, the stat's value).
+        /// </summary>
+        private static readonly (string, string, string, int, int, Color, (string, string, int)[])[] s_arPursuits =
+        {
+            ("Duelist", "Defeat the foes of the dungeon.", "FoesDefeated", 10, 3, new Color(0.8f, 0.2f, 0.2f, 1f),
+                new[] { ("Bronze Duelist", "Defeat 5 foes in a run.", 5), ("Silver Duelist", "Defeat 20 foes in a run.", 20) }),
+            ("Explorer", "Solve the secrets of the dungeon.", "SecretsSolved", 4, 2, new Color(0.2f, 0.4f, 0.9f, 1f),
+                new[] { ("Pathfinder", "Solve 3 secrets in a run.", 3) }),
+        };
+
+        private void BuildPursuits(SceneBuilder _builder)
+        {
+            GameplayPursuit_SO[] arPursuitSOs = new GameplayPursuit_SO[s_arPursuits.Length];
+            MedalTierData[] arAllMedalTiers = new MedalTierData[0];
+            for (int i = 0; i < arPursuitSOs.Length; i++)
+            {
+                (string strName, string strDescription, string strStat, int iPointsPerLevel, int iPieces, Color color, (string, string, int)[] arMedals) = s_arPursuits[i];
+                MedalTierData[] arMedalTiers = Array.ConvertAll(arMedals, _medal =>
+                {
+                    MedalTierData medalTier = new MedalTierData();
+                    SceneBuilder.Set(medalTier, "m_strName", _medal.Item1);
+                    SceneBuilder.Set(medalTier, "m_strDescription", _medal.Item2);
+                    SceneBuilder.Set(medalTier, "m_icon", new Sprite { name = _medal.Item1.Replace(" ", "") + "Icon" });
+                    SceneBuilder.Set(medalTier, "m_statSO", Item<GameplayStat_SO>(strStat));
+                    SceneBuilder.Set(medalTier, "m_iRequiredValue", _medal.Item3);
+                    SceneBuilder.Set(medalTier, "m_tierEarnedAmountStatSO", Item<GameplayStat_SO>(_medal.Item1 + " earned"));
+                    return medalTier;
+                });
+                arPursuitSOs[i] = ScriptableObject.CreateInstance<GameplayPursuit_SO>();
+                arPursuitSOs[i].name = strName;
+                SceneBuilder.Set(arPursuitSOs[i], "m_strName", strName);
+                SceneBuilder.Set(arPursuitSOs[i], "m_strDescription", strDescription);
+                SceneBuilder.Set(arPursuitSOs[i], "m_inProgressIcon", new Sprite { name = strName + "Icon" });
+                SceneBuilder.Set(arPursuitSOs[i], "m_completedIcon", new Sprite { name = strName + "CompletedIcon" });
+                SceneBuilder.Set(arPursuitSOs[i], "m_tooltipColor", color);
+                SceneBuilder.Set(arPursuitSOs[i], "m_uiProgressBarColor", color);
+                SceneBuilder.Set(arPursuitSOs[i], "m_trackedStatSO", Item<GameplayStat_SO>(strStat));
+                SceneBuilder.Set(arPursuitSOs[i], "m_iPointsPerLevel", iPointsPerLevel);
+                SceneBuilder.Set(arPursuitSOs[i], "m_iAssociatedCustomizationPieces", iPieces);
+                SceneBuilder.Set(arPursuitSOs[i], "m_arMedalTiers", arMedalTiers);
+                arAllMedalTiers = [.. arAllMedalTiers, .. arMedalTiers];
+            }
+            SceneBuilder.Set(Find("[Managers]").GetComponent<StatTrackingEventListener>(), "m_arPursuitSOs", arPursuitSOs);
+            SceneBuilder.Set(Find("[Managers]").GetComponent<StatTracker>(), "m_arMedalTiers", arAllMedalTiers);
+
+            // The end of a run shows its medals and how far the pursuits got (its page turn, texts and counted stats).
+            GameOverUI gameOverUI = _builder.Create<GameOverUI>("GameOverUI", null);
+            gameOverUI.gameObject.AddComponent<GraphicRaycaster>();
+            SetText(SceneBuilder.Get(gameOverUI, "m_localizedGameOverText"), "Game over");
+            SceneBuilder.Set(gameOverUI, "m_foesDefeatedStatSO", Item<GameplayStat_SO>("FoesDefeated"));
+            SceneBuilder.Set(gameOverUI, "m_secretsSolvedStatSO", Item<GameplayStat_SO>("SecretsSolved"));
+            AddButton(_builder, (GameObject)SceneBuilder.Get(gameOverUI, "m_goBtnNextPage"), "Next page", gameOverUI.OnNextPageButtonClicked);
+        }
+
+        private void RegisterPursuitsCommands()
+        {
+            m_dictCommands["stat"] = _ar => World(() =>
+            {
+                if (StatTracker.Instance.RuntimeStats == null)
+                {
+                    throw new CommandException("no run is tracked: start one with seed");
+                }
+                StatTracker.Instance.ModifyStat(Item<GameplayStat_SO>(strArg(_ar, 1)), iArg(_ar, 2));
+            });
+        }
+    }
+}
