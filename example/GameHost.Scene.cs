@@ -80,6 +80,7 @@ namespace Example
             BuildSmartphoneUI(_builder);
             BuildMap(_builder, goManagers.GetComponent<ELLEDEX.GameConstants.GameConstants>());
             BuildCollection(_builder);
+            BuildPursuits(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);
