@@ -79,6 +79,7 @@ namespace Example
             PauseUI pauseUI = BuildPauseUI(_builder);
             BuildSmartphoneUI(_builder);
             BuildMap(_builder, goManagers.GetComponent<ELLEDEX.GameConstants.GameConstants>());
+            BuildAwards(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

@@ -44,13 +44,13 @@ namespace Example
             (SmartphoneApp.Collection, typeof(CollectionAppScreen), "Collection", null),
             (SmartphoneApp.PursuitTracker, typeof(SmartphoneAppScreen), "Pursuits", null),
             (SmartphoneApp.Faction, typeof(SmartphoneAppScreen), "Factions", "FactionsMilestone"),
-            (SmartphoneApp.Achievements, typeof(SmartphoneAppScreen), "Awards", "AwardsMilestone"),
+            (SmartphoneApp.Achievements, typeof(ELLEDEX.UI.Ingame.AchievementApp.AchievementAppScreen), "Awards", "AwardsMilestone"),
         };
 
         private static readonly Type[] s_arInfoPopups =
         {
             typeof(FloorEnteredPopup), typeof(SpellInfoPopup), typeof(ArtifactInfoPopup), typeof(ConsumableInfoPopup),
-            typeof(SmartphoneAppPopup), typeof(CustomizationPieceInfoPopUp), typeof(StatUpgradeInfoPopup)
+            typeof(SmartphoneAppPopup), typeof(CustomizationPieceInfoPopUp), typeof(StatUpgradeInfoPopup), typeof(AchievementInfoPopup)
         };
 
         private readonly Dictionary<string, ScriptableObject> m_dictItems = new Dictionary<string, ScriptableObject>();

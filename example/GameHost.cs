@@ -183,6 +183,7 @@ namespace Example
             RegisterEntityCommands();
             RegisterInteractionCommands();
             RegisterMapCommands();
+            RegisterAwardsCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -21,6 +21,13 @@ namespace UnityEngine.AddressableAssets
         {
             _handle.Release();
         }
+
+        /// <summary>
+        /// Releases a loaded asset; the assets are held by their references, so nothing is unloaded.
+        /// </summary>
+        public static void Release<TObject>(TObject _obj)
+        {
+        }
     }
 
     [Serializable]

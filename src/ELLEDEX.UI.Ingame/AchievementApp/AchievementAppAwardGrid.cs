@@ -205,6 +205,7 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 			}
 
 			_awardDisplay.SetItemData(_achievementSO.DisplayDataSO.Icon, colorTint, rewardIcon, bPlayRewardAnimation);
+			_awardDisplay.iIndex = System.Array.IndexOf(m_arAchievements, _achievementSO);
 		}
 
 		private void UpdatePageToggleActiveStates()

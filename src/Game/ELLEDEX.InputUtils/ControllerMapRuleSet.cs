@@ -18,6 +18,7 @@ namespace ELLEDEX.InputUtils
         DialogueOnly,
         FullPlayerControlExcludeCameraRotation,
         FlowInput,
-        KeyboardMouse
+        KeyboardMouse,
+        Smartphone
     }
 }

@@ -17,6 +17,7 @@ namespace ELLEDEX.PlayerProgression
         public const string c_strCollectedArtifactsKey = "CollectedArtifacts";
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
         public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
+        public const string c_strCollectedAchievementRewardsKey = "CollectedAchievementRewards";
 
         public static event Action<ProgressionMilestoneBase_SO> OnProgressionMilestoneUnlocked;
         public static event Action<CharacterCustomizationItemVariant_SO> OnNonDefaultCustomizationPieceUnlocked;
@@ -100,6 +101,19 @@ namespace ELLEDEX.PlayerProgression
         public static void SaveCollectedArtifact(string _strArtifactGuid)
         {
             bAddToSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        /// <summary>
+        /// Keeps the reward of the achievement (by guid) as collected.
+        /// </summary>
+        public static void OnAchievementRewardCollected(string _strAchievementGuid)
+        {
+            bAddToSavedList(c_strCollectedAchievementRewardsKey, _strAchievementGuid);
+        }
+
+        public static bool bHasCollectedRewardOfAchievement(string _strAchievementGuid)
+        {
+            return liGetSavedList(c_strCollectedAchievementRewardsKey).Contains(_strAchievementGuid);
         }
 
         public static void AddSeenStoryActRecap(string _strStoryActGuid)

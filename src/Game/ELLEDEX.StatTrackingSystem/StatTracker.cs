@@ -1,3 +1,4 @@
+using ELLEDEX.Achievements;
 using ELLEDEX.GameState;
 using ELLEDEX.StatTrackingSystem.EventListener;
 using LB_Utility.Singletons;
@@ -59,6 +60,7 @@ namespace ELLEDEX.StatTrackingSystem
                 return;
             }
             RuntimeStats.ModifyStat(_statSO, _iAmount);
+            AchievementUnlocker.OnStatModified(_statSO, LifeTimeStats.iGetStatValue(_statSO) + RuntimeStats.iGetStatValue(_statSO));
 
             foreach (MedalTierData medalTier in m_arMedalTiers)
             {

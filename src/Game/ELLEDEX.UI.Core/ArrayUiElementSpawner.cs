@@ -27,9 +27,10 @@ namespace ELLEDEX.UI.Core
 
         /// <summary>
         /// Makes the elements exactly _iCount: keeps the first ones there are, spawns the missing ones from the template,
-        /// destroys the rest; then hands each element with its index to _onElementSpawned.
+        /// destroys the rest (handing each with its index to _onElementDespawned first); then hands each element with its
+        /// index to _onElementSpawned.
         /// </summary>
-        public void SpawnElements(int _iCount, Action<T, int> _onElementSpawned = null)
+        public void SpawnElements(int _iCount, Action<T, int> _onElementSpawned = null, Action<T, int> _onElementDespawned = null)
         {
             T[] arOldElements = m_arElements;
             m_arElements = new T[_iCount];
@@ -41,6 +42,7 @@ namespace ELLEDEX.UI.Core
                 }
                 else if (arOldElements[i] != null)
                 {
+                    _onElementDespawned?.Invoke(arOldElements[i], i);
                     Object.Destroy(arOldElements[i].gameObject);
                 }
             }

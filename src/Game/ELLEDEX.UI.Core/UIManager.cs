@@ -130,6 +130,11 @@ namespace ELLEDEX.UI.Core
             return m_reUiPlayer.GetButton(_iActionId);
         }
 
+        public bool bButtonHeld(UIInputHintDataSO _inputHintData)
+        {
+            return bButtonHeld((int)_inputHintData);
+        }
+
         /// <summary>
         /// Follows the holding of the input hint's action from now on, for others than the UIManager's receivers:
         /// reports the progress each frame, and completes once it was held the hint's hold duration; releasing it, or
