@@ -20,10 +20,10 @@ namespace Example
         /// </summary>
         private static readonly (string, string, string, int, int, Color, (string, string, int)[])[] s_arPursuits =
         {
-            ("Duelist", "Defeat the foes of the dungeon.", "FoesDefeated", 10, 3, new Color(0.8f, 0.2f, 0.2f, 1f),
-                new[] { ("Bronze Duelist", "Defeat 5 foes in a run.", 5), ("Silver Duelist", "Defeat 20 foes in a run.", 20) }),
-            ("Explorer", "Solve the secrets of the dungeon.", "SecretsSolved", 4, 2, new Color(0.2f, 0.4f, 0.9f, 1f),
-                new[] { ("Pathfinder", "Solve 3 secrets in a run.", 3) }),
+            ("Duelist", "Win the duels of the dungeon.", "DuelsWon", 10, 3, new Color(0.8f, 0.2f, 0.2f, 1f),
+                new[] { ("Bronze Duelist", "Win 5 duels in a run.", 5), ("Silver Duelist", "Win 20 duels in a run.", 20) }),
+            ("Explorer", "Explore the rooms of the dungeon.", "RoomsExplored", 4, 2, new Color(0.2f, 0.4f, 0.9f, 1f),
+                new[] { ("Pathfinder", "Explore 3 rooms in a run.", 3) }),
         };
 
         private void BuildPursuits(SceneBuilder _builder)
@@ -76,7 +76,7 @@ namespace Example
             {
                 if (StatTracker.Instance.RuntimeStats == null)
                 {
-                    throw new CommandException("no run is tracked: start one with seed");
+                    throw new CommandException("no run is tracked: start one with seed first");
                 }
                 StatTracker.Instance.ModifyStat(Item<GameplayStat_SO>(strArg(_ar, 1)), iArg(_ar, 2));
             });

@@ -81,6 +81,7 @@ namespace Example
             BuildMap(_builder, goManagers.GetComponent<ELLEDEX.GameConstants.GameConstants>());
             BuildCollection(_builder);
             BuildPursuits(_builder);
+            BuildAwards(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.GameState;
 using ELLEDEX.SaveLoad;
+using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
 using ELLEDEX.UI.Ingame.EntityKeywords;
@@ -48,6 +49,7 @@ namespace Tests
             ScrollingTextUI.s_bShowDamageNumbers = true;
             ScrollingTextUI.s_bShowKeywordMessages = false;
             ScrollingTextUI.s_bShowConditionMessages = false;
+            PlayerResourceUI.s_bRunEndingScreenActive = false;
             for (int i = 0; i < Rewired.ReInput.players.playerCount; i++)
             {
                 Rewired.ReInput.players.GetPlayer(i).SetLastActiveController(Rewired.ControllerType.Keyboard);

@@ -20,6 +20,7 @@ namespace ELLEDEX.InputUtils
         FullPlayerControlExcludeCameraRotation,
         FlowInput,
         KeyboardMouse,
-        Quest
+        Quest,
+        Smartphone
     }
 }
