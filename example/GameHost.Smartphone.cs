@@ -146,6 +146,7 @@ namespace Example
             SmartTooltipUI smartTooltipUI = _builder.Create<SmartTooltipUI>("SmartTooltipUI", null);
             SceneBuilder.Set(smartTooltipUI, "m_rtFirstLevel", _builder.Create("FirstLevel", smartTooltipUI.transform).transform);
             SceneBuilder.Set(smartTooltipUI, "m_rtSecondLevel", _builder.Create("SecondLevel", smartTooltipUI.transform).transform);
+            SceneBuilder.Set(SceneBuilder.Get(smartTooltipUI, "m_achievementTooltip"), "m_collectedRewardSuffix", new CustomLocalizedString("(collected)"));
         }
 
         private static void BuildInfoPopups(SceneBuilder _builder)
