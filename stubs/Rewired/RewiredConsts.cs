@@ -13,6 +13,8 @@ namespace RewiredConsts
         public const int AppShortcut3 = 6;
         public const int AppShortcut4 = 7;
         public const int ConfirmSelection = 13;
+        public const int RotateCharacter = 14;
+        public const int ToggleCharacterGender = 15;
         public const int DropArtifacts = 17;
         public const int DropConsumable = 18;
         public const int IgnoreExtraSpell = 19;

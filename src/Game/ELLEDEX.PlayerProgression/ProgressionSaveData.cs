@@ -18,6 +18,7 @@ namespace ELLEDEX.PlayerProgression
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
         public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
         public const string c_strCollectedAchievementRewardsKey = "CollectedAchievementRewards";
+        public const string c_strRuneTraySeedKey = "RuneTraySeed";
 
         public static event Action<ProgressionMilestoneBase_SO> OnProgressionMilestoneUnlocked;
         public static event Action<CharacterCustomizationItemVariant_SO> OnNonDefaultCustomizationPieceUnlocked;
@@ -130,6 +131,19 @@ namespace ELLEDEX.PlayerProgression
             {
                 OnTutorialInputHintCompleted?.Invoke(_strGuid);
             }
+        }
+
+        /// <summary>
+        /// The seed the player laid out in the rune tray, for the next run ("" when none).
+        /// </summary>
+        public static string GetRuneTraySeed()
+        {
+            return SaveLoadManager.Instance.LoadProgressionDataWithKey(c_strRuneTraySeedKey, "");
+        }
+
+        public static void SaveRuneTraySeed(string _strSeed)
+        {
+            SaveLoadManager.Instance.SaveProgressionData(c_strRuneTraySeedKey, _strSeed);
         }
     }
 }

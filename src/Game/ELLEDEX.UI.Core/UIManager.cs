@@ -254,13 +254,14 @@ namespace ELLEDEX.UI.Core
         }
 
         /// <summary>
-        /// The colours in which the UI tells a state: neutral, good or bad.
+        /// The colours in which the UI tells a state: neutral, good or bad, changes not saved yet.
         /// </summary>
         public static class UIConstants
         {
             public static readonly Color NeutralInfoColor = new Color(0.5f, 0.5f, 0.5f);
             public static readonly Color PositiveInfoBackgroundColor = new Color(0.2f, 0.6f, 0.2f);
             public static readonly Color NegativeInfoBackgroundColor = new Color(0.6f, 0.2f, 0.2f);
+            public static readonly Color PendingChangesColor = new Color(1f, 0.8f, 0.2f);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace ELLEDEX.UI.Ingame.CharacterSelection
 			else
 				SetCurrentConfirmHoldTime(0f);
 
-			if (m_rePlayer.GetButtonUp(m_iConfirmSelectionInput) && !m_bConfirmed)
+			if (!m_bConfirmed && m_rePlayer.GetButtonUp(m_iConfirmSelectionInput))
 				m_audioSource.Stop();
 		}
 
@@ -142,6 +142,8 @@ namespace ELLEDEX.UI.Ingame.CharacterSelection
 
 		private void UpdateCharacterVisuals()
 		{
+			m_maleVisual.gameObject.SetActive(!m_bFemale);
+			m_femaleVisual.gameObject.SetActive(m_bFemale);
 		}
 
 		private void ConfirmSelection()

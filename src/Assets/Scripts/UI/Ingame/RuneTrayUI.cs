@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using ELLEDEX.InputUtils;
+using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
 namespace ELLEDEX.UI.Ingame
 {
