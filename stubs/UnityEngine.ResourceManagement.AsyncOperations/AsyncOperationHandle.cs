@@ -32,6 +32,14 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         }
 
         /// <summary>
+        /// What the operation loads, for messages.
+        /// </summary>
+        public string DebugName
+        {
+            get { return "Load " + typeof(TObject).Name; }
+        }
+
+        /// <summary>
         /// Runs the handler with this handle; the load is already complete.
         /// </summary>
         public event Action<AsyncOperationHandle<TObject>> Completed

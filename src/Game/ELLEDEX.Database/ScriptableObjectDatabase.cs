@@ -49,6 +49,19 @@ namespace ELLEDEX.Database
         }
 
         /// <summary>
+        /// The database's assets by their guids.
+        /// </summary>
+        public Dictionary<string, ScriptableObject> GetGuidDictionary()
+        {
+            Dictionary<string, ScriptableObject> dictAssets = new Dictionary<string, ScriptableObject>();
+            foreach (Entry entry in m_liEntries)
+            {
+                dictAssets[entry.m_strGuid] = entry.m_asset;
+            }
+            return dictAssets;
+        }
+
+        /// <summary>
         /// Searches all loaded databases for the asset with the guid.
         /// </summary>
         public static bool bTryFindScriptableObject<T>(string _strGuid, out T _asset) where T : ScriptableObject

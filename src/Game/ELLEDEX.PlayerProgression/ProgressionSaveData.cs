@@ -8,7 +8,7 @@ namespace ELLEDEX.PlayerProgression
 {
     /// <summary>
     /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts, seen story
-    /// recaps), kept by name or guid in the progression data of SaveLoadManager.
+    /// recaps, rescued schoolmates), kept by name or guid in the progression data of SaveLoadManager.
     /// </summary>
     public static class ProgressionSaveData
     {
@@ -18,6 +18,7 @@ namespace ELLEDEX.PlayerProgression
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
         public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
         public const string c_strCollectedAchievementRewardsKey = "CollectedAchievementRewards";
+        public const string c_strRescuedSchoolmatesKey = "RescuedSchoolmates";
 
         public static event Action<ProgressionMilestoneBase_SO> OnProgressionMilestoneUnlocked;
         public static event Action<CharacterCustomizationItemVariant_SO> OnNonDefaultCustomizationPieceUnlocked;
@@ -29,6 +30,14 @@ namespace ELLEDEX.PlayerProgression
         public static HashSet<string> s_hashCompletedTutorialInputHints
         {
             get { return new HashSet<string>(liGetSavedList(c_strCompletedTutorialInputHintsKey)); }
+        }
+
+        /// <summary>
+        /// The guids of the lost schoolmates the player has rescued.
+        /// </summary>
+        public static HashSet<string> s_hashRescuedSchoolmates
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strRescuedSchoolmatesKey)); }
         }
 
         private static List<string> liGetSavedList(string _strKey)
@@ -47,6 +56,20 @@ namespace ELLEDEX.PlayerProgression
                 return false;
             }
             liSaved.Add(_strEntry);
+            SaveLoadManager.Instance.SaveProgressionData(_strKey, liSaved);
+            return true;
+        }
+
+        /// <summary>
+        /// Removes _strEntry from the saved list under _strKey; false when it was not there.
+        /// </summary>
+        private static bool bRemoveFromSavedList(string _strKey, string _strEntry)
+        {
+            List<string> liSaved = liGetSavedList(_strKey);
+            if (!liSaved.Remove(_strEntry))
+            {
+                return false;
+            }
             SaveLoadManager.Instance.SaveProgressionData(_strKey, liSaved);
             return true;
         }
@@ -85,6 +108,14 @@ namespace ELLEDEX.PlayerProgression
         }
 
         /// <summary>
+        /// Takes the unlock of the milestone back; false when it was not unlocked.
+        /// </summary>
+        public static bool bRemoveProgressionMilestone(ProgressionMilestoneBase_SO _milestoneSO)
+        {
+            return bRemoveFromSavedList(c_strUnlockedMilestonesKey, _milestoneSO.name);
+        }
+
+        /// <summary>
         /// Unlocks a customization piece that the player does not have from the start and tells the
         /// OnNonDefaultCustomizationPieceUnlocked listeners; false when it was unlocked already.
         /// </summary>
@@ -119,6 +150,22 @@ namespace ELLEDEX.PlayerProgression
         public static void AddSeenStoryActRecap(string _strStoryActGuid)
         {
             bAddToSavedList(c_strSeenStoryActRecapsKey, _strStoryActGuid);
+        }
+
+        /// <summary>
+        /// Keeps the lost schoolmate (by guid) as rescued; false when it was rescued already.
+        /// </summary>
+        public static bool bRescueLostSchoolmate(string _strGuid)
+        {
+            return bAddToSavedList(c_strRescuedSchoolmatesKey, _strGuid);
+        }
+
+        /// <summary>
+        /// Takes the rescue of the lost schoolmate (by guid) back; false when it was not rescued.
+        /// </summary>
+        public static bool bRemoveRescuedSchoolmate(string _strGuid)
+        {
+            return bRemoveFromSavedList(c_strRescuedSchoolmatesKey, _strGuid);
         }
 
         /// <summary>

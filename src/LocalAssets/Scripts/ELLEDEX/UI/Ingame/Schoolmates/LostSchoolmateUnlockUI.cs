@@ -141,7 +141,7 @@ namespace ELLEDEX.UI.Ingame.Schoolmates
 
         public void RescueAllLostSchoolmates()
         {
-            for (int i = 0; i < m_liSelectables.Count; i++)
+            for (int i = 0; i < m_liLostSchoolmates.Count; i++)
             {
                 m_liSelectables[i].OnRescueLostSchoolmateButtonClicked();
             }
@@ -149,7 +149,7 @@ namespace ELLEDEX.UI.Ingame.Schoolmates
 
         public void RemoveAllRescuedSchoolmates()
         {
-            for (int i = 0; i < m_liSelectables.Count; i++)
+            for (int i = 0; i < m_liLostSchoolmates.Count; i++)
             {
                 m_liSelectables[i].OnRemoveRescuedSchoolmateButtonClicked();
             }
@@ -169,7 +169,7 @@ namespace ELLEDEX.UI.Ingame.Schoolmates
 
             ProgressionSaveData.bRescueLostSchoolmate(m_liLostSchoolmates[_iButtonIndex].strGuid);
 
-            m_liSelectables[_iButtonIndex].UpdateUnlockedState(bAlreadyUnlocked);
+            m_liSelectables[_iButtonIndex].UpdateUnlockedState(true);
 
             return true;
         }
