@@ -83,6 +83,7 @@ namespace Example
             BuildPursuits(_builder);
             BuildAwards(_builder);
             BuildRuneTray(_builder);
+            BuildUnlocks(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

@@ -185,6 +185,7 @@ namespace Example
             RegisterMapCommands();
             RegisterPursuitsCommands();
             RegisterRuneTrayCommands();
+            RegisterUnlocksCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -3,9 +3,16 @@ using UnityEngine.UI;
 namespace ELLEDEX.UI.Core.CustomControls
 {
     /// <summary>
-    /// The game's button: a Button whose onClick the scene wires to the screen's methods.
+    /// A button of the game's UI that carries the text of its tooltip (no tooltip is shown over the screens that set
+    /// one here).
     /// </summary>
     public class UIButton : Button
     {
+        private string m_strTooltip = "";
+
+        public void SetTooltip(string _strTooltip)
+        {
+            m_strTooltip = _strTooltip;
+        }
     }
 }
