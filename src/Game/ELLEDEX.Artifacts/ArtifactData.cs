@@ -1,10 +1,13 @@
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.GameState;
 using LB_Utility.Unity;
 using UnityEngine;
 
 namespace ELLEDEX.Artifacts
 {
     /// <summary>
-    /// An artifact's data: guid, name, description, icon, and the display data the tooltips show.
+    /// An artifact's data: guid, name, description, icon, the display data the tooltips show, the ability it modifies
+    /// and the stat that counts it when collected.
     /// </summary>
     public class ArtifactData : ScriptableObject, IAbilityArtifact
     {
@@ -18,6 +21,10 @@ namespace ELLEDEX.Artifacts
         private Sprite m_icon = null;
         [SerializeField]
         private UIDisplayDataContainer_SO m_uiDisplayDataSO = null;
+        [SerializeField]
+        private SpellAbility m_modifiedAbility = null;
+        [SerializeField]
+        private GameplayStat_SO m_collectedAmountStatSO = null;
 
         public string strGuid
         {
@@ -32,6 +39,16 @@ namespace ELLEDEX.Artifacts
         public UIDisplayDataContainer_SO UIDisplayDataSO
         {
             get { return m_uiDisplayDataSO; }
+        }
+
+        public IAbilityGetter IModifyAbility
+        {
+            get { return m_modifiedAbility; }
+        }
+
+        public GameplayStat_SO CollectedAmountStatSO
+        {
+            get { return m_collectedAmountStatSO; }
         }
 
         public string strGetName()

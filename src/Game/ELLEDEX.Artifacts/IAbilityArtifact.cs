@@ -1,3 +1,5 @@
+using ELLEDEX.EntityAbilities;
+using ELLEDEX.GameState;
 using LB_Utility.Unity;
 using UnityEngine;
 
@@ -16,6 +18,16 @@ namespace ELLEDEX.Artifacts
         /// The name, description and kind of the artifact as the UI shows them.
         /// </summary>
         UIDisplayDataContainer_SO UIDisplayDataSO { get; }
+
+        /// <summary>
+        /// The ability the artifact modifies.
+        /// </summary>
+        IAbilityGetter IModifyAbility { get; }
+
+        /// <summary>
+        /// The stat that counts the collected artifacts of this kind (null: none).
+        /// </summary>
+        GameplayStat_SO CollectedAmountStatSO { get; }
 
         string strGetName();
 

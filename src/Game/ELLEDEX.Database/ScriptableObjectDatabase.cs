@@ -34,6 +34,19 @@ namespace ELLEDEX.Database
             s_liLoadedDatabases.Remove(this);
         }
 
+        /// <summary>
+        /// The database's assets by their guid.
+        /// </summary>
+        public Dictionary<string, ScriptableObject> GetGuidDictionary()
+        {
+            Dictionary<string, ScriptableObject> dictGuidToAsset = new Dictionary<string, ScriptableObject>();
+            foreach (Entry entry in m_liEntries)
+            {
+                dictGuidToAsset[entry.m_strGuid] = entry.m_asset;
+            }
+            return dictGuidToAsset;
+        }
+
         public bool bTryGetScriptableObject<T>(string _strGuid, out T _asset) where T : ScriptableObject
         {
             foreach (Entry entry in m_liEntries)

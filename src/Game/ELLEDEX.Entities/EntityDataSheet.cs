@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ELLEDEX.PlayerProgression;
 using LB_Utility.Unity;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -6,11 +7,35 @@ using UnityEngine.AddressableAssets;
 namespace ELLEDEX.Entities
 {
     /// <summary>
-    /// The data an entity is made from: its tags, whether it shows its health on the boss bar; the UI shows it through
-    /// its display data.
+    /// The data an entity is made from: its tags, whether it shows its health on the boss bar, what of the player's
+    /// collection it belongs to; the UI shows it through its display data.
     /// </summary>
     public class EntityDataSheet : ScriptableObject
     {
+        /// <summary>
+        /// The part of the player's collection an entity belongs to (None: not collected).
+        /// </summary>
+        public enum CollectionType
+        {
+            None,
+            Props,
+            Artifacts,
+            Companions,
+            Bosses
+        }
+
+        [SerializeField]
+        private string m_strGuid = "";
+
+        [SerializeField]
+        private CollectionType m_eCollectionType = CollectionType.None;
+
+        /// <summary>
+        /// Unlocked when the entity is collected.
+        /// </summary>
+        [SerializeField]
+        private ProgressionMilestoneBase_SO m_collectionMilestone = null;
+
         [SerializeField]
         private AssetReferenceT<UIDisplayDataContainer_SO> m_uiDisplayDataRef = null;
 
@@ -33,6 +58,26 @@ namespace ELLEDEX.Entities
         public bool bBossHealth
         {
             get { return m_bBossHealth; }
+        }
+
+        public string strGuid
+        {
+            get { return m_strGuid; }
+        }
+
+        public string strDebugName
+        {
+            get { return name; }
+        }
+
+        public CollectionType eCollectionType
+        {
+            get { return m_eCollectionType; }
+        }
+
+        public ProgressionMilestoneBase_SO CollectionMilestone
+        {
+            get { return m_collectionMilestone; }
         }
     }
 }

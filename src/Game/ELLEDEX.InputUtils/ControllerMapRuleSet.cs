@@ -16,6 +16,7 @@ namespace ELLEDEX.InputUtils
         INTERACTABLE_MENU,
         EntityAbilitySelection,
         Weapon_InGame,
+        Dialogue,
         DialogueOnly,
         FullPlayerControlExcludeCameraRotation,
         FlowInput,

@@ -14,5 +14,13 @@ namespace ELLEDEX.PlayerProgression
         {
             return ProgressionSaveData.bIsProgressionMilestoneUnlocked(this);
         }
+
+        /// <summary>
+        /// The milestone's name, its asset's.
+        /// </summary>
+        public string strGetName()
+        {
+            return name;
+        }
     }
 }

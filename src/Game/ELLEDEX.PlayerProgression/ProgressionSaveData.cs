@@ -7,14 +7,17 @@ using ELLEDEX.SaveLoad;
 namespace ELLEDEX.PlayerProgression
 {
     /// <summary>
-    /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts, seen story
-    /// recaps), kept by name or guid in the progression data of SaveLoadManager.
+    /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts and entities,
+    /// seen story recaps), kept by name or guid in the progression data of SaveLoadManager.
     /// </summary>
     public static class ProgressionSaveData
     {
         public const string c_strUnlockedMilestonesKey = "UnlockedProgressionMilestones";
         public const string c_strUnlockedCustomizationPiecesKey = "UnlockedCustomizationPieces";
         public const string c_strCollectedArtifactsKey = "CollectedArtifacts";
+        public const string c_strCollectedPropEntitiesKey = "CollectedPropEntities";
+        public const string c_strCollectedBossEntitiesKey = "CollectedBossEntities";
+        public const string c_strCollectedCompanionEntitiesKey = "CollectedCompanionEntities";
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
         public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
         public const string c_strCollectedAchievementRewardsKey = "CollectedAchievementRewards";
@@ -29,6 +32,29 @@ namespace ELLEDEX.PlayerProgression
         public static HashSet<string> s_hashCompletedTutorialInputHints
         {
             get { return new HashSet<string>(liGetSavedList(c_strCompletedTutorialInputHintsKey)); }
+        }
+
+        /// <summary>
+        /// The guids of the collected artifacts, props, bosses and companions.
+        /// </summary>
+        public static HashSet<string> s_hashCollectedArtifacts
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedArtifactsKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedPropEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedPropEntitiesKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedBossEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedBossEntitiesKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedCompanionEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedCompanionEntitiesKey)); }
         }
 
         private static List<string> liGetSavedList(string _strKey)
@@ -47,6 +73,20 @@ namespace ELLEDEX.PlayerProgression
                 return false;
             }
             liSaved.Add(_strEntry);
+            SaveLoadManager.Instance.SaveProgressionData(_strKey, liSaved);
+            return true;
+        }
+
+        /// <summary>
+        /// Removes _strEntry from the saved list under _strKey; false when it was not there.
+        /// </summary>
+        private static bool bRemoveFromSavedList(string _strKey, string _strEntry)
+        {
+            List<string> liSaved = liGetSavedList(_strKey);
+            if (!liSaved.Remove(_strEntry))
+            {
+                return false;
+            }
             SaveLoadManager.Instance.SaveProgressionData(_strKey, liSaved);
             return true;
         }
@@ -85,6 +125,14 @@ namespace ELLEDEX.PlayerProgression
         }
 
         /// <summary>
+        /// Locks the milestone again; false when it was not unlocked.
+        /// </summary>
+        public static bool bRemoveProgressionMilestone(ProgressionMilestoneBase_SO _milestoneSO)
+        {
+            return bRemoveFromSavedList(c_strUnlockedMilestonesKey, _milestoneSO.name);
+        }
+
+        /// <summary>
         /// Unlocks a customization piece that the player does not have from the start and tells the
         /// OnNonDefaultCustomizationPieceUnlocked listeners; false when it was unlocked already.
         /// </summary>
@@ -101,6 +149,41 @@ namespace ELLEDEX.PlayerProgression
         public static void SaveCollectedArtifact(string _strArtifactGuid)
         {
             bAddToSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        public static void RemoveCollectedArtifact(string _strArtifactGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        public static void SaveCollectedPropEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedPropEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedPropEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedPropEntitiesKey, _strEntityGuid);
+        }
+
+        public static void SaveCollectedBossEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedBossEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedBossEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedBossEntitiesKey, _strEntityGuid);
+        }
+
+        public static void SaveCollectedCompaniedEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedCompanionEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedCompaniedEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedCompanionEntitiesKey, _strEntityGuid);
         }
 
         /// <summary>

@@ -1,0 +1,11 @@
+namespace ELLEDEX.Database
+{
+    /// <summary>
+    /// The game's databases that GameDatabaseLoader loads; a database's address is its type's name.
+    /// </summary>
+    public enum ScriptableObjectDatabaseType
+    {
+        Artifact,
+        EntityDataSheet
+    }
+}
