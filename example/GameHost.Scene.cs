@@ -84,6 +84,7 @@ namespace Example
             BuildAwards(_builder);
             BuildRuneTray(_builder);
             BuildUnlocks(_builder);
+            BuildTestScreens(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

@@ -44,7 +44,7 @@ namespace Example
         {
             foreach ((string strLabel, string[] arMilestones) in s_arUnlockCategories)
             {
-                Addressables.SetAssetsOfKey(strLabel, Array.ConvertAll(arMilestones, _strName => (Object)Item<ProgressionMilestoneBase_SO>(_strName)));
+                Array.ForEach(arMilestones, _strName => Addressables.AddToCatalog(_strName, Item<ProgressionMilestoneBase_SO>(_strName), strLabel));
             }
             for (int i = 0; i < s_arSchoolmateDatabases.Length; i++)
             {
@@ -57,7 +57,7 @@ namespace Example
                 liEntries.Add(new ScriptableObjectDatabase.Entry { m_strGuid = "Chapter3", m_asset = Item<ProgressionMilestoneBase_SO>("Chapter3") });
                 ScriptableObjectDatabase databaseSO = Item<ScriptableObjectDatabase>((ScriptableObjectDatabaseType.MilestoneDatabase0 + i).ToString());
                 SceneBuilder.Set(databaseSO, "m_liEntries", liEntries);
-                Addressables.SetAssetsOfKey(databaseSO.name, databaseSO);
+                Addressables.AddToCatalog(databaseSO.name, databaseSO);
             }
 
             // The unlock screen: its category toggles in a group, a grid of two unlockables a page whose buttons unlock
@@ -110,7 +110,7 @@ namespace Example
                 GenericUnlockUI.Instance.SetAssetLabel(Array.ConvertAll(s_arUnlockCategories, _category =>
                 {
                     AssetLabelReference label = new AssetLabelReference();
-                    SceneBuilder.Set(label, "m_labelString", _category.Item1);
+                    SceneBuilder.Set(label, "m_LabelString", _category.Item1);
                     return label;
                 }));
                 GenericUnlockUI.OnShow?.Invoke();

@@ -186,6 +186,7 @@ namespace Example
             RegisterPursuitsCommands();
             RegisterRuneTrayCommands();
             RegisterUnlocksCommands();
+            RegisterTestScreensCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -34,6 +34,19 @@ namespace ELLEDEX.Database
             s_liLoadedDatabases.Remove(this);
         }
 
+        /// <summary>
+        /// The database's assets by their guid.
+        /// </summary>
+        public Dictionary<string, ScriptableObject> GetGuidDictionary()
+        {
+            Dictionary<string, ScriptableObject> dictGuidToAsset = new Dictionary<string, ScriptableObject>();
+            foreach (Entry entry in m_liEntries)
+            {
+                dictGuidToAsset[entry.m_strGuid] = entry.m_asset;
+            }
+            return dictGuidToAsset;
+        }
+
         public bool bTryGetScriptableObject<T>(string _strGuid, out T _asset) where T : ScriptableObject
         {
             foreach (Entry entry in m_liEntries)
@@ -46,19 +59,6 @@ namespace ELLEDEX.Database
             }
             _asset = null;
             return false;
-        }
-
-        /// <summary>
-        /// The database's assets by their guids.
-        /// </summary>
-        public Dictionary<string, ScriptableObject> GetGuidDictionary()
-        {
-            Dictionary<string, ScriptableObject> dictAssets = new Dictionary<string, ScriptableObject>();
-            foreach (Entry entry in m_liEntries)
-            {
-                dictAssets[entry.m_strGuid] = entry.m_asset;
-            }
-            return dictAssets;
         }
 
         /// <summary>

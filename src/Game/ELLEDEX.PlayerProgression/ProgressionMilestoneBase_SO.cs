@@ -18,6 +18,14 @@ namespace ELLEDEX.PlayerProgression
             return ProgressionSaveData.bIsProgressionMilestoneUnlocked(this);
         }
 
+        /// <summary>
+        /// The milestone's name, its asset's.
+        /// </summary>
+        public string strGetName()
+        {
+            return name;
+        }
+
         #region IProgressionUnlockable
 
         public string strUnlockableDisplayName

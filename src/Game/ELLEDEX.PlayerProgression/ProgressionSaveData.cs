@@ -7,14 +7,17 @@ using ELLEDEX.SaveLoad;
 namespace ELLEDEX.PlayerProgression
 {
     /// <summary>
-    /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts, seen story
-    /// recaps, rescued schoolmates), kept by name or guid in the progression data of SaveLoadManager.
+    /// The player's lasting progress (unlocked milestones and customization pieces, collected artifacts and entities,
+    /// seen story recaps, rescued schoolmates), kept by name or guid in the progression data of SaveLoadManager.
     /// </summary>
     public static class ProgressionSaveData
     {
         public const string c_strUnlockedMilestonesKey = "UnlockedProgressionMilestones";
         public const string c_strUnlockedCustomizationPiecesKey = "UnlockedCustomizationPieces";
         public const string c_strCollectedArtifactsKey = "CollectedArtifacts";
+        public const string c_strCollectedPropEntitiesKey = "CollectedPropEntities";
+        public const string c_strCollectedBossEntitiesKey = "CollectedBossEntities";
+        public const string c_strCollectedCompanionEntitiesKey = "CollectedCompanionEntities";
         public const string c_strSeenStoryActRecapsKey = "SeenStoryActRecaps";
         public const string c_strCompletedTutorialInputHintsKey = "CompletedTutorialInputHints";
         public const string c_strCollectedAchievementRewardsKey = "CollectedAchievementRewards";
@@ -39,6 +42,29 @@ namespace ELLEDEX.PlayerProgression
         public static HashSet<string> s_hashRescuedSchoolmates
         {
             get { return new HashSet<string>(liGetSavedList(c_strRescuedSchoolmatesKey)); }
+        }
+
+        /// <summary>
+        /// The guids of the collected artifacts, props, bosses and companions.
+        /// </summary>
+        public static HashSet<string> s_hashCollectedArtifacts
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedArtifactsKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedPropEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedPropEntitiesKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedBossEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedBossEntitiesKey)); }
+        }
+
+        public static HashSet<string> s_hashCollectedCompanionEntities
+        {
+            get { return new HashSet<string>(liGetSavedList(c_strCollectedCompanionEntitiesKey)); }
         }
 
         private static List<string> liGetSavedList(string _strKey)
@@ -133,6 +159,41 @@ namespace ELLEDEX.PlayerProgression
         public static void SaveCollectedArtifact(string _strArtifactGuid)
         {
             bAddToSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        public static void RemoveCollectedArtifact(string _strArtifactGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedArtifactsKey, _strArtifactGuid);
+        }
+
+        public static void SaveCollectedPropEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedPropEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedPropEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedPropEntitiesKey, _strEntityGuid);
+        }
+
+        public static void SaveCollectedBossEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedBossEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedBossEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedBossEntitiesKey, _strEntityGuid);
+        }
+
+        public static void SaveCollectedCompaniedEntity(string _strEntityGuid)
+        {
+            bAddToSavedList(c_strCollectedCompanionEntitiesKey, _strEntityGuid);
+        }
+
+        public static void RemoveCollectedCompaniedEntity(string _strEntityGuid)
+        {
+            bRemoveFromSavedList(c_strCollectedCompanionEntitiesKey, _strEntityGuid);
         }
 
         /// <summary>
