@@ -82,6 +82,7 @@ namespace Example
             BuildCollection(_builder);
             BuildPursuits(_builder);
             BuildAwards(_builder);
+            BuildStory(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);
@@ -107,7 +108,7 @@ namespace Example
             ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(InteractionUI)),
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
             ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),
-            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
+            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(ELLEDEX.UI.Ingame.StoryObjectives.StoryObjectiveUI)),
             ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(EntityHealthUI)),
             ("CastBars", IngameHUDCanvasFlags.Combat, typeof(EntityCastBarUI)),
             ("Keywords", IngameHUDCanvasFlags.Combat, typeof(EntityKeywordUI)),

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LB_Utility.Singletons;
-using ELLEDEX.AchievementsSystem;
 using ELLEDEX.Audio;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
@@ -160,7 +159,7 @@ namespace ELLEDEX.UI.Ingame.StoryObjectives
         {
             bool bShouldBeVisible = m_displayObjectPool != null && m_displayObjectPool.CountActive > 0;
 
-            if (bShouldBeVisible == m_bIsVisible)
+            if (bShouldBeVisible == bHasVisibilityDependencies)
             {
                 return;
             }
