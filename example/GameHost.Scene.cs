@@ -85,6 +85,7 @@ namespace Example
             BuildRuneTray(_builder);
             BuildUnlocks(_builder);
             BuildTestScreens(_builder);
+            BuildStory(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);
@@ -110,7 +111,7 @@ namespace Example
             ("Interaction", IngameHUDCanvasFlags.Interaction, typeof(InteractionUI)),
             ("PlayerHealth", IngameHUDCanvasFlags.PlayerHealth, typeof(PlayerHealthUI)),
             ("Resources", IngameHUDCanvasFlags.Resources, typeof(PlayerResourceUI)),
-            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(IngameHUDCanvas)),
+            ("StoryObjectives", IngameHUDCanvasFlags.StoryObjectives, typeof(ELLEDEX.UI.Ingame.StoryObjectives.StoryObjectiveUI)),
             ("EntityHealth", IngameHUDCanvasFlags.EntityHealth, typeof(EntityHealthUI)),
             ("CastBars", IngameHUDCanvasFlags.Combat, typeof(EntityCastBarUI)),
             ("Keywords", IngameHUDCanvasFlags.Combat, typeof(EntityKeywordUI)),

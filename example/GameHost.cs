@@ -187,6 +187,7 @@ namespace Example
             RegisterRuneTrayCommands();
             RegisterUnlocksCommands();
             RegisterTestScreensCommands();
+            RegisterStoryCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
