@@ -239,6 +239,7 @@ namespace ELLEDEX.UI.Ingame
             {
                 DialogueHandler.FinishDialogueSequence(m_dialogueSequenceData.m_dialogueSpeaker);
                 m_dialogueSequenceData = null;
+                Hide();
                 return;
             }
 
