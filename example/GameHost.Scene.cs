@@ -86,6 +86,7 @@ namespace Example
             BuildUnlocks(_builder);
             BuildTestScreens(_builder);
             BuildStory(_builder);
+            BuildShop(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

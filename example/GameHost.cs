@@ -188,6 +188,7 @@ namespace Example
             RegisterUnlocksCommands();
             RegisterTestScreensCommands();
             RegisterStoryCommands();
+            RegisterShopCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 
