@@ -2,15 +2,13 @@ using System;
 using ELLEDEX.GameState;
 using ELLEDEX.StatTrackingSystem;
 using ELLEDEX.StatTrackingSystem.EventListener;
-using ELLEDEX.UI.Ingame;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Example
 {
     /// <summary>
-    /// The game's pursuits and medals as the scene holds them, the end of a run's screen that shows the run's medals and
-    /// pursuits, and the command that counts a stat of the run the way gameplay does.
+    /// The game's pursuits and medals as the scene holds them, and the command that counts a stat of the run the way
+    /// gameplay does.
     /// </summary>
     public sealed partial class GameHost
     {
@@ -60,14 +58,6 @@ namespace Example
             }
             SceneBuilder.Set(Find("[Managers]").GetComponent<StatTrackingEventListener>(), "m_arPursuitSOs", arPursuitSOs);
             SceneBuilder.Set(Find("[Managers]").GetComponent<StatTracker>(), "m_arMedalTiers", arAllMedalTiers);
-
-            // The end of a run shows its medals and how far the pursuits got (its page turn, texts and counted stats).
-            GameOverUI gameOverUI = _builder.Create<GameOverUI>("GameOverUI", null);
-            gameOverUI.gameObject.AddComponent<GraphicRaycaster>();
-            SetText(SceneBuilder.Get(gameOverUI, "m_localizedGameOverText"), "Game over");
-            SceneBuilder.Set(gameOverUI, "m_foesDefeatedStatSO", Item<GameplayStat_SO>("FoesDefeated"));
-            SceneBuilder.Set(gameOverUI, "m_secretsSolvedStatSO", Item<GameplayStat_SO>("SecretsSolved"));
-            AddButton(_builder, (GameObject)SceneBuilder.Get(gameOverUI, "m_goBtnNextPage"), "Next page", gameOverUI.OnNextPageButtonClicked);
         }
 
         private void RegisterPursuitsCommands()

@@ -82,6 +82,7 @@ namespace Example
             BuildCollection(_builder);
             BuildPursuits(_builder);
             BuildAwards(_builder);
+            BuildRunEnd(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

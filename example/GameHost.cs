@@ -184,6 +184,7 @@ namespace Example
             RegisterInteractionCommands();
             RegisterMapCommands();
             RegisterPursuitsCommands();
+            RegisterRunEndCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -11,6 +11,14 @@ namespace ELLEDEX.CameraSystem.Ingame
         [SerializeField]
         private Transform m_tCameraParent = null;
 
+        [SerializeField]
+        private Camera m_camera = null;
+
+        public Camera Camera
+        {
+            get { return m_camera; }
+        }
+
         public Transform tCameraParent
         {
             get { return m_tCameraParent; }

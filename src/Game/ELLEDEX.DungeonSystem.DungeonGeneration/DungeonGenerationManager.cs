@@ -196,10 +196,16 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         }
 
         /// <summary>
-        /// The players have beaten the last floor: the clock stops and the run's listeners are told.
+        /// The players have beaten their floor: they go on to the run's next floor (_bContinueRun, with its popup if
+        /// _bShowFloorEnteredPopup), or the run is finished: the clock stops and the run's listeners are told.
         /// </summary>
-        public void FinishRun()
+        public void ContinueOrFinishRunAfterFloorCompletion(bool _bContinueRun, bool _bShowFloorEnteredPopup)
         {
+            if (_bContinueRun)
+            {
+                EnterFloor(arFloors[Array.IndexOf(arFloors, FloorData) + 1], _bShowFloorEnteredPopup);
+                return;
+            }
             DungeonClock.Stop();
             UnityEventManager<DungeonEvent>.Instance.TriggerEvent(new DungeonFinishedEvent());
         }

@@ -9,6 +9,7 @@ namespace ELLEDEX.Entities
     /// A creature of the world, made from its DataSheet; its parts are EntitySubComponents and its current values stand
     /// in its DataSheetInstance. It tells when it is spawned (on its first frame) and destroyed.
     /// </summary>
+    [RequireComponent(typeof(EntityAnimation))]
     public class Entity : MonoBehaviour
     {
         [SerializeField]

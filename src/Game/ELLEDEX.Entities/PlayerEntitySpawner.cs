@@ -22,11 +22,27 @@ namespace ELLEDEX.Entities
         [SerializeField]
         private CharacterConfiguration m_playerOneCharacterConfig = new CharacterConfiguration();
 
+        [SerializeField]
+        private CharacterConfiguration m_playerTwoCharacterConfig = new CharacterConfiguration();
+
         private readonly EntityDataSheet[] m_arCachedCompanions = new EntityDataSheet[ReInput.players.playerCount];
 
         public CharacterConfiguration PlayerOneCharacterConfig
         {
             get { return m_playerOneCharacterConfig; }
+        }
+
+        public CharacterConfiguration PlayerTwoCharacterConfig
+        {
+            get { return m_playerTwoCharacterConfig; }
+        }
+
+        /// <summary>
+        /// Whether the players' next respawn plays the special arrival effect.
+        /// </summary>
+        public bool bUseSpecialPlayerRespawnFx
+        {
+            get; set;
         }
 
         private void Awake()

@@ -38,6 +38,17 @@ namespace ELLEDEX.Environment
         }
 
         /// <summary>
+        /// Unloads the lighting, for a scene that brings its own; LoadNextDaytime loads it again.
+        /// </summary>
+        public static void TryUnloadActiveLightingScene()
+        {
+            if (Instance != null)
+            {
+                Instance.gameObject.SetActive(false);
+            }
+        }
+
+        /// <summary>
         /// Moves _iDaytimeSteps daytimes on and loads that lighting, kept across scene changes if _bPersistent;
         /// _onLoaded is called when it is loaded.
         /// </summary>
@@ -45,6 +56,7 @@ namespace ELLEDEX.Environment
         {
             if (Instance != null && Instance.m_arDaytimes.Length > 0)
             {
+                Instance.gameObject.SetActive(true);
                 Instance.m_iActiveDaytime = (Instance.m_iActiveDaytime + _iDaytimeSteps) % Instance.m_arDaytimes.Length;
                 if (_bPersistent)
                 {

@@ -21,6 +21,8 @@ namespace ELLEDEX.InputUtils
         FlowInput,
         KeyboardMouse,
         Quest,
-        Smartphone
+        Smartphone,
+        CreditsUi,
+        GameplayRule_ButtonsOnly
     }
 }

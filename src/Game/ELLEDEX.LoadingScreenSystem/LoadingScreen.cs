@@ -7,7 +7,8 @@ namespace ELLEDEX.LoadingScreenSystem
     public enum TransitionType
     {
         Loading,
-        Black
+        Black,
+        Circle
     }
 
     /// <summary>
@@ -59,6 +60,11 @@ namespace ELLEDEX.LoadingScreenSystem
         public static void RequestFadeIn(TransitionType _eTransitionType)
         {
             RequestFadeIn(_eTransitionType, null, false, 0f);
+        }
+
+        public static void RequestFadeIn(TransitionType _eTransitionType, bool _bInstant)
+        {
+            RequestFadeIn(_eTransitionType, null, _bInstant, 0f);
         }
 
         /// <summary>

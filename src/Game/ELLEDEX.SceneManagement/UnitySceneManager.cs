@@ -1,14 +1,20 @@
+// Stand-in for the game's scene loading (the scenes are not here): the main menu replaces everything; a scene loaded
+// next to the core scene is a copy of the one object its reference holds, and goes when the players return to the hub.
 using System;
+using System.Collections.Generic;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.GameState;
+using ELLEDEX.LoadingScreenSystem;
 using LB_Utility.Singletons;
 using LB_Utility.Unity;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace ELLEDEX.SceneManagement
 {
     /// <summary>
-    /// Loads the game's scenes: the main menu replaces everything, the hub replaces the dungeon next to the core scene.
+    /// Loads the game's scenes: the main menu replaces everything, the hub replaces the dungeon and the scenes loaded
+    /// next to the core scene.
     /// </summary>
     public class UnitySceneManager : MonoBehaviourSingleton<UnitySceneManager>
     {
@@ -20,6 +26,8 @@ namespace ELLEDEX.SceneManagement
         public delegate void SceneOperationFinishedEvent();
 
         private static bool s_bCoreSceneInitialized = false;
+
+        private readonly List<GameObject> m_liLoadedScenes = new List<GameObject>();
 
         private void Awake()
         {
@@ -52,7 +60,21 @@ namespace ELLEDEX.SceneManagement
         }
 
         /// <summary>
-        /// Unloads the dungeon, if one is loaded, and enters the hub; _onFinished is called once the hub is entered.
+        /// Loads the scene next to the ones loaded (its content, the asset of _sceneRef, is copied into the game);
+        /// _onLoaded is called once it is there.
+        /// </summary>
+        public static void LoadScene(AssetReferenceSceneAsset _sceneRef, SceneOperationFinishedEvent _onLoaded)
+        {
+            GameObject goSceneContent = _sceneRef.LoadAssetAsync<GameObject>().WaitForCompletion();
+            GameObject goScene = Instantiate(goSceneContent);
+            goScene.name = goSceneContent.name;
+            Instance.m_liLoadedScenes.Add(goScene);
+            _onLoaded?.Invoke();
+        }
+
+        /// <summary>
+        /// Unloads the dungeon and the scenes loaded next to the core scene, and enters the hub; _onFinished is called
+        /// once the hub is entered, then the loading screen is lifted.
         /// </summary>
         public void ReturnToHub(SceneOperationFinishedEvent _onFinished)
         {
@@ -60,8 +82,14 @@ namespace ELLEDEX.SceneManagement
             {
                 DungeonGenerationManager.Instance.DestroyDungeon(null);
             }
+            foreach (GameObject goScene in m_liLoadedScenes)
+            {
+                Destroy(goScene);
+            }
+            m_liLoadedScenes.Clear();
             GameStateManager.SetGameState(GameStateManager.GameState.Hub);
             _onFinished?.Invoke();
+            LoadingScreen.RequestFadeOut(TransitionType.Black);
         }
     }
 }

@@ -88,7 +88,7 @@ namespace ELLEDEX.UI.Ingame
 			player1Controller.CurrentControlledEntity.SubComponent<EntityAnimation>().SetBool(PetLoopHash, false);
 
 			PlayerEntityController player2Controller = EntityPossessionManager.Instance.GetPlayerController(1);
-			if (player2Controller != null)
+			if (player2Controller?.CurrentControlledEntity != null)
 				player2Controller.CurrentControlledEntity.SubComponent<EntityAnimation>().SetBool(PetLoopHash, false);
 		}
 

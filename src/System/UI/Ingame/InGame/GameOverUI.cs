@@ -427,7 +427,7 @@ namespace ELLEDEX.UI.Ingame
         {
             PlayerEntityController playerController = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(_iControllerIndex);
 
-            if (playerController == null)
+            if (playerController?.CurrentPossessedEntity == null)
                 return;
 
             playerController.CurrentPossessedEntity.ResetEntityHealth(EntityHealth.HealthType.All);
@@ -736,8 +736,6 @@ namespace ELLEDEX.UI.Ingame
         {
             m_medalBorderAnimation.Rewind();
             m_medalBorderAnimation.Stop();
-
-            m_canvasGroupMedals.alpha = 0;
 
             int iCount = Mathf.Min(m_liEarnedMedalTiers.Count, m_arMedalDisplays.Length);
             for (int iEarnedMedals = 0; iEarnedMedals < iCount; ++iEarnedMedals)
