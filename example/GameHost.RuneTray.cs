@@ -64,9 +64,11 @@ namespace Example
             AddButton(_builder, ((UIButton)SceneBuilder.Get(runeTrayUI, "m_leaveNoUnsavedChangesButton")).gameObject, "Leave", runeTrayUI.Hide);
             AddButton(_builder, runeTrayUI.transform, "ClearButton", "Clear", runeTrayUI.ClearTray);
 
-            // The camera's rig, which the character selection turns the character to; the selection waits in the hub
-            // until a new game's character is there.
-            _builder.Create<CameraController>("CameraRig", null).transform.position = new Vector3(0f, 10f, -10f);
+            // The camera's rig with the main camera, which the character selection turns the character to; the selection
+            // waits in the hub until a new game's character is there.
+            CameraController cameraController = _builder.Create<CameraController>("CameraRig", null);
+            cameraController.transform.position = new Vector3(0f, 10f, -10f);
+            SceneBuilder.Set(cameraController, "m_camera", Find("Main Camera").GetComponent<Camera>());
             CharacterSelectionUI characterSelectionUI = _builder.Create<CharacterSelectionUI>("CharacterSelection", null);
             characterSelectionUI.gameObject.SetActive(false);
             SceneBuilder.Set(characterSelectionUI, "m_fRotationSpeed", 90f);

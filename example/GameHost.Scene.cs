@@ -87,6 +87,7 @@ namespace Example
             BuildTestScreens(_builder);
             BuildStory(_builder);
             BuildShop(_builder);
+            BuildRunEnd(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

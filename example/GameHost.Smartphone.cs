@@ -192,7 +192,7 @@ namespace Example
 
         private static PlayerEntityController Player(string[] _arWords, int _iIndex)
         {
-            return EntityPossessionManager.Instance.GetPlayerController(iPlayerArg(_arWords, _iIndex));
+            return EntityPossessionManager.Instance.GetPlayerController(iPlayerArg(_arWords, _iIndex)) ?? throw new CommandException("player 2 plays only in coop (coop on)");
         }
 
         /// <summary>

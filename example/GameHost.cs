@@ -160,7 +160,7 @@ namespace Example
             })));
             m_dictCommands["story"] = _ar => World(() => Story(_ar));
             m_dictCommands["spawn"] = _ar => World(() => Spawn(strArg(_ar, 1), fArg(_ar, 2), fArg(_ar, 3), _ar.Length > 4 ? fArg(_ar, 4) : 0f));
-            m_dictCommands["possess"] = _ar => World(() => EntityPossessionManager.Instance.GetPlayerController(iPlayerArg(_ar, 2)).PossessEntity(FindEntity(strArg(_ar, 1))));
+            m_dictCommands["possess"] = _ar => World(() => Player(_ar, 2).PossessEntity(FindEntity(strArg(_ar, 1))));
             m_dictCommands["damage"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().TakeDamage(fArg(_ar, 2),
                 _ar.Length > 3 ? eArg<EntityDataEnums.DamageType>(_ar, 3) : EntityDataEnums.DamageType.Physical));
             m_dictCommands["heal"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().Heal(fArg(_ar, 2)));
@@ -189,6 +189,7 @@ namespace Example
             RegisterTestScreensCommands();
             RegisterStoryCommands();
             RegisterShopCommands();
+            RegisterRunEndCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -66,10 +66,11 @@ namespace Tests
         public void PlayerTwosHudShowsInCoopWithItsOwnSpells()
         {
             using Session session = new Session();
-            session.Run("spawn Hero 5 6", "spawn Friend 5 6", "spell Fireball", "spell Gust 2", "possess Hero 1", "possess Friend 2", "wand on 2");
+            session.Run("spawn Hero 5 6", "spawn Friend 5 6", "spell Fireball", "possess Hero 1");
             Assert.False(session.bCanvasOn("IngameHUD/PlayerHUD2"));
+            Assert.Contains("error: player 2 plays only in coop", session.Run("possess Friend 2"));
 
-            session.Run("coop on");
+            session.Run("coop on", "spell Gust 2", "possess Friend 2", "wand on 2");
             Assert.True(session.bCanvasOn("IngameHUD/PlayerHUD2"));
             Assert.Contains("image GustIcon", session.Shown("IngameHUD/PlayerHUD2/CombatHUD/SpellPresetDisplay/SpellSlots[0]/SpellIcon"));
             Assert.Contains("alpha 0", session.Shown("IngameHUD/PlayerHUD1/CombatHUD"));

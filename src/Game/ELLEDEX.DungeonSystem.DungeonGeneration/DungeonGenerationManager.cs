@@ -111,7 +111,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             StatTracker.Instance?.StartTracking();
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                EntityPossessionManager.Instance.GetPlayerController(i).PlayerArtifactData.LoadRunArtifacts();
+                EntityPossessionManager.Instance.GetPlayerController(i)?.PlayerArtifactData.LoadRunArtifacts();
             }
             UnityEventManager<GeneralGameEvent>.Instance.TriggerEvent(new OnDungeonGenerationSeedChanged(_strVisualSeed));
         }
@@ -174,7 +174,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             }
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i).CurrentPossessedEntity;
+                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i)?.CurrentPossessedEntity;
                 if (entity != null)
                 {
                     entity.transform.position = liFloorRooms[0].transform.position;
@@ -196,10 +196,16 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         }
 
         /// <summary>
-        /// The players have beaten the last floor: the clock stops and the run's listeners are told.
+        /// The players have beaten their floor: they go on to the run's next floor (_bContinueRun, with its popup if
+        /// _bShowFloorEnteredPopup), or the run is finished: the clock stops and the run's listeners are told.
         /// </summary>
-        public void FinishRun()
+        public void ContinueOrFinishRunAfterFloorCompletion(bool _bContinueRun, bool _bShowFloorEnteredPopup)
         {
+            if (_bContinueRun)
+            {
+                EnterFloor(arFloors[Array.IndexOf(arFloors, FloorData) + 1], _bShowFloorEnteredPopup);
+                return;
+            }
             DungeonClock.Stop();
             UnityEventManager<DungeonEvent>.Instance.TriggerEvent(new DungeonFinishedEvent());
         }
@@ -210,7 +216,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             DungeonClock.Stop();
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                EntityPossessionManager.Instance.GetPlayerController(i).PlayerArtifactData.ClearArtifacts();
+                EntityPossessionManager.Instance.GetPlayerController(i)?.PlayerArtifactData.ClearArtifacts();
             }
             GameStateManager.SetGameState(GameStateManager.GameState.LeavingDungeon);
         }

@@ -85,9 +85,12 @@ namespace ELLEDEX.Entities.PossessionSystem
             m_bArenaCombatActive = _bActive;
         }
 
+        /// <summary>
+        /// The controller of the player; none for the second player, who plays only in coop.
+        /// </summary>
         public PlayerEntityController GetPlayerController(int _iPlayerIndex)
         {
-            return m_arPlayerControllers[_iPlayerIndex];
+            return _iPlayerIndex == 0 || GameStateManager.bPlayingCoop ? m_arPlayerControllers[_iPlayerIndex] : null;
         }
 
         public void PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet _eRuleSet, bool _bBlockFunctionalityCategory = false, bool toggleAllPlayers = false)

@@ -22,11 +22,27 @@ namespace ELLEDEX.Entities
         [SerializeField]
         private CharacterConfiguration m_playerOneCharacterConfig = new CharacterConfiguration();
 
+        [SerializeField]
+        private CharacterConfiguration m_playerTwoCharacterConfig = new CharacterConfiguration();
+
         private readonly EntityDataSheet[] m_arCachedCompanions = new EntityDataSheet[ReInput.players.playerCount];
 
         public CharacterConfiguration PlayerOneCharacterConfig
         {
             get { return m_playerOneCharacterConfig; }
+        }
+
+        public CharacterConfiguration PlayerTwoCharacterConfig
+        {
+            get { return m_playerTwoCharacterConfig; }
+        }
+
+        /// <summary>
+        /// Whether the players' next respawn plays the special arrival effect.
+        /// </summary>
+        public bool bUseSpecialPlayerRespawnFx
+        {
+            get; set;
         }
 
         private void Awake()
@@ -54,7 +70,7 @@ namespace ELLEDEX.Entities
             EntityManager entityManager = EntityManager.Instance;
             for (int i = 0; i < entityManager.liActivePlayerEntities.Count && i < ReInput.players.playerCount; i++)
             {
-                EntityPossessionManager.Instance.GetPlayerController(i).PossessEntity(entityManager.liActivePlayerEntities[i]);
+                EntityPossessionManager.Instance.GetPlayerController(i)?.PossessEntity(entityManager.liActivePlayerEntities[i]);
             }
         }
 
@@ -65,7 +81,7 @@ namespace ELLEDEX.Entities
         {
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                m_arCachedCompanions[i] = EntityPossessionManager.Instance.GetPlayerController(i).CompanionDataSheet;
+                m_arCachedCompanions[i] = EntityPossessionManager.Instance.GetPlayerController(i)?.CompanionDataSheet;
             }
         }
 
@@ -73,7 +89,7 @@ namespace ELLEDEX.Entities
         {
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                EntityPossessionManager.Instance.GetPlayerController(i).ReleaseEntityCompanion();
+                EntityPossessionManager.Instance.GetPlayerController(i)?.ReleaseEntityCompanion();
             }
         }
 
@@ -86,7 +102,7 @@ namespace ELLEDEX.Entities
             {
                 if (m_arCachedCompanions[i] != null)
                 {
-                    EntityPossessionManager.Instance.GetPlayerController(i).SetCompanion(m_arCachedCompanions[i]);
+                    EntityPossessionManager.Instance.GetPlayerController(i)?.SetCompanion(m_arCachedCompanions[i]);
                     m_arCachedCompanions[i] = null;
                 }
             }
@@ -97,7 +113,7 @@ namespace ELLEDEX.Entities
             bool bAnyPossessed = false;
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i).CurrentPossessedEntity;
+                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i)?.CurrentPossessedEntity;
                 if (entity == null)
                 {
                     continue;
@@ -118,7 +134,7 @@ namespace ELLEDEX.Entities
         {
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
-                EntityPossessionManager.Instance.GetPlayerController(i).CurrentPossessedEntity?.ResetEntityHealth(EntityHealth.HealthType.All);
+                EntityPossessionManager.Instance.GetPlayerController(i)?.CurrentPossessedEntity?.ResetEntityHealth(EntityHealth.HealthType.All);
             }
         }
     }

@@ -24,6 +24,7 @@ namespace ELLEDEX.InputUtils
         Quest,
         Smartphone,
         GameplayRule_ButtonsOnly,
-        OnlyMenu
+        OnlyMenu,
+        CreditsUi
     }
 }

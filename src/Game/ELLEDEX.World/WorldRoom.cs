@@ -93,7 +93,7 @@ namespace ELLEDEX.World
         {
             for (int i = 0; i < Rewired.ReInput.players.playerCount; i++)
             {
-                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i).CurrentPossessedEntity;
+                Entity entity = EntityPossessionManager.Instance.GetPlayerController(i)?.CurrentPossessedEntity;
                 if (entity != null)
                 {
                     entity.transform.position = transform.position;

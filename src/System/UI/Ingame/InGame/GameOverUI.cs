@@ -737,8 +737,6 @@ namespace ELLEDEX.UI.Ingame
             m_medalBorderAnimation.Rewind();
             m_medalBorderAnimation.Stop();
 
-            m_canvasGroupMedals.alpha = 0;
-
             int iCount = Mathf.Min(m_liEarnedMedalTiers.Count, m_arMedalDisplays.Length);
             for (int iEarnedMedals = 0; iEarnedMedals < iCount; ++iEarnedMedals)
                 m_arMedalDisplays[iEarnedMedals].ResetAnimation();
