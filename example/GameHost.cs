@@ -496,7 +496,7 @@ namespace Example
                         liParts.Add(button.IsInteractable() ? "button" : "button, not interactable");
                         break;
                     case TMP_Text text:
-                        liParts.Add("text \"" + text.text + "\"");
+                        liParts.Add("text \"" + text.text + "\"" + (text.maxVisibleCharacters < text.text.Length ? " typed " + text.maxVisibleCharacters : ""));
                         break;
                     case Image image:
                         liParts.Add("image " + (image.sprite == null ? "no sprite" : image.sprite.name) + " " + image.color + " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)
