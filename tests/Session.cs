@@ -50,6 +50,9 @@ namespace Tests
             ScrollingTextUI.s_bShowKeywordMessages = false;
             ScrollingTextUI.s_bShowConditionMessages = false;
             PlayerResourceUI.s_bRunEndingScreenActive = false;
+            GameStateManager.s_bCheatsEnabled = false;
+            IngameHUD.SetDebugVisualState(true);
+            DialogueUI.s_bAutoSkipDialogues = false;
             for (int i = 0; i < Rewired.ReInput.players.playerCount; i++)
             {
                 Rewired.ReInput.players.GetPlayer(i).SetLastActiveController(Rewired.ControllerType.Keyboard);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity is not available here): names, Unity's "destroyed equals null",
-// Instantiate as a deep copy whose references inside the copy point into the copy, Destroy at the end of the frame.
+// Instantiate as a deep copy whose references inside the copy point into the copy, Destroy at the end of the frame,
+// FindObjectOfType over the scene's active objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -157,5 +158,21 @@ namespace UnityEngine
         }
 
         #endregion
+
+        /// <summary>
+        /// The first active component of type T in the loaded scenes, or null.
+        /// </summary>
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (GameObject goRoot in Engine.GetRootGameObjects())
+            {
+                T found = goRoot.GetComponentInChildren<T>();
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

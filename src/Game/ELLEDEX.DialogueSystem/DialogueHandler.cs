@@ -14,6 +14,11 @@ namespace ELLEDEX.DialogueSystem
 
         private static bool s_bIsInDialogue = false;
 
+        /// <summary>
+        /// Whether the camera moves to the speakers when a talk starts and back when it ends (developers can turn it off).
+        /// </summary>
+        public static bool s_bEnableDialogueCameraTransitions { get; set; } = true;
+
         public static void SetIsInDialogue(bool _bIsInDialogue)
         {
             if (s_bIsInDialogue == _bIsInDialogue)

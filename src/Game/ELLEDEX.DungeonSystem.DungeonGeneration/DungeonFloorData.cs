@@ -1,14 +1,51 @@
+using System;
+using System.Collections.Generic;
+using ELLEDEX.SceneManagement;
 using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem.DungeonGeneration
 {
     /// <summary>
-    /// A floor of the dungeon, as the generator lays it out.
+    /// A floor of the dungeon, as the generator lays it out: the rooms it may put at the floor's entry, in its three
+    /// parts and at its exit, and the floor's lighting scenes, one a daytime in the daytimes' order.
     /// </summary>
     public class DungeonFloorData : ScriptableObject
     {
+        /// <summary>
+        /// The rooms that may stand at one place of the floor.
+        /// </summary>
+        [Serializable]
+        public class RoomsList
+        {
+            [SerializeField]
+            private List<DungeonRoomData> m_liRoomsList = new List<DungeonRoomData>();
+
+            public List<DungeonRoomData> liRoomsList
+            {
+                get { return m_liRoomsList; }
+            }
+        }
+
         [SerializeField]
         private string m_strFloorName = string.Empty;
+
+        [SerializeField]
+        private RoomsList m_entryRoomsList = new RoomsList();
+
+        [SerializeField]
+        private RoomsList m_roomsListA = new RoomsList();
+
+        [SerializeField]
+        private RoomsList m_roomsListB = new RoomsList();
+
+        [SerializeField]
+        private RoomsList m_roomsListC = new RoomsList();
+
+        [SerializeField]
+        private RoomsList m_exitRoomsList = new RoomsList();
+
+        [SerializeField]
+        private AssetReferenceSceneAsset[] m_arFloorLightingScenes = new AssetReferenceSceneAsset[0];
 
         /// <summary>
         /// The name shown to the players when they enter the floor.
@@ -16,6 +53,36 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         public string strFloorName
         {
             get { return m_strFloorName; }
+        }
+
+        public RoomsList EntryRoomsList
+        {
+            get { return m_entryRoomsList; }
+        }
+
+        public RoomsList RoomsListA
+        {
+            get { return m_roomsListA; }
+        }
+
+        public RoomsList RoomsListB
+        {
+            get { return m_roomsListB; }
+        }
+
+        public RoomsList RoomsListC
+        {
+            get { return m_roomsListC; }
+        }
+
+        public RoomsList ExitRoomsList
+        {
+            get { return m_exitRoomsList; }
+        }
+
+        public AssetReferenceSceneAsset[] arFloorLightingScenes
+        {
+            get { return m_arFloorLightingScenes; }
         }
 
         internal static DungeonFloorData CreateFloor(string _strFloorName)

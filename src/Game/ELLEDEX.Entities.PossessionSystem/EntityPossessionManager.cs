@@ -4,6 +4,7 @@ using ELLEDEX.Hub;
 using ELLEDEX.InputUtils;
 using ELLEDEX.PlayerProgression;
 using ELLEDEX.UI.Ingame;
+using ELLEDEX.World;
 using LB_Utility.Singletons;
 using UnityEngine;
 
@@ -124,6 +125,25 @@ namespace ELLEDEX.Entities.PossessionSystem
                 if (controller.CurrentPossessedEntity != null)
                 {
                     Instantiate(goFx, controller.CurrentPossessedEntity.transform).SetActive(true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts the entities the players possess where the data says, facing its way, at once (no effects, no loading
+        /// screen). Companions follow their players as data only here, so their places are not needed.
+        /// </summary>
+        public void TeleportPlayersNoTransition(WorldTeleportationData _teleportationData)
+        {
+            Vector3[] arPositions = { _teleportationData.m_v3TeleportPosP1, _teleportationData.m_v3TeleportPosP2 };
+            Quaternion[] arRotations = { _teleportationData.m_qTeleportRotationP1, _teleportationData.m_qTeleportRotationP2 };
+            for (int i = 0; i < arPositions.Length; i++)
+            {
+                Entity entity = GetPlayerController(i)?.CurrentPossessedEntity;
+                if (entity != null)
+                {
+                    entity.transform.position = arPositions[i];
+                    entity.transform.rotation = arRotations[i];
                 }
             }
         }

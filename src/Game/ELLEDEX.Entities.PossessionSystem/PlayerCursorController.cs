@@ -9,6 +9,11 @@ namespace ELLEDEX.Entities.PossessionSystem
     /// </summary>
     public class PlayerCursorController
     {
+        /// <summary>
+        /// A developer setting: every ability lets the player look around while it is cast.
+        /// </summary>
+        public static bool s_bAllAbilitiesUnlockLookDirection { get; set; }
+
         private readonly PlayerEntityController m_playerEntityController;
 
         public PlayerCursorController(PlayerEntityController _playerEntityController)

@@ -11,6 +11,12 @@ namespace ELLEDEX.Entities
     {
         public static Action<bool> OnIngameUIToggled;
 
+        /// <summary>
+        /// Developer settings of the targeting: aiming precisely, and losing a soft-locked target out of sight.
+        /// </summary>
+        public static bool s_bEnablePreciseTargeting { get; set; }
+        public static bool s_bEnableLoSTargetLossInStaticSoftLock { get; set; }
+
         [SerializeField]
         private GameObject m_goTargetingVisuals = null;
 

@@ -11,7 +11,20 @@ namespace ELLEDEX.Environment
     /// </summary>
     public class DaytimeManager : MonoBehaviourSingleton<DaytimeManager>
     {
+        /// <summary>
+        /// The daytimes in their order.
+        /// </summary>
+        public enum Daytime
+        {
+            Morning,
+            Noon,
+            Evening,
+            Night
+        }
+
         public static event Action s_onDaytimeChangedEvent;
+
+        private static readonly System.Random s_random = new System.Random();
 
         [SerializeField]
         private string[] m_arDaytimes = new string[] { "Morning", "Noon", "Evening", "Night" };
@@ -46,6 +59,28 @@ namespace ELLEDEX.Environment
             {
                 Instance.gameObject.SetActive(false);
             }
+        }
+
+        /// <summary>
+        /// Loads the lighting of a daytime picked at random; _onLoaded is called when it is loaded.
+        /// </summary>
+        public static void LoadRandomDaytimeScene(Action _onLoaded)
+        {
+            RequestDaytimeChange((Daytime)s_random.Next(Enum.GetValues(typeof(Daytime)).Length), _onLoaded);
+        }
+
+        /// <summary>
+        /// Loads the lighting of the daytime; _onLoaded is called when it is loaded.
+        /// </summary>
+        public static void RequestDaytimeChange(Daytime _eDaytime, Action _onLoaded)
+        {
+            if (Instance != null)
+            {
+                Instance.gameObject.SetActive(true);
+                Instance.m_iActiveDaytime = (int)_eDaytime;
+                s_onDaytimeChangedEvent?.Invoke();
+            }
+            _onLoaded?.Invoke();
         }
 
         /// <summary>

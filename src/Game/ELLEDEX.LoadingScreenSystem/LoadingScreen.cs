@@ -8,7 +8,8 @@ namespace ELLEDEX.LoadingScreenSystem
     {
         Loading,
         Black,
-        Circle
+        Circle,
+        HARD_CUT
     }
 
     /// <summary>
@@ -78,6 +79,15 @@ namespace ELLEDEX.LoadingScreenSystem
             {
                 Instance.m_canvasGroup.alpha = 1f;
             }
+        }
+
+        /// <summary>
+        /// A transition: the screen covers the game (at once if _bInstant) and _onFadedIn is called when it fully does;
+        /// the caller lifts it (RequestFadeOut) when what it covers is done.
+        /// </summary>
+        public static void RequestTransition(TransitionType _eTransitionType, bool _bInstant, Action _onFadedIn)
+        {
+            RequestFadeIn(_eTransitionType, _onFadedIn, _bInstant, 0f);
         }
 
         public static void RequestFadeOut(TransitionType _eTransitionType)

@@ -23,6 +23,11 @@ namespace ELLEDEX.SaveLoad
 
         private bool m_bAutoSaveOnApplicationQuit = true;
 
+        /// <summary>
+        /// A developer setting: the players keep their artifacts in the hub, and they are saved.
+        /// </summary>
+        public static bool s_bSaveAndKeepArtifactsInHub { get; set; }
+
         private static string strProgressionFilePath
         {
             get { return Path.Combine(Application.persistentDataPath, c_strProgressionFileName); }

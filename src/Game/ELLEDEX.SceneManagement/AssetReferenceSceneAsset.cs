@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using UnityEngine.AddressableAssets;
 
 namespace ELLEDEX.SceneManagement
@@ -9,5 +10,15 @@ namespace ELLEDEX.SceneManagement
     [Serializable]
     public class AssetReferenceSceneAsset : AssetReference
     {
+        [SerializeField]
+        private string m_strSceneName = string.Empty;
+
+        /// <summary>
+        /// The name of the scene, kept with the reference for the build (where the editor's asset is not at hand).
+        /// </summary>
+        public string strSceneName
+        {
+            get { return m_strSceneName; }
+        }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the game's scene loading (the scenes are not here): the main menu replaces everything; a scene loaded
-// next to the core scene is a copy of the one object its reference holds, and goes when the players return to the hub.
+// next to the core scene is a copy of the one object its reference holds, and goes when the players return to the hub
+// or other scenes are loaded in place of the loaded ones.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.GameState;
@@ -82,14 +84,47 @@ namespace ELLEDEX.SceneManagement
             {
                 DungeonGenerationManager.Instance.DestroyDungeon(null);
             }
+            UnloadLoadedScenes();
+            GameStateManager.SetGameState(GameStateManager.GameState.Hub);
+            _onFinished?.Invoke();
+            LoadingScreen.RequestFadeOut(TransitionType.Black);
+        }
+
+        /// <summary>
+        /// Unloads the scenes loaded next to the core scene, then (once they are gone, a frame later) loads the scenes
+        /// of the list that are given (null ones are left out); _onFinished is called once they are there, then the
+        /// loading screen is lifted if _bFadeOutLoadingScreen.
+        /// </summary>
+        public void UnloadAllThenLoadScenes(bool _bFadeOutLoadingScreen, List<AssetReferenceSceneAsset> _liScenes, SceneOperationFinishedEvent _onFinished)
+        {
+            UnloadLoadedScenes();
+            StartCoroutine(LoadScenesAfterUnload(_bFadeOutLoadingScreen, _liScenes, _onFinished));
+        }
+
+        private IEnumerator LoadScenesAfterUnload(bool _bFadeOutLoadingScreen, List<AssetReferenceSceneAsset> _liScenes, SceneOperationFinishedEvent _onFinished)
+        {
+            yield return null;
+            foreach (AssetReferenceSceneAsset sceneRef in _liScenes)
+            {
+                if (sceneRef != null)
+                {
+                    LoadScene(sceneRef, null);
+                }
+            }
+            _onFinished?.Invoke();
+            if (_bFadeOutLoadingScreen)
+            {
+                LoadingScreen.RequestFadeOut(TransitionType.HARD_CUT);
+            }
+        }
+
+        private void UnloadLoadedScenes()
+        {
             foreach (GameObject goScene in m_liLoadedScenes)
             {
                 Destroy(goScene);
             }
             m_liLoadedScenes.Clear();
-            GameStateManager.SetGameState(GameStateManager.GameState.Hub);
-            _onFinished?.Invoke();
-            LoadingScreen.RequestFadeOut(TransitionType.Black);
         }
     }
 }
