@@ -85,6 +85,11 @@ namespace UnityEngine.AddressableAssets
             m_AssetGUID = _strGuid;
         }
 
+        public virtual string AssetGUID
+        {
+            get { return m_AssetGUID; }
+        }
+
         internal Object Asset
         {
             get { return m_Asset; }

@@ -1,6 +1,7 @@
 // Stand-ins for UnityEngine.EventSystems (Unity is not available here): UIBehaviour, the base of the UI components
-// with Unity's overridable messages, the pointer enter/exit handlers and their event data, and the EventSystem that
-// the data belongs to. There are no raycasts: the start (example/) sends pointer events itself.
+// with Unity's overridable messages, the pointer enter/exit and select handlers and their event data, and the
+// EventSystem that the data belongs to, which keeps the selected object. There are no raycasts: the start (example/)
+// sends pointer events itself.
 using UnityEngine;
 
 namespace UnityEngine.EventSystems
@@ -37,7 +38,8 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>
-    /// The scene's event system; current is the one enabled first.
+    /// The scene's event system; current is the one enabled first. It keeps the selected object, which a new selection
+    /// tells (ISelectHandler).
     /// </summary>
     public class EventSystem : UIBehaviour
     {
@@ -46,6 +48,31 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_liEventSystems.Count > 0 ? s_liEventSystems[0] : null; }
+        }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        /// <summary>
+        /// Whether a selection is being made (during SetSelectedGameObject).
+        /// </summary>
+        public bool alreadySelecting { get; private set; }
+
+        public void SetSelectedGameObject(GameObject _goSelected)
+        {
+            if (alreadySelecting || _goSelected == currentSelectedGameObject)
+            {
+                return;
+            }
+            alreadySelecting = true;
+            currentSelectedGameObject = _goSelected;
+            if (_goSelected != null)
+            {
+                foreach (ISelectHandler handler in _goSelected.GetComponents<ISelectHandler>())
+                {
+                    handler.OnSelect(new BaseEventData(this));
+                }
+            }
+            alreadySelecting = false;
         }
 
         protected override void OnEnable()
@@ -90,5 +117,10 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler
     {
         void OnPointerExit(PointerEventData _eventData);
+    }
+
+    public interface ISelectHandler : IEventSystemHandler
+    {
+        void OnSelect(BaseEventData _eventData);
     }
 }

@@ -68,6 +68,17 @@ namespace UnityEngine
     }
 
     /// <summary>
+    /// Space above a field in Unity's inspector.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class SpaceAttribute : Attribute
+    {
+        public SpaceAttribute(float _fHeight)
+        {
+        }
+    }
+
+    /// <summary>
     /// The range a float or int field's slider in Unity's inspector allows.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]

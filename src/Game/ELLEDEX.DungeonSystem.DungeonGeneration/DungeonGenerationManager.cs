@@ -1,14 +1,16 @@
 // Stand-in for the game's dungeon generation, which builds a dungeon's floors from a seed and loads their scenes: it
-// starts a run of three floors with the seed it is given (telling the seed to its listeners; the players start it
-// with the artifacts they keep), enters the floors it is handed (with the run's clock going) and lays out a few rooms
-// for each, the same rooms for the same seed, with the players in the first; it finishes or abandons the run (the
-// players' artifacts are lost), and is destroyed with the dungeon.
+// starts a run of three floors (or the one a test forces) with the seed it is given, logging what it was asked
+// (telling the seed to its listeners; the players start it with the artifacts they keep), enters the floors it is
+// handed (with the run's clock going) and lays out a few rooms for each, the same rooms for the same seed, with the
+// players in the first; it finishes or abandons the run (the players' artifacts are lost), and is destroyed with the
+// dungeon.
 using System;
 using System.Collections.Generic;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
+using ELLEDEX.SceneManagement;
 using ELLEDEX.StatTrackingSystem;
 using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
@@ -29,6 +31,17 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         private static readonly MapMarkerType[] s_arRoomContents = { MapMarkerType.Encounter, MapMarkerType.Challenge, MapMarkerType.Event, MapMarkerType.Shop };
 
         public static bool s_bEnableBossRush = false;
+        public static bool s_bOnlyLoadBlockoutEnvironment = false;
+        public static bool s_bDontLoadEncounterScene = false;
+        public static bool s_bDontLoadRoomProps = false;
+        public static bool s_bDontSpawnEnemies = false;
+
+        /// <summary>
+        /// What a test forces on the next run: its only floor, that floor's layout and lighting scenes.
+        /// </summary>
+        public static DungeonFloorData s_forcedDungeonFloorData = null;
+        public static AssetReferenceSceneAsset s_forcedLayoutScene = null;
+        public static AssetReferenceSceneAsset s_forcedLightingScene = null;
 
         /// <summary>
         /// Whether the current (or last) run was abandoned by the players.
@@ -92,7 +105,9 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         }
 
         /// <summary>
-        /// Starts a run: the dungeon is laid out from the seed and the players wait for its first floor.
+        /// Starts a run: the dungeon is laid out from the seed and the players wait for its first floor. What it was
+        /// asked (the seed, what a test forces, the modifiers and the test's settings) is logged, and what was forced
+        /// is taken by this run.
         /// </summary>
         public static void GenerateDungeon(string _strVisualSeed)
         {
@@ -101,9 +116,23 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
                 new GameObject("Dungeon").AddComponent<DungeonGenerationManager>();
             }
             Instance.m_strSeed = _strVisualSeed;
-            Instance.arFloors = Array.ConvertAll(s_arFloorNames, DungeonFloorData.CreateFloor);
+            Instance.arFloors = s_forcedDungeonFloorData != null ? new[] { s_forcedDungeonFloorData } : Array.ConvertAll(s_arFloorNames, DungeonFloorData.CreateFloor);
+            DungeonDifficultyHandler handler = DungeonDifficultyHandler.Instance;
+            string strModifiers = strJoinNamed("none", (handler.bVarietyModifierActive, "Variety"), (handler.bVolumeModifierActive, "Volume"),
+                (handler.bChampionModifierActive, "Champion"));
+            string strSettings = strJoinNamed("full dungeon", (s_bEnableBossRush, "boss rush"), (s_bOnlyLoadBlockoutEnvironment, "blockout only"),
+                (s_bDontLoadEncounterScene, "no encounters"), (s_bDontLoadRoomProps, "no props"), (s_bDontSpawnEnemies, "no enemies"));
+            Debug.Log($"[Dungeon] Seed '{_strVisualSeed}', floors {string.Join(", ", Array.ConvertAll(Instance.arFloors, _floor => _floor.strFloorName))}, "
+                + $"layout {s_forcedLayoutScene?.AssetGUID ?? "random"}, lighting {s_forcedLightingScene?.AssetGUID ?? "random"}, "
+                + $"challenges {DungeonChallengeSelector.s_forcedCombatChallenge?.name ?? "random"} / {DungeonChallengeSelector.s_forcedExplorationChallenge?.name ?? "random"}, "
+                + $"modifiers {strModifiers}; {strSettings}");
+            s_forcedDungeonFloorData = null;
+            s_forcedLayoutScene = null;
+            s_forcedLightingScene = null;
+            DungeonChallengeSelector.s_forcedCombatChallenge = null;
+            DungeonChallengeSelector.s_forcedExplorationChallenge = null;
             s_bRunAbandoned = false;
-            s_bAllModifiersActive = DungeonDifficultyHandler.Instance != null && DungeonDifficultyHandler.Instance.bAllModifiersActive;
+            s_bAllModifiersActive = handler.bAllModifiersActive;
             DungeonClock = new DungeonClock();
             Instance.FloorData = null;
 
@@ -180,6 +209,15 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
                     entity.transform.position = liFloorRooms[0].transform.position;
                 }
             }
+        }
+
+        /// <summary>
+        /// The names whose flag is set, or _strNone.
+        /// </summary>
+        private static string strJoinNamed(string _strNone, params (bool, string)[] _arNamed)
+        {
+            string strNames = string.Join(", ", Array.ConvertAll(Array.FindAll(_arNamed, _named => _named.Item1), _named => _named.Item2));
+            return strNames.Length > 0 ? strNames : _strNone;
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using ELLEDEX.PlayerProgression;
 using LB_Utility.Singletons;
+using UnityEngine;
 
 namespace ELLEDEX.DungeonSystem
 {
@@ -15,10 +17,19 @@ namespace ELLEDEX.DungeonSystem
     }
 
     /// <summary>
-    /// Keeps which dungeon modifiers are on for the next run.
+    /// Keeps which dungeon modifiers are on for the next run; a modifier is unlocked by its progression milestone.
     /// </summary>
     public class DungeonDifficultyHandler : MonoBehaviourSingleton<DungeonDifficultyHandler>
     {
+        [SerializeField]
+        private ProgressionMilestoneBase_SO m_varietyUnlockMilestone = null;
+
+        [SerializeField]
+        private ProgressionMilestoneBase_SO m_volumeUnlockMilestone = null;
+
+        [SerializeField]
+        private ProgressionMilestoneBase_SO m_championUnlockMilestone = null;
+
         private readonly HashSet<DungeonModifier> m_hsActiveModifiers = new HashSet<DungeonModifier>();
 
         public bool bAllModifiersActive
@@ -26,9 +37,38 @@ namespace ELLEDEX.DungeonSystem
             get { return m_hsActiveModifiers.Count == Enum.GetValues(typeof(DungeonModifier)).Length; }
         }
 
+        public bool bVarietyModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Variety); }
+        }
+
+        public bool bVolumeModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Volume); }
+        }
+
+        public bool bChampionModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Champion); }
+        }
+
         private void Awake()
         {
             CreateInstance();
+        }
+
+        /// <summary>
+        /// Whether the player has unlocked the modifier's milestone.
+        /// </summary>
+        public bool bIsModifierUnlocked(DungeonModifier _eModifier)
+        {
+            ProgressionMilestoneBase_SO milestoneSO = _eModifier switch
+            {
+                DungeonModifier.Variety => m_varietyUnlockMilestone,
+                DungeonModifier.Volume => m_volumeUnlockMilestone,
+                _ => m_championUnlockMilestone
+            };
+            return ProgressionSaveData.bIsProgressionMilestoneUnlocked(milestoneSO);
         }
 
         public void SetModifierEnabled(DungeonModifier _eModifier, bool _bEnabled)
@@ -40,6 +80,20 @@ namespace ELLEDEX.DungeonSystem
             else
             {
                 m_hsActiveModifiers.Remove(_eModifier);
+            }
+        }
+
+        /// <summary>
+        /// Turns on every modifier the player has unlocked.
+        /// </summary>
+        public void EnableAllUnlockedModifiers()
+        {
+            foreach (DungeonModifier eModifier in Enum.GetValues(typeof(DungeonModifier)))
+            {
+                if (bIsModifierUnlocked(eModifier))
+                {
+                    m_hsActiveModifiers.Add(eModifier);
+                }
             }
         }
     }

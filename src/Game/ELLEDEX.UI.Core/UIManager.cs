@@ -125,6 +125,14 @@ namespace ELLEDEX.UI.Core
             return m_reUiPlayer.GetButtonDown((int)_inputHintData);
         }
 
+        /// <summary>
+        /// Whether the UI player last used a joystick.
+        /// </summary>
+        public bool bUiPlayerJoystickInput()
+        {
+            return m_reUiPlayer.controllers.GetLastActiveController().type == ControllerType.Joystick;
+        }
+
         public bool bButtonHeld(int _iActionId)
         {
             return m_reUiPlayer.GetButton(_iActionId);

@@ -5,7 +5,6 @@ using ELLEDEX.DungeonSystem;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GameConstants;
-using ELLEDEX.HubSystem;
 using ELLEDEX.InputUtils;
 using ELLEDEX.SceneManagement;
 using ELLEDEX.TaskSystem;
@@ -218,17 +217,17 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
         private void OnVarietyModifierChanged(bool _bValue)
         {
-            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.VARIETY, _bValue);
+            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.Variety, _bValue);
         }
 
         private void OnVolumeModifierChanged(bool _bValue)
         {
-            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.VOLUME, _bValue);
+            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.Volume, _bValue);
         }
 
         private void OnChampionModifierChanged(bool _bValue)
         {
-            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.CHAMPION, _bValue);
+            DungeonDifficultyHandler.Instance.SetModifierEnabled(DungeonModifier.Champion, _bValue);
         }
 
         private void OnEnableBossRushToggleChanged(bool _bEnable)
@@ -441,6 +440,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
             if (bHasChallenges(m_selectedFloorData.CombatChallenges.ChallengePool) == false)
             {
+                m_selectedCombatChallenge = null;
                 return;
             }
          
@@ -470,6 +470,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
             if (bHasChallenges(m_selectedFloorData.ExplorationChallenges.ChallengePool) == false)
             {
+                m_selectedExplorationChallenge = null;
                 return;
             }
 
