@@ -114,21 +114,6 @@ namespace Example
         private void RegisterDevToolsCommands()
         {
             m_dictCommands["benchmarkroom"] = _ar => World(Find("BenchmarkRoomUI").GetComponent<BenchmarkRoomUI>().Show);
-            m_dictCommands["choose"] = _ar => World(() =>
-            {
-                GameObject go = Find(strArg(_ar, 1));
-                TMP_Dropdown dropdown = go.GetComponent<TMP_Dropdown>();
-                if (dropdown == null || !dropdown.isActiveAndEnabled || !dropdown.IsInteractable() || !bReachedByPointer(go))
-                {
-                    throw new CommandException("no dropdown at " + go.name + " that can be used");
-                }
-                int iOption = iArg(_ar, 2);
-                if (iOption >= dropdown.options.Count)
-                {
-                    throw new CommandException(go.name + " has the options " + string.Join(", ", dropdown.options.Select((_option, _i) => _i + " " + _option.text)));
-                }
-                dropdown.value = iOption;
-            });
             m_dictCommands["where"] = _ar =>
             {
                 Vector3 v3Position = FindEntity(strArg(_ar, 1)).transform.position;

@@ -89,6 +89,7 @@ namespace Example
             BuildShop(_builder);
             BuildRunEnd(_builder);
             BuildDevTools(_builder);
+            BuildDungeon(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

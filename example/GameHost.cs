@@ -191,6 +191,7 @@ namespace Example
             RegisterShopCommands();
             RegisterRunEndCommands();
             RegisterDevToolsCommands();
+            RegisterDungeonCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -49,7 +49,7 @@ namespace Tests
         {
             using Session session = new Session();
             session.Run("hero Hero 5 6 1", "benchmarkroom", "choose BenchmarkRoomUI/FloordataSelectionDropDown 2", "choose " + c_strRooms + " 4");
-            Assert.Contains("error: FloorRoomsSelectionDropDown has the options 0 SanctumEntry, 1 SanctumHall, 2 SanctumShrine, 3 SanctumVault, 4 SanctumGate",
+            Assert.Contains("error: '5' is not one of 0 SanctumEntry, 1 SanctumHall, 2 SanctumShrine, 3 SanctumVault, 4 SanctumGate",
                 session.Run("choose " + c_strRooms + " 5"));
             session.Run("choose BenchmarkRoomUI/FloordataSelectionDropDown 0");
             Assert.Contains("text \"CryptEntry\"", session.Shown(c_strRooms + "/Caption"));

@@ -7,7 +7,8 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
 {
     /// <summary>
     /// A floor of the dungeon, as the generator lays it out: the rooms it may put at the floor's entry, in its three
-    /// parts and at its exit, and the floor's lighting scenes, one a daytime in the daytimes' order.
+    /// parts and at its exit, its layout scenes (random ones and ones only a test forces), the floor's lighting scenes,
+    /// one a daytime in the daytimes' order, and the pools of its combat and exploration challenges.
     /// </summary>
     public class DungeonFloorData : ScriptableObject
     {
@@ -23,6 +24,21 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             public List<DungeonRoomData> liRoomsList
             {
                 get { return m_liRoomsList; }
+            }
+        }
+
+        /// <summary>
+        /// The floor's challenges of one kind.
+        /// </summary>
+        [Serializable]
+        public class FloorChallenges
+        {
+            [SerializeField]
+            private DungeonFloorChallengePool m_challengePool = null;
+
+            public DungeonFloorChallengePool ChallengePool
+            {
+                get { return m_challengePool; }
             }
         }
 
@@ -45,7 +61,19 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         private RoomsList m_exitRoomsList = new RoomsList();
 
         [SerializeField]
+        private AssetReferenceSceneAsset[] m_arRandomLayoutScenes = new AssetReferenceSceneAsset[0];
+
+        [SerializeField]
+        private AssetReferenceSceneAsset[] m_arForcableLayoutScenes = new AssetReferenceSceneAsset[0];
+
+        [SerializeField]
         private AssetReferenceSceneAsset[] m_arFloorLightingScenes = new AssetReferenceSceneAsset[0];
+
+        [SerializeField]
+        private FloorChallenges m_combatChallenges = new FloorChallenges();
+
+        [SerializeField]
+        private FloorChallenges m_explorationChallenges = new FloorChallenges();
 
         /// <summary>
         /// The name shown to the players when they enter the floor.
@@ -80,9 +108,29 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             get { return m_exitRoomsList; }
         }
 
+        public AssetReferenceSceneAsset[] arRandomLayoutScenes
+        {
+            get { return m_arRandomLayoutScenes; }
+        }
+
+        public AssetReferenceSceneAsset[] arForcableLayoutScenes
+        {
+            get { return m_arForcableLayoutScenes; }
+        }
+
         public AssetReferenceSceneAsset[] arFloorLightingScenes
         {
             get { return m_arFloorLightingScenes; }
+        }
+
+        public FloorChallenges CombatChallenges
+        {
+            get { return m_combatChallenges; }
+        }
+
+        public FloorChallenges ExplorationChallenges
+        {
+            get { return m_explorationChallenges; }
         }
 
         internal static DungeonFloorData CreateFloor(string _strFloorName)

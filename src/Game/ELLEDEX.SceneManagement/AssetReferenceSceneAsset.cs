@@ -5,17 +5,23 @@ using UnityEngine.AddressableAssets;
 namespace ELLEDEX.SceneManagement
 {
     /// <summary>
-    /// An addressable reference to a scene; its asset is the scene's content, one root object.
+    /// An addressable reference to a scene; its asset is the scene's content, one root object. The scene's name is
+    /// kept with the reference, as the editor stores it.
     /// </summary>
     [Serializable]
     public class AssetReferenceSceneAsset : AssetReference
     {
         [SerializeField]
-        private string m_strSceneName = string.Empty;
+        private string m_strSceneName = "";
 
-        /// <summary>
-        /// The name of the scene, kept with the reference for the build (where the editor's asset is not at hand).
-        /// </summary>
+        public AssetReferenceSceneAsset()
+        {
+        }
+
+        public AssetReferenceSceneAsset(string _strGuid) : base(_strGuid)
+        {
+        }
+
         public string strSceneName
         {
             get { return m_strSceneName; }
