@@ -88,6 +88,7 @@ namespace Example
             BuildStory(_builder);
             BuildShop(_builder);
             BuildRunEnd(_builder);
+            BuildGenerationTest(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

@@ -190,6 +190,7 @@ namespace Example
             RegisterStoryCommands();
             RegisterShopCommands();
             RegisterRunEndCommands();
+            RegisterGenerationTestCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug and Application's log event (Unity is not available here): messages go to
+// Stand-in for UnityEngine.Debug and Application's log event and Quit (Unity is not available here): messages go to
 // standard output, as to Unity's player log, and to Application.logMessageReceived.
 using System;
 
@@ -37,6 +37,14 @@ namespace UnityEngine
         /// The folder for the player's files; the start sets it (Engine.SetPersistentDataPath).
         /// </summary>
         public static string persistentDataPath { get; internal set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-persistent-data");
+
+        /// <summary>
+        /// The player quits (Engine.Quit).
+        /// </summary>
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
 
         internal static void RaiseLogMessage(string _strMessage, string _strStackTrace, LogType _eType)
         {

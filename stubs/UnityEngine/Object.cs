@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity is not available here): names, Unity's "destroyed equals null",
-// Instantiate as a deep copy whose references inside the copy point into the copy, Destroy at the end of the frame.
+// Instantiate as a deep copy whose references inside the copy point into the copy, Destroy at the end of the frame,
+// FindObjectsOfType over the scene's active objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,6 +137,19 @@ namespace UnityEngine
         }
 
         #endregion
+
+        /// <summary>
+        /// The components of the type on the scene's active objects.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> liFound = new List<T>();
+            foreach (GameObject goRoot in Engine.GetRootGameObjects())
+            {
+                liFound.AddRange(goRoot.GetComponentsInChildren<T>());
+            }
+            return liFound.ToArray();
+        }
 
         #region Destroy
 

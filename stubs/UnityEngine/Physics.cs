@@ -110,6 +110,11 @@ namespace UnityEngine
     public static class Physics
     {
         /// <summary>
+        /// Whether the physics simulation runs (kept; nothing is simulated here).
+        /// </summary>
+        public static bool autoSimulation { get; set; } = true;
+
+        /// <summary>
         /// The nearest enabled collider on a layer of _layerMask that the ray meets within _fMaxDistance; triggers
         /// count unless _eQueryTriggerInteraction ignores them.
         /// </summary>

@@ -2,15 +2,20 @@
 // starts a run of three floors with the seed it is given (telling the seed to its listeners; the players start it
 // with the artifacts they keep), enters the floors it is handed (with the run's clock going) and lays out a few rooms
 // for each, the same rooms for the same seed, with the players in the first; it finishes or abandons the run (the
-// players' artifacts are lost), and is destroyed with the dungeon.
+// players' artifacts are lost), and is destroyed with the dungeon. A generation test generates the floors it is handed
+// with the current seed, one a frame, and writes what it lays out (rooms, their drops, the floor's boss) to the debug
+// cache.
 using System;
 using System.Collections.Generic;
+using ELLEDEX.DropFramework;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
+using ELLEDEX.InputUtils;
 using ELLEDEX.StatTrackingSystem;
 using LB_Utility.Singletons;
+using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
 using Rewired;
 using ELLEDEX.World;
@@ -28,7 +33,22 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         private static readonly string[] s_arFloorNames = { "Crypt", "Catacombs", "Sanctum" };
         private static readonly MapMarkerType[] s_arRoomContents = { MapMarkerType.Encounter, MapMarkerType.Challenge, MapMarkerType.Event, MapMarkerType.Shop };
 
+        private static readonly string[] s_arBosses = { "Lich", "Golem", "Wraith" };
+        private static readonly List<string> s_liBlockedBosses = new List<string>();
+
         public static bool s_bEnableBossRush = false;
+
+        /// <summary>
+        /// Set while a floor is being generated; the generation finishes on the next frame.
+        /// </summary>
+        public static bool s_bGeneratingDungeon = false;
+
+        /// <summary>
+        /// While a generation test runs, what the generator lays out goes to the debug cache (DebugWriter).
+        /// </summary>
+        public static bool s_bGenerationTestActive = false;
+
+        public static event Action s_dungeonGenerationFinished;
 
         /// <summary>
         /// Whether the current (or last) run was abandoned by the players.
@@ -56,6 +76,8 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
 
         private string m_strSeed = "";
         private GameObject m_goFloorRooms = null;
+        private bool m_bMadeForRun = false;
+        private bool m_bSuccessiveRun = false;
 
         /// <summary>
         /// The floors of the run, in their order.
@@ -89,6 +111,11 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         private void Update()
         {
             DungeonClock.Tick(Time.deltaTime);
+            if (s_bGeneratingDungeon && Instance == this)
+            {
+                s_bGeneratingDungeon = false;
+                s_dungeonGenerationFinished?.Invoke();
+            }
         }
 
         /// <summary>
@@ -98,7 +125,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         {
             if (Instance == null)
             {
-                new GameObject("Dungeon").AddComponent<DungeonGenerationManager>();
+                new GameObject("Dungeon").AddComponent<DungeonGenerationManager>().m_bMadeForRun = true;
             }
             Instance.m_strSeed = _strVisualSeed;
             Instance.arFloors = Array.ConvertAll(s_arFloorNames, DungeonFloorData.CreateFloor);
@@ -128,10 +155,41 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             UnityEventManager<DungeonEvent>.Instance.TriggerEvent(new DungeonFloorEnteredEvent(_floorData.strFloorName, _bShowFloorEnteredPopup));
         }
 
+        public void SetFloorData(DungeonFloorData _floorData)
+        {
+            FloorData = _floorData;
+        }
+
+        /// <summary>
+        /// A generation test enters the floor set by SetFloorData, generated from the current seed (RandomSeedManager).
+        /// </summary>
+        public void GenerationTestEnterDungeon()
+        {
+            m_strSeed = RandomSeedManager.Instance.strCurrentVisualSeed;
+            EnterFloor(FloorData, false);
+        }
+
+        /// <summary>
+        /// Whether another run follows the dungeon's destruction at once (the next floor of a generation test).
+        /// </summary>
+        public void SetSuccessiveRun(bool _bSuccessiveRun)
+        {
+            m_bSuccessiveRun = _bSuccessiveRun;
+        }
+
+        /// <summary>
+        /// The bosses met so far may be met again.
+        /// </summary>
+        public static void ClearBlockedBosses()
+        {
+            s_liBlockedBosses.Clear();
+        }
+
         /// <summary>
         /// Three to five rooms in a row north of the hub, winding east or west as the seed and the floor say; the
         /// first is empty, the last holds the floor's goal, each other one the next kind of content after the room
-        /// before it and maybe one more thing. The players stand in the first.
+        /// before it and maybe one more thing. The players stand in the first. In a generation test, the rooms with their
+        /// predetermined drops and the floor's boss, one not met yet, go to the debug cache.
         /// </summary>
         private void LayOutRooms(DungeonFloorData _floorData)
         {
@@ -170,7 +228,20 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
                 goSlot.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
                 goSlot.transform.SetParent(room.transform, false);
                 liFloorRooms.Add(room);
+                if (s_bGenerationTestActive)
+                {
+                    DebugWriter.AddDebugLine(room.name + " at " + v3Position + ": drop " + DropManager.Instance.iNextPredeterminedDrop(iStableHash(m_strSeed))
+                        + " Currency" + string.Concat(liContent.ConvertAll(_eContent => ", " + _eContent)));
+                }
                 v3Position += new Vector3(random.Next(-1, 2) * c_fRoomDistance, 0f, c_fRoomDistance);
+            }
+            if (s_bGenerationTestActive)
+            {
+                List<string> liBosses = new List<string>(s_arBosses);
+                liBosses.RemoveAll(s_liBlockedBosses.Contains);
+                string strBoss = liBosses.Count > 0 ? liBosses[random.Next(liBosses.Count)] : s_arBosses[random.Next(s_arBosses.Length)];
+                s_liBlockedBosses.Add(strBoss);
+                DebugWriter.AddDebugLine(_floorData.strFloorName + " boss: " + strBoss);
             }
             for (int i = 0; i < ReInput.players.playerCount; i++)
             {
@@ -222,12 +293,16 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         }
 
         /// <summary>
-        /// Unloads the dungeon; _onDestroyed is called when it is gone.
+        /// Unloads the dungeon: its rooms, and the manager made for the run (a scene's manager stays); the run's clock
+        /// stops unless a successive run follows. _onDestroyed is called when it is gone.
         /// </summary>
         public void DestroyDungeon(Action _onDestroyed)
         {
-            DungeonClock.Stop();
-            Destroy(gameObject);
+            if (!m_bSuccessiveRun)
+            {
+                DungeonClock.Stop();
+            }
+            Destroy(m_bMadeForRun ? gameObject : m_goFloorRooms);
             _onDestroyed?.Invoke();
         }
     }

@@ -26,6 +26,26 @@ namespace ELLEDEX.DungeonSystem
             get { return m_hsActiveModifiers.Count == Enum.GetValues(typeof(DungeonModifier)).Length; }
         }
 
+        public bool bAnyModifierActive
+        {
+            get { return m_hsActiveModifiers.Count > 0; }
+        }
+
+        public bool bChampionModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Champion); }
+        }
+
+        public bool bVarietyModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Variety); }
+        }
+
+        public bool bVolumeModifierActive
+        {
+            get { return m_hsActiveModifiers.Contains(DungeonModifier.Volume); }
+        }
+
         private void Awake()
         {
             CreateInstance();
@@ -41,6 +61,15 @@ namespace ELLEDEX.DungeonSystem
             {
                 m_hsActiveModifiers.Remove(_eModifier);
             }
+        }
+
+        /// <summary>
+        /// Turns the modifier on if it is off, else off; returns whether it is on now.
+        /// </summary>
+        public bool bToggleModifier(DungeonModifier _eModifier)
+        {
+            SetModifierEnabled(_eModifier, !m_hsActiveModifiers.Contains(_eModifier));
+            return m_hsActiveModifiers.Contains(_eModifier);
         }
     }
 }

@@ -181,6 +181,17 @@ namespace ELLEDEX.Entities.PossessionSystem
             AbilityUnlockedEvent?.Invoke(_ability, _bShowInfoPopup);
         }
 
+        /// <summary>
+        /// A developer tool sets which abilities are unlocked; returns those unlocked before.
+        /// </summary>
+        public static List<IAbilityGetter> DebugSetUnlockedAbilities(List<IAbilityGetter> _liAbilities)
+        {
+            List<IAbilityGetter> liUnlockedBefore = new List<IAbilityGetter>(s_liUnlockedAbilities);
+            s_liUnlockedAbilities.Clear();
+            s_liUnlockedAbilities.AddRange(_liAbilities);
+            return liUnlockedBefore;
+        }
+
         public static bool bIsAbilityUnlocked(ScriptableObjectDatabaseEntryReference<SpellAbility> _abilityRef)
         {
             return s_liUnlockedAbilities.Exists(_ability => _ability.strGuid == _abilityRef.strGuid);

@@ -61,5 +61,19 @@ namespace ELLEDEX.Entities
         {
             bAgentsEnabled = true;
         }
+
+        /// <summary>
+        /// Every entity of the world that is not a player's character goes (_destroyData tells why).
+        /// </summary>
+        public void DespawnAllActiveNonPlayerEntities(EntityDestroyData _destroyData)
+        {
+            foreach (Entity entity in FindObjectsOfType<Entity>())
+            {
+                if (!entity.bIsPlayerEntity)
+                {
+                    Destroy(entity.gameObject);
+                }
+            }
+        }
     }
 }

@@ -21,7 +21,9 @@ namespace ELLEDEX.GameState
             Paused,
             LeavingDungeon,
             ReturningToHub,
-            Edit
+            Edit,
+            animation,
+            gameplay
         }
 
         public delegate void GameStateChangedEvent(GameState _eGameState);

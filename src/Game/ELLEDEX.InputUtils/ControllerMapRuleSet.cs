@@ -25,6 +25,7 @@ namespace ELLEDEX.InputUtils
         Smartphone,
         GameplayRule_ButtonsOnly,
         OnlyMenu,
-        CreditsUi
+        CreditsUi,
+        MenuAccess
     }
 }

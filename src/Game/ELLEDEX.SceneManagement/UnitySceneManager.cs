@@ -47,6 +47,14 @@ namespace ELLEDEX.SceneManagement
         }
 
         /// <summary>
+        /// Whether a scene is being loaded or unloaded.
+        /// </summary>
+        public static bool bIsLoadingOrUnloading
+        {
+            get; private set;
+        }
+
+        /// <summary>
         /// Whether the core scene is loaded and its systems have run their ordered initialization.
         /// </summary>
         public static bool bCoreSceneLoadedAndInitialized()
@@ -65,10 +73,12 @@ namespace ELLEDEX.SceneManagement
         /// </summary>
         public static void LoadScene(AssetReferenceSceneAsset _sceneRef, SceneOperationFinishedEvent _onLoaded)
         {
+            bIsLoadingOrUnloading = true;
             GameObject goSceneContent = _sceneRef.LoadAssetAsync<GameObject>().WaitForCompletion();
             GameObject goScene = Instantiate(goSceneContent);
             goScene.name = goSceneContent.name;
             Instance.m_liLoadedScenes.Add(goScene);
+            bIsLoadingOrUnloading = false;
             _onLoaded?.Invoke();
         }
 
@@ -78,6 +88,7 @@ namespace ELLEDEX.SceneManagement
         /// </summary>
         public void ReturnToHub(SceneOperationFinishedEvent _onFinished)
         {
+            bIsLoadingOrUnloading = true;
             if (DungeonGenerationManager.Instance != null)
             {
                 DungeonGenerationManager.Instance.DestroyDungeon(null);
@@ -87,6 +98,7 @@ namespace ELLEDEX.SceneManagement
                 Destroy(goScene);
             }
             m_liLoadedScenes.Clear();
+            bIsLoadingOrUnloading = false;
             GameStateManager.SetGameState(GameStateManager.GameState.Hub);
             _onFinished?.Invoke();
             LoadingScreen.RequestFadeOut(TransitionType.Black);

@@ -186,10 +186,13 @@ namespace ELLEDEX.UI.Core
             StopButtonHoldSFX();
         }
 
-        public void AddPlayerMouseDependency(object _dependency)
+        /// <summary>
+        /// _dependency needs the players' mouse; the cursor shows unless _bShowCursor is false.
+        /// </summary>
+        public void AddPlayerMouseDependency(object _dependency, bool _bShowCursor = true)
         {
             m_hashPlayerMouseDependencies.Add(_dependency);
-            Cursor.visible = true;
+            Cursor.visible |= _bShowCursor;
         }
 
         public void RemovePlayerMouseDependency(object _dependency)

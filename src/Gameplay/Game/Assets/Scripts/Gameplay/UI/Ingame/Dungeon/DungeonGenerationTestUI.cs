@@ -30,7 +30,6 @@ using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.DungeonSystem;
 using ELLEDEX.LoadingScreenSystem;
 using ELLEDEX.GameState;
-using ELLEDEX.ProceduralGeneration.CaveGeneration.DataModifiers;
 using Application = UnityEngine.Application;
 using Debug = UnityEngine.Debug;
 using ELLEDEX.GameConstants;
@@ -664,7 +663,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 			{
 				try
 				{
-					System.Diagnostics.Process.Start(Src);
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Src) { UseShellExecute = true });
 				}
 				catch (Exception)
 				{

@@ -1,0 +1,22 @@
+// Stand-in for the Standalone File Browser package (SFB; the system's file dialogs are not available here): a dialog
+// answers at once with the path the start has chosen for it, as the person would pick it, or nothing when none is.
+namespace SFB
+{
+    public class StandaloneFileBrowser
+    {
+        /// <summary>
+        /// The file or folder the person picks in the dialogs; null cancels them.
+        /// </summary>
+        public static string s_strPickedPath = null;
+
+        public static string[] OpenFolderPanel(string _strTitle, string _strDirectory, bool _bMultiselect)
+        {
+            return s_strPickedPath == null ? new string[0] : new[] { s_strPickedPath };
+        }
+
+        public static string[] OpenFilePanel(string _strTitle, string _strDirectory, string _strExtension, bool _bMultiselect)
+        {
+            return OpenFolderPanel(_strTitle, _strDirectory, _bMultiselect);
+        }
+    }
+}
