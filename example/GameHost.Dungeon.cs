@@ -157,7 +157,11 @@ namespace Example
                 World(() =>
                 {
                     EventSystem.current.SetSelectedGameObject(inputField.gameObject);
-                    inputField.text = string.Join(" ", _ar.Skip(2));
+                    inputField.text = "";
+                    foreach (char cInput in string.Join(" ", _ar.Skip(2)))
+                    {
+                        inputField.Append(cInput);
+                    }
                     inputField.DeactivateInputField();
                 });
             };

@@ -90,6 +90,7 @@ namespace Example
             BuildRunEnd(_builder);
             BuildDevTools(_builder);
             BuildDungeon(_builder);
+            BuildGenerationTest(_builder);
             BuildSmartphoneHUD(_builder, ingameHUD);
             BuildSmartTooltipUI(_builder);
             BuildInfoPopups(_builder);

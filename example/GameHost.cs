@@ -192,6 +192,7 @@ namespace Example
             RegisterRunEndCommands();
             RegisterDevToolsCommands();
             RegisterDungeonCommands();
+            RegisterGenerationTestCommands();
             m_dictCommands["maxhealth"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetMaxHealth(fArg(_ar, 2)));
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for TextMesh Pro's input field (the package is not available here): its text, shown by its text component
-// and cut to its character limit; selected it sends onSelect and takes input, typing sends onValueChanged, and
-// ending the input (DeactivateInputField, as Enter does) sends onEndEdit. The start's `type` types into it.
+// and cut to its character limit; selected it sends onSelect and takes input, where a character its content type does
+// not allow is refused; typing sends onValueChanged, and ending the input (DeactivateInputField, as Enter does) sends
+// onEndEdit. The start's `type` types into it.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,6 +12,12 @@ namespace TMPro
 {
     public class TMP_InputField : Selectable, ISelectHandler
     {
+        public enum ContentType
+        {
+            Standard,
+            IntegerNumber
+        }
+
         [Serializable]
         public class SelectionEvent : UnityEvent<string>
         {
@@ -29,12 +36,18 @@ namespace TMPro
         [SerializeField] private TMP_Text m_TextComponent;
         [SerializeField] private string m_Text = "";
         [SerializeField] private int m_CharacterLimit;
+        [SerializeField] private ContentType m_ContentType = ContentType.Standard;
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         private bool m_bAllowInput;
 
         public SelectionEvent onSelect = new SelectionEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
+
+        public SubmitEvent onEndEdit
+        {
+            get { return m_OnEndEdit; }
+        }
 
         /// <summary>
         /// The most characters the text takes; 0 for no limit.
@@ -70,6 +83,18 @@ namespace TMPro
             m_bAllowInput = true;
         }
 
+        /// <summary>
+        /// A character typed while the field is selected: an integer takes digits and a leading minus only.
+        /// </summary>
+        public void Append(char _cInput)
+        {
+            if (m_ContentType == ContentType.IntegerNumber && !char.IsDigit(_cInput) && !(_cInput == '-' && m_Text.Length == 0))
+            {
+                return;
+            }
+            text = m_Text + _cInput;
+        }
+
         public void DeactivateInputField()
         {
             if (!m_bAllowInput)
@@ -77,7 +102,7 @@ namespace TMPro
                 return;
             }
             m_bAllowInput = false;
-            onEndEdit.Invoke(m_Text);
+            m_OnEndEdit.Invoke(m_Text);
         }
     }
 }

@@ -37,6 +37,11 @@ namespace ELLEDEX.DungeonSystem
             get { return m_hsActiveModifiers.Count == Enum.GetValues(typeof(DungeonModifier)).Length; }
         }
 
+        public bool bAnyModifierActive
+        {
+            get { return m_hsActiveModifiers.Count > 0; }
+        }
+
         public bool bVarietyModifierActive
         {
             get { return m_hsActiveModifiers.Contains(DungeonModifier.Variety); }
@@ -95,6 +100,15 @@ namespace ELLEDEX.DungeonSystem
                     m_hsActiveModifiers.Add(eModifier);
                 }
             }
+        }
+
+        /// <summary>
+        /// Turns the modifier on if it is off, else off; returns whether it is on now.
+        /// </summary>
+        public bool bToggleModifier(DungeonModifier _eModifier)
+        {
+            SetModifierEnabled(_eModifier, !m_hsActiveModifiers.Contains(_eModifier));
+            return m_hsActiveModifiers.Contains(_eModifier);
         }
     }
 }

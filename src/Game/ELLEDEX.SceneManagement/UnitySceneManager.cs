@@ -49,6 +49,14 @@ namespace ELLEDEX.SceneManagement
         }
 
         /// <summary>
+        /// Whether a scene is being loaded or unloaded.
+        /// </summary>
+        public static bool bIsLoadingOrUnloading
+        {
+            get; private set;
+        }
+
+        /// <summary>
         /// Whether the core scene is loaded and its systems have run their ordered initialization.
         /// </summary>
         public static bool bCoreSceneLoadedAndInitialized()
@@ -67,10 +75,12 @@ namespace ELLEDEX.SceneManagement
         /// </summary>
         public static void LoadScene(AssetReferenceSceneAsset _sceneRef, SceneOperationFinishedEvent _onLoaded)
         {
+            bIsLoadingOrUnloading = true;
             GameObject goSceneContent = _sceneRef.LoadAssetAsync<GameObject>().WaitForCompletion();
             GameObject goScene = Instantiate(goSceneContent);
             goScene.name = goSceneContent.name;
             Instance.m_liLoadedScenes.Add(goScene);
+            bIsLoadingOrUnloading = false;
             _onLoaded?.Invoke();
         }
 
@@ -80,11 +90,13 @@ namespace ELLEDEX.SceneManagement
         /// </summary>
         public void ReturnToHub(SceneOperationFinishedEvent _onFinished)
         {
+            bIsLoadingOrUnloading = true;
             if (DungeonGenerationManager.Instance != null)
             {
                 DungeonGenerationManager.Instance.DestroyDungeon(null);
             }
             UnloadLoadedScenes();
+            bIsLoadingOrUnloading = false;
             GameStateManager.SetGameState(GameStateManager.GameState.Hub);
             _onFinished?.Invoke();
             LoadingScreen.RequestFadeOut(TransitionType.Black);
