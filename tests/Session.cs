@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
+using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.GameState;
 using ELLEDEX.SaveLoad;
 using ELLEDEX.UI.Ingame;
@@ -50,6 +51,9 @@ namespace Tests
             ScrollingTextUI.s_bShowKeywordMessages = false;
             ScrollingTextUI.s_bShowConditionMessages = false;
             PlayerResourceUI.s_bRunEndingScreenActive = false;
+            RandomSeedManager.s_bForcingSeed = false;
+            DungeonGenerationManager.s_bOnlyLoadBlockoutEnvironment = DungeonGenerationManager.s_bDontLoadEncounterScene = false;
+            DungeonGenerationManager.s_bDontLoadRoomProps = DungeonGenerationManager.s_bDontSpawnEnemies = DungeonGenerationManager.s_bEnableBossRush = false;
             GameStateManager.s_bCheatsEnabled = false;
             IngameHUD.SetDebugVisualState(true);
             DialogueUI.s_bAutoSkipDialogues = false;
