@@ -17,8 +17,8 @@ namespace Example
 {
     /// <summary>
     /// The awards app's parts and the game's awards as its assets hold them: categories with their sub-categories and
-    /// awards, each unlocked by a stat of the game, some with a customization piece as reward; and the command that
-    /// counts a stat of the run.
+    /// awards, each unlocked by a stat of the game, some with a customization piece as reward (the stat command of the
+    /// pursuits counts a stat of the run).
     /// </summary>
     public sealed partial class GameHost
     {
