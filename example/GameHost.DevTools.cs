@@ -27,6 +27,12 @@ namespace Example
         private static readonly string[] s_arBenchmarkFloors = { "Crypt", "Catacombs", "Sanctum" };
 
         /// <summary>
+        /// The game's floors with their rooms and lighting, which the developer tools pick from (the dungeon selection
+        /// adds the floors' layouts and challenges).
+        /// </summary>
+        private DungeonFloorDataCollection m_floorDataCollection;
+
+        /// <summary>
         /// The rooms of each floor by the list that holds them (entry, A, B, C, exit), with the encounters they hold.
         /// </summary>
         private static readonly (string, string, string[])[] s_arBenchmarkRooms =
@@ -52,13 +58,14 @@ namespace Example
             AddButton(_builder, benchmarkRoomUI.transform, "CloseButton", "Close", benchmarkRoomUI.HideCanvas);
             Transform tPrefabs = Find("[Prefabs]").transform;
             List<DungeonFloorData> liFloors = new List<DungeonFloorData>();
+            AssetReferenceSceneAsset[] arLightingScenes = Array.ConvertAll(Enum.GetNames(typeof(DaytimeManager.Daytime)), _strDaytime => SceneRef("Lighting_" + _strDaytime, _builder.Create("Lighting_" + _strDaytime, tPrefabs)));
             for (int iFloor = 0; iFloor < s_arBenchmarkFloors.Length; iFloor++)
             {
                 string strFloor = s_arBenchmarkFloors[iFloor];
                 DungeonFloorData floorData = ScriptableObject.CreateInstance<DungeonFloorData>();
                 floorData.name = strFloor;
                 SceneBuilder.Set(floorData, "m_strFloorName", strFloor);
-                SceneBuilder.Set(floorData, "m_arFloorLightingScenes", Array.ConvertAll(Enum.GetNames(typeof(DaytimeManager.Daytime)), _strDaytime => SceneRef(strFloor + "_" + _strDaytime, null)));
+                SceneBuilder.Set(floorData, "m_arFloorLightingScenes", arLightingScenes);
                 for (int iRoom = 0; iRoom < s_arBenchmarkRooms.Length; iRoom++)
                 {
                     (string strList, string strRoom, string[] arEncounters) = s_arBenchmarkRooms[iRoom];
@@ -79,9 +86,9 @@ namespace Example
                 }
                 liFloors.Add(floorData);
             }
-            DungeonFloorDataCollection floorDataCollection = ScriptableObject.CreateInstance<DungeonFloorDataCollection>();
-            SceneBuilder.Set(floorDataCollection, "m_liDungeonFloorData", liFloors);
-            SceneBuilder.Set(SceneBuilder.Get(benchmarkRoomUI, "m_floorDataCollectionReference"), "m_Asset", floorDataCollection);
+            m_floorDataCollection = ScriptableObject.CreateInstance<DungeonFloorDataCollection>();
+            SceneBuilder.Set(m_floorDataCollection, "m_liDungeonFloorData", liFloors);
+            SceneBuilder.Set(SceneBuilder.Get(benchmarkRoomUI, "m_floorDataCollectionReference"), "m_Asset", m_floorDataCollection);
 
             // The settings that the pause menu opens, with the developer settings' tab and page of toggles.
             PauseUI pauseUI = Find("PauseUI").GetComponent<PauseUI>();
@@ -105,7 +112,7 @@ namespace Example
         /// </summary>
         private static AssetReferenceSceneAsset SceneRef(string _strScene, GameObject _goContent)
         {
-            AssetReferenceSceneAsset sceneRef = new AssetReferenceSceneAsset();
+            AssetReferenceSceneAsset sceneRef = new AssetReferenceSceneAsset(_strScene);
             SceneBuilder.Set(sceneRef, "m_strSceneName", _strScene);
             SceneBuilder.Set(sceneRef, "m_Asset", _goContent);
             return sceneRef;

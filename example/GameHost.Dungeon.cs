@@ -74,26 +74,20 @@ namespace Example
             selectionUI.gameObject.AddComponent<GraphicRaycaster>();
             foreach (TMP_Dropdown dropdown in selectionUI.GetComponentsInChildren<TMP_Dropdown>(true))
             {
-                dropdown.captionText = _builder.Create<TextMeshProUGUI>("Label", dropdown.transform);
+                SceneBuilder.Set(dropdown, "m_CaptionText", _builder.Create<TextMeshProUGUI>("Label", dropdown.transform));
             }
             TMP_InputField seedInput = (TMP_InputField)SceneBuilder.Get(selectionUI, "m_seedInput");
             SceneBuilder.Set(seedInput, "m_TextComponent", _builder.Create<TextMeshProUGUI>("Text", seedInput.transform));
             SceneBuilder.Set(seedInput, "m_CharacterLimit", 8);
-            DungeonFloorDataCollection floorDataCollection = ScriptableObject.CreateInstance<DungeonFloorDataCollection>();
-            AssetReferenceSceneAsset[] arLightingScenes = Scenes(_builder, new[] { "Lighting_Day", "Lighting_Night" });
             foreach ((string strFloor, string[] arRandomLayouts, string[] arForcableLayouts, string[] arCombat, string[] arExploration) in s_arFloors)
             {
-                DungeonFloorData floorData = ScriptableObject.CreateInstance<DungeonFloorData>();
-                floorData.name = strFloor;
-                SceneBuilder.Set(floorData, "m_strFloorName", strFloor);
+                DungeonFloorData floorData = m_floorDataCollection.liDungeonFloorData.Find(_floorData => _floorData.strFloorName == strFloor);
                 SceneBuilder.Set(floorData, "m_arRandomLayoutScenes", Scenes(_builder, arRandomLayouts));
                 SceneBuilder.Set(floorData, "m_arForcableLayoutScenes", Scenes(_builder, arForcableLayouts));
-                SceneBuilder.Set(floorData, "m_arFloorLightingScenes", arLightingScenes);
                 SceneBuilder.Set(floorData.CombatChallenges, "m_challengePool", ChallengePool(arCombat));
                 SceneBuilder.Set(floorData.ExplorationChallenges, "m_challengePool", ChallengePool(arExploration));
-                floorDataCollection.liDungeonFloorData.Add(floorData);
             }
-            SceneBuilder.Set(SceneBuilder.Get(selectionUI, "m_floorDataCollectionReference"), "m_Asset", floorDataCollection);
+            SceneBuilder.Set(SceneBuilder.Get(selectionUI, "m_floorDataCollectionReference"), "m_Asset", m_floorDataCollection);
             AddButton(_builder, selectionUI.transform, "LoadButton", "Load", selectionUI.LoadDungeonCoreScene);
             AddButton(_builder, selectionUI.transform, "CloseButton", "Close", selectionUI.HideCanvas);
         }
@@ -103,13 +97,7 @@ namespace Example
         /// </summary>
         private static AssetReferenceSceneAsset[] Scenes(SceneBuilder _builder, string[] _arScenes)
         {
-            return Array.ConvertAll(_arScenes, _strScene =>
-            {
-                AssetReferenceSceneAsset sceneRef = new AssetReferenceSceneAsset(_strScene);
-                SceneBuilder.Set(sceneRef, "m_strSceneName", _strScene);
-                SceneBuilder.Set(sceneRef, "m_Asset", _builder.Create(_strScene, Find("[Prefabs]").transform));
-                return sceneRef;
-            });
+            return Array.ConvertAll(_arScenes, _strScene => SceneRef(_strScene, _builder.Create(_strScene, Find("[Prefabs]").transform)));
         }
 
         private DungeonFloorChallengePool ChallengePool(string[] _arTasks)

@@ -27,7 +27,6 @@ namespace Example
     /// </summary>
     public sealed partial class GameHost
     {
-        private static readonly string[] s_arTestFloors = { "Crypt", "Catacombs", "Sanctum" };
         private static readonly string[] s_arTestSpells = { "Fireball", "Magic Missile", "Telekinesis" };
 
         private AssetReferenceSceneAsset m_generationTestSceneRef = null;
@@ -44,15 +43,7 @@ namespace Example
             m_generationTestSceneRef = new AssetReferenceSceneAsset();
             SceneBuilder.Set(m_generationTestSceneRef, "m_Asset", goScene);
 
-            DungeonFloorDataCollection floorCollection = ScriptableObject.CreateInstance<DungeonFloorDataCollection>();
-            SceneBuilder.Set(floorCollection, "m_liDungeonFloorData", s_arTestFloors.Select(_strFloor =>
-            {
-                DungeonFloorData floorData = ScriptableObject.CreateInstance<DungeonFloorData>();
-                floorData.name = "DungeonFloorData_" + _strFloor;
-                SceneBuilder.Set(floorData, "m_strFloorName", _strFloor);
-                return floorData;
-            }).ToList());
-            SceneBuilder.Set(SceneBuilder.Get(testUI, "m_floorDataCollectionReference"), "m_Asset", floorCollection);
+            SceneBuilder.Set(SceneBuilder.Get(testUI, "m_floorDataCollectionReference"), "m_Asset", m_floorDataCollection);
             SceneBuilder.Set(SceneBuilder.Get(testUI, "m_playerSpellContainer"), "m_liAbilities", s_arTestSpells.Select(Item<SpellAbility>).ToList());
             foreach ((string strField, string strName) in new[] { ("m_spellTransformAnchor", "Spells"), ("m_floorSelectionAnchor", "Floors"), ("m_selectedFloorAnchors", "SelectedFloors") })
             {

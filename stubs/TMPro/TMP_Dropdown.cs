@@ -28,12 +28,6 @@ namespace TMPro
 
         public DropdownEvent onValueChanged = new DropdownEvent();
 
-        public TMP_Text captionText
-        {
-            get { return m_CaptionText; }
-            set { m_CaptionText = value; RefreshShownValue(); }
-        }
-
         public List<OptionData> options
         {
             get { return m_Options; }
@@ -66,7 +60,7 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        public void RefreshShownValue()
+        private void RefreshShownValue()
         {
             if (m_CaptionText != null)
             {

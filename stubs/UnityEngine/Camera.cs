@@ -27,15 +27,6 @@ namespace UnityEngine
             get { return Screen.width / (float)Screen.height; }
         }
 
-        /// <summary>
-        /// The vertical field of view in degrees.
-        /// </summary>
-        public float fieldOfView
-        {
-            get { return m_fieldOfView; }
-            set { m_fieldOfView = value; }
-        }
-
         public static Camera main
         {
             get

@@ -30,6 +30,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         /// </summary>
         public const int c_iRoomSlotLayer = 8;
         private const float c_fRoomDistance = 12f;
+        private static readonly Vector3 s_v3FirstRoomPosition = new Vector3(0f, 0f, 100f);
         private static readonly string[] s_arFloorNames = { "Crypt", "Catacombs", "Sanctum" };
         private static readonly MapMarkerType[] s_arRoomContents = { MapMarkerType.Encounter, MapMarkerType.Challenge, MapMarkerType.Event, MapMarkerType.Shop };
 
@@ -97,14 +98,6 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
         {
             get; private set;
         }
-
-        /// <summary>
-        /// The rooms of the floor the players are on, the first where they came in.
-        /// </summary>
-        public List<WorldRoom> liFloorRooms
-        {
-            get;
-        } = new List<WorldRoom>();
 
         /// <summary>
         /// The floor the players are on.
@@ -224,13 +217,12 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
             {
                 Destroy(m_goFloorRooms);
             }
-            liFloorRooms.Clear();
             m_goFloorRooms = new GameObject(_floorData.strFloorName);
             m_goFloorRooms.transform.SetParent(transform, false);
             System.Random random = new System.Random(iStableHash(m_strSeed + "/" + _floorData.strFloorName));
             int iRooms = random.Next(3, 6);
             int iFirstContent = random.Next(s_arRoomContents.Length);
-            Vector3 v3Position = new Vector3(0f, 0f, 100f);
+            Vector3 v3Position = s_v3FirstRoomPosition;
             for (int i = 0; i < iRooms; i++)
             {
                 List<MapMarkerType> liContent = new List<MapMarkerType>();
@@ -254,7 +246,6 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
                 goSlot.layer = c_iRoomSlotLayer;
                 goSlot.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
                 goSlot.transform.SetParent(room.transform, false);
-                liFloorRooms.Add(room);
                 if (s_bGenerationTestActive)
                 {
                     DebugWriter.AddDebugLine(room.name + " at " + v3Position + ": drop " + DropManager.Instance.iNextPredeterminedDrop(iStableHash(m_strSeed))
@@ -275,7 +266,7 @@ namespace ELLEDEX.DungeonSystem.DungeonGeneration
                 Entity entity = EntityPossessionManager.Instance.GetPlayerController(i)?.CurrentPossessedEntity;
                 if (entity != null)
                 {
-                    entity.transform.position = liFloorRooms[0].transform.position;
+                    entity.transform.position = s_v3FirstRoomPosition;
                 }
             }
         }
