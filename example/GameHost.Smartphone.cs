@@ -107,6 +107,8 @@ namespace Example
             SpellPresetEditor spellPresetEditor = tApps.GetComponentInChildren<SpellPresetEditor>(true);
             SceneBuilder.Set(SceneBuilder.Get(spellPresetEditor, "m_consumableSlot"), "m_eSlotType", PresetEditorSlotType.Consumable);
             SceneBuilder.Set(SceneBuilder.Get(spellPresetEditor, "m_firstExtraSpellSlot"), "m_eSlotType", PresetEditorSlotType.ExtraSpell);
+            SceneBuilder.Set(SceneBuilder.Get(spellPresetEditor, "m_reclaimSpell"), "m_strGuid", Item<SpellAbility>("Reclaim").strGuid);
+            SceneBuilder.Set(SceneBuilder.Get(spellPresetEditor, "m_partnerSpell"), "m_strGuid", Item<SpellAbility>("Partner").strGuid);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_pickUpSpellInputSO"), "Pick up", RewiredConsts.Actions.UISubmit);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_dropArtifactsInputSO"), "Hold to drop artifacts", RewiredConsts.Actions.DropArtifacts);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_switchArtifactPageInputSO"), "More artifacts", RewiredConsts.Actions.SwitchArtifactPage);

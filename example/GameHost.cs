@@ -248,6 +248,10 @@ namespace Example
         private static bool bReachedByPointer(GameObject _go)
         {
             bool bRaycaster = false;
+            if (!_go.activeInHierarchy)
+            {
+                return false;
+            }
             for (Transform t = _go.transform; t != null; t = t.parent)
             {
                 Canvas canvas = t.GetComponent<Canvas>();

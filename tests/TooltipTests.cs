@@ -56,7 +56,10 @@ namespace Tests
         public void TheInfoButtonAndTheImprintedArtifactShowTheirTooltips()
         {
             using Session session = new Session();
-            session.Run("imprint Ember", "press ToggleSmartphone", "press AppShortcut1", "hover SmartphoneApps/SpellsApp/InfoButton/Selectable");
+            session.Run("imprint Ember", "press ToggleSmartphone", "press AppShortcut1");
+            Assert.Contains("error: the pointer cannot reach Selectable", session.Run("hover SmartphoneApps/SpellsApp/ArtifactImprintInspector/Selectable"));
+
+            session.Run("press ToggleSmartphone", "spell Reclaim", "press ToggleSmartphone", "press ToggleSmartphone", "press AppShortcut1", "hover SmartphoneApps/SpellsApp/InfoButton/Selectable");
             Assert.Contains("text \"Spells\"", session.Shown("SmartTooltipUI/InfoButtonTooltip/Title"));
 
             session.Run("hover SmartphoneApps/SpellsApp/ArtifactImprintInspector/Selectable");
