@@ -32,12 +32,14 @@ namespace Example
         };
 
         /// <summary>
-        /// The lost schoolmates of the milestone databases 0 and 1; each also holds the milestone Chapter3.
+        /// The lost schoolmates of the milestone databases 0 to 3 (2 and 3 hold none); each also holds the milestone Chapter3.
         /// </summary>
         private static readonly string[][] s_arSchoolmateDatabases =
         {
             new[] { "Mira", "Tobin", "Ilse" },
             new[] { "Oskar", "Wren" },
+            new string[0],
+            new string[0],
         };
 
         private void BuildUnlocks(SceneBuilder _builder)

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.Hub;
@@ -327,7 +329,7 @@ namespace Example
                 m_builder.Add(goEntity, typeof(EntityAbilityResource));
                 m_builder.Add(goEntity, typeof(EntityAbilityHandler));
                 m_builder.Add(goEntity, typeof(EntityEffectGroupHandler));
-                m_builder.Add(goEntity, typeof(EntityInteractionComponent));
+                SceneBuilder.Set(m_builder.Add(goEntity, typeof(EntityInteractionComponent)), "m_firstInteractionMilestoneSO", Item<ProgressionMilestoneBase_SO>("FirstInteractionMilestone"));
                 SceneBuilder.Set(entityHealth, "m_fMaxHealth", _fMaxHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartHealth", _fHealth);
                 SceneBuilder.Set(entityHealth, "m_fStartShieldHealth", _fShield);
@@ -430,24 +432,25 @@ namespace Example
         }
 
         /// <summary>
-        /// The object at a path of names from a root of the scene, e.g. IngameHUD/PlayerHealth.
+        /// The object at a path of names from a root of the scene, e.g. IngameHUD/PlayerHealth; a name NAME[N] that no
+        /// object has is the Nth (from 0) of the objects named NAME there.
         /// </summary>
         public static GameObject Find(string _strPath)
         {
-            string[] arNames = _strPath.Split('/');
-            foreach (GameObject goRoot in Engine.GetRootGameObjects())
+            IEnumerable<Transform> siblings = Array.ConvertAll(Engine.GetRootGameObjects(), _go => _go.transform);
+            Transform found = null;
+            foreach (string strName in _strPath.Split('/'))
             {
-                if (goRoot.name != arNames[0])
+                Match match = Regex.Match(strName, @"^(.+)\[(\d+)\]$");
+                found = siblings.FirstOrDefault(_t => _t.name == strName)
+                    ?? (match.Success ? siblings.Where(_t => _t.name == match.Groups[1].Value).ElementAtOrDefault(int.Parse(match.Groups[2].Value)) : null);
+                if (found == null)
                 {
-                    continue;
+                    throw new CommandException("nothing at " + _strPath);
                 }
-                Transform found = arNames.Length == 1 ? goRoot.transform : goRoot.transform.Find(string.Join("/", arNames, 1, arNames.Length - 1));
-                if (found != null)
-                {
-                    return found.gameObject;
-                }
+                siblings = found.Cast<Transform>();
             }
-            throw new CommandException("nothing at " + _strPath);
+            return found.gameObject;
         }
 
         #endregion

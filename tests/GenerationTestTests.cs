@@ -99,14 +99,14 @@ namespace Tests
         [Fact]
         public void TheChosenFolderIsKeptAndTheManualDiffShowsThePickedFiles()
         {
-            string strSaveFolder;
+            string strSaveFolder, strCache;
             using (Session session = new Session())
             {
                 strSaveFolder = session.strSaveFolder;
                 Prepare(session, 1);
                 session.Run("click " + c_strUI + "/SetFileLocation", "click " + c_strUI + "/BtnStartTestProcess", "frames 1",
                     "pick DungeonGenerationData_0.txt", "click " + c_strUI + "/SelectDiffFileOne");
-                string strCache = Assert.Single(arCaches(Path.Combine(strSaveFolder, "GenerationCaches")));
+                strCache = Assert.Single(arCaches(Path.Combine(strSaveFolder, "GenerationCaches")));
                 Assert.Contains("text \"" + strCache + "\"", session.Shown(c_strUI + "/ManualDiffFileOne"));
             }
             using (Session session = new Session(strSaveFolder))
@@ -114,6 +114,11 @@ namespace Tests
                 Prepare(session, 1, "Q7");
                 session.Run("click " + c_strUI + "/BtnStartTestProcess", "frames 1");
                 Assert.Equal(2, arCaches(Path.Combine(strSaveFolder, "GenerationCaches")).Length);
+
+                // The folder dialog answers the folder of the file picked last.
+                string strPicked = arCaches(Path.Combine(strSaveFolder, "GenerationCaches")).Single(_str => _str != strCache);
+                session.Run("pick DungeonGenerationData_0.txt", "click " + c_strUI + "/SetFileLocation", "click " + c_strUI + "/BtnStartTestProcess", "frames 1");
+                Assert.Equal(2, arCaches(Path.GetDirectoryName(strPicked)).Length);
             }
         }
     }

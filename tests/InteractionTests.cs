@@ -94,7 +94,7 @@ namespace Tests
             Assert.Contains("text \"Hold to interact\"", session.Shown(c_strUI + "TutorialInputHint/Text"));
             Assert.Contains("OpenPhoneHint", ProgressionSaveData.s_hashCompletedTutorialInputHints);
 
-            session.Run("milestone FirstInteractionMilestone", "frames 2");
+            session.Run("interactable Lever 1 0 0 0 0 Pull the lever", "hold Interact 1.2", "frames 2");
             Assert.Null(session.Shown(c_strUI + "TutorialInputHint"));
         }
     }

@@ -97,10 +97,10 @@ namespace Tests
         public void TheSchoolmatesOfEachDatabaseAreRescuedOneOrAllAndRemovedAll()
         {
             using Session session = new Session();
-            session.Run("schoolmates");
-            Assert.True(LostSchoolmateUnlockUI.Instance.bTryRescueLostSchoolmate(1));
+            session.Run("schoolmates", "click LostSchoolmateUnlockUI/LostSchoolmateSelectable(Clone)[1]/BtnRescueLostSchoolmate");
             Assert.False(LostSchoolmateUnlockUI.Instance.bTryRescueLostSchoolmate(1));
             AssertSchoolmate(session, "Tobin", true);
+            AssertSchoolmate(session, "Mira", false);
 
             // the next database holds two schoolmates (and a milestone, which is none): all of them rescued
             session.Run("click LostSchoolmateUnlockUI/NextDatabaseButton");
@@ -113,6 +113,12 @@ namespace Tests
             AssertSchoolmate(session, "Ilse", false);
             session.Run("click LostSchoolmateUnlockUI/NextDatabaseButton");
             AssertSchoolmate(session, "Wren", false);
+
+            // databases 2 and 3 hold no schoolmates; after 3 comes 0 again
+            session.Run("click LostSchoolmateUnlockUI/NextDatabaseButton", "click LostSchoolmateUnlockUI/NextDatabaseButton");
+            Assert.Equal(0, session.iCount("LostSchoolmateUnlockUI", "Schoolmate \\[text"));
+            session.Run("click LostSchoolmateUnlockUI/NextDatabaseButton");
+            AssertSchoolmate(session, "Tobin", true);
         }
     }
 }

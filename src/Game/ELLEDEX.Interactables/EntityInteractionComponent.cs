@@ -1,6 +1,7 @@
 using System;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
+using ELLEDEX.PlayerProgression;
 using LB_Utility.Unity.EventManager;
 using Rewired;
 using UnityEngine;
@@ -21,6 +22,8 @@ namespace ELLEDEX.Interactables
         [ActionIdProperty(typeof(RewiredConsts.Actions))]
         [SerializeField]
         private int m_iInteractAction = RewiredConsts.Actions.Interact;
+        [SerializeField, Tooltip("Unlocked by the first interaction (the tutorial's interaction hint waits for it).")]
+        private ProgressionMilestoneBase_SO m_firstInteractionMilestoneSO = null;
 
         private Interactable m_activeInteractable = null;
         private bool m_bInteractionEnabled = false;
@@ -68,6 +71,7 @@ namespace ELLEDEX.Interactables
             if (m_fHoldTime >= m_activeInteractable.fHoldDuration)
             {
                 m_activeInteractable.Interact(Entity);
+                ProgressionSaveData.bUnlockProgressionMilestone(m_firstInteractionMilestoneSO);
                 SetHoldTime(0f);
             }
         }
