@@ -25,6 +25,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AHealAtFullHealthShowsNoMessage()
+        {
+            using Session session = new Session();
+            session.Run("spawn Goblin 100 100", "heal Goblin 20");
+            Assert.Equal(1, session.iCount("IngameHUD/Combat", "."));
+        }
+
+        [Fact]
         public void BlockedEffectsKeywordsAndDamageNumbersFollowThePauseMenusOptions()
         {
             using Session session = new Session();

@@ -113,6 +113,10 @@ namespace ELLEDEX.Entities.SubComponents
         {
             float fHealthBefore = DataSheetInstance.fHealth;
             SetHealth(DataSheetInstance.fHealth + _fAmount);
+            if (DataSheetInstance.fHealth == fHealthBefore)
+            {
+                return;
+            }
             UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityHitpointModifiedEvent
             {
                 m_entitySender = Entity,
