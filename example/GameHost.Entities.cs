@@ -21,7 +21,7 @@ namespace Example
     /// <summary>
     /// The UI over the entities (health bars and the boss bar, cast bars, keywords, the players' offscreen indicators)
     /// as the scene holds it, and the commands of the world that reach it: placing entities, bosses and their aggro,
-    /// effects, the players' characters.
+    /// effects, the players' characters and their companions.
     /// </summary>
     public sealed partial class GameHost
     {
@@ -99,6 +99,7 @@ namespace Example
                     bConstant ? EntityEffectDataEnums.DurationType.Constant : EntityEffectDataEnums.DurationType.Duration, bConstant ? 0f : fArg(_ar, 3), false));
             });
             m_dictCommands["immune"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityEffectGroupHandler>().AddImmunity(Item<Keyword>(strArg(_ar, 2))));
+            m_dictCommands["companion"] = _ar => World(() => Player(_ar, 2).SetEntityCompanion(FindEntity(strArg(_ar, 1))));
             m_dictCommands["damagemultiplier"] = _ar => World(() => FindEntity(strArg(_ar, 1)).SubComponent<EntityHealth>().SetDamageMultiplier(fArg(_ar, 2)));
             m_dictCommands["hero"] = _ar => World(() =>
             {

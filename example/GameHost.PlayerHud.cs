@@ -1,3 +1,4 @@
+using ELLEDEX.Entities;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.Entities.SubComponents;
 using ELLEDEX.EntityAbilities.Spells;
@@ -14,7 +15,8 @@ namespace Example
 {
     /// <summary>
     /// The players' HUDs (spells, artifacts, mana), the resources on the HUD and the camera in the scene, and the
-    /// commands of the world that reach them: the wand, casting, mana, extra spells and resources.
+    /// commands of the world that reach them: the wand, casting, mana, an override possession, extra spells, the
+    /// consumable's usable state and resources.
     /// </summary>
     public sealed partial class GameHost
     {
@@ -104,6 +106,24 @@ namespace Example
                 {
                     m_writer.WriteLine("not cast: no spell in " + eSlot + ", or it cannot be cast now");
                 }
+            });
+            m_dictCommands["override"] = _ar => World(() =>
+            {
+                Entity entity = strArg(_ar, 1) == "off" ? null : FindEntity(_ar[1]);
+                if (entity != null && entity.iPlayerId >= 0)
+                {
+                    throw new CommandException(_ar[1] + " is already controlled by player " + (entity.iPlayerId + 1));
+                }
+                Player(_ar, 2).OverridePossessEntity(entity);
+            });
+            m_dictCommands["consumableusable"] = _ar => World(() =>
+            {
+                PlayerEntityController player = Player(_ar, 2);
+                if (player.PlayerSpellData.m_consumableData.m_consumableInstance == null)
+                {
+                    throw new CommandException("player " + (iPlayerArg(_ar, 2) + 1) + " holds no consumable");
+                }
+                player.SetHeldConsumableUsable(bOnOff(_ar, 1));
             });
             m_dictCommands["mana"] = _ar => World(() => Mana(_ar).RestoreMana(iArg(_ar, 2)));
             m_dictCommands["maxmana"] = _ar => World(() => Mana(_ar).SetMaxMana(iArg(_ar, 2)));

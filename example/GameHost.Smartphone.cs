@@ -116,6 +116,7 @@ namespace Example
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_ignoreExtraSpellInputSO"), "Ignore", RewiredConsts.Actions.IgnoreExtraSpell);
             InputHint(SceneBuilder.Get(spellPresetEditor, "m_unignoreExtraSpellInputSO"), "Use again", RewiredConsts.Actions.UnignoreExtraSpell);
             InputHint(SceneBuilder.Get(SceneBuilder.Get(spellPresetEditor, "m_artifactImprintInspector"), "m_clearImprintInputSO"), "Hold to clear", RewiredConsts.Actions.ClearImprint);
+            InputHint(SceneBuilder.Get(SceneBuilder.Get(spellPresetEditor, "m_companionInspector"), "m_releaseCompanionInputSO"), "Hold to release", RewiredConsts.Actions.ReleaseCompanion);
             AddButton(_builder, (GameObject)SceneBuilder.Get(spellPresetEditor, "m_goDropAllArtifactsButton"), "Drop all artifacts", spellPresetEditor.OnClickDropAllArtifactsButton);
             ExtraSpellsListDisplay extraSpellsListDisplay = (ExtraSpellsListDisplay)SceneBuilder.Get(spellPresetEditor, "m_extraSpellListDisplay");
             AddButton(_builder, extraSpellsListDisplay.transform, "NextPageButton", "Next page", () => extraSpellsListDisplay.ChangeGridPage(1));
@@ -199,7 +200,7 @@ namespace Example
 
         /// <summary>
         /// The item of the game's data by its name, as its asset holds it (the same name is the same asset): its
-        /// texts tell its name, its icons are named after it.
+        /// texts tell its name, its icons are named after it (a consumable's unusable icon: PotionUnusableIcon).
         /// </summary>
         private T Item<T>(string _strName) where T : ScriptableObject
         {
@@ -231,7 +232,7 @@ namespace Example
                 }
                 else if (field.FieldType == typeof(Sprite))
                 {
-                    field.SetValue(itemSO, icon);
+                    field.SetValue(itemSO, field.Name == "m_unusableConsumableIcon" ? new Sprite { name = _strName + "UnusableIcon" } : icon);
                 }
                 else if (typeof(ScriptableObject).IsAssignableFrom(field.FieldType))
                 {

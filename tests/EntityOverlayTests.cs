@@ -44,6 +44,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ACompanionsHealthBarShowsWithoutTheOption()
+        {
+            using Session session = new Session();
+            session.Run("spawn Imp 5 10", "move Imp 2 0 0");
+            Assert.Null(session.Shown("IngameHUD/EntityHealth/DefaultCanvas/HealthDisplay(Clone)"));
+            session.Run("companion Imp");
+            Assert.Contains("at 1092.3, 540", session.Shown("IngameHUD/EntityHealth/DefaultCanvas/HealthDisplay(Clone)"));
+            Assert.Contains("error: no entity named Ghost", session.Run("companion Ghost"));
+        }
+
+        [Fact]
         public void ACastBarFillsWithTheCastAndRunsBackDuringRecoveryWhileTheOptionIsOn()
         {
             using Session session = new Session();

@@ -63,6 +63,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TheManaFollowsAnOverridePossessionAndComesBack()
+        {
+            using Session session = new Session();
+            session.Run("spawn Hero 5 6", "spawn Imp 5 10", "move Imp 2 0 0", "possess Hero 1", "override Imp");
+            Assert.Contains("at 1092.3, 540", session.Shown("IngameHUD/PlayerMana/SpellResourceDisplayP1"));
+            Assert.Contains("error: Hero is already controlled by player 1", session.Run("override Hero"));
+            session.Run("override off");
+            Assert.Contains("at 960, 540", session.Shown("IngameHUD/PlayerMana/SpellResourceDisplayP1"));
+        }
+
+        [Fact]
+        public void TheConsumableSlotGreysWhileTheConsumableCannotBeUsed()
+        {
+            using Session session = new Session();
+            session.Run("spawn Hero 5 6", "consumable Potion", "possess Hero 1", "wand on", "consumableusable off");
+            Assert.Contains("alpha 0.5", session.Shown(c_strPreset + "SpellSlots[3]"));
+            Assert.Contains("image PotionUnusableIcon", session.Shown(c_strPreset + "SpellSlots[3]/SpellIcon"));
+            Assert.Contains("error: consumableusable takes on or off", session.Run("consumableusable maybe"));
+            session.Run("consumableusable on");
+            Assert.Contains("alpha 1", session.Shown(c_strPreset + "SpellSlots[3]"));
+            Assert.Contains("image PotionIcon", session.Shown(c_strPreset + "SpellSlots[3]/SpellIcon"));
+        }
+
+        [Fact]
         public void PlayerTwosHudShowsInCoopWithItsOwnSpells()
         {
             using Session session = new Session();

@@ -53,6 +53,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCompanionInspectorShowsTheCompanionUntilHoldingReleaseLetsItGo()
+        {
+            using Session session = OpenSpellsApp("spell Partner", "spawn Imp 5 10", "companion Imp");
+            Assert.NotNull(session.Shown(c_strApp + "CompanionInspector/Icon"));
+            session.Run("hover " + c_strApp + "CompanionInspector/Selectable");
+            Assert.Contains("text \"Hold to release\"", session.Shown("SmartTooltipUI/InputHintTooltip/InputHints[0]/Action"));
+            session.Run("hold ReleaseCompanion 2", "hover");
+            Assert.Null(session.Shown(c_strApp + "CompanionInspector/Icon"));
+        }
+
+        [Fact]
         public void DropAllEmptiesEveryArtifactIndicatorAndHoldingDropOverTheConsumableDropsIt()
         {
             using Session session = OpenSpellsApp("spell Fireball", "spell Frostbolt", "spell Spark", "artifact Ember Fireball", "artifact Ash Spark", "consumable Potion");

@@ -21,6 +21,7 @@ namespace RewiredConsts
         public const int UnignoreExtraSpell = 20;
         public const int SwitchArtifactPage = 21;
         public const int ClearImprint = 22;
+        public const int ReleaseCompanion = 23;
         public const int UISwitchLeftPrimary = 24;
         public const int UISwitchRightPrimary = 25;
         public const int UISwitchLeftSecondary = 26;

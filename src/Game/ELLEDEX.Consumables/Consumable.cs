@@ -54,6 +54,14 @@ namespace ELLEDEX.Consumables
             get { return m_bUsable; }
         }
 
+        /// <summary>
+        /// The consumable can (or can no longer) be used where its holder is.
+        /// </summary>
+        public void SetUsable(bool _bUsable)
+        {
+            m_bUsable = _bUsable;
+        }
+
         public Sprite UnusableConsumableIcon
         {
             get { return m_unusableConsumableIcon; }

@@ -4,7 +4,7 @@ using LB_Utility.Unity.EventManager;
 namespace ELLEDEX.Entities.PossessionSystem
 {
     /// <summary>
-    /// A player's cursor: it aims with the entity the player possesses, through that entity's targeting trigger, and
+    /// A player's cursor: it aims with the entity the player controls, through that entity's targeting trigger, and
     /// targets an entity (PlayerTargetingDataChangedEvent), which the player's target indicator follows.
     /// </summary>
     public class PlayerCursorController
@@ -22,13 +22,13 @@ namespace ELLEDEX.Entities.PossessionSystem
         }
 
         /// <summary>
-        /// The targeting trigger of the possessed entity, null while the player possesses none.
+        /// The targeting trigger of the entity the player controls, null while it controls none.
         /// </summary>
         public PlayerTargetingTrigger TargetingTrigger
         {
             get
             {
-                Entity entity = m_playerEntityController.CurrentPossessedEntity;
+                Entity entity = m_playerEntityController.CurrentControlledEntity;
                 return entity == null ? null : entity.GetComponentInChildren<PlayerTargetingTrigger>(true);
             }
         }

@@ -36,17 +36,23 @@ namespace ELLEDEX.Entities.PossessionSystem
         private readonly int m_iPlayerId;
         private readonly List<EntityStatMod_SO> m_liUnlockedStatMods = new List<EntityStatMod_SO>();
 
+        /// <summary>
+        /// The entity the player controls for a while in place of the one it possesses (e.g. a transformation), null
+        /// while it controls its own.
+        /// </summary>
+        private Entity m_overridePossessedEntity;
+
         public Entity CurrentPossessedEntity
         {
             get; private set;
         }
 
         /// <summary>
-        /// The entity the player controls now: the one it possesses.
+        /// The entity the player controls now: the override possessed one, else the one it possesses.
         /// </summary>
         public Entity CurrentControlledEntity
         {
-            get { return CurrentPossessedEntity; }
+            get { return m_overridePossessedEntity != null ? m_overridePossessedEntity : CurrentPossessedEntity; }
         }
 
         public Player rePlayer
@@ -133,6 +139,28 @@ namespace ELLEDEX.Entities.PossessionSystem
                 m_iRePlayer = m_iPlayerId,
                 m_playerSpellData = PlayerSpellData,
                 m_bUseOverrideSpellPreset = PlayerSpellData.bTransformed
+            });
+        }
+
+        /// <summary>
+        /// The player takes control of _entity for a while without giving up the entity it possesses; null gives the
+        /// control back to that entity.
+        /// </summary>
+        public void OverridePossessEntity(Entity _entity)
+        {
+            if (m_overridePossessedEntity != null)
+            {
+                m_overridePossessedEntity.iPlayerId = -1;
+            }
+            m_overridePossessedEntity = _entity;
+            if (_entity != null)
+            {
+                _entity.iPlayerId = m_iPlayerId;
+            }
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerOverridePossessionEvent
+            {
+                m_entitySender = CurrentControlledEntity,
+                m_iRePlayer = m_iPlayerId
             });
         }
 
@@ -231,6 +259,20 @@ namespace ELLEDEX.Entities.PossessionSystem
             SetConsumable(null);
         }
 
+        /// <summary>
+        /// The held consumable can (or can no longer) be used where the player is.
+        /// </summary>
+        public void SetHeldConsumableUsable(bool _bUsable)
+        {
+            PlayerSpellData.m_consumableData.m_consumableInstance.SetUsable(_bUsable);
+            UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerHeldConsumableUsableStateChangedEvent
+            {
+                m_entitySender = CurrentPossessedEntity,
+                m_iRePlayer = m_iPlayerId,
+                m_consumableData = PlayerSpellData.m_consumableData
+            });
+        }
+
         private void TriggerHeldConsumableChanged(bool _bOnPossession)
         {
             UnityEventManager<PlayerEntityEvent>.Instance.TriggerEvent(new PlayerHeldConsumableChangedEvent
@@ -263,6 +305,16 @@ namespace ELLEDEX.Entities.PossessionSystem
         #endregion
 
         #region Companion and stat upgrades
+
+        /// <summary>
+        /// An entity of the world becomes the player's companion and fights at its side.
+        /// </summary>
+        public void SetEntityCompanion(Entity _entity)
+        {
+            _entity.DataSheetInstance.bIsCompanion = true;
+            UnityEventManager<EntityEvent>.Instance.TriggerEvent(new EntityBecameCompanionEvent { m_entitySender = _entity });
+            SetCompanion(_entity.DataSheet);
+        }
 
         public void SetCompanion(EntityDataSheet _companionDataSheet)
         {

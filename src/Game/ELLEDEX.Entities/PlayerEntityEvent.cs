@@ -22,7 +22,8 @@ namespace ELLEDEX.Entities
     }
 
     /// <summary>
-    /// The player took control of m_entitySender for a while (e.g. a transformation) without giving up its own entity.
+    /// The player took control of m_entitySender for a while (e.g. a transformation) without giving up its own entity;
+    /// when the while ends, m_entitySender is its own entity again.
     /// </summary>
     public class PlayerOverridePossessionEvent : PlayerEntityEvent
     {
