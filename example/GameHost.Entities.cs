@@ -3,7 +3,6 @@ using ELLEDEX.Entities;
 using ELLEDEX.Entities.Effects;
 using ELLEDEX.Entities.Effects.EffectGroup;
 using ELLEDEX.Entities.SubComponents;
-using ELLEDEX.Loca;
 using ELLEDEX.UI.Ingame;
 using ELLEDEX.UI.Ingame.EntityCastBars;
 using ELLEDEX.UI.Ingame.EntityHealthBars;
@@ -11,9 +10,7 @@ using ELLEDEX.UI.Ingame.EntityKeywords;
 using ELLEDEX.UI.Ingame.OffscreenIndicator;
 using ELLEDEX.UI.Ingame.ScrollingText;
 using ELLEDEX.Keywords;
-using LB_Utility.Unity;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 
 namespace Example
@@ -78,8 +75,6 @@ namespace Example
             {
                 EntityDataSheet dataSheet = (EntityDataSheet)SceneBuilder.Get(_goEntity.GetComponent<Entity>(), "m_dataSheet");
                 SceneBuilder.Set(dataSheet, "m_bBossHealth", true);
-                AssetReference displayDataRef = (AssetReference)SceneBuilder.Get(dataSheet, "m_uiDisplayDataRef");
-                SceneBuilder.Set(SceneBuilder.Get(displayDataRef, "m_Asset"), "m_name", new CustomLocalizedString(_ar[1]));
                 m_builder.Add(_goEntity, typeof(EntityAIAgent));
             }));
             m_dictCommands["aggro"] = _ar => World(() =>
