@@ -3,13 +3,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J34 and J35: the benchmark room (a floor's room chosen in its dropdowns, whose scenes entering loads, the player
-    /// at its start) and the developer settings (a sub-menu of the pause menu's settings, offered only with the cheats
-    /// on, whose toggles write the flags the HUD's screens read).
+    /// J34 and J35: the benchmark room (a floor's room and a lighting chosen in its dropdowns, whose scenes entering
+    /// loads, the player at its start) and the developer settings (a sub-menu of the pause menu's settings, offered only
+    /// with the cheats on, whose toggles write the flags the HUD's screens read).
     /// </summary>
     public class DevToolsTests
     {
         private const string c_strRooms = "BenchmarkRoomUI/FloorRoomsSelectionDropDown";
+        private const string c_strLighting = "BenchmarkRoomUI/FloorLightingSelectionDropDown";
         private const string c_strPage = "PauseUI/GameSettingsMenu/DevSettings/Page/";
 
         private static void EnterRoom(Session _session)
@@ -70,6 +71,22 @@ namespace Tests
             // closed, the screen lets go of its data and offers it anew when opened again
             session.Run("benchmarkroom", "choose BenchmarkRoomUI/FloordataSelectionDropDown 1", "click BenchmarkRoomUI/CloseButton", "benchmarkroom");
             Assert.Contains("text \"Crypt\"", session.Shown("BenchmarkRoomUI/FloordataSelectionDropDown/Caption"));
+        }
+
+        [Fact]
+        public void TheChosenLightingIsLoadedEachTimeAndTheScreenOpensAgainWithNone()
+        {
+            using Session session = new Session();
+            // in the dungeon the minimap's clock tells the daytime loaded
+            session.Run("state Dungeon");
+            for (int i = 0; i < 2; i++)
+            {
+                session.Run("benchmarkroom");
+                Assert.Contains("text \"None (Random)\"", session.Shown(c_strLighting + "/Caption"));
+                session.Run("choose " + c_strLighting + " 4");
+                EnterRoom(session);
+                Assert.Contains("text \"Night\"", session.Shown("IngameHUD/MiniMap/Clock"));
+            }
         }
 
         [Fact]

@@ -4,8 +4,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J28: the generic unlock screen (milestones by their categories' labels, in pages) and the lost schoolmates screen
-    /// (the schoolmates of the milestone databases); unlocked and rescued texts are green, locked ones red.
+    /// J28: the generic unlock screen (milestones by their categories' labels, in pages; their buttons' tooltips) and the
+    /// lost schoolmates screen (the schoolmates of the milestone databases); unlocked and rescued texts are green, locked
+    /// ones red.
     /// </summary>
     public class UnlockTests
     {
@@ -77,6 +78,19 @@ namespace Tests
             session.Run("click GenericUnlockUI/UnlockAllButton", "click GenericUnlockUI/RemoveAllButton", "click GenericUnlockUI/Categories/Elements[0]/Toggle");
             AssertUnlockable(session, 0, "Chapter1", true);
             session.Run("click GenericUnlockUI/CloseButton");
+        }
+
+        [Fact]
+        public void AnUnlockablesButtonsShowTheirTooltipsWhileThePointerIsOverThem()
+        {
+            using Session session = new Session();
+            session.Run("unlocks", "hover " + c_strGrid + "0]/BtnUnlock");
+            Assert.Contains("[text \"Unlock Chapter1\n\nChapter1 description\"]", session.Run("show " + c_strGrid + "0]/BtnUnlock/Tooltip"));
+            session.Run("hover " + c_strGrid + "0]/BtnRemove");
+            Assert.Null(session.Shown(c_strGrid + "0]/BtnUnlock/Tooltip"));
+            Assert.Contains("text \"Remove Chapter1\"", session.Shown(c_strGrid + "0]/BtnRemove/Tooltip"));
+            session.Run("hover");
+            Assert.Null(session.Shown(c_strGrid + "0]/BtnRemove/Tooltip"));
         }
 
         [Fact]

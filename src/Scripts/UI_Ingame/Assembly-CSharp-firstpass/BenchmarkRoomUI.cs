@@ -82,7 +82,6 @@ namespace ELLEDEX.UI.Ingame.Testing
 
 		protected override void OnHideInternal()
 		{
-			m_iSelectedLightingSceneIndex = 0;
 			UnloadData();
 			EntityPossessionManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.INTERACTABLE_MENU);
 		}
@@ -198,6 +197,7 @@ namespace ELLEDEX.UI.Ingame.Testing
 
 			m_floorLightingSelectionDropDown.AddOptions(liOptions);
 			m_selectedLightingScene = m_liLightingScenes[0];
+			m_iSelectedLightingSceneIndex = 0;
 			m_floorLightingSelectionDropDown.SetValueWithoutNotify(0);
 		}
 
