@@ -52,6 +52,7 @@ namespace Tests
             ScrollingTextUI.s_bShowConditionMessages = false;
             PlayerResourceUI.s_bRunEndingScreenActive = false;
             RandomSeedManager.s_bForcingSeed = false;
+            DungeonGenerationManager.DungeonClock.Stop();
             DungeonGenerationManager.s_bOnlyLoadBlockoutEnvironment = DungeonGenerationManager.s_bDontLoadEncounterScene = false;
             DungeonGenerationManager.s_bDontLoadRoomProps = DungeonGenerationManager.s_bDontSpawnEnemies = DungeonGenerationManager.s_bEnableBossRush = false;
             GameStateManager.s_bCheatsEnabled = false;
