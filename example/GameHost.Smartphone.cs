@@ -18,10 +18,12 @@ using ELLEDEX.UI.Ingame.Map;
 using ELLEDEX.UI.Ingame.Smartphone;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using ELLEDEX.UI.Ingame.SpellSelection;
+using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.Localization;
+using UnityEngine.Localization.Components;
 using UnityEngine.UI;
 using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
 
@@ -149,6 +151,11 @@ namespace Example
             SceneBuilder.Set(smartTooltipUI, "m_rtFirstLevel", _builder.Create("FirstLevel", smartTooltipUI.transform).transform);
             SceneBuilder.Set(smartTooltipUI, "m_rtSecondLevel", _builder.Create("SecondLevel", smartTooltipUI.transform).transform);
             SceneBuilder.Set(SceneBuilder.Get(smartTooltipUI, "m_achievementTooltip"), "m_collectedRewardSuffix", new CustomLocalizedString("(collected)"));
+            LocalizeStringEvent localizeLevelEvent = (LocalizeStringEvent)SceneBuilder.Get(SceneBuilder.Get(smartTooltipUI, "m_gameplayPursuitTooltip"), "m_localizeLevelEvent");
+            localizeLevelEvent.gameObject.name = "Level";
+            SetText(localizeLevelEvent.StringReference, "Level {0}");
+            TextMeshProUGUI txtLevel = localizeLevelEvent.gameObject.AddComponent<TextMeshProUGUI>();
+            localizeLevelEvent.OnUpdateString.AddListener(_strText => txtLevel.text = _strText);
         }
 
         private static void BuildInfoPopups(SceneBuilder _builder)

@@ -5,7 +5,8 @@ namespace Tests
 {
     /// <summary>
     /// J17: the pursuits app and the medals: each pursuit's level and arc from the stat it tracks, the tooltips of a
-    /// hovered pursuit (with its medals' counts) and medal, and how far the pursuits got in a run that ended.
+    /// hovered pursuit (with its level and medals' counts) and medal, how far the pursuits got in a run that ended, and
+    /// that they go on in the next session.
     /// </summary>
     public class PursuitTests
     {
@@ -55,6 +56,7 @@ namespace Tests
             OpenApp(session);
             session.Run("hover " + c_strEntry + "[0]/Selectable");
             Assert.Contains("text \"Win the duels of the dungeon.\"", session.Shown(c_strTooltip + "Description"));
+            Assert.Contains("text \"Level 1\"", session.Shown(c_strTooltip + "Level"));
             Assert.Contains("text \"1/3\"", session.Shown(c_strTooltip + "Unlocks"));
             Assert.Contains("image BronzeDuelistIcon RGBA(0.667, 0.667, 0.667, 0.333)", session.Shown(c_strTooltip + "MedalDisplayTier1/Icon"));
             Assert.Contains("text \"x0\"", session.Shown(c_strTooltip + "MedalDisplayTier1/Amount"));
@@ -73,6 +75,26 @@ namespace Tests
             Assert.Contains("text \"x1\"", session.Shown(c_strTooltip + "MedalDisplayTier1/Amount"));
             Assert.Contains("text \"x0\"", session.Shown(c_strTooltip + "MedalDisplayTier2/Amount"));
             session.Run("hover");
+        }
+
+        [Fact]
+        public void APursuitsLevelAndItsMedalsGoOnFromTheLastSession()
+        {
+            string strSaveFolder;
+            using (Session session = new Session())
+            {
+                strSaveFolder = session.strSaveFolder;
+                session.Run("spawn Hero 5 6", "possess Hero 1", "seed R1", "floor Crypt", "stat DuelsWon 12", "damage Hero 10", "wait 2");
+            }
+            using (Session session = new Session(strSaveFolder))
+            {
+                session.Run("spawn Hero 5 6", "possess Hero 1");
+                OpenApp(session);
+                Assert.Contains("text \"1\"", session.Shown(c_strEntry + "[0]/Level"));
+                session.Run("hover " + c_strEntry + "[0]/Selectable");
+                Assert.Contains("text \"x1\"", session.Shown(c_strTooltip + "MedalDisplayTier1/Amount"));
+                session.Run("hover");
+            }
         }
 
         [Fact]

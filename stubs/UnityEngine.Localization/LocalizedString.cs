@@ -1,6 +1,9 @@
 // Stand-ins for Unity's Localization package (not available here): a LocalizedString holds its text in one language,
-// set in the scene; StringChanged handlers get it when added, as Unity sends it once the string is loaded.
+// set in the scene, with its arguments put in as string.Format does; StringChanged handlers get it when added, as Unity
+// sends it once the string is loaded.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace UnityEngine.Localization
@@ -11,6 +14,11 @@ namespace UnityEngine.Localization
         public delegate void ChangeHandler(string _strValue);
 
         [SerializeField] private string m_String = "";
+
+        /// <summary>
+        /// The values put into the text's placeholders ({0}, ...).
+        /// </summary>
+        public IList<object> Arguments { get; set; }
 
         /// <summary>
         /// The text never changes here, so a handler only gets it once, when added.
@@ -28,7 +36,7 @@ namespace UnityEngine.Localization
 
         public string GetLocalizedString()
         {
-            return m_String;
+            return Arguments == null ? m_String : string.Format(m_String, Arguments.ToArray());
         }
     }
 }

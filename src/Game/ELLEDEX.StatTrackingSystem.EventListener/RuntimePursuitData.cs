@@ -3,7 +3,8 @@ using UnityEngine;
 namespace ELLEDEX.StatTrackingSystem.EventListener
 {
     /// <summary>
-    /// The points a pursuit has earned, and the level and unlocked pieces they make.
+    /// The points a pursuit has earned (those of the finished runs are its stat's lifetime value), and the level and
+    /// unlocked pieces they make.
     /// </summary>
     public class RuntimePursuitData
     {
@@ -32,6 +33,7 @@ namespace ELLEDEX.StatTrackingSystem.EventListener
         public RuntimePursuitData(GameplayPursuit_SO _pursuitSO)
         {
             PursuitSO = _pursuitSO;
+            m_iPursuitPoints = StatTracker.Instance.LifeTimeStats.iGetStatValue(_pursuitSO.TrackedStatSO);
         }
 
         /// <summary>

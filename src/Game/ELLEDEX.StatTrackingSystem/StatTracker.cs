@@ -1,5 +1,6 @@
 using ELLEDEX.Achievements;
 using ELLEDEX.GameState;
+using ELLEDEX.SaveLoad;
 using ELLEDEX.StatTrackingSystem.EventListener;
 using LB_Utility.Singletons;
 using UnityEngine;
@@ -8,22 +9,25 @@ namespace ELLEDEX.StatTrackingSystem
 {
     /// <summary>
     /// Counts the statistics of a run while it is tracked and awards the medals whose stat reaches their value;
-    /// a finished run adds its statistics and medals to the lifetime statistics.
+    /// a finished run adds its statistics and medals to the lifetime statistics, kept in the player's progression.
     /// </summary>
     public class StatTracker : MonoBehaviourSingleton<StatTracker>
     {
+        public const string c_strLifeTimeStatsKey = "LifeTimeStats";
+
         [SerializeField]
         private MedalTierData[] m_arMedalTiers = new MedalTierData[0];
 
         private bool m_bTracking = false;
+        private StatTrackingData m_lifeTimeStats = null;
 
         /// <summary>
-        /// The statistics of all finished runs.
+        /// The statistics of all finished runs, loaded from the player's progression when first asked for.
         /// </summary>
         public StatTrackingData LifeTimeStats
         {
-            get; private set;
-        } = new StatTrackingData();
+            get { return m_lifeTimeStats ??= SaveLoadManager.Instance.LoadProgressionDataWithKey(c_strLifeTimeStatsKey, new StatTrackingData()); }
+        }
 
         /// <summary>
         /// The statistics of the run being tracked; null when no run is.
@@ -75,7 +79,8 @@ namespace ELLEDEX.StatTrackingSystem
         }
 
         /// <summary>
-        /// Ends the tracked run: its statistics go to the lifetime statistics, and its medals too unless it was aborted.
+        /// Ends the tracked run: its statistics go to the lifetime statistics, and its medals too unless it was aborted;
+        /// the lifetime statistics are kept in the player's progression.
         /// </summary>
         public void FinishTrackingProcess(bool _bRunAborted)
         {
@@ -92,12 +97,16 @@ namespace ELLEDEX.StatTrackingSystem
                     LifeTimeStats.ModifyStat(medalTier.TierEarnedAmountStatSO, 1);
                 }
             }
+            SaveLoadManager.Instance.SaveProgressionData(c_strLifeTimeStatsKey, LifeTimeStats);
             RuntimeStats = null;
         }
 
+        /// <summary>
+        /// Forgets the lifetime statistics, so that the next access loads them from the player's progression again.
+        /// </summary>
         public void DisposeLifetimeStats()
         {
-            LifeTimeStats = new StatTrackingData();
+            m_lifeTimeStats = null;
         }
     }
 }

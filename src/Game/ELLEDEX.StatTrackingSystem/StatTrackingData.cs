@@ -4,11 +4,11 @@ using ELLEDEX.GameState;
 namespace ELLEDEX.StatTrackingSystem
 {
     /// <summary>
-    /// Values of statistics by stat, and the medals earned with them.
+    /// Values of statistics by the stat's name (as the player's progression saves them), and the medals earned with them.
     /// </summary>
     public class StatTrackingData
     {
-        private readonly Dictionary<GameplayStat_SO, int> m_dictStatValues = new Dictionary<GameplayStat_SO, int>();
+        public Dictionary<string, int> m_dictStatValues = new Dictionary<string, int>();
 
         public List<MedalTierData> liEarnedMedalTiers
         {
@@ -20,7 +20,7 @@ namespace ELLEDEX.StatTrackingSystem
         /// </summary>
         public int iGetStatValue(GameplayStat_SO _statSO)
         {
-            return _statSO != null && m_dictStatValues.TryGetValue(_statSO, out int iValue) ? iValue : 0;
+            return _statSO != null && m_dictStatValues.TryGetValue(_statSO.name, out int iValue) ? iValue : 0;
         }
 
         public void ModifyStat(GameplayStat_SO _statSO, int _iAmount)
@@ -29,7 +29,7 @@ namespace ELLEDEX.StatTrackingSystem
             {
                 return;
             }
-            m_dictStatValues[_statSO] = iGetStatValue(_statSO) + _iAmount;
+            m_dictStatValues[_statSO.name] = iGetStatValue(_statSO) + _iAmount;
         }
 
         /// <summary>
@@ -37,9 +37,10 @@ namespace ELLEDEX.StatTrackingSystem
         /// </summary>
         public void AddStats(StatTrackingData _stats)
         {
-            foreach (KeyValuePair<GameplayStat_SO, int> statValue in _stats.m_dictStatValues)
+            foreach (KeyValuePair<string, int> statValue in _stats.m_dictStatValues)
             {
-                ModifyStat(statValue.Key, statValue.Value);
+                m_dictStatValues.TryGetValue(statValue.Key, out int iValue);
+                m_dictStatValues[statValue.Key] = iValue + statValue.Value;
             }
         }
     }

@@ -36,6 +36,8 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
             m_imgNameBackground.color = pursuitSO.TooltipColor;
             m_imgLevelBackground.color = pursuitSO.TooltipColor;
             m_imgUnlocksBackground.color = pursuitSO.TooltipColor;
+            m_localizeLevelEvent.StringReference.Arguments = new object[] { _pursuitData.iPursuitLevel };
+            m_localizeLevelEvent.RefreshString();
 
             m_txtUnlocks.text = string.Format("{0}/{1}", _pursuitData.iUnlockedAssociatedCustomizationPieces, _pursuitData.iTotalAssociatedCustomizationPieces);
             m_txtUnlocks.color = (_pursuitData.iUnlockedAssociatedCustomizationPieces > 0 ? m_positiveUnlockColor : m_neutralUnlockColor).RuntimeValue;
