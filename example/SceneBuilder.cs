@@ -128,7 +128,7 @@ namespace Example
             IList list = _type.IsArray ? Array.CreateInstance(elementType, iSize) : (IList)Activator.CreateInstance(_type);
             for (int i = 0; i < iSize; i++)
             {
-                object element = CreateValue(elementType, _goOwner, _strName + "[" + i + "]", _bPrefab);
+                object element = elementType.IsValueType ? Activator.CreateInstance(elementType) : CreateValue(elementType, _goOwner, _strName + "[" + i + "]", _bPrefab);
                 if (_type.IsArray)
                 {
                     list[i] = element;
@@ -163,7 +163,9 @@ namespace Example
             {
                 ScriptableObject asset = ScriptableObject.CreateInstance(_type);
                 asset.name = _strName;
+                m_liBuilding.Add(_type);
                 Wire(asset, null);
+                m_liBuilding.RemoveAt(m_liBuilding.Count - 1);
                 return asset;
             }
             if (typeof(Object).IsAssignableFrom(_type))
@@ -175,7 +177,9 @@ namespace Example
             if (_type.IsClass && _type != typeof(string) && (_type.Attributes & TypeAttributes.Serializable) != 0)
             {
                 object value = Engine.CreateObject(_type);
+                m_liBuilding.Add(_type);
                 Wire(value, _goOwner);
+                m_liBuilding.RemoveAt(m_liBuilding.Count - 1);
                 return value;
             }
             return null;

@@ -40,6 +40,12 @@ namespace Tests
             session.Run("active Lever off");
             Assert.Equal(0, session.iCount("IngameHUD/Interaction", "InteractableIndicator"));
             Assert.Contains("error: nothing named Crate in the world", session.Run("active Crate off"));
+
+            // the button held on after a full hold does not interact again once the lever can be used again
+            session.Run("active Lever on", "move Hero 5 0 0", "keydown Interact", "wait 8");
+            Assert.Null(session.Shown(c_strUI + "TimerDisplay(Clone)"));
+            Assert.Contains("fill 0]", session.Shown(c_strUI + "InputHintBothPlayers/InteractionHoldProgress"));
+            session.Run("keyup Interact");
         }
 
         [Fact]

@@ -84,6 +84,10 @@ namespace Tests
             session.Run("consumableusable on");
             Assert.Contains("alpha 1", session.Shown(c_strPreset + "SpellSlots[3]"));
             Assert.Contains("image PotionIcon", session.Shown(c_strPreset + "SpellSlots[3]/SpellIcon"));
+
+            // in coop the other holder of the same consumable keeps its own usable state
+            session.Run("coop on", "spawn Friend 5 6", "possess Friend 2", "wand on 2", "consumableusable off", "consumable Potion 2");
+            Assert.Contains("SpellSlots[3] [alpha 1]", session.Shown("IngameHUD/PlayerHUD2/CombatHUD/SpellPresetDisplay/SpellSlots[3]"));
         }
 
         [Fact]

@@ -34,6 +34,14 @@ namespace UnityEngine.Localization
             }
         }
 
+        /// <summary>
+        /// Whether the string names no table entry: here, it holds no text.
+        /// </summary>
+        public bool IsEmpty
+        {
+            get { return string.IsNullOrEmpty(m_String); }
+        }
+
         public string GetLocalizedString()
         {
             return Arguments == null ? m_String : string.Format(m_String, Arguments.ToArray());

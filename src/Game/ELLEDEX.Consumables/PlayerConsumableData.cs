@@ -8,7 +8,7 @@ namespace ELLEDEX.Consumables
         public Consumable m_consumableInstance;
 
         /// <summary>
-        /// The held consumable's asset (the held consumable is its asset).
+        /// The held consumable's asset data (the held consumable is a copy of its asset).
         /// </summary>
         public Consumable m_consumableSO
         {

@@ -123,14 +123,15 @@ namespace ELLEDEX.EntityAbilities.Spells
         }
 
         /// <summary>
-        /// The player holds _consumable (null: none); every preset's consumable slot holds it.
+        /// The player holds a copy of _consumable (null: none), whose usable state is the player's own; every preset's
+        /// consumable slot holds it.
         /// </summary>
         public void SetConsumable(Consumable _consumable)
         {
-            m_consumableData.m_consumableInstance = _consumable;
+            m_consumableData.m_consumableInstance = _consumable == null ? null : Object.Instantiate(_consumable);
             foreach (SpellSelectionPreset preset in m_arPresets)
             {
-                preset.SetSpell((int)SpellSelectionPreset.SpellSlot.Consumable, _consumable);
+                preset.SetSpell((int)SpellSelectionPreset.SpellSlot.Consumable, m_consumableData.m_consumableInstance);
             }
         }
 

@@ -68,7 +68,7 @@ namespace ELLEDEX.InputUtils
             PlayerMouse.Update(Input.mousePosition);
             for (int i = 0; i < m_arJoystickInput.Length; i++)
             {
-                ControllerType eLastActiveType = ReInput.players.GetPlayer(i).controllers.GetLastActiveController().type;
+                ControllerType eLastActiveType = ReInput.players.GetPlayer(i).controllers.GetLastActiveController()?.type ?? ControllerType.Keyboard;
                 if ((eLastActiveType == ControllerType.Joystick) != m_arJoystickInput[i])
                 {
                     m_arJoystickInput[i] = eLastActiveType == ControllerType.Joystick;

@@ -28,6 +28,8 @@ namespace ELLEDEX.Interactables
         private Interactable m_activeInteractable = null;
         private bool m_bInteractionEnabled = false;
         private float m_fHoldTime = 0f;
+        // A full hold interacted and the button is not let go yet: no new hold starts.
+        private bool m_bWaitForRelease = false;
         // The player possessing the entity, or the one that possessed it last.
         private int m_iPlayerId = 0;
 
@@ -54,6 +56,7 @@ namespace ELLEDEX.Interactables
                 return;
             }
             Player rePlayer = ReInput.players.GetPlayer(iPlayerId);
+            m_bWaitForRelease &= rePlayer.GetButton(m_iInteractAction);
             if (!bInteractionEnabled)
             {
                 if (rePlayer.GetButtonDown(m_iInteractAction))
@@ -62,7 +65,7 @@ namespace ELLEDEX.Interactables
                 }
                 return;
             }
-            if (!rePlayer.GetButton(m_iInteractAction))
+            if (!rePlayer.GetButton(m_iInteractAction) || m_bWaitForRelease)
             {
                 SetHoldTime(0f);
                 return;
@@ -72,6 +75,7 @@ namespace ELLEDEX.Interactables
             {
                 m_activeInteractable.Interact(Entity);
                 ProgressionSaveData.bUnlockProgressionMilestone(m_firstInteractionMilestoneSO);
+                m_bWaitForRelease = true;
                 SetHoldTime(0f);
             }
         }

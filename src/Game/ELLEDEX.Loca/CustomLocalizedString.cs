@@ -37,7 +37,7 @@ namespace ELLEDEX.Loca
 
         public bool bHasLocalizedText()
         {
-            return m_localizedString != null && !string.IsNullOrEmpty(m_localizedString.GetLocalizedString());
+            return m_localizedString != null && !m_localizedString.IsEmpty && !string.IsNullOrEmpty(m_localizedString.GetLocalizedString());
         }
 
         /// <summary>

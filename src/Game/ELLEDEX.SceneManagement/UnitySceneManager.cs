@@ -1,6 +1,6 @@
 // Stand-in for the game's scene loading (the scenes are not here): the main menu replaces everything; a scene loaded
-// next to the core scene is a copy of the one object its reference holds, and goes when the players return to the hub
-// or other scenes are loaded in place of the loaded ones.
+// next to the core scene is a copy of the one object its reference holds, and goes (its reference's asset released)
+// when the players return to the hub or other scenes are loaded in place of the loaded ones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +30,7 @@ namespace ELLEDEX.SceneManagement
         private static bool s_bCoreSceneInitialized = false;
 
         private readonly List<GameObject> m_liLoadedScenes = new List<GameObject>();
+        private readonly List<AssetReferenceSceneAsset> m_liLoadedSceneRefs = new List<AssetReferenceSceneAsset>();
 
         private void Awake()
         {
@@ -80,6 +81,7 @@ namespace ELLEDEX.SceneManagement
             GameObject goScene = Instantiate(goSceneContent);
             goScene.name = goSceneContent.name;
             Instance.m_liLoadedScenes.Add(goScene);
+            Instance.m_liLoadedSceneRefs.Add(_sceneRef);
             bIsLoadingOrUnloading = false;
             _onLoaded?.Invoke();
         }
@@ -137,6 +139,11 @@ namespace ELLEDEX.SceneManagement
                 Destroy(goScene);
             }
             m_liLoadedScenes.Clear();
+            foreach (AssetReferenceSceneAsset sceneRef in m_liLoadedSceneRefs)
+            {
+                sceneRef.ReleaseAsset();
+            }
+            m_liLoadedSceneRefs.Clear();
         }
     }
 }

@@ -130,7 +130,7 @@ namespace ELLEDEX.UI.Core
         /// </summary>
         public bool bUiPlayerJoystickInput()
         {
-            return m_reUiPlayer.controllers.GetLastActiveController().type == ControllerType.Joystick;
+            return m_reUiPlayer.controllers.GetLastActiveController()?.type == ControllerType.Joystick;
         }
 
         public bool bButtonHeld(int _iActionId)
