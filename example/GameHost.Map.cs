@@ -65,7 +65,7 @@ namespace Example
             RectTransform rtFloorMap = _builder.Create("FloorMap", floorMapUI.transform).GetComponent<RectTransform>();
             rtFloorMap.sizeDelta = new Vector2(800f, 800f);
             RectTransform rtFloorMapMask = _builder.Create("FloorMapMask", rtFloorMap).GetComponent<RectTransform>();
-            rtFloorMapMask.sizeDelta = new Vector2(400f, 400f);
+            rtFloorMapMask.sizeDelta = new Vector2(700f, 700f);
             SceneBuilder.Set(floorMapUI, "m_rtFloorMap", rtFloorMap);
             SceneBuilder.Set(floorMapUI, "m_rtFloorMapMask", rtFloorMapMask);
             SceneBuilder.Set(floorMapUI, "m_rtRoomSlotSelectable", ((Component)SceneBuilder.Get(floorMapUI, "m_roomSlotSelectable")).transform);

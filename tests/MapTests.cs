@@ -66,6 +66,8 @@ namespace Tests
             Assert.Contains("text \"Undiscovered\"", session.Shown(c_strTooltip + "RoomContentEntries[0]/Name"));
             Assert.Null(session.Shown("SmartTooltipUI/InputHintTooltip"));
             Assert.Null(strRoomAt(session, 960, 690));
+            // the room beyond the map's mask is not under the cursor
+            Assert.Null(strRoomAt(session, 960, 920));
             CloseMap(session);
 
             session.Run("room Crypt 2", "room Crypt 1");

@@ -134,6 +134,7 @@ namespace ELLEDEX.UI.Ingame.Map
                 SetPlayerMouseLockState(false);
             }
 
+            StopHandleTeleportInput();
             SetCurrentRoom(null);
             OnMiniMapStateChanged(true);
             SetDragMovementActive(false);
@@ -314,7 +315,7 @@ namespace ELLEDEX.UI.Ingame.Map
             }
 
             Rect rtMapMask = m_rtFloorMapMask.rect;
-            bool bIsMouseInMapRect = Mathf.Abs(v2LocalCursor.x) <= rtMapMask.width && Mathf.Abs(v2LocalCursor.y) <= rtMapMask.height;
+            bool bIsMouseInMapRect = Mathf.Abs(v2LocalCursor.x) <= rtMapMask.width / 2.0f && Mathf.Abs(v2LocalCursor.y) <= rtMapMask.height / 2.0f;
             if (bIsMouseInMapRect)
             {
                 Rect rtMap = m_rtFloorMap.rect;

@@ -275,6 +275,7 @@ namespace ELLEDEX.UI.Ingame
                 m_subCategoryGrid.EnableGrid(true);
 
                 int iLoadedSubCategories = m_activeCategorySO.arSubCategories.Length;
+                CollectionSubCategory_SO[] arLoadedSubCategories = m_arLoadedSubCategories;
 
                 for (int iLoopIndex = 0; iLoopIndex < m_activeCategorySO.arSubCategories.Length; iLoopIndex++)
                 {
@@ -287,6 +288,11 @@ namespace ELLEDEX.UI.Ingame
                             Debug.LogError($"Failed to load SubCategory of Index {iIndex}!");
 
                             return;
+                        }
+
+                        if (arLoadedSubCategories != m_arLoadedSubCategories)
+                        {
+                            return; // loaded for a category that is no longer active
                         }
 
                         m_arLoadedSubCategories[iIndex] = _loadingOperation.Result;

@@ -77,7 +77,7 @@ namespace ELLEDEX.UI.Ingame.FactionApp
 
         public void UpdateFactionReputation()
         {
-            m_iUnlockedMilestones = m_factionDataSO.arReputationMilestones.Count(e => e.bIsMilestoneUnlocked());
+            m_iUnlockedMilestones = m_iTotalMilestones > 0 ? m_factionDataSO.arReputationMilestones.Count(e => e.bIsMilestoneUnlocked()) : 0;
             float fProgress = m_iTotalMilestones > 0 ? (float)m_iUnlockedMilestones / m_iTotalMilestones : 1f;
             m_reputationDisplay.SetRelativeRewardProgress(fProgress);
 

@@ -87,14 +87,14 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
         }
         private void OnArtifactsCleared(PlayerArtifactsClearedEvent _event)
         {
-            if (_event.m_iPlayerId != 0)
+            if (_event.m_iPlayerId != 0 && !GameStateManager.bPlayingCoop)
                 return;
 
             UpdateActiveState();
         }
         private void OnPlayerArtifactsChanged(PlayerArtifactsChangedEvent _event)
         {
-            if (_event.m_iPlayerId != 0)
+            if (_event.m_iPlayerId != 0 && !GameStateManager.bPlayingCoop)
                 return;
 
             UpdateActiveState();

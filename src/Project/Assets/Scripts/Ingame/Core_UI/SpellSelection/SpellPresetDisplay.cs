@@ -99,10 +99,27 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
         private void OnDestroy()
         {
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerPossessionEvent>(OnPlayerEntityPossessed);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<ActiveSpellPresetChangedEvent>(OnActiveSpellPresetChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerUnlockedSpellEvent>(OnPlayerUnlockedSpell);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerHeldConsumableChangedEvent>(OnPlayerHeldConsumableChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerHeldConsumableUsableStateChangedEvent>(OnPlayerHeldConsumableUsableStateChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerActiveWildcardSpellChangedEvent>(OnActiveExtraSpellChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerTargetingDataChangedEvent>(OnPlayerTargetingDataChanged);
+            SpellPresetEditor.OnSpellPresetEditingFinished -= OnSpellPresetEditingFinished;
+
             if (m_playerEntityController != null)
             {
                 m_playerEntityController.OnPossessedEntityChanged -= OnPlayerPossessedEntityChanged;
                 m_playerEntityController = null;
+            }
+
+            if (m_entityAbilityHandler != null)
+            {
+                m_entityAbilityHandler.OnStartedCastSequence -= OnStartedCastSequence;
+                m_entityAbilityHandler.OnBeforeCastSequenceFinished -= OnBeforeCastSequenceFinished;
+                m_entityAbilityHandler.OnSpellRecoveryUpdate -= OnAbilityStateMachineSpellRecoveryUpdate;
+                m_entityAbilityHandler = null;
             }
         }
 

@@ -74,6 +74,10 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
                 }
                 if (displayDataRef != null && displayDataRef.RuntimeKeyIsValid())
                 {
+                    if (m_displayDataHandle.IsValid())
+                    {
+                        UnityEngine.AddressableAssets.Addressables.Release(m_displayDataHandle);
+                    }
                     m_displayDataHandle = displayDataRef.LoadAssetAsync();
                     m_uiDisplayData = m_displayDataHandle.WaitForCompletion();
                 }

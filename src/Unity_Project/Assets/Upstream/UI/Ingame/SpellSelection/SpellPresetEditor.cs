@@ -193,6 +193,8 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
 
             if ( m_selectedSlot == null || m_selectedSlot.IAbilityGetter == null || m_selectedSlot.bIsConsumableSlot ) {
 
+                m_liArtifactsForSelectedAbilitySlot = null;
+                m_bMultipleArtifactPages = false;
                 return;
             }
 

@@ -41,12 +41,12 @@ namespace ELLEDEX.UI.Ingame
 
         public bool bHasAnyDiscoveredItems()
         {
-            return m_arItems.Any(e => e.bIsDiscovered());
+            return m_arItems.Any(e => e != null && e.bIsDiscovered());
         }
 
         public bool bAllItemsCollected()
         {
-            return m_arItems.All(e => e.bIsCollected());
+            return m_arItems.All(e => e != null && e.bIsCollected());
         }
 
         public void GetCollectionProgressInfo(out int o_iDiscoveredItems, out int o_iCollectedItems)
@@ -83,7 +83,7 @@ namespace ELLEDEX.UI.Ingame
             int iCollectedItems = 0;
             for (int i = 0; i < iItemCount; ++i)
             {
-                if (m_arItems[i].bIsCollected())
+                if (m_arItems[i] != null && m_arItems[i].bIsCollected())
                 {
                     ++iCollectedItems;
                 }
@@ -102,7 +102,7 @@ namespace ELLEDEX.UI.Ingame
             
             for (int i = 0; i < iItemCount; ++i)
             {
-                if (m_arItems[i].bIsDiscovered())
+                if (m_arItems[i] != null && m_arItems[i].bIsDiscovered())
                 {
                     ++iDiscoveredItems;
                 }
