@@ -46,7 +46,7 @@ namespace ELLEDEX.UI.Ingame
 
         public bool bAllItemsCollected()
         {
-            return m_arItems.All(e => e != null && e.bIsCollected());
+            return m_arItems.All(e => e == null || e.bIsCollected());
         }
 
         public void GetCollectionProgressInfo(out int o_iDiscoveredItems, out int o_iCollectedItems)
