@@ -89,6 +89,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheKeywordAndCastBarOptionsStayOnInANewGame()
+        {
+            using Session session = new Session();
+            ClickOption(session, "KeywordToggle");
+            ClickOption(session, "CastbarToggle");
+            session.Run("newgame", "press TogglePause");
+            Assert.Contains("toggle on", session.Shown(c_strOptions + "KeywordToggle"));
+            Assert.Contains("toggle on", session.Shown(c_strOptions + "CastbarToggle"));
+            Assert.StartsWith("IngameHUD/Keywords [canvas on]", session.Host.Show("IngameHUD/Keywords"));
+            Assert.StartsWith("IngameHUD/CastBars [canvas on]", session.Host.Show("IngameHUD/CastBars"));
+        }
+
+        [Fact]
         public void InCoopAnOffscreenPlayerIsHeldAtTheScreensEdgeWithAnArrow()
         {
             using Session session = new Session();

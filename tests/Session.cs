@@ -47,6 +47,7 @@ namespace Tests
             EntityHealthUI.bShowDebugHealthBars = false;
             EntityCastBarUI.ShowCastBars(false);
             EntityKeywordUI.EnableKeywordUI(false);
+            ELLEDEX.UI.Ingame.PauseMenu.HUDOptionsToggles.s_bShowKeywordsMessages = ELLEDEX.UI.Ingame.PauseMenu.HUDOptionsToggles.s_bShowCastbarMessages = false;
             ScrollingTextUI.s_bShowDamageNumbers = true;
             ScrollingTextUI.s_bShowKeywordMessages = false;
             ScrollingTextUI.s_bShowConditionMessages = false;

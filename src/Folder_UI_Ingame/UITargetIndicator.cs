@@ -264,6 +264,7 @@ namespace ELLEDEX.UI.Ingame
 		private void OnDestroy()
 		{
 			s_OnIndicatorToggle -= OnHideIndicatorToggleChanged;
+			SetOwnerEntity(null);
 		}
 
 		#region Delegates and Events

@@ -80,6 +80,7 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
 
             UIScreenInfoButton.OnShowInfo -= ShowInfoTooltip;
             UIScreenInfoButton.OnHideInfo -= Hide;
+            PlayerMousePointer.OnPlayerMousePointerPositionChanged -= UpdateTooltipAnchorPositions;
         }
 
         #endregion

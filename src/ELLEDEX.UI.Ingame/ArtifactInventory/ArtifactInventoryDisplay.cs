@@ -28,6 +28,13 @@ namespace ELLEDEX.UI.Ingame.ArtifactInventory
 			SetActive(false);
 		}
 
+		private void OnDestroy()
+		{
+			UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
+			UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsClearedEvent>(OnArtifactsCleared);
+			UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsLoadedEvent>(OnPlayerArtifactsLoaded);
+		}
+
 		private void OnPlayerArtifactsLoaded(PlayerArtifactsLoadedEvent _event)
 		{
 			if (_event.m_iPlayerId != m_iPlayerId)

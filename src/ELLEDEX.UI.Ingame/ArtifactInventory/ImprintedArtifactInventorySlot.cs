@@ -27,6 +27,12 @@ namespace ELLEDEX.UI.Ingame.ArtifactInventory
 			UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerImprintedArtifactChangedEvent>(OnImprintedArtifactChanged);
 		}
 
+		private void OnDestroy()
+		{
+			UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsLoadedEvent>(OnPlayerArtifactsLoaded);
+			UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerImprintedArtifactChangedEvent>(OnImprintedArtifactChanged);
+		}
+
 		private void OnPlayerArtifactsLoaded(PlayerArtifactsLoadedEvent _event)
 		{
 			if (_event.m_iPlayerId != m_iPlayerId)

@@ -91,6 +91,16 @@ namespace ELLEDEX.UI.Ingame.Interaction
         {
             EntityInteractionComponent.OnFailInteraction -= OnPlayerFailInteraction;
 
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerInteractableChangedEvent>(OnPlayerInteractableChanged);
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerInteractionInputUpdateEvent>(OnPlayerInteractionInputUpdate);
+
+            UnityEventManager<GeneralGameEvent>.Instance?.RemoveListener<InteractionDelayEvent>(OnInteractionDelay);
+            UnityEventManager<GeneralGameEvent>.Instance?.RemoveListener<InteractionTimerEvent>(OnInteractionTimer);
+
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerTargetingDataChangedEvent>(OnPlayerTargetingDataChanged);
+
+            GameStateManager.OnCoopModeChanged -= OnCoopModeChanged;
+
             InteractableIndicator.OnIndicatorActiveStateChanged -= OnInteractableIndicatorActiveStateChanged;
             InteractableIndicator.OnIndicatorIconChangeEvent -= OnInteractableIndicatorChanged;
 

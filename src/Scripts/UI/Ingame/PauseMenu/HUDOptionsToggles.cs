@@ -77,11 +77,13 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 
 		void OnKeywordToggleChanged(bool _bValue)
 		{
+			s_bShowKeywordsMessages = _bValue;
 			s_OnShowKeywordToggleChanged?.Invoke(_bValue);
 		}
 		
 		void OnCastbarToggleChanged(bool _bValue)
 		{
+			s_bShowCastbarMessages = _bValue;
 			s_OnShowCastbarToggleChanged?.Invoke(_bValue);
 		}
 	}

@@ -187,6 +187,14 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
             if(MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance != null)
             {
                 MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.RemoveListener<EntityDestroyedEvent>(OnDestroyEntity);
+                MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.RemoveListener<BeforeEntitySpawnedEvent>(OnEntitySpawned);
+            }
+
+            if(MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance != null)
+            {
+                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupAppliedEvent>(OnEntityEffectGroupApplied);
+                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupRemovedEvent>(OnEntityEffectGroupRemoved);
+                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
             }
         }
     }

@@ -44,6 +44,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
                 }
                 m_liInitializedConditionLists = null;
             }
+            m_liRelevantInputHints = null;
         }
 
         internal void InitializeRelevantInputHints() {
