@@ -58,10 +58,10 @@ namespace Example
             AddButton(_builder, benchmarkRoomUI.transform, "CloseButton", "Close", benchmarkRoomUI.HideCanvas);
             Transform tPrefabs = Find("[Prefabs]").transform;
             List<DungeonFloorData> liFloors = new List<DungeonFloorData>();
-            AssetReferenceSceneAsset[] arLightingScenes = Array.ConvertAll(Enum.GetNames(typeof(DaytimeManager.Daytime)), _strDaytime => SceneRef("Lighting_" + _strDaytime, _builder.Create("Lighting_" + _strDaytime, tPrefabs)));
             for (int iFloor = 0; iFloor < s_arBenchmarkFloors.Length; iFloor++)
             {
                 string strFloor = s_arBenchmarkFloors[iFloor];
+                AssetReferenceSceneAsset[] arLightingScenes = Array.ConvertAll(Enum.GetNames(typeof(DaytimeManager.Daytime)), _strDaytime => SceneRef(strFloor + "_Lighting_" + _strDaytime, _builder.Create(strFloor + "_Lighting_" + _strDaytime, tPrefabs)));
                 DungeonFloorData floorData = ScriptableObject.CreateInstance<DungeonFloorData>();
                 floorData.name = strFloor;
                 SceneBuilder.Set(floorData, "m_strFloorName", strFloor);

@@ -32,8 +32,8 @@ namespace Example
         };
 
         /// <summary>
-        /// The game's floors: random and forcable layouts, combat and exploration challenges; the lighting scenes (one a
-        /// daytime) are the same on every floor.
+        /// The game's floors: random and forcable layouts, combat and exploration challenges; each floor has its own
+        /// lighting scenes (one a daytime).
         /// </summary>
         private static readonly (string, string[], string[], string[], string[])[] s_arFloors =
         {

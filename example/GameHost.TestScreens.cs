@@ -26,12 +26,13 @@ namespace Example
     public sealed partial class GameHost
     {
         /// <summary>
-        /// The milestones by category; a category's label is Milestones_CATEGORY.
+        /// The milestones by category; a category's label is Milestones_CATEGORY (the last one's label is not set).
         /// </summary>
         private static readonly (string, string[])[] s_arMilestoneCategories =
         {
             ("Apps", new[] { "FactionsMilestone", "AwardsMilestone" }),
             ("Reputation", new[] { "Owls1", "Owls2", "Owls3", "Ravens1", "Ravens2" }),
+            (null, new string[0]),
         };
 
         /// <summary>
@@ -61,7 +62,7 @@ namespace Example
             SceneBuilder.Set(milestoneTestUI, "m_arCategories", Array.ConvertAll(s_arMilestoneCategories, _category =>
             {
                 AssetLabelReference label = new AssetLabelReference();
-                SceneBuilder.Set(label, "m_LabelString", "Milestones_" + _category.Item1);
+                SceneBuilder.Set(label, "m_LabelString", _category.Item1 == null ? "" : "Milestones_" + _category.Item1);
                 foreach (string strMilestone in _category.Item2)
                 {
                     Addressables.AddToCatalog(strMilestone, Item<ProgressionMilestoneBase_SO>(strMilestone), label.labelString);

@@ -74,11 +74,13 @@ namespace Tests
         {
             using Session session = new Session();
             session.Run("dungeonselection", "choose " + c_strSelection + "FloordataSelectionDropDown 1", "choose " + c_strSelection + "FloorLayoutSelectionDropDown 2",
+                "choose " + c_strSelection + "FloorLightingSelectionDropDown 4",
                 "choose " + c_strSelection + "FloorCombatChallengesSelectionDropDown 1", "type " + c_strSelection + "SeedInput CATA7");
             Assert.Contains("text \"Catacombs_Test\"", session.Shown(c_strSelection + "FloorLayoutSelectionDropDown/Label"));
+            Assert.Contains("text \"Catacombs_Lighting_Night\"", session.Shown(c_strSelection + "FloorLightingSelectionDropDown/Label"));
 
             string strReport = strGenerated(session, "click " + c_strSelection + "LoadButton");
-            Assert.Contains("Seed 'CATA7', floors Catacombs, layout Catacombs_Test, lighting random, challenges Untouched / random", strReport);
+            Assert.Contains("Seed 'CATA7', floors Catacombs, layout Catacombs_Test, lighting Catacombs_Lighting_Night, challenges Untouched / random", strReport);
             Assert.False(session.bCanvasOn("DungeonSelectionUI"));
             Assert.Contains("error: the run has no floor Crypt", session.Run("floor Crypt"));
             session.Run("floor Catacombs", "press TogglePause");

@@ -97,6 +97,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheToolLoadedBehindTheLoadingScreenIsSetUpOnceWhenTheScreenLifts()
+        {
+            using Session session = new Session();
+            // loaded while the benchmark room's loading screen lifts; then back to the main menu behind the screen again
+            session.Run("hero Hero 5 6 1", "benchmarkroom", "click BenchmarkRoomUI/EnterRoomButton", "frames 3", "generationtest", "wait 1");
+            Assert.Equal(3, session.iCount(c_strUI + "/Spells", "SpellDescription"));
+            session.Run("press TogglePause", "click PauseUI/PauseButtons/BackToMainMenuButton");
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.True(session.Run("frames 1", "show " + c_strUI + "/Spells").Split("SpellDescription").Length <= 4);
+            }
+        }
+
+        [Fact]
         public void TheChosenFolderIsKeptAndTheManualDiffShowsThePickedFiles()
         {
             string strSaveFolder, strCache;

@@ -53,6 +53,13 @@ namespace Tests
             Assert.Contains("text \"Owls1\"", session.Shown(c_strGrid + "[0]/Milestone"));
             session.Run("click MilestoneTestUI/BtnPreviousGridPage");
             Assert.Contains("\"Ravens2\"; " + c_strRed, session.Run("colours " + c_strGrid + "[1]"));
+
+            // a category whose label is not set shows no milestones, and the screen opens again on it
+            session.Run("click MilestoneTestUI/CategoryToggles/Categories[2]/Toggle");
+            Assert.Contains("text \"INVALID LABEL\"", session.Shown("MilestoneTestUI/CategoryToggles/Categories[2]/Label"));
+            Assert.Null(session.Shown(c_strGrid + "[0]"));
+            session.Run("click MilestoneTestUI/CloseButton", "testscreen milestones");
+            Assert.True(session.bCanvasOn("MilestoneTestUI"));
         }
 
         [Fact]

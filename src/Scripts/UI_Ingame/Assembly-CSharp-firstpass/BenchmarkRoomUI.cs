@@ -103,7 +103,10 @@ namespace ELLEDEX.UI.Ingame.Testing
 
 		private void UnloadData()
 		{
-			Addressables.Release(m_floorCollectionOperationHandle);
+			if (m_floorCollectionOperationHandle.IsValid())
+			{
+				Addressables.Release(m_floorCollectionOperationHandle);
+			}
 			m_floordataSelectionDropDown.ClearOptions();
 			m_floorRoomsSelectionDropDown.ClearOptions();
 			m_liRooms.Clear();
@@ -144,6 +147,7 @@ namespace ELLEDEX.UI.Ingame.Testing
 			m_selectedFloorData = DungeonFloorDataCollection.liDungeonFloorData[_iIndex];
 			Debug.Log($"Selected FloorData Index is {_iIndex}");
 			AddRoomDropDownValues();
+			AddLightingSceneDropDownValues();
 		}
 
 		private void OnRoomDropDownChanged(int _iIndex)
@@ -188,6 +192,7 @@ namespace ELLEDEX.UI.Ingame.Testing
 		private void AddLightingSceneDropDownValues()
 		{
 			m_floorLightingSelectionDropDown.ClearOptions();
+			m_liLightingScenes.Clear();
 			List<string> liOptions = new();
 			liOptions.Add("None (Random)");
 			liOptions.AddRange(m_selectedFloorData.arFloorLightingScenes.Select(x => x.strSceneName).ToList());

@@ -192,9 +192,9 @@ namespace ELLEDEX.UI.Ingame.Dungeon
             m_floorExplorationChallengesSelectionDropDown?.onValueChanged.RemoveListener(OnExplorationChallengeDropDownChanged);
             m_onlyLoadBlockoutEnvironment?.onValueChanged.RemoveListener(OnOnlyLoadBlockOutEnvironmentChanged);
             m_disableEncounterToggle?.onValueChanged.RemoveListener(OnEncounterToggleChanged);
-            m_disablePropsToggle?.onValueChanged.RemoveListener(OnEncounterToggleChanged);
+            m_disablePropsToggle?.onValueChanged.RemoveListener(OnPropsToggleChanged);
             m_dontSpawnEnemiesToggle?.onValueChanged.RemoveListener(OnDontSpawnEnemiesToggleChanged);
-            m_seedInput?.onValueChanged.RemoveListener(OnSeedValueChanged);
+            m_seedInput?.onEndEdit.RemoveListener(OnSeedValueChanged);
             m_seedInput?.onSelect.RemoveListener(OnSelectInputField);
             m_varietyModifierToggle?.onValueChanged.RemoveListener(OnVarietyModifierChanged);
             m_volumeModifierToggle?.onValueChanged.RemoveListener(OnVolumeModifierChanged);
@@ -233,7 +233,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
         private void OnEnableBossRushToggleChanged(bool _bEnable)
         {
             DungeonGenerationManager.s_bEnableBossRush = _bEnable;
-            m_selectedLayoutScene = null;
+            m_selectedLayoutScene = _bEnable ? null : m_liLayouts.ElementAtOrDefault(m_iSelectedLayoutSceneIndex);
             m_floorLayoutSelectionDropDown.gameObject.SetActive(!_bEnable);
             if (!_bEnable)
             {
@@ -309,7 +309,10 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
         private void UnloadData()
         {
-            Addressables.Release(m_floorCollectionOperationHandle);
+            if (m_floorCollectionOperationHandle.IsValid())
+            {
+                Addressables.Release(m_floorCollectionOperationHandle);
+            }
 
             m_floordataSelectionDropDown.ClearOptions();
             m_floorLayoutSelectionDropDown.ClearOptions();
@@ -350,6 +353,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
         {
             m_iSelectedFloorDataIndex = _iIndex;
             m_iSelectedLayoutSceneIndex = 0;
+            m_iSelectedLightingSceneIndex = 0;
             m_iSelectedCombatChallengeIndex = 0;
             m_iSelectedExplorationChallengeIndex = 0;
 
@@ -362,6 +366,10 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
             AddFloorCombatChallengeDropDownValues();
             AddFloorExplorationChallengeDropDownValues();
+
+            m_floorLightingSelectionDropDown.ClearOptions();
+            m_liLightingScenes.Clear();
+            AddLightingSceneDropDownValues();
         }
 
         private void OnLayoutDropDownChanged(int _iIndex)

@@ -77,6 +77,7 @@ namespace ELLEDEX.UI.Ingame.ProgressionMilestones
             
             Instance = null;
             OnShow = null;
+            DisposeLoadingOperation();
         }
         
         private void ShowCanvas()
@@ -128,6 +129,12 @@ namespace ELLEDEX.UI.Ingame.ProgressionMilestones
             SetGridPageInfoEnabledState(false);
             
             m_loadMilestonesHandle = m_arCategories[m_iActiveCategory].LoadMilestones();
+            m_grid.gameObject.SetActive(m_loadMilestonesHandle.IsValid());
+            if (!m_loadMilestonesHandle.IsValid())
+            {
+                return;
+            }
+
             m_loadMilestonesHandle.Completed += _asyncOperationHandle =>
                                                 {
                                                     if (_asyncOperationHandle.Status != AsyncOperationStatus.Succeeded)

@@ -133,6 +133,9 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 			m_varietyModifierToggle.onValueChanged.RemoveListener(OnVarietyModifierChanged);
 			m_volumeModifierToggle.onValueChanged.RemoveListener(OnVolumeModifierChanged);
 			m_bossModifierToggle.onValueChanged.RemoveListener(OnChampionModifierChanged);
+
+			LoadingScreen.OnFadeFinished -= OnLoadingScreenFadeFinished;
+			DungeonGenerationManager.s_dungeonGenerationFinished -= OnDungeonGenerationFinished;
 		}
 
 		private void Initialize()
@@ -150,6 +153,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
 		private void OnLoadingScreenFadeFinished(LoadingScreen.LoadingScreenState _eLoadingScreenState)
 		{
+			LoadingScreen.OnFadeFinished -= OnLoadingScreenFadeFinished;
 			DoInitialize();
 		}
 
@@ -346,7 +350,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 			}
 			else
 			{ 
-				m_iTargetGenerationAmount = int.Parse(_strAmount);
+				int.TryParse(_strAmount, out m_iTargetGenerationAmount);
 			}
 
 			OnSettingsChanged();
@@ -533,7 +537,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
 		private bool bTryFinishGenerationTest()
 		{
-			if(m_iGenerationIteration >= m_iTargetGenerationAmount || m_bComparisonEqual == false)
+			if(m_iGenerationIteration >= m_iTargetGenerationAmount || (m_bStopAfterError && m_bComparisonEqual == false))
 			{
 				FinishGenerationTest();
 				return true;
@@ -636,7 +640,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
         private void StartDiffProcess(string _strPathOne, string _strPathTwo)
         {
-			System.Diagnostics.Process pProcess = new System.Diagnostics.Process();
+			using System.Diagnostics.Process pProcess = new System.Diagnostics.Process();
 			System.Diagnostics.ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo();
 			processStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 			processStartInfo.UseShellExecute = true;
@@ -663,7 +667,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 			{
 				try
 				{
-					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Src) { UseShellExecute = true });
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Src) { UseShellExecute = true })?.Dispose();
 				}
 				catch (Exception)
 				{
