@@ -40,6 +40,7 @@ namespace ELLEDEX.UI.Ingame
         private void OnDisable()
         {
             m_canvasGroup.alpha = 0f;
+            m_iChangedAmount = 0;
             Coroutiner.Instance.StopCoroutine(ref m_coroFadeout);
         }
 
@@ -57,10 +58,10 @@ namespace ELLEDEX.UI.Ingame
             if (_iChangedAmount == 0)
                 return;
 
-            m_txtChangedAmount.color = _iChangedAmount > 0 ? m_positiveColor.RuntimeValue : m_negativeColor.RuntimeValue;
-
             // Always increase the changed amount, in case multiple resources where changed, while the indicator was still showing the fadeout of the prior change
             m_iChangedAmount += _iChangedAmount;
+
+            m_txtChangedAmount.color = m_iChangedAmount > 0 ? m_positiveColor.RuntimeValue : m_negativeColor.RuntimeValue;
             
             // Only apply sign logic here, so that 0 resource changes are not even shown
             m_txtChangedAmount.text = m_iChangedAmount.ToString("+#;-#;0");
@@ -96,7 +97,7 @@ namespace ELLEDEX.UI.Ingame
                 yield return null;
             }
 
-            // Reset changed amount only when fade in finished, as resource might be changed while fade-in is still in progress, which is at the cost of better information accessibility
+            // Reset changed amount only when fade in finished (or the indicator is disabled), as resource might be changed while fade-in is still in progress, which is at the cost of better information accessibility
             m_iChangedAmount = 0;
         }
     }

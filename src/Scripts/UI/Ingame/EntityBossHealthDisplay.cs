@@ -37,6 +37,7 @@ namespace ELLEDEX.UI.Ingame
         private float m_fLostHealthStartFill = 0f;
         private float m_fLostHealthTargetFill = 0f;
         private float m_fLostHealthAnimationTime = 0f;
+        private Coroutine m_coroLerpLostHealthBar;
 
         private CustomLocalizedString m_entityName;
         #endregion
@@ -50,7 +51,7 @@ namespace ELLEDEX.UI.Ingame
             if (m_bLostHealthAnimating)
             {
                 m_bLostHealthAnimating = false;
-                StopCoroutine(coroLerpLostHealthBar());
+                StopCoroutine(m_coroLerpLostHealthBar);
             }
         }
         #endregion
@@ -110,7 +111,7 @@ namespace ELLEDEX.UI.Ingame
 
             if (!m_bLostHealthAnimating)
             {
-                StartCoroutine(coroLerpLostHealthBar());
+                m_coroLerpLostHealthBar = StartCoroutine(coroLerpLostHealthBar());
             }
         }
 

@@ -24,6 +24,17 @@ namespace ELLEDEX.UI.Ingame.PlayerMana
             EntityAbilityStateMachine.OnPlayerOutOfManaFx += EntityAbilityStateMachine_OnPlayerOutOfManaFx;
         }
 
+        private void OnDestroy()
+        {
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerPossessionEvent>(OnPlayerPossessedEntity);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerOverridePossessionEvent>(OnPlayerOverridePossessEntity);
+
+            EntityAbilityStateMachine.OnPlayerOutOfManaFx -= EntityAbilityStateMachine_OnPlayerOutOfManaFx;
+
+            UnityEventManager<EntityEvent>.Instance?.RemoveListener<EntityManaChangedEvent>(OnEntityManaChanged);
+            EntityAbilityResource.s_MaxManaChanged -= OnMaxManaChanged;
+        }
+
         private void LateUpdate()
         {
             UpdateSpellResourceDisplays();

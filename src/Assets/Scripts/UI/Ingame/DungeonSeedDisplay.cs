@@ -56,6 +56,7 @@ namespace ELLEDEX.UI.Ingame
             // the core scene reloads, therefore we need to register it here again.
             if (_eGameState == GameStateManager.GameState.MainMenu && !m_bAddedCoreSceneListener)
             {
+                m_bAddedCoreSceneListener = true;
                 OrderedInitializer<CoreSceneInitializer>.AddInitializedListener(OnCoreSceneInitialized);
             }
 

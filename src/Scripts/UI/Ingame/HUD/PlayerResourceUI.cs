@@ -82,6 +82,9 @@ namespace ELLEDEX.UI.Ingame
                 ProgressionSaveData.OnProgressionMilestoneUnlocked -= OnProgressionMilestoneUnlocked;
             }
 
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerPossessionEvent>(OnPlayerPossessedEntity);
+            EntityManager.OnPlayerCombatStateChanged -= OnPlayerCombatStateChanged;
+
             GameStateManager.OnGameStateChanged -= OnGameStateChanged;
 
             ShopManager.s_shopOpenedEvent -= OnShopOpened;

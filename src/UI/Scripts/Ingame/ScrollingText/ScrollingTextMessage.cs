@@ -52,6 +52,7 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
             }
             else
             {
+                m_v3InitialWorldPosition = _tFollowTarget.transform.position;
                 m_tFollowTarget = _tFollowTarget;
             }
             m_screenRect = _screenRect;

@@ -35,6 +35,16 @@ namespace ELLEDEX.UI.Ingame.PlayerHealth
 		{
 			if (m_iPlayerId == 1)
 				GameStateManager.OnCoopModeChanged -= OnCoopModeChanged;
+
+			UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener
+				<PlayerPossessionEvent>(OnPlayerPossessedEntity);
+
+			if (m_targetEntityHealth != null)
+			{
+				m_targetEntityHealth.OnHealthChanged -= OnTargetEntityHealthChanged;
+				m_targetEntityHealth.OnMaxHealthChanged -= OnTargetMaxHealthChanged;
+				m_targetEntityHealth.OnShieldChanged -= OnTargetEntityShieldChanged;
+			}
 		}
 
 		void Awake()

@@ -44,9 +44,20 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 
 		private void OnDestroy()
 		{
+			UnityEventManager<EntityEvent> entityEventManager = MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance;
+			if (entityEventManager != null)
+			{
+				entityEventManager.RemoveListener<EntitySpawnedEvent>(this.OnEntitySpawned);
+				entityEventManager.RemoveListener<EntityDefeatedEvent>(this.OnEntityDefeated);
+				entityEventManager.RemoveListener<EntityRestoredEvent>(this.OnEntityRestored);
+				entityEventManager.RemoveListener<EntityBecameCompanionEvent>(this.OnEntityBecameCompanion);
+				entityEventManager.RemoveListener<EntityDestroyedEvent>(this.OnDestroyEntity);
+			}
 			EntityHealthUI.OnShowDebugHealthBarsChanged -= this.UpdateDebugCanvasEnabledState;
 			this.m_defaultHealthBarObjectPool.Dispose();
 			this.m_defaultHealthBarObjectPool = null;
+			this.m_bossHealthBarObjectPool.Dispose();
+			this.m_bossHealthBarObjectPool = null;
 		}
 
 		private void UpdateDebugCanvasEnabledState()
@@ -212,10 +223,14 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 			{
 				entityAIAgent.OnAggroStateChanged -= entityBossHealthDisplay.OnEntityAggroStateChanged;
 			}
+			bool bWasShown = entityBossHealthDisplay.gameObject.activeSelf;
 			this.m_bossHealthBarObjectPool.Recycle(entityBossHealthDisplay);
 			this.m_dictEntityBossHealthDisplays.Remove(entityHealth);
 			entityBossHealthDisplay.OnEnabledStateChanged -= this.BossHealthDisplayOnEnabledStateChanged;
-			this.BossHealthDisplayOnEnabledStateChanged(false);
+			if (bWasShown)
+			{
+				this.BossHealthDisplayOnEnabledStateChanged(false);
+			}
 		}
 
 		private void BossHealthDisplayOnEnabledStateChanged(bool _bEnabled)

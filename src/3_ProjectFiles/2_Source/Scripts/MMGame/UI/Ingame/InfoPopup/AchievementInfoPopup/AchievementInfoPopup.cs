@@ -81,7 +81,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         }
 
         internal override void OnPopupRemovedFromQueue() {
-            m_queueDisplayDatas.Dequeue();
+            Addressables.Release(m_queueDisplayDatas.Dequeue());
         }
 
         private void SetPopUpInfoInfo(AchievementDisplayData_SO _awardSO) {
@@ -92,7 +92,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         }
 
         internal override void OnPopupOfTypeSkipped() {
-            m_queueDisplayDatas?.Clear();
+            DisposeQueue();
         }
     }
 }

@@ -47,6 +47,11 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             m_handle = Addressables.LoadAssetAsync<Sprite>(imgRef);
 
             m_handle.Completed += (obj) => {
+                // The queue was cleared by skipping this popup type while the icon was loading.
+                if (m_queueUnlocks.Count == 0) {
+                    Addressables.Release(m_handle);
+                    return;
+                }
                 try {
                     SetPopUpData(m_queueUnlocks.Dequeue().strDisplayName, obj.Result);
                 }

@@ -15,6 +15,10 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
         }
 
+        private void OnDestroy() {
+            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance?.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+        }
+
         private void OnDungeonFloorEntered(DungeonFloorEnteredEvent _event) {
             if (string.IsNullOrEmpty(_event.m_strEnteredFloor) || !_event.m_bShowFloorEnteredPopup) {
                 return;
