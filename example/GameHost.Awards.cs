@@ -24,13 +24,13 @@ namespace Example
     {
         /// <summary>
         /// The awards by category and sub-category: name, the stat that counts towards it, the value it requires and the
-        /// customization piece it rewards (null: none).
+        /// customization piece it rewards (null: none); an award without a name is an empty entry of its sub-category.
         /// </summary>
         private static readonly (string, string, (string, string, int, string)[])[] s_arAwards =
         {
             ("Combat", "Foes", new[] { ("FirstBlood", "FoesDefeated", 1, "RedScarf"), ("Brawler", "FoesDefeated", 10, "IronHelmet"), ("Slayer", "FoesDefeated", 3, "GoldenCrown") }),
             ("Combat", "Spells", new[] { ("Spellcaster", "SpellsCast", 5, (string)null) }),
-            ("Exploration", "Secrets", new[] { ("Curious", "SecretsSolved", 1, "Lantern") }),
+            ("Exploration", "Secrets", new[] { ("Curious", "SecretsSolved", 1, "Lantern"), (null, null, 0, null), ("Cartographer", "SecretsSolved", 5, (string)null) }),
         };
 
         private AchievementCategory_SO[] m_arAwardCategories;
@@ -65,7 +65,7 @@ namespace Example
                 foreach ((string strCategory, string strSubCategory, (string, string, int, string)[] arAwards) in s_arAwards)
                 {
                     AchievementSubCategory_SO subCategorySO = Item<AchievementSubCategory_SO>(strSubCategory);
-                    SceneBuilder.Set(subCategorySO, "m_arAchievements", Array.ConvertAll(arAwards, _award => Award(_award.Item1, _award.Item2, _award.Item3, _award.Item4)));
+                    SceneBuilder.Set(subCategorySO, "m_arAchievements", Array.ConvertAll(arAwards, _award => _award.Item1 == null ? null : Award(_award.Item1, _award.Item2, _award.Item3, _award.Item4)));
                     AchievementCategory_SO categorySO = Item<AchievementCategory_SO>(strCategory);
                     SceneBuilder.Set(categorySO, "m_arSubCategories", categorySO.arSubCategories.Append(subCategorySO).ToArray());
                 }

@@ -29,6 +29,7 @@ namespace Example
         {
             ("Unlockables_Story", new[] { "Chapter1", "Chapter2", "Chapter3" }),
             ("Unlockables_Secrets", new[] { "HiddenLibrary", "SecretGarden" }),
+            ("Unlockables_Relics", new[] { "OldKey" }),
         };
 
         /// <summary>
@@ -106,10 +107,16 @@ namespace Example
 
         private void RegisterUnlocksCommands()
         {
-            // The hub's objects that open the screens are not in src: the unlock terminal gives the screen its labels.
+            // The hub's objects that open the screens are not in src: the unlock terminal gives the screen its labels (or
+            // the one of the category named).
             m_dictCommands["unlocks"] = _ar => World(() =>
             {
-                GenericUnlockUI.Instance.SetAssetLabel(Array.ConvertAll(s_arUnlockCategories, _category =>
+                (string, string[])[] arCategories = _ar.Length < 2 ? s_arUnlockCategories : Array.FindAll(s_arUnlockCategories, _category => _category.Item1 == "Unlockables_" + _ar[1]);
+                if (arCategories.Length == 0)
+                {
+                    throw new CommandException("no unlock category " + _ar[1] + ": Story, Secrets or Relics");
+                }
+                GenericUnlockUI.Instance.SetAssetLabel(Array.ConvertAll(arCategories, _category =>
                 {
                     AssetLabelReference label = new AssetLabelReference();
                     SceneBuilder.Set(label, "m_LabelString", _category.Item1);

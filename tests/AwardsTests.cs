@@ -63,6 +63,16 @@ namespace Tests
             Assert.Null(session.Shown(c_strGrid + "Pages"));
             session.Run("press UISwitchRightPrimary");
             Assert.Contains("text \"Exploration\"", session.Shown("SmartphoneApps/AwardsApp/CollectionTitle"));
+
+            // a sub-category with an empty entry: its pages are still shown and switched, the empty entry left out
+            Assert.NotNull(session.Shown(c_strGrid + "Pages"));
+            session.Run("press UISwitchRightSecondary");
+            Assert.Contains("image CartographerIcon", session.Shown(c_strGrid + "Elements[0]/AwardIcon"));
+            session.Run("press UISwitchLeftSecondary");
+            Assert.Contains("image CuriousIcon", session.Shown(c_strGrid + "Elements[0]/AwardIcon"));
+            Assert.Null(session.Shown(c_strGrid + "Elements[1]"));
+            session.Run("press UISwitchRightPrimary");
+            Assert.Contains("text \"Combat\"", session.Shown("SmartphoneApps/AwardsApp/CollectionTitle"));
         }
 
         [Fact]

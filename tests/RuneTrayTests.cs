@@ -55,6 +55,12 @@ namespace Tests
                 session.Run("click " + c_strTray + "SaveSeedButtonValidSeed", "click " + c_strTray + "ClearButton");
                 Assert.Contains("text \"?\"", session.Shown(c_strTray + "Seed/Slot1/SeedRune"));
                 Assert.NotNull(session.Shown(c_strTray + "LeaveButton"));
+                // the saved runes dragged back: nothing is unsaved, four runes can be saved
+                DragSeed(session, "WXYZ");
+                Assert.Null(session.Shown(c_strTray + "UnsavedChanges"));
+                Assert.NotNull(session.Shown(c_strTray + "LeaveNoUnsavedChangesButton"));
+                Assert.NotNull(session.Shown(c_strTray + "SaveSeedButtonValidSeed"));
+                session.Run("click " + c_strTray + "ClearButton");
                 session.Run("click " + c_strTray + "LeaveButton", "runetray");
                 Assert.Contains("image RuneWIcon", session.Shown(c_strTray + "Seed/Slot1/RuneIcon"));
                 Assert.Null(session.Shown(c_strTray + "UnsavedChanges"));

@@ -107,6 +107,11 @@ namespace Tests
             Assert.True(session.bCanvasOn("SmartphoneUI"));
             Assert.Contains("image SpellsIcon", strSlotIcon(session, 0));
             Assert.Contains("image MapIcon", strSlotIcon(session, 1));
+
+            // a favourite dropped on an empty slot of the other apps moves there
+            session.Run("drag SmartphoneUI/AppSlots[0] SmartphoneUI/AppSlots[5]");
+            Assert.EndsWith("image SpellsIcon RGBA(1.000, 1.000, 1.000, 1.000) fill 1]", strSlotIcon(session, 5));
+            Assert.Contains("image no sprite", strSlotIcon(session, 0));
         }
 
         [Fact]

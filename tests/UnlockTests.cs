@@ -81,6 +81,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AllOfACategoryShorterThanAPageIsUnlockedAndRemoved()
+        {
+            using Session session = new Session();
+            Assert.Contains("error: no unlock category Attic", session.Run("unlocks Attic"));
+            session.Run("unlocks Relics");
+            Assert.Null(session.Shown(c_strGrid + "1]"));
+            session.Run("click GenericUnlockUI/UnlockAllButton");
+            AssertUnlockable(session, 0, "OldKey", true);
+            session.Run("click GenericUnlockUI/RemoveAllButton");
+            AssertUnlockable(session, 0, "OldKey", false);
+            session.Run("click GenericUnlockUI/CloseButton");
+        }
+
+        [Fact]
         public void AnUnlockablesButtonsShowTheirTooltipsWhileThePointerIsOverThem()
         {
             using Session session = new Session();

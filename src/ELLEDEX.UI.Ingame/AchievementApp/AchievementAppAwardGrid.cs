@@ -68,7 +68,8 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 			if (m_arAchievements != null)
 			{
 				for (int iIndex = 0; iIndex < m_arAchievements.Length; iIndex++)
-					m_arAchievements[iIndex].UnloadDisplayData();
+					if (m_arAchievements[iIndex] != null)
+						m_arAchievements[iIndex].UnloadDisplayData();
 
 				m_arAchievements = null;
 			}
@@ -106,7 +107,12 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 				int iDisplayIndex = iIndex;
 				var achievementSO = m_arAchievements[iIndex];
 				if (achievementSO == null)
+				{
+					// Count an empty entry as loaded, so the last load still finishes the sub-category
+					if (++m_iLoadedDisplayDatas == m_arAchievements.Length)
+						OnAllAssetsLoaded();
 					continue;
+				}
 
 				// Enable display and add empty content to prevent delayed VFXs
 				if (iDisplayIndex < iGridItemsPerPage)
@@ -175,7 +181,7 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 				var display = arAwardDisplays[iDisplayIndex];
 
 				// Enable display and add data if available
-				bool bEnableDisplay = iDisplayIndex < iGridItemsPerPage && m_arAchievements != null && iAchievementIndex < m_arAchievements.Length;
+				bool bEnableDisplay = iDisplayIndex < iGridItemsPerPage && m_arAchievements != null && iAchievementIndex < m_arAchievements.Length && m_arAchievements[iAchievementIndex] != null;
 				if (bEnableDisplay)
 				{
 					var achievement = m_arAchievements[iAchievementIndex];

@@ -49,7 +49,7 @@ namespace ELLEDEX.Achievements
             o_iUnlockedAchievements = 0;
             foreach (Achievement_SO achievementSO in m_arAchievements)
             {
-                if (achievementSO.bIsUnlocked())
+                if (achievementSO != null && achievementSO.bIsUnlocked())
                 {
                     o_iUnlockedAchievements++;
                 }

@@ -115,6 +115,14 @@ namespace ELLEDEX.UI.Ingame.Smartphone
                 m_playerEntityController.OnPossessedEntityChanged -= OnPossessedEntityChanged;
                 m_playerEntityController = null;
             }
+            else if (MonoBehaviourSingleton<EntityPossessionManager>.Instance != null)
+            {
+                MonoBehaviourSingleton<EntityPossessionManager>.Instance.OnPlayerEntityControllerCreated -= OnPlayerEntityControllerCreated;
+            }
+            if (m_possessedEntity != null)
+            {
+                m_possessedEntity.SubComponent<EntityHealth>().OnBeforeTakeDamage -= OnBeforeEntityTakeDamage;
+            }
 
             OnFavouriteAppSlotsChanged = null;
             OnAppSaveDataLoaded     = null;

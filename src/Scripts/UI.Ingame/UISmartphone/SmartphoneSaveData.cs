@@ -58,17 +58,29 @@ namespace ELLEDEX.UI.Ingame.Smartphone
 
         internal void SwapNormalApps(int _iApp1, int _iApp2)
         {
+            FillNormalAppsUpToSlot(_iApp1);
+            FillNormalAppsUpToSlot(_iApp2);
             SwapApps(m_liUnlockedApps, iGetNormalAppSaveIndex(_iApp1), m_liUnlockedApps, iGetNormalAppSaveIndex(_iApp2));
         }
 
         internal void SwapNormalWithFavouriteApp(int _iNormalApp, int _iFavouriteApp)
         {
+            FillNormalAppsUpToSlot(_iNormalApp);
             SwapApps(m_liUnlockedApps, iGetNormalAppSaveIndex(_iNormalApp), m_arFavouriteApps, _iFavouriteApp);
         }
 
         public int iGetNormalAppSaveIndex(int _iSlotIndex)
         {
             return _iSlotIndex - c_iFavouriteAppCount;
+        }
+
+        /// <summary>
+        /// The empty regular slots up to this one hold None, so that an app can be dropped on them.
+        /// </summary>
+        private void FillNormalAppsUpToSlot(int _iSlotIndex)
+        {
+            while (m_liUnlockedApps.Count <= iGetNormalAppSaveIndex(_iSlotIndex))
+                m_liUnlockedApps.Add(SmartphoneApp.None);
         }
 
         private void SwapApps(IList<SmartphoneApp> _appCollection1, int _iAppIndex1, IList<SmartphoneApp> _appCollection2, int _iAppIndex2)
@@ -107,12 +119,8 @@ namespace ELLEDEX.UI.Ingame.Smartphone
                     m_liUnlockedApps[i] = _eApp;
                     return;
                 }
-                else
-                {
-                    m_liUnlockedApps.Add(_eApp);
-                    return;
-                }
             }
+            m_liUnlockedApps.Add(_eApp);
         }
         #endregion
 

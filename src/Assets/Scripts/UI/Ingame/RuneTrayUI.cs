@@ -98,9 +98,6 @@ namespace ELLEDEX.UI.Ingame
         #region UIScreenBase
         protected override void OnBeforeShowInternal()
         {
-            UpdateActiveLeaveButton();
-            UpdateActiveSaveButton();
-
             IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUDs, this);
 
             Selectable.OnPointerEnteredSelectable += OnPointerEnteredSelectable;
@@ -108,6 +105,9 @@ namespace ELLEDEX.UI.Ingame
 
             ResetRuneTray();
             LoadRuneTraySeed();
+            SetUnsavedChangesState(bHasUnsavedChanges());
+            UpdateActiveLeaveButton();
+            UpdateActiveSaveButton();
 
             UpdateSeedRuneColors();
 
@@ -342,12 +342,9 @@ namespace ELLEDEX.UI.Ingame
             _targetRuneTraySlot.SetRuneSlotData(_dragRuneTraySlot);
             UpdateSeedRuneColors();
 
-            if (bHasUnsavedChanges())
-            {
-                SetUnsavedChangesState(true);
-                UpdateActiveLeaveButton();
-                UpdateActiveSaveButton();
-            }
+            SetUnsavedChangesState(bHasUnsavedChanges());
+            UpdateActiveLeaveButton();
+            UpdateActiveSaveButton();
         }
 
 

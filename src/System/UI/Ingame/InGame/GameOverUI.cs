@@ -322,6 +322,7 @@ namespace ELLEDEX.UI.Ingame
             m_txtEndOfDungeon.text = s_bVictoryPhase3 ? m_localizedPhase3VictoryText.GetLocalizedString() : m_localizedPhase2VictoryText.GetLocalizedString();
             s_bVictoryPhase3 = false;
 
+            EnteredHubCallback -= OnHubEnteredAfterSuccessfulRun;
             EnteredHubCallback += OnHubEnteredAfterSuccessfulRun;
             SetDungeonEndClipAndPlay(m_victoryClipRef, false);
 
@@ -406,6 +407,9 @@ namespace ELLEDEX.UI.Ingame
 
         private void SetDungeonEndClipAndPlay(AssetReferenceT<AudioClip> _ref, bool _bLoop)
         {
+            if (m_audioClipHandle.IsValid())
+                Addressables.Release(m_audioClipHandle);
+
             m_audioClipHandle = Addressables.LoadAssetAsync<AudioClip>(_ref);
             AudioClip newClip = m_audioClipHandle.WaitForCompletion();
 

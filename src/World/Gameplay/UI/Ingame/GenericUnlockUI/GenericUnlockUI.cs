@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Events;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 
@@ -77,6 +78,10 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
         private ArrayUiElementSpawner<GenericUnlockSelectable> m_gridElementSpawner;
 
         private ToggleGroup m_categoryToggleGroup;
+        /// <summary>
+        /// The listener added to each category toggle, by its index, so that the same one is removed again
+        /// </summary>
+        private Dictionary<int, UnityAction<bool>> m_dictCategoryToggleListeners = new Dictionary<int, UnityAction<bool>>();
 
         private int m_iActiveCategory;
         private AsyncOperationHandle<IList<ScriptableObject>> m_loadHandles;
@@ -184,11 +189,15 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
                     _element.SetIsOnWithoutNotify(_iIndex == m_iActiveCategory);
                     _element.SetToggleText(m_arCategories[_iIndex].strGetName());
                     _element.Toggle.group = m_categoryToggleGroup;
-                    _element.Toggle.onValueChanged.AddListener(delegate (bool bValue) { OnCategoryToggleValueChanged(bValue, _iIndex); });
+                    if (!m_dictCategoryToggleListeners.ContainsKey(_iIndex))
+                        m_dictCategoryToggleListeners[_iIndex] = delegate (bool bValue) { OnCategoryToggleValueChanged(bValue, _iIndex); };
+                    _element.Toggle.onValueChanged.RemoveListener(m_dictCategoryToggleListeners[_iIndex]);
+                    _element.Toggle.onValueChanged.AddListener(m_dictCategoryToggleListeners[_iIndex]);
                 },
                 delegate (ColoredTextToggle _element, int _iIndex)
                 {
-                    _element.Toggle.onValueChanged.RemoveListener(delegate (bool bValue) { OnCategoryToggleValueChanged(bValue, _iIndex); });
+                    if (m_dictCategoryToggleListeners.TryGetValue(_iIndex, out UnityAction<bool> listener))
+                        _element.Toggle.onValueChanged.RemoveListener(listener);
                     _element.Toggle.group = null;
                 });
         }
@@ -369,7 +378,8 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
         {
             for (int i = 0; i < m_gridElementSpawner.arElements.Length; i++)
             {
-                m_gridElementSpawner.arElements[i].UpdateUnlockedState(m_gridElementSpawner.arElements[i].Unlockable.bIsUnlocked());
+                if (m_gridElementSpawner.arElements[i].gameObject.activeInHierarchy)
+                    m_gridElementSpawner.arElements[i].UpdateUnlockedState(m_gridElementSpawner.arElements[i].Unlockable.bIsUnlocked());
             }
         }
         #endregion

@@ -235,6 +235,11 @@ namespace ELLEDEX.UI.Ingame
 
         private void StartDialogue(Dialogue_SO _dialogueSO)
         {
+            if (m_dialogueText != null && m_dialogueText.Text.bHasLocalizedText())
+            {
+                m_dialogueText.Text.LocalizedString.StringChanged -= OnDialogueLineStringChanged;
+            }
+
             if (_dialogueSO == null || _dialogueSO.DialogueText == null)
             {
                 DialogueHandler.FinishDialogueSequence(m_dialogueSequenceData.m_dialogueSpeaker);
@@ -383,7 +388,7 @@ namespace ELLEDEX.UI.Ingame
                 m_fShowCharacterTime -= DialogueScrollSpeedSettingPreset.fShowNextCharacterInterval;
                 ShowNextDialogueLineCharacter();
 
-                if (m_iCurrentVisibleCharacters == m_iDialogueLineCharacterCount)
+                if (m_iCurrentVisibleCharacters >= m_iDialogueLineCharacterCount)
                 {
                     OnTextAnimationFinished();
                 }
