@@ -373,7 +373,7 @@ namespace ELLEDEX.UI.Ingame
             Show();
 
             MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI, false);
-            MonoBehaviourSingleton<UIManager>.Instance.AddActiveInputReceiver(this as IUiInputReceiver);
+            MonoBehaviourSingleton<UIManager>.Instance.AddActiveInputReceiver(this);
             MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
                 | IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Challenges | IngameHUDCanvasFlags.PlayerHealth | IngameHUDCanvasFlags.EntityHealth, this);
             PlayerResourceUI.s_bRunEndingScreenActive = true;
@@ -577,7 +577,7 @@ namespace ELLEDEX.UI.Ingame
 
             Hide();
 
-            MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this as IUiInputReceiver);
+            MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this);
             MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
                 | IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Challenges | IngameHUDCanvasFlags.PlayerHealth | IngameHUDCanvasFlags.EntityHealth, this);
             PlayerResourceUI.s_bRunEndingScreenActive = false;

@@ -25,8 +25,8 @@ namespace ELLEDEX.UI.Ingame.CollectionApp {
 
         private void Awake()
         {
-            ((Selectable)m_toggle).OnPointerEntered += OnPointerEnteredToggle;
-            ((Selectable)m_toggle).OnPointerExited += OnPointerExitedToggle;
+            m_toggle.OnPointerEntered += OnPointerEnteredToggle;
+            m_toggle.OnPointerExited += OnPointerExitedToggle;
             m_toggle.onValueChanged.AddListener(OnToggleValueChanged);
         }
 

@@ -75,13 +75,13 @@ public class DungeonModifierWarningUI : UIScreenBase
     {
         if (!_bUnlocked)
         {
-            _display.gameObject.SetActive(value: false);
+            _display.gameObject.SetActive(false);
             return;
         }
         float fAlpha = (_bEnabled ? 1f : m_fDisabledModifierIconAlpha);
         string strText = (_bEnabled ? m_activeModifierText.strGetLocalizedText() : m_inactiveModifierText.strGetLocalizedText());
         _display.SetVisualParameters(fAlpha, strText);
-        _display.gameObject.SetActive(value: true);
+        _display.gameObject.SetActive(true);
     }
 
     protected override void OnHideInternal()
