@@ -220,14 +220,12 @@ namespace ELLEDEX.UI.Ingame
             UIManager.PlaySwitchPageSFX();
 
             int iOldIndex = m_iActiveCategory;
-            int iDoWhileCounter = m_iActiveCategory;
+            int iNewIndex = m_iActiveCategory;
 
             do
             {
-                MathHelper.ModifyZeroBasedIndex(ref iDoWhileCounter, _iDirection, m_categoryToggleSpawner.arElements.Length);
-            } while (m_categoryToggleSpawner.arElements[iDoWhileCounter].gameObject.activeSelf == false);
-
-            int iNewIndex = iDoWhileCounter;
+                MathHelper.ModifyZeroBasedIndex(ref iNewIndex, _iDirection, m_categoryToggleSpawner.arElements.Length);
+            } while (m_categoryToggleSpawner.arElements[iNewIndex].gameObject.activeSelf == false);
 
             OpenCategoryExternal(iOldIndex, iNewIndex);
         }

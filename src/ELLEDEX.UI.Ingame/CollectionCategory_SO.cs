@@ -46,8 +46,7 @@ namespace ELLEDEX.UI.Ingame
         {
             get
             {
-                UnityEngine.AddressableAssets.AssetReference[] result = m_arSubCategories;
-                return result;
+                return m_arSubCategories;
             }
         }
         #endregion

@@ -82,9 +82,7 @@ namespace ELLEDEX.UI.Ingame.Credits
         {
             Vector2 v2LastElementPos = m_rtLastElement.switchToRectTransform(m_rtCreditsArea);
 
-            bool    bIsFinished = v2LastElementPos.y >= m_fLastElementFinishYPosition;
-
-            return bIsFinished;
+            return v2LastElementPos.y >= m_fLastElementFinishYPosition;
         }
 
         void FinishAnimation()
