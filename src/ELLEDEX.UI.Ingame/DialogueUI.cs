@@ -348,9 +348,9 @@ namespace ELLEDEX.UI.Ingame
             StartTextAnimation();
         }
 
-        private void OnDialogueLineStringChanged(string value)
+        private void OnDialogueLineStringChanged(string _strText)
         {
-            m_iDialogueLines = DialogueLineUtility.iCreateDialogueLinesFromTextNonAlloc(value, 140, m_liDialogueLines);
+            m_iDialogueLines = DialogueLineUtility.iCreateDialogueLinesFromTextNonAlloc(_strText, 140, m_liDialogueLines);
             SetActiveDialogueLine(0);
             ShowActiveDialogueLine();
         }

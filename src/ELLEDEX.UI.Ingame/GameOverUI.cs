@@ -792,9 +792,9 @@ namespace ELLEDEX.UI.Ingame
         {
             List<PursuitProgressionData> liPursuitData = StatTrackingEventListener.liProgressedPursuits;
 
-            int value = m_pursuitProgressionDisplaySpawner.arElements.Length;
+            int iPursuitDisplays = m_pursuitProgressionDisplaySpawner.arElements.Length;
             m_iShownPursuits = 0;
-            for (int i = 0; i < value; i++)
+            for (int i = 0; i < iPursuitDisplays; i++)
             {
                 bool bShow = i < liPursuitData.Count;
                 PursuitProgressionDisplay pursuitDisplay = m_pursuitProgressionDisplaySpawner.arElements[i];
