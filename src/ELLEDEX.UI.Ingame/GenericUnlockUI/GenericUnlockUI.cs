@@ -277,7 +277,7 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
 
             for (int i = 0; i < m_gridElementSpawner.arElements.Length; i++)
             {
-                GenericUnlockSelectable text = m_gridElementSpawner.arElements[i];
+                GenericUnlockSelectable element = m_gridElementSpawner.arElements[i];
                 int iElement = m_iActiveGridPage * m_iGridElementsPerPage + i;
                 bool bEnableState = m_liResults.Count > iElement;
                 bool bValid = false;
@@ -289,11 +289,11 @@ namespace ELLEDEX.UI.Ingame.GenericUnlockUI
                     if (bValid)
                     {
                         bool bUnlocked = unlockable.bIsUnlocked();
-                        text.SetData(unlockable, iElement, bUnlocked);
+                        element.SetData(unlockable, iElement, bUnlocked);
                     }
                 }
 
-                text.gameObject.SetActive(bEnableState && bValid);
+                element.gameObject.SetActive(bEnableState && bValid);
             }
         }
         private void UpdateGridPageInfoEnabledStates()

@@ -462,11 +462,11 @@ namespace ELLEDEX.UI.Ingame.Shop
                 {
                     m_fBuyInputTime += Time.deltaTime;
 
-                    var iChargeTime = m_activeHoldInputSO.fGetHoldInputDuration();
+                    var fChargeTime = m_activeHoldInputSO.fGetHoldInputDuration();
 
-                    SmartTooltipUI.Instance.SetInputHintHoldProgress(m_fBuyInputTime / iChargeTime);
+                    SmartTooltipUI.Instance.SetInputHintHoldProgress(m_fBuyInputTime / fChargeTime);
 
-                    if (m_fBuyInputTime >= iChargeTime)
+                    if (m_fBuyInputTime >= fChargeTime)
                     {
                         m_selectedItemSlot.ShopItem.ShopItemData.IShopItem.OnPurchase(m_selectedItemSlot.ShopItem.ShopItemData, m_liAvailableShopCategories[m_iActiveCategory], m_invokingEntity, OnPurchasedItem);
 

@@ -228,11 +228,11 @@ namespace ELLEDEX.UI.Ingame.Smartphone
                 }
 
                 s_smartphoneSaveDataP1.m_liUnlockedApps.Remove(appScreenData.eAppType);
-                for (int i2 = 0; i2 < s_smartphoneSaveDataP1.m_arFavouriteApps.Length; ++i2)
+                for (int iFavouriteApp = 0; iFavouriteApp < s_smartphoneSaveDataP1.m_arFavouriteApps.Length; ++iFavouriteApp)
                 {
-                    if (s_smartphoneSaveDataP1.m_arFavouriteApps[i2] == appScreenData.eAppType)
+                    if (s_smartphoneSaveDataP1.m_arFavouriteApps[iFavouriteApp] == appScreenData.eAppType)
                     {
-                        s_smartphoneSaveDataP1.m_arFavouriteApps[i2] = SmartphoneApp.None;
+                        s_smartphoneSaveDataP1.m_arFavouriteApps[iFavouriteApp] = SmartphoneApp.None;
                     }
                 }
                 appScreenData.UnlockConditionList.bInitializeConditionsEventBased(ProgressionMilestoneDataConditionList.s_mockCheckTarget, OnAppUnlockConditionsChanged);
@@ -666,9 +666,9 @@ namespace ELLEDEX.UI.Ingame.Smartphone
 
         public void OpenCollectionWithCategory(bool _bFromShortcut, CollectionCategory_SO _categorySO)
         {
-            CollectionAppScreen pausePerkAppScreen = GetSmartphoneScreen(SmartphoneApp.Collection) as CollectionAppScreen;
-            pausePerkAppScreen.SetAutoOpenCategory(_categorySO);
-            OpenApp(pausePerkAppScreen, _bFromShortcut);
+            CollectionAppScreen collectionAppScreen = GetSmartphoneScreen(SmartphoneApp.Collection) as CollectionAppScreen;
+            collectionAppScreen.SetAutoOpenCategory(_categorySO);
+            OpenApp(collectionAppScreen, _bFromShortcut);
         }
 
         public void OpenApp(SmartphoneApp _eApp, bool _bFromShortcut) => OpenApp(GetSmartphoneScreen(_eApp), _bFromShortcut);

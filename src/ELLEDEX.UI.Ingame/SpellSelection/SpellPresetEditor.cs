@@ -672,10 +672,10 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
 
             m_spellPreset.SwapActionSpells(_dragActionSpellSlot.m_iSlotIndex, _targetActionSpellSlot.m_iSlotIndex);
 
-            IAbilityGetter temp = _targetActionSpellSlot.IAbilityGetter;
+            IAbilityGetter targetSpell = _targetActionSpellSlot.IAbilityGetter;
 
             _targetActionSpellSlot.SetActionSpellData(_dragActionSpellSlot.IAbilityGetter, m_playerArtifactData, 1.0f);
-            _dragActionSpellSlot.SetActionSpellData(temp, m_playerArtifactData, 1.0f);
+            _dragActionSpellSlot.SetActionSpellData(targetSpell, m_playerArtifactData, 1.0f);
 
             m_bActionSpellsChanged = true;
         }
