@@ -12,10 +12,10 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 		{
 			// Off and On are switched to allow expressing the toggle this way; assuming it was the most intuitive way
 			m_targetingToggle.isOn = !PlayerEntityController.s_bDropCollectiblesUponDefeat;
-			m_targetingToggle.onValueChanged.AddListener(OnPriorizizationChanged);
+			m_targetingToggle.onValueChanged.AddListener(OnToggleValueChanged);
 		}
 
-		void OnPriorizizationChanged(bool _bValue)
+		void OnToggleValueChanged(bool _bValue)
 		{
 			PlayerEntityController.s_bDropCollectiblesUponDefeat = !_bValue;
 		}

@@ -41,9 +41,9 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
 
 		#endregion ////
 
-		private void OnToggleValueChanged(bool arg0)
+		private void OnToggleValueChanged(bool _bValue)
 		{
-			m_audioMixer.SetFloat(c_strVolumeParam, arg0 ? -80f : m_fDefaultVolume);
+			m_audioMixer.SetFloat(c_strVolumeParam, _bValue ? -80f : m_fDefaultVolume);
 		}
 	}	
 }
