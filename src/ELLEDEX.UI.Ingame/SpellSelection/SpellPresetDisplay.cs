@@ -153,7 +153,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
         private void OnPlayerPossessedEntityChanged(Entity _possessedEntity)
         {
-            if (_possessedEntity == ((ELLEDEX.Entities.EntitySubComponent)m_entityAbilityHandler)?.Entity)
+            if (_possessedEntity == m_entityAbilityHandler?.Entity)
             {
                 return;
             }
