@@ -18,10 +18,10 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		protected override void OnAwake()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntitySpawnedEvent>(this.OnEntitySpawned));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStartCastingEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityStartCastingEvent>(this.OnEntityStartCasting));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityUpdateCastEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityUpdateCastEvent>(this.OnEntityUpdateCast));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStopCastingEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityStopCastingEvent>(this.OnEntityStopCasting));
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStartCastingEvent>(this.OnEntityStartCasting);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityUpdateCastEvent>(this.OnEntityUpdateCast);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStopCastingEvent>(this.OnEntityStopCasting);
 			EntityCastBarUI.OnShowCastBarsChanged += this.OnShowCastbarUiChanged;
 			PauseMenu.HUDOptionsToggles.s_OnShowCastbarToggleChanged += EntityCastBarUI.ShowCastBars;
 			this.OnShowCastbarUiChanged();
@@ -29,7 +29,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		protected override void OnStart()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityDestroyedEvent>(this.OnDestroyEntity));
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
 			this.m_objectPool = new LocalUnityObjectPool<EntityCastBar>(this.p_castBarPrefab, this.m_rectTransform);
 
 		}
@@ -73,14 +73,14 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 			}
 		}
 
-		private void UpdateCastBarPosition(EntityCastBarUI.EntityCastBarData _castBarData)
+		private void UpdateCastBarPosition(EntityCastBarData _castBarData)
 		{
 			if (!_castBarData.m_entity.bIsPlayerEntity && !MonoBehaviourSingleton<LineOfSightManager>.Instance.bIsLineOfSightObjectOnScreen(_castBarData.m_entity))
 			{
 				return;
 			}
-			Vector2 b = Camera.main.WorldToViewportPoint(this.GetTargetTransform(_castBarData.m_entity).position);
-			Vector2 anchoredPosition = this.m_rectTransform.rect.size * (b + this.m_v2ViewportOffset);
+			Vector2 v2Viewport = Camera.main.WorldToViewportPoint(this.GetTargetTransform(_castBarData.m_entity).position);
+			Vector2 anchoredPosition = this.m_rectTransform.rect.size * (v2Viewport + this.m_v2ViewportOffset);
 			_castBarData.m_castBar.UpdatePosition(anchoredPosition);
 		}
 
@@ -88,9 +88,9 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 		{
 			switch (this.m_eTargetMode)
 			{
-				case EntityCastBarUI.TargetMode.Entity:
+				case TargetMode.Entity:
 					return _entityTarget.transform;
-				case EntityCastBarUI.TargetMode.Cursor:
+				case TargetMode.Cursor:
 					if (!_entityTarget.EntityCursor)
 					{
 						return _entityTarget.transform;
@@ -101,11 +101,11 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 			}
 		}
 
-		private EntityCastBarUI.EntityCastBarData GetCastBarDataForEntity(Entity _entity)
+		private EntityCastBarData GetCastBarDataForEntity(Entity _entity)
 		{
 			if (!this.m_dictUsedCastBars.ContainsKey(_entity))
 			{
-				EntityCastBarUI.EntityCastBarData entityCastBarData = new EntityCastBarUI.EntityCastBarData();
+				EntityCastBarData entityCastBarData = new EntityCastBarData();
 				entityCastBarData.m_entity = _entity;
 				entityCastBarData.m_castBar = this.m_objectPool.Spawn(Vector3.zero, Quaternion.identity, base.transform);
 				this.m_dictUsedCastBars.Add(_entity, entityCastBarData);
@@ -116,7 +116,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		private void OnEntitySpawned(EntitySpawnedEvent _event)
 		{
-			EntityCastBarUI.EntityCastBarData castBarDataForEntity = this.GetCastBarDataForEntity(_event.m_entitySender);
+			EntityCastBarData castBarDataForEntity = this.GetCastBarDataForEntity(_event.m_entitySender);
 			if (castBarDataForEntity == null)
 			{
 				return;
@@ -156,12 +156,12 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 			{
 				return;
 			}
-			EntityCastBarUI.EntityCastBarData castBarDataForEntity = this.GetCastBarDataForEntity(_event.m_entitySender);
+			EntityCastBarData castBarDataForEntity = this.GetCastBarDataForEntity(_event.m_entitySender);
 			this.UpdateCastBarPosition(castBarDataForEntity);
 			castBarDataForEntity.m_castBar.OnStartCasting(_event);
 		}
 
-		private void RecycleCastBar(EntityCastBarUI.EntityCastBarData _castBarData)
+		private void RecycleCastBar(EntityCastBarData _castBarData)
 		{
 			this.m_liCastBarDatas.Remove(_castBarData);
 			this.m_dictUsedCastBars.Remove(_castBarData.m_entity);
@@ -173,15 +173,15 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 		[SerializeField]
 		private EntityCastBar p_castBarPrefab;
 
-		private Dictionary<Entity, EntityCastBarUI.EntityCastBarData> m_dictUsedCastBars = new Dictionary<Entity, EntityCastBarUI.EntityCastBarData>();
+		private Dictionary<Entity, EntityCastBarData> m_dictUsedCastBars = new Dictionary<Entity, EntityCastBarData>();
 
-		private List<EntityCastBarUI.EntityCastBarData> m_liCastBarDatas = new List<EntityCastBarUI.EntityCastBarData>();
+		private List<EntityCastBarData> m_liCastBarDatas = new List<EntityCastBarData>();
 
 		[SerializeField]
 		private Vector2 m_v2ViewportOffset;
 
 		[SerializeField]
-		private EntityCastBarUI.TargetMode m_eTargetMode;
+		private TargetMode m_eTargetMode;
 
 		private static event Action OnShowCastBarsChanged;
 

@@ -26,17 +26,17 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 
 		protected override void OnAwake()
 		{            
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntitySpawnedEvent>(this.OnEntitySpawned));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDefeatedEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityDefeatedEvent>(this.OnEntityDefeated));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityRestoredEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityRestoredEvent>(this.OnEntityRestored));
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityBecameCompanionEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityBecameCompanionEvent>(this.OnEntityBecameCompanion));
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDefeatedEvent>(this.OnEntityDefeated);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityRestoredEvent>(this.OnEntityRestored);
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityBecameCompanionEvent>(this.OnEntityBecameCompanion);
 			this.UpdateDebugCanvasEnabledState();
 			EntityHealthUI.OnShowDebugHealthBarsChanged += this.UpdateDebugCanvasEnabledState;
 		}        
 
 		protected override void OnStart()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(new UnityEventManager<EntityEvent>.GameEventDelegate<EntityDestroyedEvent>(this.OnDestroyEntity));
+			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
 			this.m_defaultHealthBarObjectPool = new LocalUnityObjectPool<EntityHealthDisplay>(this.p_healthDisplay, this.m_rectTransform);
 			this.m_bossHealthBarObjectPool = new LocalUnityObjectPool<EntityBossHealthDisplay>(this.p_bossHealthDisplay, this.m_rtBossHealthDisplayAnchor);
 			this.AddVisibilityDependency(this);
