@@ -76,7 +76,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             if (m_queueDisplayDatas == null || m_queueDisplayDatas.Count == 0) {
                 return;
             }
-            SetPopUpInfoInfo(m_queueDisplayDatas.Peek());
+            SetPopUpInfo(m_queueDisplayDatas.Peek());
             base.TrySetActive();
         }
 
@@ -84,7 +84,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             Addressables.Release(m_queueDisplayDatas.Dequeue());
         }
 
-        private void SetPopUpInfoInfo(AchievementDisplayData_SO _awardSO) {
+        private void SetPopUpInfo(AchievementDisplayData_SO _awardSO) {
             m_imgIcon.sprite = _awardSO.Icon;
             m_txtAchievementName.text = _awardSO.Name;
             m_txtAchievementType.text = _awardSO.Type;

@@ -47,11 +47,11 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
                 return;
             }
             
-            SetPopUpInfoInfo(m_queueArtifacts.Dequeue());
+            SetPopUpInfo(m_queueArtifacts.Dequeue());
             base.TrySetActive();
         }
 
-        private void SetPopUpInfoInfo(IAbilityArtifact _IArtifact) {
+        private void SetPopUpInfo(IAbilityArtifact _IArtifact) {
             
             m_imgIcon.sprite = _IArtifact.Icon;
             m_txtName.text = _IArtifact.strGetName();

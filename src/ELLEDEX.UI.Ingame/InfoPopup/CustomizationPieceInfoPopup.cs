@@ -46,14 +46,14 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             AssetReferenceSprite imgRef = m_queueUnlocks.Peek().GetIconRef(MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.PlayerOneCharacterConfig.BodyTypeData.eBodyType);
             m_handle = Addressables.LoadAssetAsync<Sprite>(imgRef);
 
-            m_handle.Completed += (obj) => {
+            m_handle.Completed += (_handle) => {
                 // The queue was cleared by skipping this popup type while the icon was loading.
                 if (m_queueUnlocks.Count == 0) {
                     Addressables.Release(m_handle);
                     return;
                 }
                 try {
-                    SetPopUpData(m_queueUnlocks.Dequeue().strDisplayName, obj.Result);
+                    SetPopUpData(m_queueUnlocks.Dequeue().strDisplayName, _handle.Result);
                 }
                 catch (System.Exception e) {
                     Debug.LogException(e);
