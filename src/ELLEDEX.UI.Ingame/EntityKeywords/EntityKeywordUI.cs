@@ -108,9 +108,9 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
             UpdateKeywordListPosition(newKeywordList, _entity);
         }
 
-        private void OnEntitySpawned(EntitySpawnedEvent e)
+        private void OnEntitySpawned(EntitySpawnedEvent _event)
         {
-            AddEntity(e.m_entitySender);
+            AddEntity(_event.m_entitySender);
         }
 
         private void OnDestroyEntity(EntityDestroyedEvent _event)

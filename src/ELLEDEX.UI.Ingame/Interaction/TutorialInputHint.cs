@@ -48,7 +48,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
         }
 
         internal void InitializeRelevantInputHints() {
-            this.gameObject.SetActive(value: false);
+            this.gameObject.SetActive(false);
 
             if (!GameStateManager.bStoryEnabled) {
                 return;
@@ -106,8 +106,8 @@ namespace ELLEDEX.UI.Ingame.Interaction {
         }
 
         private void UpdateInactiveRelevantInputHints(float _fDeltaTime, Entity playerEntity) {
-            int liRelevantInputHintsCount = m_liRelevantInputHints!.Count;
-            for (int i = 0; i < liRelevantInputHintsCount; i++) {
+            int iRelevantInputHintsCount = m_liRelevantInputHints!.Count;
+            for (int i = 0; i < iRelevantInputHintsCount; i++) {
                 TutorialInputHintData_SO inputHintSO = m_liRelevantInputHints[i];
 
                 if (!bCanShowInputHint(inputHintSO)) {
