@@ -31,7 +31,7 @@ namespace ELLEDEX.UI.Ingame.OffscreenIndicator
                 return;
             }
 
-            Vector2 v2ViewportPoint = (Vector2)Camera.main.WorldToViewportPoint(_v3WorldPosition);
+            Vector2 v2ViewportPoint = Camera.main.WorldToViewportPoint(_v3WorldPosition);
             bool bOffscreen = bUseOffscreenIndicator && !v2ViewportPoint.bIsWithinBounds(_v4OnScreenBounds.x, _v4OnScreenBounds.y, _v4OnScreenBounds.z, _v4OnScreenBounds.w);
             if (bOffscreen)
             {
