@@ -174,9 +174,9 @@ namespace ELLEDEX.UI.Ingame
             UnityEventManager<Entities.PossessionSystem.PlayerEvent>.Instance.AddListener<PlayerResourceModifiedEvent>(OnPlayerResourceModified);
         }
 
-        private void OnProgressionMilestoneUnlocked(ProgressionMilestoneBase_SO obj)
+        private void OnProgressionMilestoneUnlocked(ProgressionMilestoneBase_SO _milestone)
         {
-            if(obj == m_unlockCreditMilestone)
+            if(_milestone == m_unlockCreditMilestone)
             {
                 m_bCreditResourceUnlocked = true;
                 ProgressionSaveData.OnProgressionMilestoneUnlocked -= OnProgressionMilestoneUnlocked;
