@@ -42,14 +42,14 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
 
         private ScrollingTextMessage SpawnMessage(UnityObjectPool _objectPool, Vector2 _v2ScreenPosition, string _strText, Sprite _icon, Transform _tFollowTarget, float _fMessageScale = 1.0f, bool _bOnlyUseInitialWorldPosition = false)
         {
-            ScrollingTextMessage effectBlockedMessage = _objectPool.Spawn<ScrollingTextMessage>(Vector3.zero, Quaternion.identity, transform);
-            effectBlockedMessage.RectTransform.anchoredPosition = _v2ScreenPosition;
-            effectBlockedMessage.RectTransform.localScale = Vector3.one;
-            effectBlockedMessage.SetTextAndIcon(_strText, _icon);
-            effectBlockedMessage.SetScale(_fMessageScale);
-            effectBlockedMessage.PlayAnimation(_objectPool, _tFollowTarget, m_rectTransform.rect, _bOnlyUseInitialWorldPosition);
+            ScrollingTextMessage spawnedMessage = _objectPool.Spawn<ScrollingTextMessage>(Vector3.zero, Quaternion.identity, transform);
+            spawnedMessage.RectTransform.anchoredPosition = _v2ScreenPosition;
+            spawnedMessage.RectTransform.localScale = Vector3.one;
+            spawnedMessage.SetTextAndIcon(_strText, _icon);
+            spawnedMessage.SetScale(_fMessageScale);
+            spawnedMessage.PlayAnimation(_objectPool, _tFollowTarget, m_rectTransform.rect, _bOnlyUseInitialWorldPosition);
 
-            return effectBlockedMessage;
+            return spawnedMessage;
         }
 
         private void OnEntityEffectsBlocked(EntityEffectsBlockedEvent _event)
