@@ -96,11 +96,11 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
             OnShow();
         }
 
-        public void ShowAchievementTooltip(string _strName, string _strType, string _strDescription, Color _rewardBgColor, bool _bIsUnlocked)
+        public void ShowAchievementTooltip(string _strName, string _strType, string _strDescription, Color _titleBgColor, bool _bIsUnlocked)
         {
             DisableAllTooltips();
 
-            this.m_achievementTooltip.SetData(_strName, _strType, _strDescription, _rewardBgColor, _bIsUnlocked);
+            this.m_achievementTooltip.SetData(_strName, _strType, _strDescription, _titleBgColor, _bIsUnlocked);
 
             m_achievementTooltip.gameObject.SetActive(true);
 
