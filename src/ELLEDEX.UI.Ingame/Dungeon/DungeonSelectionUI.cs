@@ -269,7 +269,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
             DungeonGenerationManager.s_bDontSpawnEnemies = _bEnabled;
         }
 
-        private void OnSelectInputField(string arg0)
+        private void OnSelectInputField(string _strSeed)
         {
             // only show an on-screen keyboard when the UI player uses a joystick
             if (UIManager.Instance.bUiPlayerJoystickInput())
