@@ -18,7 +18,7 @@ namespace ELLEDEX.UI.Ingame.Dungeon
 
 		private void OnSpellToggleValueChanged(bool _bValue)
 		{
-			this.OnToggleStateChanged?.Invoke(this, _bValue);
+			OnToggleStateChanged?.Invoke(this, _bValue);
 		}
 
 		[SerializeField]
