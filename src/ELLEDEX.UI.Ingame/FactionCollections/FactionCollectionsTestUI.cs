@@ -314,15 +314,15 @@ namespace ELLEDEX.UI.Ingame.FactionCollections
 
          AbilityChainArtifactData abilityChainArtifactData;
          ArtifactData artifactData;
-         foreach( KeyValuePair<string, ScriptableObject> iterDatasheetPair in dGuidToData )
+         foreach( KeyValuePair<string, ScriptableObject> iterArtifactPair in dGuidToData )
          {
-            if( _artifactDatabase.bTryGetScriptableObject( iterDatasheetPair.Key, out artifactData ) )
+            if( _artifactDatabase.bTryGetScriptableObject( iterArtifactPair.Key, out artifactData ) )
             {
                if( artifactData != null )
                {
                   m_liArtifacts.Add( artifactData );
                }
-               else if( _artifactDatabase.bTryGetScriptableObject( iterDatasheetPair.Key, out abilityChainArtifactData ) )
+               else if( _artifactDatabase.bTryGetScriptableObject( iterArtifactPair.Key, out abilityChainArtifactData ) )
                {
                   if( abilityChainArtifactData != null )
                   {
