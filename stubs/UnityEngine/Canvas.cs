@@ -9,7 +9,7 @@ namespace UnityEngine
         /// </summary>
         public Rect pixelRect
         {
-            get { return new Rect(new Vector2(0f, 0f), new Vector2(Screen.width, Screen.height)); }
+            get { return new Rect(Vector2.zero, new Vector2(Screen.width, Screen.height)); }
         }
     }
 

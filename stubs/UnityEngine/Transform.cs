@@ -259,7 +259,7 @@ namespace UnityEngine
                 Vector2 v2Size = new Vector2(Screen.width, Screen.height);
                 if (!bIsRootCanvas)
                 {
-                    Vector2 v2ParentSize = parent is RectTransform rtParent ? rtParent.rect.size : new Vector2(0f, 0f);
+                    Vector2 v2ParentSize = parent is RectTransform rtParent ? rtParent.rect.size : Vector2.zero;
                     v2Size = m_SizeDelta + (m_AnchorMax - m_AnchorMin) * v2ParentSize;
                 }
                 return new Rect(v2Size * -0.5f, v2Size);
