@@ -53,8 +53,7 @@ namespace UnityEngine
         {
             Vector3 v3Local = Quaternion.Inverse(transform.rotation) * (_v3Position - transform.position);
             float fTanHalfFov = (float)Math.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float fAspect = aspect;
-            float fX = v3Local.x / (v3Local.z * fTanHalfFov * fAspect);
+            float fX = v3Local.x / (v3Local.z * fTanHalfFov * aspect);
             float fY = v3Local.y / (v3Local.z * fTanHalfFov);
             return new Vector3(fX * 0.5f + 0.5f, fY * 0.5f + 0.5f, v3Local.z);
         }

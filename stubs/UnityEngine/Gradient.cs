@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public Color Evaluate(float _fTime)
         {
-            GradientColorKey last = m_arColorKeys[m_arColorKeys.Length - 1];
             if (_fTime <= m_arColorKeys[0].time)
             {
                 return m_arColorKeys[0].color;
@@ -36,7 +35,7 @@ namespace UnityEngine
                         Mathf.Lerp(key0.color.b, key1.color.b, fT), Mathf.Lerp(key0.color.a, key1.color.a, fT));
                 }
             }
-            return last.color;
+            return m_arColorKeys[m_arColorKeys.Length - 1].color;
         }
     }
 
