@@ -52,7 +52,7 @@ namespace ELLEDEX.DialogueSystem
 
         /// <summary>
         /// The talk with the speaker ends. _bStopCameraPresentation is false when the talk goes on in another screen
-        /// (a shop opened by it); the camera presentation of speakers is not part of this build.
+        /// (a shop opened by it); the handler itself moves no camera.
         /// </summary>
         public static void FinishDialogueSequence(DialogueSpeaker _dialogueSpeaker, bool _bStopCameraPresentation = true)
         {
