@@ -25,8 +25,7 @@ namespace LB_ObjectPooling.Unity
         /// </summary>
         public static T Spawn<T>(T _prefab, Vector3 _v3Position, Quaternion _qRotation, Transform _tParent, bool _bWorldPosition) where T : Component
         {
-            T instance = GetPool(_prefab).Spawn<T>(_bWorldPosition || _tParent == null ? _v3Position : _tParent.position + _tParent.rotation * _v3Position, _qRotation, _tParent);
-            return instance;
+            return GetPool(_prefab).Spawn<T>(_bWorldPosition || _tParent == null ? _v3Position : _tParent.position + _tParent.rotation * _v3Position, _qRotation, _tParent);
         }
 
         public static void Recycle<T>(T _prefab, T _instance) where T : Component
