@@ -1,7 +1,6 @@
 using System;
 using LB_Utility.Extensions;
 using LB_Utility.Maths;
-using LB_Utility.Singletons;
 using ELLEDEX.GameState;
 using ELLEDEX.InputUtils;
 using ELLEDEX.UI.Core;
@@ -129,8 +128,8 @@ namespace ELLEDEX.UI.Ingame
         {
             base.OnShowInternal();
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Ingame_UI_Element);
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Ingame_UI_Element);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
         }
 
         public void OnBackButtonClicked()
@@ -159,12 +158,12 @@ namespace ELLEDEX.UI.Ingame
         {
             base.OnHideInternal();
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Ingame_UI_Element);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Ingame_UI_Element);
 
             SetPointerOverItemDisplay(null);
             SetPointerOverSubCategory(null);
 
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
 
             m_bOpenedFromFactionApp = false;
         }

@@ -1,5 +1,4 @@
 using System;
-using LB_Utility.Singletons;
 using ELLEDEX.CharacterCreation.Character;
 using ELLEDEX.Entities;
 using ELLEDEX.GameState;
@@ -71,12 +70,12 @@ namespace ELLEDEX.UI.Ingame
             Transform parentTransform = bCoop ? m_tCharacterAnchorCoopP1 : m_tCharacterAnchorSinglePlayerP1;
 
             m_characterP1.transform.SetParent(parentTransform, false);
-            m_characterP1.LoadConfiguration(MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.PlayerOneCharacterConfig);
+            m_characterP1.LoadConfiguration(PlayerEntitySpawner.Instance.PlayerOneCharacterConfig);
 
             m_characterP2.gameObject.SetActive(bCoop);
             if (bCoop)
             {
-                m_characterP2.LoadConfiguration(MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.PlayerTwoCharacterConfig);
+                m_characterP2.LoadConfiguration(PlayerEntitySpawner.Instance.PlayerTwoCharacterConfig);
             }
         }
         #endregion

@@ -2,7 +2,6 @@ using LB_Utility.Maths;
 using LB_Utility.Unity.EventManager;
 using LB_Utility.Unity.Extensions;
 using LB_Utility.Unity.ScriptableObjectVariables;
-using LB_Utility.Singletons;
 using ELLEDEX.Artifacts;
 using ELLEDEX.DungeonSystem;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
@@ -198,7 +197,7 @@ namespace ELLEDEX.UI.Ingame
 
         private void Start()
         {
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonFinishedEvent>(OnDungeonFinished);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonFinishedEvent>(OnDungeonFinished);
         }
 
         protected override void OnDestroy()
@@ -215,7 +214,7 @@ namespace ELLEDEX.UI.Ingame
 
             PlayerEntitySpawner.s_OnAllPlayersDefeatedEvent -= OnAllPlayersDefeated;
 
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance?.RemoveListener<DungeonFinishedEvent>(OnDungeonFinished);
+            UnityEventManager<DungeonEvent>.Instance?.RemoveListener<DungeonFinishedEvent>(OnDungeonFinished);
         }
 
         protected override void OnHideInternal()
@@ -245,12 +244,12 @@ namespace ELLEDEX.UI.Ingame
             if (m_iMedalPages < 2)
                 return false;
 
-            if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchLeftPrimaryInputDown())
+            if (UIManager.Instance.bUiSwitchLeftPrimaryInputDown())
             {
                 ChangeMedalsPage(-1);
                 return true;
             }
-            else if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchRightPrimaryInputDown())
+            else if (UIManager.Instance.bUiSwitchRightPrimaryInputDown())
             {
                 ChangeMedalsPage(1);
                 return true;
@@ -264,7 +263,7 @@ namespace ELLEDEX.UI.Ingame
             if (GameStateManager.bInHub)
                 return;
 
-            MonoBehaviourSingleton<EntityManager>.Instance.DisableAgents();
+            EntityManager.Instance.DisableAgents();
             m_bUnsuccesfulRun = true;
 
             EnteredHubCallback = _respawnPlayerCallback;
@@ -288,7 +287,7 @@ namespace ELLEDEX.UI.Ingame
         {
             ProgressionSaveData.bUnlockProgressionMilestone(m_firstRunCompletedMilestone);
 
-            MonoBehaviourSingleton<EntityManager>.Instance.DisableAgents();
+            EntityManager.Instance.DisableAgents();
             ShowVictoryScreen();
         }
 
@@ -333,7 +332,7 @@ namespace ELLEDEX.UI.Ingame
 
             UpdateMenuButtons();
             ShowAndEnableInputs();
-            MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.TryCachePlayerCompanions();
+            PlayerEntitySpawner.Instance.TryCachePlayerCompanions();
             GoToMedalsPage(true);
         }
 
@@ -356,7 +355,7 @@ namespace ELLEDEX.UI.Ingame
 
         private void AddArtifactsToCollection(int _iPlayerID)
         {
-            PlayerEntityController playerController = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(_iPlayerID);
+            PlayerEntityController playerController = EntityPossessionManager.Instance.GetPlayerController(_iPlayerID);
 
             if (playerController == null)
                 return;
@@ -372,9 +371,9 @@ namespace ELLEDEX.UI.Ingame
         {
             Show();
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI, false);
-            MonoBehaviourSingleton<UIManager>.Instance.AddActiveInputReceiver(this);
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI, false);
+            UIManager.Instance.AddActiveInputReceiver(this);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
                 | IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Challenges | IngameHUDCanvasFlags.PlayerHealth | IngameHUDCanvasFlags.EntityHealth, this);
             PlayerResourceUI.s_bRunEndingScreenActive = true;
             PlayerResourceUI.Instance.SetResourcesActiveByFlag(true, false, false);
@@ -413,7 +412,7 @@ namespace ELLEDEX.UI.Ingame
             m_audioClipHandle = Addressables.LoadAssetAsync<AudioClip>(_ref);
             AudioClip newClip = m_audioClipHandle.WaitForCompletion();
 
-            MonoBehaviourSingleton<AudioManager>.Instance.AddActiveAudioSnapshot(m_endOfDungeonSnapshot);
+            AudioManager.Instance.AddActiveAudioSnapshot(m_endOfDungeonSnapshot);
             m_audioSource.loop = _bLoop;
             m_audioSource.clip = newClip;
             m_audioSource.Play();
@@ -421,7 +420,7 @@ namespace ELLEDEX.UI.Ingame
 
         private void SetDungeonEndClipAndPlay(AudioClip _clip, bool _bLoop)
         {
-            MonoBehaviourSingleton<AudioManager>.Instance.AddActiveAudioSnapshot(m_endOfDungeonSnapshot);
+            AudioManager.Instance.AddActiveAudioSnapshot(m_endOfDungeonSnapshot);
             m_audioSource.loop = _bLoop;
             m_audioSource.clip = _clip;
             m_audioSource.Play();
@@ -429,7 +428,7 @@ namespace ELLEDEX.UI.Ingame
 
         private void ResetPositionHealthAndNonPersistentResources(int _iControllerIndex)
         {
-            PlayerEntityController playerController = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(_iControllerIndex);
+            PlayerEntityController playerController = EntityPossessionManager.Instance.GetPlayerController(_iControllerIndex);
 
             if (playerController == null)
                 return;
@@ -537,8 +536,8 @@ namespace ELLEDEX.UI.Ingame
             ArtifactSpawner.ClearSpawnedArtifacts();
 
             GameStateManager.SetGameState(GameStateManager.GameState.ReturningToHub);
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI);
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.FlowInput, false);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.FlowInput, false);
 
             if (_bWithLoadingScreen)
                 LoadingScreen.RequestFadeIn(TransitionType.Black, OnFadeInFinished, false, 0f);
@@ -560,15 +559,15 @@ namespace ELLEDEX.UI.Ingame
             ResetPositionHealthAndNonPersistentResources(1);
 
             if (m_bUnsuccesfulRun)
-                MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.DespawnPlayerCompanion();
+                PlayerEntitySpawner.Instance.DespawnPlayerCompanion();
 
-            MonoBehaviourSingleton<SaveLoadManager>.Instance.SaveProgressionToStorage(FinishReturnToHub, false);
+            SaveLoadManager.Instance.SaveProgressionToStorage(FinishReturnToHub, false);
         }
 
         private void FinishReturnToHub()
         {
             m_bUnsuccesfulRun = false;
-            MonoBehaviourSingleton<EntityManager>.Instance.EnableAgents();
+            EntityManager.Instance.EnableAgents();
             m_audioSource.Stop();
             m_audioSource.clip = null;
 
@@ -577,12 +576,12 @@ namespace ELLEDEX.UI.Ingame
 
             Hide();
 
-            MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this);
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
+            UIManager.Instance.RemoveActiveInputReceiver(this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUD1 | IngameHUDCanvasFlags.PlayerHUD2
                 | IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Challenges | IngameHUDCanvasFlags.PlayerHealth | IngameHUDCanvasFlags.EntityHealth, this);
             PlayerResourceUI.s_bRunEndingScreenActive = false;
 
-            MonoBehaviourSingleton<UnitySceneManager>.Instance.ReturnToHub(OnHubEntered);
+            UnitySceneManager.Instance.ReturnToHub(OnHubEntered);
         }
 
         void OnHubEntered()
@@ -592,8 +591,8 @@ namespace ELLEDEX.UI.Ingame
 
         void OnLightingSceneLoaded()
         {
-            MonoBehaviourSingleton<AudioManager>.Instance.RemoveActiveAudioSnapshot(m_endOfDungeonSnapshot);
-            MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.SpawnPlayerCompanion();
+            AudioManager.Instance.RemoveActiveAudioSnapshot(m_endOfDungeonSnapshot);
+            PlayerEntitySpawner.Instance.SpawnPlayerCompanion();
 
             LoadingScreen.OnFadeFinished += OnLoadingScreenFadeFinished;
             EnteredHubCallback?.Invoke();
@@ -603,7 +602,7 @@ namespace ELLEDEX.UI.Ingame
         void OnLoadingScreenFadeFinished(LoadingScreen.LoadingScreenState _eLoadingScreenState)
         {
             LoadingScreen.OnFadeFinished -= OnLoadingScreenFadeFinished;
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.FlowInput);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.FlowInput);
 
             OnReturnToHubCompleted?.Invoke();
         }
@@ -611,7 +610,7 @@ namespace ELLEDEX.UI.Ingame
         private void OnHubEnteredAfterSuccessfulRun()
         {
             LoadingScreen.RequestFadeOut(TransitionType.Black);
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.PlayPlayerTeleportArrivalFx(
+            EntityPossessionManager.Instance.PlayPlayerTeleportArrivalFx(
                 !DungeonGenerationManager.s_bAllModifiersActive);
         }
         #endregion

@@ -1,7 +1,6 @@
 using LB_Utility.Maths;
 using LB_Utility.Unity;
 using LB_Utility.Unity.ScriptableObjectVariables;
-using LB_Utility.Singletons;
 using ELLEDEX.Achievements;
 using ELLEDEX.Audio;
 using ELLEDEX.Audio.CoreAudio;
@@ -122,9 +121,9 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
         {
             base.OnShowInternal();
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(
                 ControllerMapRuleSet.Smartphone, false);
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(eGetHudBlockerFlags(), this);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(eGetHudBlockerFlags(), this);
         }
         public void OnBackButtonClicked()
         {
@@ -139,14 +138,14 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
         {
             base.OnHideInternal();
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(
                 ControllerMapRuleSet.Smartphone);
 
             SetPointerOverItemDisplay(null);
             SetPointerOverSubCategory(null);
 
             // Unload last active sub-category.
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(eGetHudBlockerFlags(), this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(eGetHudBlockerFlags(), this);
             UnloadActiveSubCategory();
         }
         private IngameHUDCanvasFlags eGetHudBlockerFlags()
@@ -174,29 +173,29 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 
         private bool bHandleUiNavigationInputs()
         {
-            if (MonoBehaviourSingleton<UIManager>.Instance.bCancelInputDown())
+            if (UIManager.Instance.bCancelInputDown())
             {
                 OnCancelInput();
                 return true;
             }
 
-            if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchLeftPrimaryInputDown())
+            if (UIManager.Instance.bUiSwitchLeftPrimaryInputDown())
             {
                 NavigateCategory(-1);
                 return true;
             }
-            if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchRightPrimaryInputDown())
+            if (UIManager.Instance.bUiSwitchRightPrimaryInputDown())
             {
                 NavigateCategory(1);
                 return true;
             }
 
             // Collection items page navigation.
-            if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchLeftSecondaryInputDown())
+            if (UIManager.Instance.bUiSwitchLeftSecondaryInputDown())
             {
                 return m_awardGrid.bTryNavigatePage(-1);
             }
-            if (MonoBehaviourSingleton<UIManager>.Instance.bUiSwitchRightSecondaryInputDown())
+            if (UIManager.Instance.bUiSwitchRightSecondaryInputDown())
             {
                 return m_awardGrid.bTryNavigatePage(1);
             }
@@ -206,7 +205,7 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 
         private bool bHandleCollectRewardInput()
         {
-            if (MonoBehaviourSingleton<UIManager>.Instance.bButtonDown(m_collectRewardInputSO)
+            if (UIManager.Instance.bButtonDown(m_collectRewardInputSO)
                 && bCanCollectReward(m_pointerOverAwardDisplay))
             {
                 m_bHandleUnlockRewardInput = true;
@@ -217,7 +216,7 @@ namespace ELLEDEX.UI.Ingame.AchievementApp
 
             if (m_bHandleUnlockRewardInput)
             {
-                if (MonoBehaviourSingleton<UIManager>.Instance.bButtonHeld(m_collectRewardInputSO))
+                if (UIManager.Instance.bButtonHeld(m_collectRewardInputSO))
                 {
                     m_fHoldInputTime += Time.deltaTime;
                     

@@ -1,5 +1,4 @@
 using System;
-using LB_Utility.Singletons;
 using ELLEDEX.DungeonSystem;
 using ELLEDEX.InputUtils;
 using ELLEDEX.Loca;
@@ -54,8 +53,8 @@ public class DungeonModifierWarningUI : UIScreenBase
 
     protected override void OnShowInternal()
     {
-        MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUDs, this);
-        MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI, false);
+        IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUDs, this);
+        RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI, false);
         UpdateModifierDisplays();
     }
 
@@ -87,8 +86,8 @@ public class DungeonModifierWarningUI : UIScreenBase
     protected override void OnHideInternal()
     {
         base.OnHideInternal();
-        MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUDs, this);
-        MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI);
+        IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.PlayerHUDs, this);
+        RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.UI);
         m_enterDungeonCallback = null;
     }
 

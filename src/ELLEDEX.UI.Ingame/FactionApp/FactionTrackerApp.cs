@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using ELLEDEX.Factions;
 using ELLEDEX.InputUtils;
 using ELLEDEX.UI.Core;
@@ -68,14 +67,14 @@ namespace ELLEDEX.UI.Ingame.FactionApp
 
         protected override void OnShowInternal()
         {
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Quest, bBlockFunctionalityCategory: false);
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Quest, bBlockFunctionalityCategory: false);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
         }
 
         protected override void OnHideInternal()
         {
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Quest);
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Quest);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
         }
 
 
@@ -87,7 +86,7 @@ namespace ELLEDEX.UI.Ingame.FactionApp
 
         public override bool bHandleUiInput(Player _reUiPlayer)
         {
-            if (m_activeFactionInfo != null && MonoBehaviourSingleton<UIManager>.Instance.bSubmitInputDown())
+            if (m_activeFactionInfo != null && UIManager.Instance.bSubmitInputDown())
             {
                 m_openedBySmartphone.OpenCollectionWithCategory(m_openedBySmartphone.bOpenedAppFromShortcut, m_activeFactionInfo.AssociatedCollectionCategorySO);
                 m_openedBySmartphone.GetSmartphoneScreen<CollectionAppScreen>(SmartphoneApp.Collection).OnOpenFromFactionApp();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.GameState;
 using ELLEDEX.Entities.PossessionSystem;
@@ -67,7 +66,7 @@ namespace ELLEDEX.UI.Ingame.Map
 
         private void Start()
         {
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
             m_bDungeonTeleportUnlocked = ProgressionSaveData.bIsProgressionMilestoneUnlocked(m_unlockTeleportMilestone);
 
             if (!m_bDungeonTeleportUnlocked)
@@ -86,9 +85,9 @@ namespace ELLEDEX.UI.Ingame.Map
                 ProgressionSaveData.OnProgressionMilestoneUnlocked -= OnProgressionMilestoneUnlocked;
             }
             
-            if (MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance != null)
+            if (UnityEventManager<DungeonEvent>.Instance != null)
             {
-                MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+                UnityEventManager<DungeonEvent>.Instance.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
             }
             SetDragMovementActive(false);
         }
@@ -113,8 +112,8 @@ namespace ELLEDEX.UI.Ingame.Map
         protected override void OnShowInternal()
         {
             base.OnShowInternal();
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Interaction, this);
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.KeyboardMouse, false);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Interaction, this);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.KeyboardMouse, false);
             OnMiniMapStateChanged(false);
             if (GameStateManager.eGameState == GameStateManager.GameState.Hub)
             {
@@ -127,8 +126,8 @@ namespace ELLEDEX.UI.Ingame.Map
         {
             base.OnHideInternal();
 
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Interaction, this);
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.KeyboardMouse);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap | IngameHUDCanvasFlags.Interaction, this);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.KeyboardMouse);
             if (m_bPlayerMouseLockState)
             {
                 SetPlayerMouseLockState(false);
@@ -144,19 +143,19 @@ namespace ELLEDEX.UI.Ingame.Map
         #region SMARTPHONE_NAV
         public override bool bHandleUiInput(Rewired.Player _reUiPlayer)
         {
-            bool bUsingJoystickInput = MonoBehaviourSingleton<RewiredControllerManager>.Instance.bJoystickInput(_reUiPlayer.id);
+            bool bUsingJoystickInput = RewiredControllerManager.Instance.bJoystickInput(_reUiPlayer.id);
             UpdatePlayerMouseLockState(bUsingJoystickInput);
 
             // set RoomSlotSelectables anchored position for joystick input
             if (m_rectTransform.localScale.sqrMagnitude > 0)
             {
                 m_rtRoomSlotSelectable.anchoredPosition = new Vector2(
-                    MonoBehaviourSingleton<RewiredControllerManager>.Instance.PlayerMouse.screenPosition.x / m_rectTransform.localScale.x,
-                    MonoBehaviourSingleton<RewiredControllerManager>.Instance.PlayerMouse.screenPosition.y / m_rectTransform.localScale.y
+                    RewiredControllerManager.Instance.PlayerMouse.screenPosition.x / m_rectTransform.localScale.x,
+                    RewiredControllerManager.Instance.PlayerMouse.screenPosition.y / m_rectTransform.localScale.y
                 );
             }
 
-            if (m_bCanTeleportToCurrentRoom && !MonoBehaviourSingleton<EntityPossessionManager>.Instance.bHasTeleportBlocker)
+            if (m_bCanTeleportToCurrentRoom && !EntityPossessionManager.Instance.bHasTeleportBlocker)
             {
                 if (UIManager.Instance.bSubmitInputDown())
                 {
@@ -193,7 +192,7 @@ namespace ELLEDEX.UI.Ingame.Map
                 SetDragMovementActive(bDragMovementActive);
                 if (bDragMovementActive)
                 {
-                    Vector2 v2MovementDelta = MonoBehaviourSingleton<RewiredControllerManager>.Instance.PlayerMouse.screenPositionDelta;
+                    Vector2 v2MovementDelta = RewiredControllerManager.Instance.PlayerMouse.screenPositionDelta;
                     MinimapCamera.Instance.SetDragMovementDelta(v2MovementDelta);
                 }
                 else
@@ -230,11 +229,11 @@ namespace ELLEDEX.UI.Ingame.Map
         {
             if (m_bDragMovementActive)
             {
-                MonoBehaviourSingleton<RewiredControllerManager>.Instance.AddCursorVisibilityBlocker();
+                RewiredControllerManager.Instance.AddCursorVisibilityBlocker();
             }
             else
             {
-                MonoBehaviourSingleton<RewiredControllerManager>.Instance?.RemoveCursorVisibilityBlocker();
+                RewiredControllerManager.Instance?.RemoveCursorVisibilityBlocker();
             }
         }
 
@@ -306,7 +305,7 @@ namespace ELLEDEX.UI.Ingame.Map
 
         private bool bUpdateMousePositionOnMap()
         {
-            Vector2 v2MousePosition = MonoBehaviourSingleton<RewiredControllerManager>.Instance.PlayerMouse.screenPosition;
+            Vector2 v2MousePosition = RewiredControllerManager.Instance.PlayerMouse.screenPosition;
             bool bRelativePositionCalculation = RectTransformUtility.ScreenPointToLocalPointInRectangle(m_rtFloorMap, v2MousePosition, null, out Vector2 v2LocalCursor);
 
             if (!bRelativePositionCalculation)
@@ -362,7 +361,7 @@ namespace ELLEDEX.UI.Ingame.Map
                         liMapMarkerTypes,
                         m_currentRoom.RoomDisplayData?.strName,
                         m_currentRoom.RoomDisplayData.TooltipColor,
-                        MonoBehaviourSingleton<EntityPossessionManager>.Instance.bHasTeleportBlocker,
+                        EntityPossessionManager.Instance.bHasTeleportBlocker,
                         m_teleportInputSO);
                 }
                 else
@@ -379,7 +378,7 @@ namespace ELLEDEX.UI.Ingame.Map
 
         private int iGetRoomContentPriority(MapMarkerType _eMarkerType)
         {
-            MapMarkerData mapMarkerData = MonoBehaviourSingleton<ELLEDEX.GameConstants.GameConstants>.Instance.MapMarkerConstants.GetMapMarkerData(_eMarkerType);
+            MapMarkerData mapMarkerData = ELLEDEX.GameConstants.GameConstants.Instance.MapMarkerConstants.GetMapMarkerData(_eMarkerType);
             return mapMarkerData.iRenderPriority;
         }
 

@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.DungeonSystem;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
@@ -29,7 +28,7 @@ namespace ELLEDEX.UI.Ingame.Map
         {
             base.OnStart();
 
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
 
             HubFloorLayout.OnActiveHubRoomChanged += OnActiveHubRoomChanged;
 
@@ -61,9 +60,9 @@ namespace ELLEDEX.UI.Ingame.Map
 
             HubFloorLayout.OnActiveHubRoomChanged -= OnActiveHubRoomChanged;
 
-            if (MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance != null)
+            if (UnityEventManager<DungeonEvent>.Instance != null)
             {
-                MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+                UnityEventManager<DungeonEvent>.Instance.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
             }
         }
 

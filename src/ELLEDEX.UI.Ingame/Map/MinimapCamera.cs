@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ELLEDEX.DungeonSystem;
 using ELLEDEX.Hub;
 using ELLEDEX.World;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using UnityEngine;
 namespace ELLEDEX.UI.Ingame.Map
@@ -40,8 +39,8 @@ namespace ELLEDEX.UI.Ingame.Map
 
         private void Start()
         {
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
-            MonoBehaviourSingleton<UnityEventManager<WorldEvent>>.Instance.AddListener<WorldRoomChangedEvent>(OnWorldRoomChanged);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
+            UnityEventManager<WorldEvent>.Instance.AddListener<WorldRoomChangedEvent>(OnWorldRoomChanged);
             FloorMapUI.OnMapStateChanged += OnMapStateChanged;
 
             HubFloorLayout.s_visitedRoomsInitializedEvent += OnVisitedRoomsInitialized;
@@ -50,8 +49,8 @@ namespace ELLEDEX.UI.Ingame.Map
         private void OnDestroy()
         {
             FloorMapUI.OnMapStateChanged -= OnMapStateChanged;
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance?.RemoveListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
-            MonoBehaviourSingleton<UnityEventManager<WorldEvent>>.Instance?.RemoveListener<WorldRoomChangedEvent>(OnWorldRoomChanged);
+            UnityEventManager<DungeonEvent>.Instance?.RemoveListener<DungeonRoomChangedEvent>(OnDungeonRoomChanged);
+            UnityEventManager<WorldEvent>.Instance?.RemoveListener<WorldRoomChangedEvent>(OnWorldRoomChanged);
             if (Instance == this)
             {
                 Instance = null;

@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.CameraSystem.Ingame;
@@ -369,7 +368,7 @@ namespace ELLEDEX.UI.Ingame.PauseMenu
         private void OnGameStateChanged(GameStateManager.GameState _eGameState)
         {
             bool bShowAbandonRunButton = _eGameState == GameStateManager.GameState.DungeonGeneration;
-            bool bTutorialCompleted = ProgressionSaveData.bIsProgressionMilestoneUnlocked(MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.DungeonGenerationConstants.TutorialCompletedMilestone);
+            bool bTutorialCompleted = ProgressionSaveData.bIsProgressionMilestoneUnlocked(GameConstants.GameConstants.Instance.DungeonGenerationConstants.TutorialCompletedMilestone);
             m_goAbandonRunButton.SetActive(bShowAbandonRunButton && (bTutorialCompleted || !GameStateManager.bStoryEnabled));
 
             UpdateLeaveCoopModeButtonEnabledState(_eGameState);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LB_Utility.Maths;
-using LB_Utility.Singletons;
 using ELLEDEX.Database;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.InputUtils;
@@ -62,7 +61,7 @@ namespace ELLEDEX.UI.Ingame.Schoolmates
 
             Show();
 
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.PushControllerMapRuleSetAllPlayers(
+            EntityPossessionManager.Instance.PushControllerMapRuleSetAllPlayers(
                 ControllerMapRuleSet.OnlyMenu, false, true);
         }
 

@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
 using LB_Utility.Unity.ScriptableObjectVariables;
@@ -108,16 +107,16 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             base.OnDestroy();
 
             StartCutsceneGameEvent.OnStartCutscene -= OnStartCutscene;
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance?.RemoveListener<PlayerDefeatedEvent>(OnPlayerDefeated);
-            MonoBehaviourSingleton<UnityEventManager<WorldEvent>>.Instance?.RemoveListener<PortalEnteredEvent>(OnPlayerEnteredPortal);
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerDefeatedEvent>(OnPlayerDefeated);
+            UnityEventManager<WorldEvent>.Instance?.RemoveListener<PortalEnteredEvent>(OnPlayerEnteredPortal);
             if (m_playerEntityController != null)
             {
                 m_playerEntityController.OnPossessedEntityChanged -= OnPossessedEntityChanged;
                 m_playerEntityController = null;
             }
-            else if (MonoBehaviourSingleton<EntityPossessionManager>.Instance != null)
+            else if (EntityPossessionManager.Instance != null)
             {
-                MonoBehaviourSingleton<EntityPossessionManager>.Instance.OnPlayerEntityControllerCreated -= OnPlayerEntityControllerCreated;
+                EntityPossessionManager.Instance.OnPlayerEntityControllerCreated -= OnPlayerEntityControllerCreated;
             }
             if (m_possessedEntity != null)
             {
@@ -168,17 +167,17 @@ namespace ELLEDEX.UI.Ingame.Smartphone
         {
             InitializeAppScreens();
             LoadSmartphoneData();
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance.AddListener<PlayerDefeatedEvent>(OnPlayerDefeated);
-            MonoBehaviourSingleton<UnityEventManager<WorldEvent>>.Instance.AddListener<PortalEnteredEvent>(OnPlayerEnteredPortal);
+            UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerDefeatedEvent>(OnPlayerDefeated);
+            UnityEventManager<WorldEvent>.Instance.AddListener<PortalEnteredEvent>(OnPlayerEnteredPortal);
 
-            m_playerEntityController = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_iPlayerId);
+            m_playerEntityController = EntityPossessionManager.Instance.GetPlayerController(m_iPlayerId);
             if (m_playerEntityController != null)
             {
                 m_playerEntityController.OnPossessedEntityChanged += OnPossessedEntityChanged;
             }
             else
             {
-                MonoBehaviourSingleton<EntityPossessionManager>.Instance.OnPlayerEntityControllerCreated += OnPlayerEntityControllerCreated;
+                EntityPossessionManager.Instance.OnPlayerEntityControllerCreated += OnPlayerEntityControllerCreated;
             }
             StartCutsceneGameEvent.OnStartCutscene += OnStartCutscene;
 
@@ -202,7 +201,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
         {
             if (s_smartphoneSaveDataP1 == null)
             {
-                s_smartphoneSaveDataP1 = MonoBehaviourSingleton<SaveLoadManager>.Instance.LoadProgressionDataWithKey<SmartphoneSaveData>("SmartphoneData", new SmartphoneSaveData());
+                s_smartphoneSaveDataP1 = SaveLoadManager.Instance.LoadProgressionDataWithKey<SmartphoneSaveData>("SmartphoneData", new SmartphoneSaveData());
                 ValidateUnlockedApps();
 
                 s_smartphoneSaveDataP2 = new SmartphoneSaveData(s_smartphoneSaveDataP1);
@@ -256,7 +255,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             s_smartphoneSaveDataP2.TryAddUnlockedApp(appScreenData.eAppType, appScreenData.bIsFavoriteByDefault);
             OnSmartphoneAppUnlocked?.Invoke(appScreenData, s_smartphoneSaveDataP1, s_smartphoneSaveDataP2);
 
-            MonoBehaviourSingleton<SaveLoadManager>.Instance.SaveProgressionData("SmartphoneData", s_smartphoneSaveDataP1);
+            SaveLoadManager.Instance.SaveProgressionData("SmartphoneData", s_smartphoneSaveDataP1);
 
             s_bReloadAppsP1 = true;
             s_bReloadAppsP2 = true;
@@ -319,8 +318,8 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             DragDropHandler.OnDragDropCompleted   += OnDragDropCompleted;
             DragDropHandler.StartUiInputHandling(this, m_dragAppInputDataSO.fGetHoldInputDuration());
 
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Menu_InGame, false);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Menu_InGame, false);
             m_txtCharacterName.text = SaveLoadManager.strGetPlayerCharacterName(m_iPlayerId);
 
             bool bReloadApps = m_iPlayerId == 0 ? s_bReloadAppsP1 : s_bReloadAppsP2;
@@ -346,14 +345,14 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             Selectable.OnPointerEnteredSelectable -= OnPointerEnteredSelectable;
             Selectable.OnPointerExitedSelectable  -= OnPointerExitedSelectable;
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Menu_InGame);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.Menu_InGame);
             DragDropHandler.StopUiInputHandling();
             DragDropHandler.OnDragDropStarted   -= OnDragDropStarted;
             DragDropHandler.OnDragDropCanceled  -= OnDragDropCanceled;
             DragDropHandler.OnDragDropCompleted -= OnDragDropCompleted;
 
             OnPointerExitedSelectable(null);
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
             iOpenSmartphonePlayerId   = -1;
 
             if (m_bFavouriteSlotsChanged)
@@ -363,7 +362,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             }
             if (m_iPlayerId == 0)
             {
-                MonoBehaviourSingleton<SaveLoadManager>.Instance.SaveProgressionData("SmartphoneData", m_smartphoneSaveData);
+                SaveLoadManager.Instance.SaveProgressionData("SmartphoneData", m_smartphoneSaveData);
             }
 
             DebugHelper.Log("Hide Smartphone Home Screen.", LogPrefix.SmartphoneNavigation);
@@ -417,7 +416,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
 
             m_playerEntityController = _playerEntityController;
             m_playerEntityController.OnPossessedEntityChanged += OnPossessedEntityChanged;
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.OnPlayerEntityControllerCreated -= OnPlayerEntityControllerCreated;
+            EntityPossessionManager.Instance.OnPlayerEntityControllerCreated -= OnPlayerEntityControllerCreated;
         }
 
 
@@ -481,21 +480,21 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             }
             Hide();
 
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
             m_lifetimeStatsUI.LoadStatValues(StatTracker.Instance.LifeTimeStats, SaveLoadManager.strGetPlayerCharacterName(0));
             m_lifetimeStatsUI.OnHide += OnHideLifetimeStats;
             m_lifetimeStatsUI.Show();
 
-            MonoBehaviourSingleton<UnityEventManager<GeneralGameEvent>>.Instance.TriggerEvent(new PlayerLifetimeStatsEvent(true));
+            UnityEventManager<GeneralGameEvent>.Instance.TriggerEvent(new PlayerLifetimeStatsEvent(true));
         }
 
         private void OnHideLifetimeStats()
         {
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
             m_lifetimeStatsUI.OnHide -= OnHideLifetimeStats;
             Show();
 
-            MonoBehaviourSingleton<UnityEventManager<GeneralGameEvent>>.Instance.TriggerEvent(new PlayerLifetimeStatsEvent(false));
+            UnityEventManager<GeneralGameEvent>.Instance.TriggerEvent(new PlayerLifetimeStatsEvent(false));
         }
 
         private void OnStartCutscene() => CloseAll();
@@ -530,7 +529,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
                 return true;
             }
 
-            ControllerMapRuleSet activeRuleSet = MonoBehaviourSingleton<RewiredControllerManager>.Instance.GetActiveRuleSet(m_iPlayerId);
+            ControllerMapRuleSet activeRuleSet = RewiredControllerManager.Instance.GetActiveRuleSet(m_iPlayerId);
 
             // Check input for toggling smartphone
             if (bInputDown(m_iToggleSmartphone, bVisible, _reUiPlayer))
@@ -594,7 +593,7 @@ namespace ELLEDEX.UI.Ingame.Smartphone
             {
                 return true;
             }
-            if (MonoBehaviourSingleton<UIManager>.Instance.bCancelInputDown())
+            if (UIManager.Instance.bCancelInputDown())
             {
                 OnCancelInput();
                 return true;

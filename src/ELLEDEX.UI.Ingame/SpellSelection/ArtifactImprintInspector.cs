@@ -7,7 +7,6 @@ using ELLEDEX.Loca;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame.SmartTooltips;
 using Rewired;
-using LB_Utility.Singletons;
 using UnityEngine;
 using UnityEngine.UI;
 using Selectable = ELLEDEX.UI.Core.CustomControls.Selectable;
@@ -68,18 +67,18 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
             SmartTooltipUI.Instance.ShowUiDisplayDataTooltip(m_imprintedArtifact.UIDisplayDataSO, m_tooltipInfoText.strGetLocalizedText(), new[] { m_clearImprintInputSO });
 
-            MonoBehaviourSingleton<UIManager>.Instance.AddActiveInputReceiver(this);
+            UIManager.Instance.AddActiveInputReceiver(this);
         }
 
         private void OnPointerExited()
         {
             SmartTooltipUI.Instance.Hide();
-            MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this);
+            UIManager.Instance.RemoveActiveInputReceiver(this);
         }
 
         public bool bHandleUiInput(Player _reUiPlayer)
         {
-            UIManager UiManager = MonoBehaviourSingleton<UIManager>.Instance;
+            UIManager UiManager = UIManager.Instance;
 
             if (!UiManager.bButtonDown(m_clearImprintInputSO))
                 return false;

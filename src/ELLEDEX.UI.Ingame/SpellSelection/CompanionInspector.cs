@@ -5,7 +5,6 @@ using ELLEDEX.InputUtils;
 using ELLEDEX.Loca;
 using ELLEDEX.UI.Core;
 using ELLEDEX.UI.Ingame.SmartTooltips;
-using LB_Utility.Singletons;
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
@@ -50,7 +49,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
         {
             m_iPlayerId = _iPlayer;
 
-            var playerEntityController = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_iPlayerId);
+            var playerEntityController = EntityPossessionManager.Instance.GetPlayerController(m_iPlayerId);
             SetCompanion(playerEntityController?.CompanionDataSheet);
 
             PlayerEntityController.OnPlayerCompanionChanged += OnPlayerCompanionChanged;
@@ -70,7 +69,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
                 var displayDataRef = _companionDataSheet.UIDisplayDataRef;
                 if (displayDataRef == null || !displayDataRef.RuntimeKeyIsValid())
                 {
-                    displayDataRef = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.EntityConstants.GenericFallbackUiDisplayDataRef;
+                    displayDataRef = GameConstants.GameConstants.Instance.EntityConstants.GenericFallbackUiDisplayDataRef;
                 }
                 if (displayDataRef != null && displayDataRef.RuntimeKeyIsValid())
                 {
@@ -123,18 +122,18 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
             SmartTooltipUI.Instance.ShowUiDisplayDataTooltip(m_uiDisplayData, m_tooltipInfoText.strGetLocalizedText(), new[] { m_releaseCompanionInputSO });
 
-            MonoBehaviourSingleton<UIManager>.Instance.AddActiveInputReceiver(this);
+            UIManager.Instance.AddActiveInputReceiver(this);
         }
 
         private void OnPointerExited()
         {
             SmartTooltipUI.Instance.Hide();
-            MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this);
+            UIManager.Instance.RemoveActiveInputReceiver(this);
         }
 
         public bool bHandleUiInput(Player _reUiPlayer)
         {
-            UIManager UiManager = MonoBehaviourSingleton<UIManager>.Instance;
+            UIManager UiManager = UIManager.Instance;
 
             if (!UiManager.bButtonDown(m_releaseCompanionInputSO))
                 return false;
@@ -150,7 +149,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
 
         private void CompleteHoldInput()
         {
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_iPlayerId).ReleaseEntityCompanion();
+            EntityPossessionManager.Instance.GetPlayerController(m_iPlayerId).ReleaseEntityCompanion();
             OnFinishHoldInput();
         }
 

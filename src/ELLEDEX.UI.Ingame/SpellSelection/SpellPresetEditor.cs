@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using ELLEDEX.Database;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.EntityAbilities.Spells;
@@ -126,13 +125,13 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
 
             if ( m_playerSpellData == null ) {
 
-                EntityPossessionManager posessionManager = MonoBehaviourSingleton<EntityPossessionManager>.Instance;
+                EntityPossessionManager posessionManager = EntityPossessionManager.Instance;
                 m_playerSpellData = posessionManager.GetPlayerController(m_iRePlayer).PlayerSpellData;
             }
 
             m_spellPreset = m_playerSpellData.m_arPresets[m_playerSpellData.m_iActiveSpellPreset];
 
-            MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
 
             m_bActionSpellsChanged = false;
             m_bExtraSpellsChanged = false;
@@ -145,7 +144,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
             DragDropHandler.OnDragDropStarted += OnDragDropStarted;
             DragDropHandler.StartUiInputHandling(this, 0.0f);
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.EntityAbilitySelection);
+            RewiredControllerManager.Instance.PushControllerMapRuleSetAllPlayers(ControllerMapRuleSet.EntityAbilitySelection);
         }
 
         // Called when this UI-Object is closed.
@@ -158,11 +157,11 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
             DragDropHandler.OnDragDropStarted -= OnDragDropStarted;
 
             SmartTooltipUI.Instance.Hide();
-            MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
+            IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.All, this);
 
             OnSpellPresetEditingFinished?.Invoke(m_rePlayer, m_playerSpellData, m_bActionSpellsChanged, m_bExtraSpellsChanged);
 
-            MonoBehaviourSingleton<RewiredControllerManager>.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.EntityAbilitySelection);
+            RewiredControllerManager.Instance.PopControllerMapRuleSetAllPlayers(ControllerMapRuleSet.EntityAbilitySelection);
         }
 
 
@@ -434,7 +433,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
         /// </summary>
         public void OnClickDropAllArtifactsButton () {
 
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_rePlayer.id).DropAllArtifacts();
+            EntityPossessionManager.Instance.GetPlayerController(m_rePlayer.id).DropAllArtifacts();
 
             UpdateDropAllArtifactsButtonActiveState();
 
@@ -454,7 +453,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
                 return;
             }
 
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_rePlayer.id).DropArtifacts(
+            EntityPossessionManager.Instance.GetPlayerController(m_rePlayer.id).DropArtifacts(
                 new List<IAbilityArtifact>(m_liArtifactsForSelectedAbilitySlot));
 
             // Update selected slot artifact amount.
@@ -475,7 +474,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
                 return;
             }
 
-            MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(m_rePlayer.id).DropConsumable();
+            EntityPossessionManager.Instance.GetPlayerController(m_rePlayer.id).DropConsumable();
 
             m_selectedSlot.SetSpell(null);
 
@@ -490,7 +489,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection {
 
             try {
 
-                PlayerEntityController playerCtrl = MonoBehaviourSingleton<EntityPossessionManager>.Instance
+                PlayerEntityController playerCtrl = EntityPossessionManager.Instance
                     .GetPlayerController(m_rePlayer.id);
 
                 m_playerArtifactData = playerCtrl.PlayerArtifactData;

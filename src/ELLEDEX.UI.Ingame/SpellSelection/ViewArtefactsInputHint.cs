@@ -1,4 +1,3 @@
-using LB_Utility.Singletons;
 using LB_Utility.Unity;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities.PossessionSystem;
@@ -31,8 +30,8 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
             SmartphoneUI.OnFavouriteAppSlotsChanged -= OnFavouriteAppSlotsChanged;
             SmartphoneUI.OnSmartphoneAppUnlocked -= OnSmartphoneAppUnlocked;
             GameStateManager.OnCoopModeChanged -= OnCoopModeChanged;
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance?.RemoveListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance?.RemoveListener<PlayerArtifactsClearedEvent>(OnArtifactsCleared);
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsClearedEvent>(OnArtifactsCleared);
         }
         private void Awake()
         {
@@ -44,8 +43,8 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
             SmartphoneUI.OnFavouriteAppSlotsChanged += OnFavouriteAppSlotsChanged;
             SmartphoneUI.OnSmartphoneAppUnlocked += OnSmartphoneAppUnlocked;
             GameState.GameStateManager.OnCoopModeChanged += OnCoopModeChanged;
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance.AddListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
-            MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance.AddListener<PlayerArtifactsClearedEvent>(OnArtifactsCleared);
+            UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
+            UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerArtifactsClearedEvent>(OnArtifactsCleared);
             UpdateActiveState();
         }
         #endregion
@@ -110,7 +109,7 @@ namespace ELLEDEX.UI.Ingame.SpellSelection
         {
             const int iP1Id = 0;
             const int iP2Id = 1;
-            EntityPossessionManager possessionManager = MonoBehaviourSingleton<EntityPossessionManager>.Instance;
+            EntityPossessionManager possessionManager = EntityPossessionManager.Instance;
 
             PlayerEntityController p1 = possessionManager.GetPlayerController(iP1Id);
             if (p1.PlayerArtifactData.m_liActiveArtifacts.Count > 0)
