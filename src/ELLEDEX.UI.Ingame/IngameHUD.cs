@@ -98,7 +98,7 @@ namespace ELLEDEX.UI.Ingame
                 m_arCanvases[i].OrderedStart();
             }
 
-            MonoBehaviourSingleton<UnityEventManager<GeneralGameEvent>>.Instance.AddListener<IngameHudVisibilityBlockerEvent>(OnVisibilityBlockerEvent);
+            UnityEventManager<GeneralGameEvent>.Instance.AddListener<IngameHudVisibilityBlockerEvent>(OnVisibilityBlockerEvent);
 
             _finishedCallback?.Invoke();
         }

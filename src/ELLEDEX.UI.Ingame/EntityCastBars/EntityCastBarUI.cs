@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LB_ObjectPooling.Unity;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities;
 using ELLEDEX.LineOfSight;
@@ -18,10 +17,10 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		protected override void OnAwake()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStartCastingEvent>(this.OnEntityStartCasting);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityUpdateCastEvent>(this.OnEntityUpdateCast);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityStopCastingEvent>(this.OnEntityStopCasting);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityStartCastingEvent>(this.OnEntityStartCasting);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityUpdateCastEvent>(this.OnEntityUpdateCast);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityStopCastingEvent>(this.OnEntityStopCasting);
 			EntityCastBarUI.OnShowCastBarsChanged += this.OnShowCastbarUiChanged;
 			PauseMenu.HUDOptionsToggles.s_OnShowCastbarToggleChanged += EntityCastBarUI.ShowCastBars;
 			this.OnShowCastbarUiChanged();
@@ -29,7 +28,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		protected override void OnStart()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
 			this.m_objectPool = new LocalUnityObjectPool<EntityCastBar>(this.p_castBarPrefab, this.m_rectTransform);
 
 		}
@@ -75,7 +74,7 @@ namespace ELLEDEX.UI.Ingame.EntityCastBars
 
 		private void UpdateCastBarPosition(EntityCastBarData _castBarData)
 		{
-			if (!_castBarData.m_entity.bIsPlayerEntity && !MonoBehaviourSingleton<LineOfSightManager>.Instance.bIsLineOfSightObjectOnScreen(_castBarData.m_entity))
+			if (!_castBarData.m_entity.bIsPlayerEntity && !LineOfSightManager.Instance.bIsLineOfSightObjectOnScreen(_castBarData.m_entity))
 			{
 				return;
 			}

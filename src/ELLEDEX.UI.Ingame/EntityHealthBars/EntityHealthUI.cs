@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LB_ObjectPooling.Unity;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.SubComponents;
@@ -26,17 +25,17 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 
 		protected override void OnAwake()
 		{            
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDefeatedEvent>(this.OnEntityDefeated);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityRestoredEvent>(this.OnEntityRestored);
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityBecameCompanionEvent>(this.OnEntityBecameCompanion);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntitySpawnedEvent>(this.OnEntitySpawned);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityDefeatedEvent>(this.OnEntityDefeated);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityRestoredEvent>(this.OnEntityRestored);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityBecameCompanionEvent>(this.OnEntityBecameCompanion);
 			this.UpdateDebugCanvasEnabledState();
 			EntityHealthUI.OnShowDebugHealthBarsChanged += this.UpdateDebugCanvasEnabledState;
 		}        
 
 		protected override void OnStart()
 		{
-			MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
+			UnityEventManager<EntityEvent>.Instance.AddListener<EntityDestroyedEvent>(this.OnDestroyEntity);
 			this.m_defaultHealthBarObjectPool = new LocalUnityObjectPool<EntityHealthDisplay>(this.p_healthDisplay, this.m_rectTransform);
 			this.m_bossHealthBarObjectPool = new LocalUnityObjectPool<EntityBossHealthDisplay>(this.p_bossHealthDisplay, this.m_rtBossHealthDisplayAnchor);
 			this.AddVisibilityDependency(this);
@@ -44,7 +43,7 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 
 		private void OnDestroy()
 		{
-			UnityEventManager<EntityEvent> entityEventManager = MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance;
+			UnityEventManager<EntityEvent> entityEventManager = UnityEventManager<EntityEvent>.Instance;
 			if (entityEventManager != null)
 			{
 				entityEventManager.RemoveListener<EntitySpawnedEvent>(this.OnEntitySpawned);
@@ -240,7 +239,7 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 				this.m_iActiveBossHealthDisplays++;
 				if (this.m_iActiveBossHealthDisplays == 1)
 				{
-					MonoBehaviourSingleton<IngameHUD>.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap, this);
+					IngameHUD.Instance.AddCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap, this);
 					return;
 				}
 			}
@@ -249,7 +248,7 @@ namespace ELLEDEX.UI.Ingame.EntityHealthBars
 				this.m_iActiveBossHealthDisplays--;
 				if (this.m_iActiveBossHealthDisplays == 0)
 				{
-					MonoBehaviourSingleton<IngameHUD>.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap, this);
+					IngameHUD.Instance.RemoveCanvasVisibilityBlocker(IngameHUDCanvasFlags.MiniMap, this);
 				}
 			}
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LB_ObjectPooling.Unity;
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.Effects;
@@ -28,10 +27,10 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
 
         protected override void OnAwake()
         {
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<BeforeEntitySpawnedEvent>(OnEntitySpawned);
-            MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.AddListener<EntityEffectGroupAppliedEvent>(OnEntityEffectGroupApplied);
-            MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.AddListener<EntityEffectGroupRemovedEvent>(OnEntityEffectGroupRemoved);
-            MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.AddListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
+            UnityEventManager<EntityEvent>.Instance.AddListener<BeforeEntitySpawnedEvent>(OnEntitySpawned);
+            UnityEventManager<EntityEffectGroupEvent>.Instance.AddListener<EntityEffectGroupAppliedEvent>(OnEntityEffectGroupApplied);
+            UnityEventManager<EntityEffectGroupEvent>.Instance.AddListener<EntityEffectGroupRemovedEvent>(OnEntityEffectGroupRemoved);
+            UnityEventManager<EntityEffectGroupEvent>.Instance.AddListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
 
             OnShowKeywordIconsChanged += OnShowKeywordUiChanged;
             PauseMenu.HUDOptionsToggles.s_OnShowKeywordToggleChanged += EnableKeywordUI;
@@ -40,7 +39,7 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
 
         protected override void OnStart()
         {
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityDestroyedEvent>(OnDestroyEntity);
+            UnityEventManager<EntityEvent>.Instance.AddListener<EntityDestroyedEvent>(OnDestroyEntity);
 
             m_listObjectPool = new LocalUnityObjectPool<EntityKeywordList>(p_keywordListPrefab, m_rectTransform);
             m_displayObjectPool = new LocalUnityObjectPool<EntityKeywordDisplay>(p_keywordDisplay, m_rectTransform);
@@ -79,7 +78,7 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
                 return;
             }
 
-            bool bIsOnScreen = _entityTarget.bIsPlayerEntity || MonoBehaviourSingleton<LineOfSightManager>.Instance.bIsLineOfSightObjectOnScreen(_entityTarget);
+            bool bIsOnScreen = _entityTarget.bIsPlayerEntity || LineOfSightManager.Instance.bIsLineOfSightObjectOnScreen(_entityTarget);
 
             if(bIsOnScreen != _keywordList.gameObject.activeSelf)
             {
@@ -184,17 +183,17 @@ namespace ELLEDEX.UI.Ingame.EntityKeywords
             m_displayObjectPool.Dispose();
             m_displayObjectPool = null;
 
-            if(MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance != null)
+            if(UnityEventManager<EntityEvent>.Instance != null)
             {
-                MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.RemoveListener<EntityDestroyedEvent>(OnDestroyEntity);
-                MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.RemoveListener<BeforeEntitySpawnedEvent>(OnEntitySpawned);
+                UnityEventManager<EntityEvent>.Instance.RemoveListener<EntityDestroyedEvent>(OnDestroyEntity);
+                UnityEventManager<EntityEvent>.Instance.RemoveListener<BeforeEntitySpawnedEvent>(OnEntitySpawned);
             }
 
-            if(MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance != null)
+            if(UnityEventManager<EntityEffectGroupEvent>.Instance != null)
             {
-                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupAppliedEvent>(OnEntityEffectGroupApplied);
-                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupRemovedEvent>(OnEntityEffectGroupRemoved);
-                MonoBehaviourSingleton<UnityEventManager<EntityEffectGroupEvent>>.Instance.RemoveListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
+                UnityEventManager<EntityEffectGroupEvent>.Instance.RemoveListener<EntityEffectGroupAppliedEvent>(OnEntityEffectGroupApplied);
+                UnityEventManager<EntityEffectGroupEvent>.Instance.RemoveListener<EntityEffectGroupRemovedEvent>(OnEntityEffectGroupRemoved);
+                UnityEventManager<EntityEffectGroupEvent>.Instance.RemoveListener<EntityEffectGroupUpdatedEvent>(OnEntityEffectGroupUpdated);
             }
         }
     }

@@ -23,7 +23,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         public override PopUpPriority ePopupPriority => PopUpPriority.Artifact;
 
         private void OnDestroy() {
-            LB_Utility.Singletons.MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance?.RemoveListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
+            UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
         }
 
         protected override void Awake() {
@@ -31,7 +31,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         }
 
         protected override void Start() {
-            LB_Utility.Singletons.MonoBehaviourSingleton<UnityEventManager<PlayerEvent>>.Instance.AddListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
+            UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerArtifactsChangedEvent>(OnPlayerArtifactsChanged);
         }
 
         private void OnPlayerArtifactsChanged(PlayerArtifactsChangedEvent _event) {

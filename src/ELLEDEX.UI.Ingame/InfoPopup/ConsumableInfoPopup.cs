@@ -22,11 +22,11 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         public override PopUpPriority ePopupPriority => PopUpPriority.Consumable;
 
         protected override void Start() {
-            LB_Utility.Singletons.MonoBehaviourSingleton<UnityEventManager<PlayerEntityEvent>>.Instance.AddListener<PlayerHeldConsumableChangedEvent>(OnConsumableChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance.AddListener<PlayerHeldConsumableChangedEvent>(OnConsumableChanged);
         }
 
         private void OnDestroy() {
-            LB_Utility.Singletons.MonoBehaviourSingleton<UnityEventManager<PlayerEntityEvent>>.Instance?.RemoveListener<PlayerHeldConsumableChangedEvent>(OnConsumableChanged);
+            UnityEventManager<PlayerEntityEvent>.Instance?.RemoveListener<PlayerHeldConsumableChangedEvent>(OnConsumableChanged);
         }
 
         private void OnConsumableChanged(PlayerHeldConsumableChangedEvent _event) {

@@ -1,6 +1,5 @@
 #nullable enable
 using System.Collections.Generic;
-using LB_Utility.Singletons;
 using ELLEDEX.CharacterCreation.Items;
 using ELLEDEX.DungeonSystem.DungeonGeneration;
 using ELLEDEX.Entities;
@@ -43,7 +42,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
             if (m_queueUnlocks.Count == 0 || m_handle.IsValid()) {
                 return;
             }
-            AssetReferenceSprite imgRef = m_queueUnlocks.Peek().GetIconRef(MonoBehaviourSingleton<PlayerEntitySpawner>.Instance.PlayerOneCharacterConfig.BodyTypeData.eBodyType);
+            AssetReferenceSprite imgRef = m_queueUnlocks.Peek().GetIconRef(PlayerEntitySpawner.Instance.PlayerOneCharacterConfig.BodyTypeData.eBodyType);
             m_handle = Addressables.LoadAssetAsync<Sprite>(imgRef);
 
             m_handle.Completed += (_handle) => {

@@ -1,5 +1,4 @@
 #nullable enable
-using LB_Utility.Singletons;
 using LB_Utility.Unity.EventManager;
 using ELLEDEX.DungeonSystem;
 using TMPro;
@@ -12,11 +11,11 @@ namespace ELLEDEX.UI.Ingame.InfoPopup {
         public override PopUpPriority ePopupPriority => PopUpPriority.DungeonEntered;
 
         protected override void Start() {
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+            UnityEventManager<DungeonEvent>.Instance.AddListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
         }
 
         private void OnDestroy() {
-            MonoBehaviourSingleton<UnityEventManager<DungeonEvent>>.Instance?.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
+            UnityEventManager<DungeonEvent>.Instance?.RemoveListener<DungeonFloorEnteredEvent>(OnDungeonFloorEntered);
         }
 
         private void OnDungeonFloorEntered(DungeonFloorEnteredEvent _event) {

@@ -1,7 +1,6 @@
 using ELLEDEX.DialogueSystem;
 using ELLEDEX.Entities;
 using ELLEDEX.GameState;
-using LB_Utility.Singletons;
 using ELLEDEX.Audio;
 using ELLEDEX.GameConstants;
 using ELLEDEX.LoadingScreenSystem;
@@ -150,7 +149,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup
         {
             if (m_popupAudioClip.m_audioClip != null)
             {
-                MonoBehaviourSingleton<GameplaySFXHelper>.Instance.PlayOneShot(m_popupAudioClip, m_audio3DSettings, this);
+                GameplaySFXHelper.Instance.PlayOneShot(m_popupAudioClip, m_audio3DSettings, this);
             }
         }
 

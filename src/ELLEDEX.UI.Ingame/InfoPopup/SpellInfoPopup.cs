@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ELLEDEX.Entities.PossessionSystem;
 using ELLEDEX.EntityAbilities;
 using ELLEDEX.GameConstants;
-using LB_Utility.Singletons;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,7 +62,7 @@ namespace ELLEDEX.UI.Ingame.InfoPopup
         {
             m_imgIcon.sprite = _iAbilityGetter.GetIcon();
             m_txtName.text = _iAbilityGetter.strGetName();
-            m_txtType.text = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.strTypeName(_iAbilityGetter.eAbilityType);
+            m_txtType.text = GameConstants.GameConstants.Instance.AbilityConstants.strTypeName(_iAbilityGetter.eAbilityType);
             m_txtDescription.text = _iAbilityGetter.strGetDescription();
         }
 

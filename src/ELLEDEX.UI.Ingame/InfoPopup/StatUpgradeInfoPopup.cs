@@ -23,12 +23,12 @@ namespace ELLEDEX.UI.Ingame.InfoPopup
 
         protected override void Start()
         {
-            LB_Utility.Singletons.MonoBehaviourSingleton<LB_Utility.Unity.EventManager.UnityEventManager<PlayerEvent>>.Instance.AddListener<PlayerUnlockedStatModEvent>(OnStatModUnlocked);
+            LB_Utility.Unity.EventManager.UnityEventManager<PlayerEvent>.Instance.AddListener<PlayerUnlockedStatModEvent>(OnStatModUnlocked);
         }
 
         private void OnDestroy()
         {
-            LB_Utility.Singletons.MonoBehaviourSingleton<LB_Utility.Unity.EventManager.UnityEventManager<PlayerEvent>>.Instance?.RemoveListener<PlayerUnlockedStatModEvent>(OnStatModUnlocked);
+            LB_Utility.Unity.EventManager.UnityEventManager<PlayerEvent>.Instance?.RemoveListener<PlayerUnlockedStatModEvent>(OnStatModUnlocked);
         }
         
         private void OnStatModUnlocked(PlayerUnlockedStatModEvent _event) 

@@ -1,6 +1,5 @@
 #nullable enable
 using System.Collections.Generic;
-using LB_Utility.Singletons;
 using ELLEDEX.Entities;
 using ELLEDEX.Entities.DataConditions;
 using ELLEDEX.Entities.PossessionSystem;
@@ -54,7 +53,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
                 return;
             }
 
-            Entity? playerEntity = MonoBehaviourSingleton<EntityPossessionManager>.Instance?.GetPlayerController(
+            Entity? playerEntity = EntityPossessionManager.Instance?.GetPlayerController(
                 _iPlayerIndex: 0
             )?.CurrentControlledEntity;
 
@@ -75,7 +74,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
         }
 
         internal void OnUpdate(float _fDeltaTime) {
-            Entity? playerEntity = MonoBehaviourSingleton<EntityPossessionManager>.Instance?.GetPlayerController(
+            Entity? playerEntity = EntityPossessionManager.Instance?.GetPlayerController(
                 _iPlayerIndex: 0
             )?.CurrentControlledEntity;
             if (playerEntity == null) {
@@ -98,7 +97,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
             if (m_activeInputHintSO.bShouldHide(playerEntity)) {
                 SetActiveInputHint(_inputHintSO: null, playerEntity);
             } else if (m_activeInputHintSO.bHideInCombat) {
-                bool bPlayerInCombat = MonoBehaviourSingleton<EntityManager>.Instance.bPlayerInCombat;
+                bool bPlayerInCombat = EntityManager.Instance.bPlayerInCombat;
                 if (this.gameObject.activeSelf == bPlayerInCombat) {
                     this.gameObject.SetActive(!bPlayerInCombat);
                 }
@@ -131,7 +130,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
                 return false;
             }
 
-            if (_inputHintSO.bHideInCombat && MonoBehaviourSingleton<EntityManager>.Instance.bPlayerInCombat) {
+            if (_inputHintSO.bHideInCombat && EntityManager.Instance.bPlayerInCombat) {
                 return false;
             }
 
@@ -141,7 +140,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
         private void SetActiveInputHint(TutorialInputHintData_SO? _inputHintSO, Entity? _playerEntity) {
             if (m_activeInputHintSO != null) {
                 RewiredControllerManager.OnActiveLayoutRuleSetChanged -= OnActiveLayoutRuleSetChanged;
-                MonoBehaviourSingleton<RewiredControllerManager>.Instance.OnJoystickInputActiveChanged -= OnJoystickInputActiveChanged;
+                RewiredControllerManager.Instance.OnJoystickInputActiveChanged -= OnJoystickInputActiveChanged;
                 CompleteAndDisposeActiveInputHint();
             }
 
@@ -161,7 +160,7 @@ namespace ELLEDEX.UI.Ingame.Interaction {
                 UpdateInputDisplay();
                 this.gameObject.SetActive(true);
                 RewiredControllerManager.OnActiveLayoutRuleSetChanged += OnActiveLayoutRuleSetChanged;
-                MonoBehaviourSingleton<RewiredControllerManager>.Instance.OnJoystickInputActiveChanged += OnJoystickInputActiveChanged;
+                RewiredControllerManager.Instance.OnJoystickInputActiveChanged += OnJoystickInputActiveChanged;
             }
         }
 
@@ -190,14 +189,14 @@ namespace ELLEDEX.UI.Ingame.Interaction {
         }
 
         private void UpdateInputDisplay() {
-            if (MonoBehaviourSingleton<RewiredControllerManager>.Instance.bJoystickInput(_iPlayer: 0)) {
+            if (RewiredControllerManager.Instance.bJoystickInput(_iPlayer: 0)) {
                 SetInputData(
                     m_activeInputHintSO!.InputText,
                     m_activeInputHintSO.arJoystickInputs
                 );
             }
             else {
-                var eLayoutRuleSet = MonoBehaviourSingleton<RewiredControllerManager>.Instance.eGetActiveLayout(_iPlayer:0);
+                var eLayoutRuleSet = RewiredControllerManager.Instance.eGetActiveLayout(_iPlayer:0);
 
                 SetInputData(
                     m_activeInputHintSO!.InputText,

@@ -32,10 +32,10 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
 
         protected override void OnStart()
         {
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityEffectsBlockedEvent>(OnEntityEffectsBlocked);
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityKeywordsChangedEvent>(OnEntityKeywordsChanged);
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityTakeDamageEvent>(OnEntityTakeDamage);
-            MonoBehaviourSingleton<UnityEventManager<EntityEvent>>.Instance.AddListener<EntityHitpointModifiedEvent>(OnEntityHitpointModified);
+            UnityEventManager<EntityEvent>.Instance.AddListener<EntityEffectsBlockedEvent>(OnEntityEffectsBlocked);
+            UnityEventManager<EntityEvent>.Instance.AddListener<EntityKeywordsChangedEvent>(OnEntityKeywordsChanged);
+            UnityEventManager<EntityEvent>.Instance.AddListener<EntityTakeDamageEvent>(OnEntityTakeDamage);
+            UnityEventManager<EntityEvent>.Instance.AddListener<EntityHitpointModifiedEvent>(OnEntityHitpointModified);
 
             AddVisibilityDependency(this); //By listening to and dependent on the screen, we always get the resolution of this canvas, instead of retrieving the resolution of the screen
         }
@@ -120,7 +120,7 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
             Transform tFollowTarget = _event.m_entitySender.tKeywordListAnchor;
             Vector2 v2ScreenPosition = Camera.main.WorldToViewportPoint(tFollowTarget.position) * m_canvas.pixelRect.size;
 
-            SpawnMessage(GetDamageObjectPool(_event), v2ScreenPosition, Mathf.Ceil(_event.fGetTotalDamageToAllHealthTypes()).ToString(), MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.GetDamageTypeIcon(_event.m_eDamageType), _event.m_entitySender.tKeywordListAnchor, fGetDamageScale(_event.fGetTotalDamageToAllHealthTypes()), true);
+            SpawnMessage(GetDamageObjectPool(_event), v2ScreenPosition, Mathf.Ceil(_event.fGetTotalDamageToAllHealthTypes()).ToString(), GameConstants.Instance.DamageConstants.GetDamageTypeIcon(_event.m_eDamageType), _event.m_entitySender.tKeywordListAnchor, fGetDamageScale(_event.fGetTotalDamageToAllHealthTypes()), true);
         }
 
         private UnityObjectPool GetDamageObjectPool(EntityTakeDamageEvent _event)
@@ -152,16 +152,16 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
         private float fGetDamageScale(float _fActualDamage)
         {
             //This clamps the value between 1.0 and the max scale
-            float fLerpValue = _fActualDamage / MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.fMaxDamageNumberThreshhold;
+            float fLerpValue = _fActualDamage / GameConstants.Instance.DamageConstants.fMaxDamageNumberThreshhold;
 
-            if (_fActualDamage <= MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.fMinDamageNumberThreshhold)
+            if (_fActualDamage <= GameConstants.Instance.DamageConstants.fMinDamageNumberThreshhold)
             {
                 fLerpValue = 1.0f;
                 return fLerpValue;
             }
 
-            fLerpValue = 1.0f + fLerpValue * (MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.fMaxDamageNumberScale - 1.0f);
-            fLerpValue = Mathf.Clamp(fLerpValue, 1.0f, MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.fMaxDamageNumberScale);
+            fLerpValue = 1.0f + fLerpValue * (GameConstants.Instance.DamageConstants.fMaxDamageNumberScale - 1.0f);
+            fLerpValue = Mathf.Clamp(fLerpValue, 1.0f, GameConstants.Instance.DamageConstants.fMaxDamageNumberScale);
 
             return fLerpValue;
         }
@@ -176,7 +176,7 @@ namespace ELLEDEX.UI.Ingame.ScrollingText
             Transform tFollowTarget = _event.m_entitySender.tKeywordListAnchor;
             Vector2 v2ScreenPosition = Camera.main.WorldToViewportPoint(tFollowTarget.position) * m_canvas.pixelRect.size;
 
-            SpawnMessage(GetHitpointObjectPool(_event.m_fActualModifyAmount), v2ScreenPosition, _event.m_fActualModifyAmount.ToString(), MonoBehaviourSingleton<GameConstants>.Instance.DamageConstants.HealthSprite, _event.m_entitySender.tKeywordListAnchor);
+            SpawnMessage(GetHitpointObjectPool(_event.m_fActualModifyAmount), v2ScreenPosition, _event.m_fActualModifyAmount.ToString(), GameConstants.Instance.DamageConstants.HealthSprite, _event.m_entitySender.tKeywordListAnchor);
         }
 
         private UnityObjectPool GetHitpointObjectPool(float _fActualModifyAmount)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LB_Utility.Singletons;
 using ELLEDEX.GameConstants;
 using ELLEDEX.World;
 using UnityEngine;
@@ -27,7 +26,7 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
                 
                 if (bShouldBeVisible)
                 {
-                    m_arRoomContentEntries[i].SetData(MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.MapMarkerConstants.GetMapMarkerData(_liRoomContents[i]));
+                    m_arRoomContentEntries[i].SetData(GameConstants.GameConstants.Instance.MapMarkerConstants.GetMapMarkerData(_liRoomContents[i]));
                 }
 
                 m_arRoomContentEntries[i].gameObject.SetActive(bShouldBeVisible);

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 
 using LB_Utility.Unity;
-using LB_Utility.Singletons;
 
 using ELLEDEX.Entities.PossessionSystem;
 
@@ -28,12 +27,12 @@ namespace ELLEDEX.UI.Ingame.SmartTooltips
         {
             m_txtSpellName.text = _ISpell.strGetName();
 
-            EntityDataEnums.Tier tier = MonoBehaviourSingleton<EntityPossessionManager>.Instance.GetPlayerController(0).eGetAbilityTier(_ISpell.strGuid, _ISpell);
-            m_txtSpellTierType.text = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.strTierName(tier) + " " + MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.strTypeName(_ISpell.eAbilityType);
+            EntityDataEnums.Tier tier = EntityPossessionManager.Instance.GetPlayerController(0).eGetAbilityTier(_ISpell.strGuid, _ISpell);
+            m_txtSpellTierType.text = GameConstants.GameConstants.Instance.AbilityConstants.strTierName(tier) + " " + GameConstants.GameConstants.Instance.AbilityConstants.strTypeName(_ISpell.eAbilityType);
 
             m_txtSpellDescription.text = _ISpell.strGetDescription();
 
-            Color tooltipBgColor = MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.AbilityConstants.GetAbilityTypeTooltipColor(_ISpell.eAbilityType);
+            Color tooltipBgColor = GameConstants.GameConstants.Instance.AbilityConstants.GetAbilityTypeTooltipColor(_ISpell.eAbilityType);
             m_imgNameBackground.color = m_imgTierTypeBackground.color = tooltipBgColor;
         }
     }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LB_Utility.Singletons;
 using ELLEDEX.Audio;
 using ELLEDEX.GameConstants;
 using ELLEDEX.GameState;
@@ -24,7 +23,7 @@ namespace ELLEDEX.UI.Ingame.StoryObjectives
 
         private bool bIsVisibleIncludingParentUi
         {
-            get { return m_bIsVisible && MonoBehaviourSingleton<IngameHUD>.Instance.bVisualState && !LoadingScreen.bLoadingScreenVisible; }
+            get { return m_bIsVisible && IngameHUD.Instance.bVisualState && !LoadingScreen.bLoadingScreenVisible; }
         }
 
         private void OnDestroy()
@@ -44,7 +43,7 @@ namespace ELLEDEX.UI.Ingame.StoryObjectives
 
         protected override void OnAwake()
         {
-            MonoBehaviourSingleton<IngameHUD>.Instance.OnVisualStateChanged += OnIngameHudVisualStateChanged;
+            IngameHUD.Instance.OnVisualStateChanged += OnIngameHudVisualStateChanged;
             LoadingScreen.OnFadeFinished += OnLoadingScreenFadeFinished;
             GameStateManager.OnGameStateChanged += OnGameStateChanged;
 
@@ -58,7 +57,7 @@ namespace ELLEDEX.UI.Ingame.StoryObjectives
         {
             if (_eGameState == GameStateManager.GameState.Edit)
             {
-                bool bHasFinishedTutorial = ProgressionSaveData.bIsProgressionMilestoneUnlocked(MonoBehaviourSingleton<GameConstants.GameConstants>.Instance.DungeonGenerationConstants.TutorialCompletedMilestone);
+                bool bHasFinishedTutorial = ProgressionSaveData.bIsProgressionMilestoneUnlocked(GameConstants.GameConstants.Instance.DungeonGenerationConstants.TutorialCompletedMilestone);
                 if (bHasFinishedTutorial)
                 {
                     AddVisibilityBlocker(this);
