@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J19: the artifact inventory and the imprinted artifact on the player HUD.
+    /// The artifact inventory and the imprinted artifact on the player HUD.
     /// </summary>
     public class ArtifactInventoryTests
     {

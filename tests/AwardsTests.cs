@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J14: the awards app: awards unlocked by the game's stats, their popups, tooltips and pages, and their rewards.
+    /// The awards app: awards unlocked by the game's stats, their popups, tooltips and pages, and their rewards.
     /// </summary>
     public class AwardsTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J15 and J16: the collection app (categories, sub-categories, items in pages, their tooltips, schoolmates) and
+    /// The collection app (categories, sub-categories, items in pages, their tooltips, schoolmates) and
     /// the factions app (reputation, rewards, the way to the faction's collection).
     /// </summary>
     public class CollectionTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J34 and J35: the benchmark room (a floor's room and a lighting chosen in its dropdowns, whose scenes entering
+    /// The benchmark room (a floor's room and a lighting chosen in its dropdowns, whose scenes entering
     /// loads, the player at its start) and the developer settings (a sub-menu of the pause menu's settings, offered only
     /// with the cheats on, whose toggles write the flags the HUD's screens read).
     /// </summary>

@@ -4,8 +4,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J30: the dungeon entrance's modifier warning, which shows the unlocked modifiers active or inactive and starts the
-    /// run with the active ones; J33: the dungeon selection, which hands the floor, layout, challenges, modifiers and
+    /// The dungeon entrance's modifier warning, which shows the unlocked modifiers active or inactive and starts the
+    /// run with the active ones; the dungeon selection, which hands the floor, layout, challenges, modifiers and
     /// seed chosen to the dungeon's generation.
     /// </summary>
     public class DungeonTests

@@ -3,8 +3,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The UI over the entities: health bars and the boss bar (J5), cast bars (J6), keywords (J7) and the players'
-    /// offscreen indicators (J8), with the pause menu's options that show them (J1).
+    /// The UI over the entities: health bars and the boss bar, cast bars, keywords and the players'
+    /// offscreen indicators, with the pause menu's options that show them.
     /// </summary>
     public class EntityOverlayTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J32: the dungeon generation test tool (floors and spells chosen, the seed and the number of iterations typed;
+    /// The dungeon generation test tool (floors and spells chosen, the seed and the number of iterations typed;
     /// each iteration generates the floors and writes its cache, which is compared with the one before), its folder
     /// and its manual diff.
     /// </summary>

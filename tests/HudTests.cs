@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J1: the HUD frame and its visibility.
+    /// The HUD frame and its visibility.
     /// </summary>
     public class HudTests
     {

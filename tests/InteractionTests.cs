@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J9: interaction prompts, timers, indicators and the focus hint; J10: the tutorial's input hints; J8: the
+    /// Interaction prompts, timers, indicators and the focus hint; the tutorial's input hints; the
     /// target indicator and the pause menu's toggle that hides it.
     /// </summary>
     public class InteractionTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J11: the minimap and the map app: the room under the cursor, its tooltip, the teleport and the map's panning.
+    /// The minimap and the map app: the room under the cursor, its tooltip, the teleport and the map's panning.
     /// </summary>
     public class MapTests
     {

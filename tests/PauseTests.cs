@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J12: the pause menu.
+    /// The pause menu.
     /// </summary>
     public class PauseTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J2: the players' health and shield.
+    /// The players' health and shield.
     /// </summary>
     public class PlayerHealthTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J3: the player HUD with the possessed entity's spells, and its mana.
+    /// The player HUD with the possessed entity's spells, and its mana.
     /// </summary>
     public class PlayerHudTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J21: the info popups and their queue.
+    /// The info popups and their queue.
     /// </summary>
     public class PopupTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J17: the pursuits app and the medals: each pursuit's level and arc from the stat it tracks, the tooltips of a
+    /// The pursuits app and the medals: each pursuit's level and arc from the stat it tracks, the tooltips of a
     /// hovered pursuit (with its level and medals' counts) and medal, how far the pursuits got in a run that ended, and
     /// that they go on in the next session.
     /// </summary>

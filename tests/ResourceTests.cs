@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J4: the player resources on the HUD.
+    /// The player resources on the HUD.
     /// </summary>
     public class ResourceTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J26 and J27: the game over screen of a defeat (medals in pages, the run's numbers, back to the hub) and the
+    /// The game over screen of a defeat (medals in pages, the run's numbers, back to the hub) and the
     /// game's end (credits and their music, the victory screen, the lifetime stats, the game-completed screen).
     /// </summary>
     public class RunEndTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J29: the rune tray, whose four seed runes are saved as the seed of the next run; J31: the character selection,
+    /// The rune tray, whose four seed runes are saved as the seed of the next run; the character selection,
     /// which turns the new character, toggles its body type and hands it to the player once confirm is held.
     /// </summary>
     public class RuneTrayTests

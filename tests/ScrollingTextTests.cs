@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J24: scrolling combat text over the entities, and the pause menu's options for it (J1).
+    /// Scrolling combat text over the entities, and the pause menu's options for it.
     /// </summary>
     public class ScrollingTextTests
     {

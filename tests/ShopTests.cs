@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J23: the dialogue, typed out and advanced by submit, handing back or on to the shop. J22: the shop's categories,
+    /// The dialogue, typed out and advanced by submit, handing back or on to the shop. The shop's categories,
     /// pages and prices, and buying by holding submit.
     /// </summary>
     public class ShopTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J13: the smartphone.
+    /// The smartphone.
     /// </summary>
     public class SmartphoneTests
     {

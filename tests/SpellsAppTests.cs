@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J18: the spells app edits the player's spells, artifacts and consumable.
+    /// The spells app edits the player's spells, artifacts and consumable.
     /// </summary>
     public class SpellsAppTests
     {

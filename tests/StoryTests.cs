@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J25: the story's objectives on the HUD, done by their milestones, and the recap of the acts unlocked so far.
+    /// The story's objectives on the HUD, done by their milestones, and the recap of the acts unlocked so far.
     /// </summary>
     public class StoryTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J36 and J37: the hub's milestone test screen (milestones by category in pages, red or green, unlocked and removed
+    /// The hub's milestone test screen (milestones by category in pages, red or green, unlocked and removed
     /// through the player's progression) and faction collections test screen (collected entities and artifacts).
     /// </summary>
     public class TestScreenTests

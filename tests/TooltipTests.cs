@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J20: the smart tooltip.
+    /// The smart tooltip.
     /// </summary>
     public class TooltipTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J28: the generic unlock screen (milestones by their categories' labels, in pages; their buttons' tooltips) and the
+    /// The generic unlock screen (milestones by their categories' labels, in pages; their buttons' tooltips) and the
     /// lost schoolmates screen (the schoolmates of the milestone databases); unlocked and rescued texts are green, locked
     /// ones red.
     /// </summary>
