@@ -104,7 +104,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The HUD canvases by flag; a flag whose canvas is not in the build yet gets a plain IngameHUDCanvas.
+        /// The HUD canvases by flag; a flag without a canvas script of its own gets a plain IngameHUDCanvas.
         /// </summary>
         private static readonly (string, IngameHUDCanvasFlags, Type)[] s_arHudCanvases =
         {

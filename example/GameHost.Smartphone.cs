@@ -36,8 +36,7 @@ namespace Example
     public sealed partial class GameHost
     {
         /// <summary>
-        /// The apps of the phone: its screen (the app screens in the build, a plain app screen for the others), its
-        /// name and the milestone that unlocks it (none: unlocked from the start).
+        /// The apps of the phone: its screen, its name and the milestone that unlocks it (none: unlocked from the start).
         /// </summary>
         private static readonly (SmartphoneApp, Type, string, string)[] s_arApps =
         {
