@@ -46,7 +46,7 @@ namespace ELLEDEX.UI.Ingame.ArtifactInventory
 			if (_event.m_iPlayerId != m_iPlayerId)
 				return;
 
-			SetImprintedArtifact(_event.m_iImprintedArtifact);
+			SetImprintedArtifact(_event.m_IImprintedArtifact);
 		}
 
 		private void SetImprintedArtifact(IAbilityArtifact _imprintedArtifact)

@@ -143,7 +143,7 @@ namespace ELLEDEX.Entities.PossessionSystem
             UnityEventManager<PlayerEvent>.Instance?.TriggerEvent(new PlayerImprintedArtifactChangedEvent
             {
                 m_iPlayerId = m_iPlayerId,
-                m_iImprintedArtifact = _artifact
+                m_IImprintedArtifact = _artifact
             });
         }
 
@@ -190,11 +190,11 @@ namespace ELLEDEX.Entities.PossessionSystem
     }
 
     /// <summary>
-    /// Player m_iPlayerId imprinted m_iImprintedArtifact (null: the imprint was cleared).
+    /// Player m_iPlayerId imprinted m_IImprintedArtifact (null: the imprint was cleared).
     /// </summary>
     public class PlayerImprintedArtifactChangedEvent : PlayerEvent
     {
         public int m_iPlayerId;
-        public IAbilityArtifact m_iImprintedArtifact;
+        public IAbilityArtifact m_IImprintedArtifact;
     }
 }
